@@ -1,0 +1,640 @@
+using System.Collections.Generic;
+using DG.Tweening;
+using Newtonsoft.Json;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Static handlers for server replies. Each takes the reply's SFSObject and updates ServerManager,
+/// the current scene or popups.
+/// </summary>
+public class MasterRecv
+{
+
+	#region RoomFunction
+
+	/// <summary>
+	/// Held in a static field so the popup's button callback stays referenced after the handler
+	/// returns. Each E701 reply replaces it.
+	/// </summary>
+	static NotificationPopup.OnFinished finish_2;
+
+	/// <summary>
+	/// Reply to a request to enter a room. A reply without the error key is a success.
+	/// </summary>
+	public static void roomToEnter(SFSObject dataObject)
+	{
+		if (dataObject.ContainsKey(StringKey.STR_998))
+		{
+			string errorCode = dataObject.GetUtfString(StringKey.STR_998);
+			// E701 still carries a room key and host. The client stores them, and the popup's
+			// button then loads RoomScene and connects.
+			if (errorCode == "E701")
+			{
+				int currentRoomKey = dataObject.GetInt(StringKey.ROOM_50);
+				ServerManager.Instance.CurrentRoomKey = currentRoomKey;
+				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				ServerManager.Instance.GameHost = gameHost;
+				// The error text is an array with one entry per language, indexed by the active
+				// language. An index past its end throws.
+				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]) as NotificationPopup;
+				finish_2 = delegate {
+					SceneManager.LoadScene("RoomScene");
+					ServerManager.Instance.StartSFServer();
+				};
+				popup.SetButton(finish_2);
+			}
+			else {
+				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+			}
+		}
+		else
+		{
+			// On success, the room key and host are read inside the delayed call. So they are set
+			// only after the 2 second delay and after LoadScene.
+			CapsaUtilities.CallDelayedMethod(2f, delegate {
+				SceneManager.LoadScene("RoomScene");
+				int currentRoomKey = dataObject.GetInt(StringKey.ROOM_50);
+				ServerManager.Instance.CurrentRoomKey = currentRoomKey;
+				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				ServerManager.Instance.GameHost = gameHost;
+				ServerManager.Instance.StartSFServer();
+			});
+		}
+	}
+
+	/// <summary>
+	/// Replies are ignored unless the find-room scene is current. This is checked before the error
+	/// branch, so errors are also dropped outside that scene.
+	/// </summary>
+	public static void findRoom(SFSObject dataObject)
+	{
+		FindRoomScene findRoomScene = SceneManager.CurrentScene as FindRoomScene;
+		if (findRoomScene == null) {
+			return;
+		}
+		findRoomScene.LoadingCircle.SetActive(false);
+		if (dataObject.ContainsKey(StringKey.STR_998))
+		{
+			string errorCode = dataObject.GetUtfString(StringKey.STR_998);
+			if (errorCode == "E701")
+			{
+				int currentRoomKey = dataObject.GetInt(StringKey.ROOM_50);
+				ServerManager.Instance.CurrentRoomKey = currentRoomKey;
+				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				ServerManager.Instance.GameHost = gameHost;
+				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]) as NotificationPopup;
+				finish_2 = delegate {
+					SceneManager.LoadScene("RoomScene");
+					ServerManager.Instance.StartSFServer();
+				};
+				popup.SetButton(finish_2);
+			}
+			else {
+				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+			}
+		}
+		else {
+			// The tables arrive as sub-objects keyed by the decimal string of each id in the list.
+			// An empty list gives CreateTables an empty list.
+			int[] TableListIDs = dataObject.GetIntArray(StringKey.TABLELIST_34);
+			List<TableObject> tables = new List<TableObject>();
+			for (int i = 0; i < TableListIDs.Length; i++) {
+				ISFSObject tableObject = dataObject.GetSFSObject(TableListIDs[i].ToString());
+				TableObject tableOb = new TableObject();
+
+				// This overload takes only the 18 basic fields. FindRoomWithRange passes 18 more
+				// for currencies, rewards and rule flags.
+				tableOb.AssignTableValue(
+					TableListIDs[i],
+					tableObject.GetUtfString(StringKey.STR_6),
+					tableObject.GetLong(StringKey.TABLE_51),
+					tableObject.GetBool(StringKey.ANONYMOUS_52),
+					tableObject.GetBool(StringKey.ISPLAYING_53),
+					tableObject.GetBool(StringKey.ALLOW_JOIN_MID_GAME_57),
+					tableObject.GetUtfString(StringKey.PLAYER_NAME_ARRAY_107),
+					tableObject.GetUtfString(StringKey.PLAYER_ID_ARRAY_108),
+					tableObject.GetUtfString(StringKey.PLAYER_AVATAR_ARRAY_109),
+					tableObject.GetUtfString(StringKey.PLAYER_GENDER_ARRAY_110),
+					tableObject.GetInt(StringKey.MAX_BET_103),
+					tableObject.GetInt(StringKey.MIN_BET_104),
+					tableObject.GetInt(StringKey.MAX_PLAYER_105),
+					tableObject.GetInt(StringKey.CURRENT_PLAYER_106),
+					tableObject.GetInt(StringKey.CLIENT_INDEX_111),
+					tableObject.GetInt(StringKey.BOT_INDEX_112),
+					tableObject.GetInt(StringKey.CURRENT_AUTOJOIN_COUNT_113),
+					tableObject.GetInt(StringKey.MAX_AUTOJOIN_COUNT_114)
+				);
+				tables.Add(tableOb);
+			}
+
+		
+			findRoomScene.CreateTables(tables);
+		}
+	}
+
+
+	/// <summary>
+	/// Like findRoom, but the scene check comes after the error branch, so error popups show in any
+	/// scene. Room counts are updated before the tables.
+	/// </summary>
+	public static void FindRoomWithRange(SFSObject dataObject)
+	{
+		if (dataObject.ContainsKey(StringKey.STR_998))
+		{
+			string errorCode = dataObject.GetUtfString(StringKey.STR_998);
+			if (errorCode == "E701")
+			{
+				int currentRoomKey = dataObject.GetInt(StringKey.ROOM_50);
+				ServerManager.Instance.CurrentRoomKey = currentRoomKey;
+				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				ServerManager.Instance.GameHost = gameHost;
+				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]) as NotificationPopup;
+				finish_2 = delegate {
+					SceneManager.LoadScene("RoomScene");
+					ServerManager.Instance.StartSFServer();
+				};
+				popup.SetButton(finish_2);
+			}
+			else {
+                PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+			}
+		}
+		else
+		{
+			int[] whatDataType_28 = dataObject.GetIntArray(StringKey.WHAT_DATATYPE_28);
+			int[] categoryArray_67 = dataObject.GetIntArray(StringKey.CATEGORY_ARRAY_67);
+
+			FindRoomScene findRoomScene = SceneManager.CurrentScene as FindRoomScene;
+			if (findRoomScene == null) {
+				return;
+			}
+			findRoomScene.RoomCount(whatDataType_28, categoryArray_67);
+
+			int[] TableListIDs = dataObject.GetIntArray(StringKey.TABLELIST_34);
+			List<TableObject> tables = new List<TableObject>();
+			for (int i = 0; i < TableListIDs.Length; i++)
+			{
+				ISFSObject tableObject = dataObject.GetSFSObject(TableListIDs[i].ToString());
+				TableObject tableOb = new TableObject();
+
+				tableOb.AssignTableValue(
+					TableListIDs[i],
+					tableObject.GetUtfString(StringKey.STR_6),
+					tableObject.GetLong(StringKey.TABLE_51),
+					tableObject.GetBool(StringKey.ANONYMOUS_52),
+					tableObject.GetBool(StringKey.ISPLAYING_53),
+					tableObject.GetBool(StringKey.ALLOW_JOIN_MID_GAME_57),
+					tableObject.GetUtfString(StringKey.PLAYER_NAME_ARRAY_107),
+					tableObject.GetUtfString(StringKey.PLAYER_ID_ARRAY_108),
+					tableObject.GetUtfString(StringKey.PLAYER_AVATAR_ARRAY_109),
+					tableObject.GetUtfString(StringKey.PLAYER_GENDER_ARRAY_110),
+					tableObject.GetInt(StringKey.MAX_BET_103),
+					tableObject.GetInt(StringKey.MIN_BET_104),
+					tableObject.GetInt(StringKey.MAX_PLAYER_105),
+					tableObject.GetInt(StringKey.CURRENT_PLAYER_106),
+					tableObject.GetInt(StringKey.CLIENT_INDEX_111),
+					tableObject.GetInt(StringKey.BOT_INDEX_112),
+					tableObject.GetInt(StringKey.CURRENT_AUTOJOIN_COUNT_113),
+					tableObject.GetInt(StringKey.MAX_AUTOJOIN_COUNT_114),
+					tableObject.GetInt(StringKey.ROOM_EXPECTED_JETON_124),
+					tableObject.GetInt(StringKey.ROOM_EXPECTED_GOLD_125),
+					tableObject.GetInt(StringKey.ROOM_EXPECTED_XP_126),
+					tableObject.GetInt(StringKey.ROOM_EXPECTED_VIP_POINT_127),
+					tableObject.GetBool(StringKey.TOURNAMENT_ROOM_55),
+					tableObject.GetBool(StringKey.ROOM_REQUIRED_GOLD_CURRENCY_61),
+					tableObject.GetBool(StringKey.ROOM_REQUIRED_JETON_CURRENCY_63),
+					tableObject.GetBool(StringKey.ROOM_REQUIRED_REDCOIN_CURRENCY_64),
+					tableObject.GetInt(StringKey.ROOM_REQUIRED_VIP_LEVEL_62),
+					tableObject.GetBool(StringKey.ROOM_ALLOW_REDFLESH_129),
+					tableObject.GetBool(StringKey.ROOM_ALLOW_BEANPAIR_130),
+					tableObject.GetBool(StringKey.ROOM_ALLOW_RANKUP_131),
+					tableObject.GetBool(StringKey.ROOM_ALLOW_SEVENPAIR_132),
+					tableObject.GetBool(StringKey.ROOM_DISALLOW_BIGGER_THREE_TWO_134),
+					tableObject.GetBool(StringKey.ROOM_ALLOW_JACK_FOUR_135),
+					tableObject.GetBool(StringKey.ROOM_ALLOW_RULE_9_136),
+					tableObject.GetBool(StringKey.ROOM_IS_PEMALI_8_137)
+				);
+				tables.Add(tableOb);
+			}
+			findRoomScene.CreateTables(tables);
+		}
+
+	}
+
+	/// <summary>
+	/// Push update for one room. The keys are written as raw numeric strings here, not StringKey
+	/// constants. Flag "12" removes the room; otherwise sub-object "154" replaces its fields.
+	/// </summary>
+	public static void RoomInfoChanged(SFSObject dataObject)
+	{
+		int roomKey = dataObject.GetInt("50");
+
+		FindRoomScene findRoomScene = SceneManager.CurrentScene as FindRoomScene;
+		if (findRoomScene == null) {
+			return;
+		}
+		if(dataObject.GetBool("12"))
+		{
+			findRoomScene.DeleteRoom(roomKey);
+		}
+		else {
+			ISFSObject rooms = dataObject.GetSFSObject("154");
+			// The argument order must match FindRoomWithRange's AssignTableValue call, with the
+			// same keys in the same positions.
+			findRoomScene.UpdateRoom(
+				roomKey,
+				rooms.GetUtfString("6"),
+				rooms.GetLong("51"),
+				rooms.GetBool("52"),
+				rooms.GetBool("53"),
+				rooms.GetBool("57"),
+				rooms.GetUtfString("107"),
+				rooms.GetUtfString("108"),
+				rooms.GetUtfString("109"),
+				rooms.GetUtfString("110"),
+				rooms.GetInt("103"),
+				rooms.GetInt("104"),
+				rooms.GetInt("105"),
+				rooms.GetInt("106"),
+				rooms.GetInt("111"),
+				rooms.GetInt("112"),
+				rooms.GetInt("113"),
+				rooms.GetInt("114"),
+				rooms.GetInt("124"),
+				rooms.GetInt("125"),
+				rooms.GetInt("126"),
+				rooms.GetInt("127"),
+				rooms.GetBool("55"),
+				rooms.GetBool("61"),
+				rooms.GetBool("63"),
+				rooms.GetBool("64"),
+				rooms.GetInt("62"),
+				rooms.GetBool("129"),
+				rooms.GetBool("130"),
+				rooms.GetBool("131"),
+				rooms.GetBool("132"),
+				rooms.GetBool("134"),
+				rooms.GetBool("135"),
+				rooms.GetBool("136"),
+				rooms.GetBool("137")
+			);
+		}
+	}
+
+	/// <summary>
+	/// The reply ends the wait for a server response, so the flag is cleared and the timeout
+	/// coroutine is stopped before anything else.
+	/// </summary>
+	public static void CheckIsInGameRoom(SFSObject dataObject)
+	{
+		ServerManager.Instance.isWaitingForServerResponse = false;
+		ServerManager.Instance.StopCoroutine("WaitForServerResponse");
+		if (dataObject.ContainsKey(StringKey.STR_998))
+		{
+			PopupManager.HidePopups(new string[] { "LoadingPopup" });
+			PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+		}
+		else {
+			int roomKey = dataObject.GetInt(StringKey.ROOM_50);
+			// A key of -1 means the player is not in a game room.
+			if (roomKey != -1)
+			{
+				
+				// From the main menu, the client reconnects only when the game connection exists
+				// but is neither connected nor connecting, or when it is null. This avoids a
+				// second connect attempt.
+				if (SceneManager.CurrentScene.GetType() == typeof(MainMenuScene))
+				{
+					if (ServerManager.Instance.GameSmartFox != null) {
+						if (ServerManager.Instance.GameSmartFox.IsConnected == false &&
+							ServerManager.Instance.GameSmartFox.IsConnecting == false) {
+
+							CapsaUtilities.CallDelayedMethod(2f, delegate {
+								SceneManager.LoadScene("RoomScene");
+								ServerManager.Instance.CurrentRoomKey = roomKey;
+								string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+								ServerManager.Instance.GameHost = gameHost;
+								ServerManager.Instance.StartSFServer();
+							});
+						}
+					}
+					else {
+						CapsaUtilities.CallDelayedMethod(2f, delegate {
+							SceneManager.LoadScene("RoomScene");
+							ServerManager.Instance.CurrentRoomKey = roomKey;
+							string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+							ServerManager.Instance.GameHost = gameHost;
+							ServerManager.Instance.StartSFServer();
+						});
+					}
+				}
+				else {
+					// Outside the main menu, the client connects at once without loading
+					// RoomScene.
+					ServerManager.Instance.CurrentRoomKey = roomKey;
+					string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+					ServerManager.Instance.GameHost = gameHost;
+					ServerManager.Instance.StartSFServer();
+				}
+			}
+			else if (SceneManager.CurrentScene != null) {
+				// The player has no room but is in RoomScene, so the client returns to the main
+				// menu. Elsewhere it only hides the loading popup.
+				if (SceneManager.CurrentScene.GetType() == typeof(RoomScene)) {
+					SceneManager.LoadScene("MainMenuScene");
+				}
+				else {
+					PopupManager.HidePopups(new string[] {"LoadingPopup"});
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Fills the invite popup with candidate players. The no-player notice shows only when the list
+	/// is empty.
+	/// </summary>
+	public static void inviteGetUser(SFSObject dataObject)
+	{
+		if (dataObject.ContainsKey(StringKey.STR_998))
+		{
+			string errorCode = dataObject.GetUtfString(StringKey.STR_998);
+			PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+		}
+		else
+		{
+			int[] playerKeys = dataObject.GetIntArray(StringKey.PLAYER_11);
+			// The popup is fetched, not shown, so it is assumed to be open already. A null result
+			// throws here.
+			InvitePopup invitePopup = (InvitePopup)PopupManager.GetPopup("InvitePopup", false);
+			if (playerKeys.Length > 0) {
+				invitePopup.NoPlayerNotification.gameObject.SetActive(false);
+			}
+			else {
+				invitePopup.NoPlayerNotification.gameObject.SetActive(true);
+			}
+
+			for (int i = 0; i < playerKeys.Length; i++)
+			{
+				ISFSObject playerObject = dataObject.GetSFSObject(playerKeys[i].ToString());
+				int playerID = playerObject.GetInt(StringKey.ID_5);
+				int eqFrame = playerObject.GetInt(StringKey.EQ_FRAME_8);
+				int gender = playerObject.GetInt(StringKey.GENDER_9);
+				int avatarID = playerObject.GetInt(StringKey.AVATAR_10);
+				string name = playerObject.GetUtfString(StringKey.NAME_7);
+
+				invitePopup.AddNewProfileObject(playerID, eqFrame, name, avatarID);
+			}
+			invitePopup.LoadingIcon.SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// An error is reported to the server and its localized text is shown. On success the new
+	/// balance is passed on as a small JSON profile.
+	/// </summary>
+	public static void sendCoinToUser(SFSObject dataObject)
+	{
+		if (dataObject.ContainsKey(StringKey.STR_998))
+		{
+			List<string> tmpErrorMessage = new List<string>();
+			tmpErrorMessage.AddRange(dataObject.GetUtfStringArray(StringKey.STR_999));
+
+			ServerManager.Instance.SendServerError(
+				dataObject.GetUtfString(StringKey.STR_998),
+				tmpErrorMessage);
+
+			string inHandMoney = tmpErrorMessage[StringDataManager.ActiveLanguages];
+
+			PopupManager.ShowNotificationStorePopup(inHandMoney);
+		}
+		else
+		{
+			long inHandMoney = dataObject.GetLong(StringKey.INHANDMONEY_3);
+			// For example, 1500 becomes {"InHandMoney":1500}.
+			string newProfile = "{\"InHandMoney\":" + inHandMoney.ToString() + "}";
+			ServerManager.Instance.completeSendGift(newProfile);
+		}
+	}
+
+	/// <summary>
+	/// Invites are dropped while the web view popup is open, and also while the player is in
+	/// RoomScene.
+	/// </summary>
+	public static void inviteGame(SFSObject dataObject)
+	{
+		if (PopupManager.isShowPopups("WebViewPopup") == true) {
+			return;
+		}
+		// A BlockInvite value of 1, which is also the default, lets invites through. Any other
+		// stored value silences them.
+		if (PlayerPrefs.GetInt("BlockInvite", 1) == 1)
+		{
+			if (dataObject.ContainsKey(StringKey.STR_998))
+			{
+				string errorCode = dataObject.GetUtfString(StringKey.STR_998);
+				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+			}
+			else if (SceneManager.CurrentScene.GetType() != typeof(RoomScene))
+			{
+				int id = dataObject.GetInt(StringKey.ID_5);
+				int eqframe = dataObject.GetInt(StringKey.EQ_FRAME_8);
+				int roomKey = dataObject.GetInt(StringKey.ROOM_50);
+				string nickName = dataObject.GetUtfString(StringKey.NAME_7);
+
+				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				long TurnTime = dataObject.GetLong("51");
+				bool AllowJoinMidGame = dataObject.GetBool("52");
+				bool isAnonymous = dataObject.GetBool("53");
+				bool isGold = dataObject.GetBool("55");
+				bool isPowerupActive = dataObject.GetBool("17");
+				bool isTournament = dataObject.GetBool("71");
+				int TournamentRound = dataObject.GetInt("70");
+
+				// The room key and host are stored before any popup is shown, so accepting can
+				// connect to that room.
+				ServerManager.Instance.CurrentRoomKey = roomKey;
+				ServerManager.Instance.GameHost = gameHost;
+
+				if (isTournament == false)
+				{
+					ReceiveInvitationPopup receiveInviteScene = (ReceiveInvitationPopup)PopupManager.GetPopup("ReceiveInvitationPopup", false);
+					var condition = true;
+					// Only one normal invitation shows at a time. A later invite while one is
+					// visible is ignored, but it has still overwritten the stored room key and
+					// host.
+					if (receiveInviteScene != null && receiveInviteScene.gameObject.activeSelf)
+					{
+						condition = false;
+					}
+
+					if (condition)
+					{
+						PopupManager.ShowReceiveInvitationPopup(id, eqframe, nickName, TurnTime, isAnonymous, AllowJoinMidGame, isGold, isPowerupActive);
+					}
+				}
+				else {
+					TournamentRecvInvitePopup recvInvite = PopupManager.ShowPopup("TournamentRecvInvitePopup") as TournamentRecvInvitePopup;
+					// The server's round appears to be zero-based, so the popup shows it plus one:
+					// round 0 displays as 1.
+					recvInvite.thisRound = TournamentRound + 1;
+					recvInvite.setLocalize();
+				}
+			}
+		}
+	}
+	#endregion
+
+	#region MyFriendCheckHere
+
+	/// <summary>
+	/// Reads exactly 12 entries keyed "0" to "11". A reply with fewer entries throws.
+	/// </summary>
+	public static void displaySomeUser(SFSObject dataObject)
+	{
+		List<PlayerListData> displayList = new List<PlayerListData>();
+		for (int i = 0; i < 12; i++)
+		{
+			ISFSObject Player = dataObject.GetSFSObject(i.ToString());
+			int id = Player.GetInt(StringKey.ID_5);
+			bool online = Player.GetBool("16");
+			GenderType gender = (GenderType)Player.GetInt("8");
+
+			PlayerListData podata = new PlayerListData(id, online, gender);
+			displayList.Add(podata);
+		}
+
+		ServerManager.Instance.getPlayerList(JsonConvert.SerializeObject(displayList));
+	}
+
+	/// <summary>
+	/// Entries are keyed "0" to Size()-1. The list is ordered online first, then offline, with the
+	/// server order kept inside each group.
+	/// </summary>
+	public static void listMyFriends(SFSObject dataObject)
+	{
+		List<FriendStatusData> FriendOnline = new List<FriendStatusData>();
+		List<FriendStatusData> FriendOffline = new List<FriendStatusData>();
+
+		for (int i = 0; i < dataObject.Size(); i++)
+		{
+			ISFSObject FriendList = dataObject.GetSFSObject(i.ToString());
+			FriendStatusData friendStatus = new FriendStatusData();
+			friendStatus.PlayerID = FriendList.GetInt(StringKey.ID_5);
+			friendStatus.nickname = FriendList.GetUtfString(StringKey.NAME_7);
+			friendStatus.isOnline = FriendList.GetBool("16");
+			friendStatus.isInGame = FriendList.GetBool("20");
+			if (friendStatus.isOnline)
+			{
+				FriendOnline.Add(friendStatus);
+			}
+			else
+			{
+				FriendOffline.Add(friendStatus);
+			}
+		}
+		FriendOnline.AddMany(FriendOffline);
+
+		ServerManager.Instance.getFriendList(JsonConvert.SerializeObject(FriendOnline));
+	}
+
+	public static void getFriendRequest(SFSObject dataObject)
+	{
+		if (PopupManager.isShowPopups("WebViewPopup") == true) {
+			return;
+		}
+		// BlockRequest works like BlockInvite: a value of 1, the default, shows the request.
+		if (PlayerPrefs.GetInt("BlockRequest", 1) == 1)
+		{
+			int playerID = dataObject.GetInt(StringKey.ID_5);
+			PopupManager.ShowFriendRequestPopup(playerID, true);
+		}
+	}
+
+	// Display search friends result by ID
+	public static void searchUser(SFSObject dataObject)
+	{
+		FriendStatusData friendStatus = new FriendStatusData();
+		friendStatus.PlayerID = dataObject.GetInt(StringKey.ID_5);
+		friendStatus.isOnline = dataObject.GetBool("16");
+		friendStatus.isInGame = dataObject.GetBool("20");
+
+		ServerManager.Instance.getSearchFriendResult(JsonConvert.SerializeObject(friendStatus));
+	}
+
+	public static void ApprovedFriendRequest(SFSObject dataObject)
+	{
+		if (PopupManager.isShowPopups("WebViewPopup") == true) {
+			return;
+		}
+		PopupManager.ShowRequestAcceptedPopup(dataObject.GetInt("5"), dataObject.GetUtfString("7"), (GenderType)dataObject.GetInt("8"));
+	}
+	#endregion
+
+	#region Tournament
+	/// <summary>
+	/// Same flow as roomToEnter, but it also marks the room as a tournament once the client starts
+	/// connecting.
+	/// </summary>
+	public static void playTournament(SFSObject dataObject)
+	{
+		if (dataObject.ContainsKey(StringKey.STR_998))
+		{
+			string errorCode = dataObject.GetUtfString(StringKey.STR_998);
+			if (errorCode == "E701")
+			{
+				int currentRoomKey = dataObject.GetInt(StringKey.ROOM_50);
+				ServerManager.Instance.CurrentRoomKey = currentRoomKey;
+
+				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				ServerManager.Instance.GameHost = gameHost;
+
+				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]) as NotificationPopup;
+				finish_2 = delegate {
+
+					SceneManager.LoadScene("RoomScene");
+					ServerManager.Instance.StartSFServer();
+
+					ServerManager.Instance.tournamentRoom = true;
+				};
+				popup.SetButton(finish_2);
+			}
+			else {
+				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+			}
+		}
+		else {
+			CapsaUtilities.CallDelayedMethod(2f, delegate {
+				SceneManager.LoadScene("RoomScene");
+				ServerManager.Instance.CurrentRoomKey = dataObject.GetInt(StringKey.ROOM_50);
+
+				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				ServerManager.Instance.GameHost = gameHost;
+
+				ServerManager.Instance.StartSFServer();
+
+				ServerManager.Instance.tournamentRoom = true;
+			});
+		}
+	}
+
+	/// <summary>
+	/// The region array must hold at least three entries; only the first three are used.
+	/// </summary>
+	public static void tournamentInfo(SFSObject dataObject) {
+
+		int[] tournamentRegion = dataObject.GetIntArray(StringKey.TOURNAMENT_REGION_74);
+		int thisTurnament = dataObject.GetInt(StringKey.TOURNAMENT_ROUND_70);
+		bool tournamentIsFinish = dataObject.GetBool(StringKey.TOURNAMENT_ROUND_FINISH_73);
+		TournamentScene findTournament = SceneManager.CurrentScene as TournamentScene;
+		if (findTournament == null) {
+			return;
+		}
+
+		findTournament.roundCurrentCount(tournamentRegion[0], tournamentRegion[1], tournamentRegion[2]);
+	}
+	#endregion
+}
