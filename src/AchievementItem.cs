@@ -68,7 +68,7 @@ public class AchievementItem : MonoBehaviour
 
     private string GetRewardString(RewardData rData)
     {
-        if(rData.RewardType == GiftType.Coins)
+        if(rData.RewardType == GiftType.Money)
         {
             return string.Format("{0} Coins", CapsaUtilities.ConvertDisplayNumber(rData.RewardValue));
         }

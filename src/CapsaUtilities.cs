@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 using System.Reflection;
-using SmartFoxClientAPI;
-using SmartFoxClientAPI.Data;
 using DG.Tweening;
 
 /// <summary>
@@ -996,7 +994,7 @@ public class CapsaUtilities
 	/// <summary>
 	/// Returns null if every card has the restricted value.
 	/// </summary>
-	public static CardObject GetLowestSingleCard(List<CardObject> playerHand, int restrictedValue)
+	public static CardObject GetLowestSingleCard(List<CardObject> playerHand, int restrictedValue = -1)
 	{		
 		playerHand.Sort(new ValueCardOrder());
 		for (int i = 0; i < playerHand.Count; ++i)

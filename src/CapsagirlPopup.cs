@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Sfs2X.Requests;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities;
-using Sfs2X.Logging;
 using DG.Tweening;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
-using Sfs2X.Util;
 
 /// <summary>
 /// Represent each emoticons in EmoticonPopup.

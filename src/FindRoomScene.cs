@@ -5,14 +5,9 @@ using System.Collections.Generic;
 using DG.Tweening;
 
 using Sfs2X.Core;
-using Sfs2X.Logging;
 using Sfs2X.Requests;
-using Sfs2X.Requests.Buddylist;
-using Sfs2X.Util;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities;
-using Sfs2X.Entities.Invitation;
-using Sfs2X.Entities.Variables;
 using Sfs2X;
 
 /// <summary>

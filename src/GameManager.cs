@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
-using UnityEngine.SceneManagement;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -848,7 +847,7 @@ public class GameManager : MonoBehaviour
         {
 			int gap = 0;
 
-			if (CapsaUtilities.GetAspectRatio () == AspectRatio.Sixteen)
+			if (CapsaUtilities.GetAspectRatio () == AspectRatio.SixteenNine)
 				gap = 22;
 			else if (CapsaUtilities.GetAspectRatio () == AspectRatio.ThreeTwo)
 				gap = 7;
@@ -2122,7 +2121,7 @@ public class GameManager : MonoBehaviour
         int index = 0;
         float adjust = 0f;
 
-		if (CapsaUtilities.GetAspectRatio () == AspectRatio.Sixteen)
+		if (CapsaUtilities.GetAspectRatio () == AspectRatio.SixteenNine)
 			adjust = 27.5f;
 		else if (CapsaUtilities.GetAspectRatio () == AspectRatio.ThreeTwo)
 			adjust = 8.5f;
@@ -2306,7 +2305,7 @@ public class GameManager : MonoBehaviour
 
 		int gap = 0;
 
-		if (CapsaUtilities.GetAspectRatio () == AspectRatio.Sixteen)
+		if (CapsaUtilities.GetAspectRatio () == AspectRatio.SixteenNine)
 			gap = 22;
 		else if (CapsaUtilities.GetAspectRatio () == AspectRatio.ThreeTwo)
 			gap = 7;

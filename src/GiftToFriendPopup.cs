@@ -100,7 +100,7 @@ public class GiftToFriendPopup : Popup
         if (PropertyDataManager.Data[propertyID].BonusCoin > 0)
         {
             bonusObject.SetActive(true);
-            txtBonus.text = PropertyDataManager.Data[propertyID].BonusCoin.ConvertDisplayNumber() + " " + StringDataManager.GetString("OTHER", "COINS");
+            txtBonus.text = CapsaUtilities.ConvertDisplayNumber(PropertyDataManager.Data[propertyID].BonusCoin) + " " + StringDataManager.GetString("OTHER", "COINS");
         }
         else { bonusObject.SetActive(false); }
 

@@ -26,20 +26,20 @@ public class MasterRecv
 	/// </summary>
 	public static void roomToEnter(SFSObject dataObject)
 	{
-		if (dataObject.ContainsKey(StringKey.STR_998))
+		if (dataObject.ContainsKey(ServerConstant.ERROR_CODE))
 		{
-			string errorCode = dataObject.GetUtfString(StringKey.STR_998);
+			string errorCode = dataObject.GetUtfString(ServerConstant.ERROR_CODE);
 			// E701 still carries a room key and host. The client stores them, and the popup's
 			// button then loads RoomScene and connects.
 			if (errorCode == "E701")
 			{
-				int currentRoomKey = dataObject.GetInt(StringKey.ROOM_50);
+				int currentRoomKey = dataObject.GetInt(ServerConstant.ROOM_KEY);
 				ServerManager.Instance.CurrentRoomKey = currentRoomKey;
-				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 				ServerManager.Instance.GameHost = gameHost;
 				// The error text is an array with one entry per language, indexed by the active
 				// language. An index past its end throws.
-				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]) as NotificationPopup;
+				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
 				finish_2 = delegate {
 					SceneManager.LoadScene("RoomScene");
 					ServerManager.Instance.StartSFServer();
@@ -47,7 +47,7 @@ public class MasterRecv
 				popup.SetButton(finish_2);
 			}
 			else {
-				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
 			}
 		}
 		else
@@ -56,9 +56,9 @@ public class MasterRecv
 			// only after the 2 second delay and after LoadScene.
 			CapsaUtilities.CallDelayedMethod(2f, delegate {
 				SceneManager.LoadScene("RoomScene");
-				int currentRoomKey = dataObject.GetInt(StringKey.ROOM_50);
+				int currentRoomKey = dataObject.GetInt(ServerConstant.ROOM_KEY);
 				ServerManager.Instance.CurrentRoomKey = currentRoomKey;
-				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 				ServerManager.Instance.GameHost = gameHost;
 				ServerManager.Instance.StartSFServer();
 			});
@@ -76,16 +76,16 @@ public class MasterRecv
 			return;
 		}
 		findRoomScene.LoadingCircle.SetActive(false);
-		if (dataObject.ContainsKey(StringKey.STR_998))
+		if (dataObject.ContainsKey(ServerConstant.ERROR_CODE))
 		{
-			string errorCode = dataObject.GetUtfString(StringKey.STR_998);
+			string errorCode = dataObject.GetUtfString(ServerConstant.ERROR_CODE);
 			if (errorCode == "E701")
 			{
-				int currentRoomKey = dataObject.GetInt(StringKey.ROOM_50);
+				int currentRoomKey = dataObject.GetInt(ServerConstant.ROOM_KEY);
 				ServerManager.Instance.CurrentRoomKey = currentRoomKey;
-				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 				ServerManager.Instance.GameHost = gameHost;
-				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]) as NotificationPopup;
+				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
 				finish_2 = delegate {
 					SceneManager.LoadScene("RoomScene");
 					ServerManager.Instance.StartSFServer();
@@ -93,39 +93,39 @@ public class MasterRecv
 				popup.SetButton(finish_2);
 			}
 			else {
-				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
 			}
 		}
 		else {
 			// The tables arrive as sub-objects keyed by the decimal string of each id in the list.
 			// An empty list gives CreateTables an empty list.
-			int[] TableListIDs = dataObject.GetIntArray(StringKey.TABLELIST_34);
+			int[] TableListIDs = dataObject.GetIntArray(ServerConstant.LIST_ROOM_KEYS);
 			List<TableObject> tables = new List<TableObject>();
 			for (int i = 0; i < TableListIDs.Length; i++) {
 				ISFSObject tableObject = dataObject.GetSFSObject(TableListIDs[i].ToString());
 				TableObject tableOb = new TableObject();
 
-				// This overload takes only the 18 basic fields. FindRoomWithRange passes 18 more
-				// for currencies, rewards and rule flags.
+				// Only the 18 basic fields are passed; the rest keep AssignTableValue's defaults.
+				// FindRoomWithRange passes 17 more for levels, room and rule flags.
 				tableOb.AssignTableValue(
 					TableListIDs[i],
-					tableObject.GetUtfString(StringKey.STR_6),
-					tableObject.GetLong(StringKey.TABLE_51),
-					tableObject.GetBool(StringKey.ANONYMOUS_52),
-					tableObject.GetBool(StringKey.ISPLAYING_53),
-					tableObject.GetBool(StringKey.ALLOW_JOIN_MID_GAME_57),
-					tableObject.GetUtfString(StringKey.PLAYER_NAME_ARRAY_107),
-					tableObject.GetUtfString(StringKey.PLAYER_ID_ARRAY_108),
-					tableObject.GetUtfString(StringKey.PLAYER_AVATAR_ARRAY_109),
-					tableObject.GetUtfString(StringKey.PLAYER_GENDER_ARRAY_110),
-					tableObject.GetInt(StringKey.MAX_BET_103),
-					tableObject.GetInt(StringKey.MIN_BET_104),
-					tableObject.GetInt(StringKey.MAX_PLAYER_105),
-					tableObject.GetInt(StringKey.CURRENT_PLAYER_106),
-					tableObject.GetInt(StringKey.CLIENT_INDEX_111),
-					tableObject.GetInt(StringKey.BOT_INDEX_112),
-					tableObject.GetInt(StringKey.CURRENT_AUTOJOIN_COUNT_113),
-					tableObject.GetInt(StringKey.MAX_AUTOJOIN_COUNT_114)
+					tableObject.GetUtfString(ServerConstant.GAME_SERVER_HOST),
+					tableObject.GetLong(ServerConstant.BASE_BET),
+					tableObject.GetBool(ServerConstant.HAS_MISSION),
+					tableObject.GetBool(ServerConstant.WINNER_ONLY),
+					tableObject.GetBool(ServerConstant.IS_ROOM_PLAYING),
+					tableObject.GetUtfString(ServerConstant.NICKNAME_SEAT_1),
+					tableObject.GetUtfString(ServerConstant.NICKNAME_SEAT_2),
+					tableObject.GetUtfString(ServerConstant.NICKNAME_SEAT_3),
+					tableObject.GetUtfString(ServerConstant.NICKNAME_SEAT_4),
+					tableObject.GetInt(ServerConstant.USER_SEAT_1),
+					tableObject.GetInt(ServerConstant.USER_SEAT_2),
+					tableObject.GetInt(ServerConstant.USER_SEAT_3),
+					tableObject.GetInt(ServerConstant.USER_SEAT_4),
+					tableObject.GetInt(ServerConstant.GENDER_SEAT_1),
+					tableObject.GetInt(ServerConstant.GENDER_SEAT_2),
+					tableObject.GetInt(ServerConstant.GENDER_SEAT_3),
+					tableObject.GetInt(ServerConstant.GENDER_SEAT_4)
 				);
 				tables.Add(tableOb);
 			}
@@ -142,16 +142,16 @@ public class MasterRecv
 	/// </summary>
 	public static void FindRoomWithRange(SFSObject dataObject)
 	{
-		if (dataObject.ContainsKey(StringKey.STR_998))
+		if (dataObject.ContainsKey(ServerConstant.ERROR_CODE))
 		{
-			string errorCode = dataObject.GetUtfString(StringKey.STR_998);
+			string errorCode = dataObject.GetUtfString(ServerConstant.ERROR_CODE);
 			if (errorCode == "E701")
 			{
-				int currentRoomKey = dataObject.GetInt(StringKey.ROOM_50);
+				int currentRoomKey = dataObject.GetInt(ServerConstant.ROOM_KEY);
 				ServerManager.Instance.CurrentRoomKey = currentRoomKey;
-				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 				ServerManager.Instance.GameHost = gameHost;
-				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]) as NotificationPopup;
+				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
 				finish_2 = delegate {
 					SceneManager.LoadScene("RoomScene");
 					ServerManager.Instance.StartSFServer();
@@ -159,13 +159,13 @@ public class MasterRecv
 				popup.SetButton(finish_2);
 			}
 			else {
-                PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+                PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
 			}
 		}
 		else
 		{
-			int[] whatDataType_28 = dataObject.GetIntArray(StringKey.WHAT_DATATYPE_28);
-			int[] categoryArray_67 = dataObject.GetIntArray(StringKey.CATEGORY_ARRAY_67);
+			int[] whatDataType_28 = dataObject.GetIntArray(ServerConstant.TOTAL_ROOMS);
+			int[] categoryArray_67 = dataObject.GetIntArray(ServerConstant.TOTAL_VIP_ROOM);
 
 			FindRoomScene findRoomScene = SceneManager.CurrentScene as FindRoomScene;
 			if (findRoomScene == null) {
@@ -173,7 +173,7 @@ public class MasterRecv
 			}
 			findRoomScene.RoomCount(whatDataType_28, categoryArray_67);
 
-			int[] TableListIDs = dataObject.GetIntArray(StringKey.TABLELIST_34);
+			int[] TableListIDs = dataObject.GetIntArray(ServerConstant.LIST_ROOM_KEYS);
 			List<TableObject> tables = new List<TableObject>();
 			for (int i = 0; i < TableListIDs.Length; i++)
 			{
@@ -182,40 +182,40 @@ public class MasterRecv
 
 				tableOb.AssignTableValue(
 					TableListIDs[i],
-					tableObject.GetUtfString(StringKey.STR_6),
-					tableObject.GetLong(StringKey.TABLE_51),
-					tableObject.GetBool(StringKey.ANONYMOUS_52),
-					tableObject.GetBool(StringKey.ISPLAYING_53),
-					tableObject.GetBool(StringKey.ALLOW_JOIN_MID_GAME_57),
-					tableObject.GetUtfString(StringKey.PLAYER_NAME_ARRAY_107),
-					tableObject.GetUtfString(StringKey.PLAYER_ID_ARRAY_108),
-					tableObject.GetUtfString(StringKey.PLAYER_AVATAR_ARRAY_109),
-					tableObject.GetUtfString(StringKey.PLAYER_GENDER_ARRAY_110),
-					tableObject.GetInt(StringKey.MAX_BET_103),
-					tableObject.GetInt(StringKey.MIN_BET_104),
-					tableObject.GetInt(StringKey.MAX_PLAYER_105),
-					tableObject.GetInt(StringKey.CURRENT_PLAYER_106),
-					tableObject.GetInt(StringKey.CLIENT_INDEX_111),
-					tableObject.GetInt(StringKey.BOT_INDEX_112),
-					tableObject.GetInt(StringKey.CURRENT_AUTOJOIN_COUNT_113),
-					tableObject.GetInt(StringKey.MAX_AUTOJOIN_COUNT_114),
-					tableObject.GetInt(StringKey.ROOM_EXPECTED_JETON_124),
-					tableObject.GetInt(StringKey.ROOM_EXPECTED_GOLD_125),
-					tableObject.GetInt(StringKey.ROOM_EXPECTED_XP_126),
-					tableObject.GetInt(StringKey.ROOM_EXPECTED_VIP_POINT_127),
-					tableObject.GetBool(StringKey.TOURNAMENT_ROOM_55),
-					tableObject.GetBool(StringKey.ROOM_REQUIRED_GOLD_CURRENCY_61),
-					tableObject.GetBool(StringKey.ROOM_REQUIRED_JETON_CURRENCY_63),
-					tableObject.GetBool(StringKey.ROOM_REQUIRED_REDCOIN_CURRENCY_64),
-					tableObject.GetInt(StringKey.ROOM_REQUIRED_VIP_LEVEL_62),
-					tableObject.GetBool(StringKey.ROOM_ALLOW_REDFLESH_129),
-					tableObject.GetBool(StringKey.ROOM_ALLOW_BEANPAIR_130),
-					tableObject.GetBool(StringKey.ROOM_ALLOW_RANKUP_131),
-					tableObject.GetBool(StringKey.ROOM_ALLOW_SEVENPAIR_132),
-					tableObject.GetBool(StringKey.ROOM_DISALLOW_BIGGER_THREE_TWO_134),
-					tableObject.GetBool(StringKey.ROOM_ALLOW_JACK_FOUR_135),
-					tableObject.GetBool(StringKey.ROOM_ALLOW_RULE_9_136),
-					tableObject.GetBool(StringKey.ROOM_IS_PEMALI_8_137)
+					tableObject.GetUtfString(ServerConstant.GAME_SERVER_HOST),
+					tableObject.GetLong(ServerConstant.BASE_BET),
+					tableObject.GetBool(ServerConstant.HAS_MISSION),
+					tableObject.GetBool(ServerConstant.WINNER_ONLY),
+					tableObject.GetBool(ServerConstant.IS_ROOM_PLAYING),
+					tableObject.GetUtfString(ServerConstant.NICKNAME_SEAT_1),
+					tableObject.GetUtfString(ServerConstant.NICKNAME_SEAT_2),
+					tableObject.GetUtfString(ServerConstant.NICKNAME_SEAT_3),
+					tableObject.GetUtfString(ServerConstant.NICKNAME_SEAT_4),
+					tableObject.GetInt(ServerConstant.USER_SEAT_1),
+					tableObject.GetInt(ServerConstant.USER_SEAT_2),
+					tableObject.GetInt(ServerConstant.USER_SEAT_3),
+					tableObject.GetInt(ServerConstant.USER_SEAT_4),
+					tableObject.GetInt(ServerConstant.GENDER_SEAT_1),
+					tableObject.GetInt(ServerConstant.GENDER_SEAT_2),
+					tableObject.GetInt(ServerConstant.GENDER_SEAT_3),
+					tableObject.GetInt(ServerConstant.GENDER_SEAT_4),
+					tableObject.GetInt(ServerConstant.LEVEL_SEAT_1),
+					tableObject.GetInt(ServerConstant.LEVEL_SEAT_2),
+					tableObject.GetInt(ServerConstant.LEVEL_SEAT_3),
+					tableObject.GetInt(ServerConstant.LEVEL_SEAT_4),
+					tableObject.GetBool(ServerConstant.IS_HIDDEN_ROOM),
+					tableObject.GetBool(ServerConstant.IS_EXTRA_RULE),
+					tableObject.GetBool(ServerConstant.VIP_ROOM),
+					tableObject.GetBool(ServerConstant.FAST_ROOM),
+					tableObject.GetInt(ServerConstant.MAXIMUM_ROOM_PLAYER),
+					tableObject.GetBool(ServerConstant.VIP_1),
+					tableObject.GetBool(ServerConstant.VIP_2),
+					tableObject.GetBool(ServerConstant.VIP_3),
+					tableObject.GetBool(ServerConstant.VIP_4),
+					tableObject.GetBool(ServerConstant.SA_1),
+					tableObject.GetBool(ServerConstant.SA_2),
+					tableObject.GetBool(ServerConstant.SA_3),
+					tableObject.GetBool(ServerConstant.SA_4)
 				);
 				tables.Add(tableOb);
 			}
@@ -225,7 +225,7 @@ public class MasterRecv
 	}
 
 	/// <summary>
-	/// Push update for one room. The keys are written as raw numeric strings here, not StringKey
+	/// Push update for one room. The keys are written as raw numeric strings here, not ServerConstant
 	/// constants. Flag "12" removes the room; otherwise sub-object "154" replaces its fields.
 	/// </summary>
 	public static void RoomInfoChanged(SFSObject dataObject)
@@ -292,13 +292,13 @@ public class MasterRecv
 	{
 		ServerManager.Instance.isWaitingForServerResponse = false;
 		ServerManager.Instance.StopCoroutine("WaitForServerResponse");
-		if (dataObject.ContainsKey(StringKey.STR_998))
+		if (dataObject.ContainsKey(ServerConstant.ERROR_CODE))
 		{
 			PopupManager.HidePopups(new string[] { "LoadingPopup" });
-			PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+			PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
 		}
 		else {
-			int roomKey = dataObject.GetInt(StringKey.ROOM_50);
+			int roomKey = dataObject.GetInt(ServerConstant.ROOM_KEY);
 			// A key of -1 means the player is not in a game room.
 			if (roomKey != -1)
 			{
@@ -315,7 +315,7 @@ public class MasterRecv
 							CapsaUtilities.CallDelayedMethod(2f, delegate {
 								SceneManager.LoadScene("RoomScene");
 								ServerManager.Instance.CurrentRoomKey = roomKey;
-								string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+								string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 								ServerManager.Instance.GameHost = gameHost;
 								ServerManager.Instance.StartSFServer();
 							});
@@ -325,7 +325,7 @@ public class MasterRecv
 						CapsaUtilities.CallDelayedMethod(2f, delegate {
 							SceneManager.LoadScene("RoomScene");
 							ServerManager.Instance.CurrentRoomKey = roomKey;
-							string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+							string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 							ServerManager.Instance.GameHost = gameHost;
 							ServerManager.Instance.StartSFServer();
 						});
@@ -335,7 +335,7 @@ public class MasterRecv
 					// Outside the main menu, the client connects at once without loading
 					// RoomScene.
 					ServerManager.Instance.CurrentRoomKey = roomKey;
-					string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+					string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 					ServerManager.Instance.GameHost = gameHost;
 					ServerManager.Instance.StartSFServer();
 				}
@@ -359,14 +359,14 @@ public class MasterRecv
 	/// </summary>
 	public static void inviteGetUser(SFSObject dataObject)
 	{
-		if (dataObject.ContainsKey(StringKey.STR_998))
+		if (dataObject.ContainsKey(ServerConstant.ERROR_CODE))
 		{
-			string errorCode = dataObject.GetUtfString(StringKey.STR_998);
-			PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+			string errorCode = dataObject.GetUtfString(ServerConstant.ERROR_CODE);
+			PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
 		}
 		else
 		{
-			int[] playerKeys = dataObject.GetIntArray(StringKey.PLAYER_11);
+			int[] playerKeys = dataObject.GetIntArray(ServerConstant.USER_LIST);
 			// The popup is fetched, not shown, so it is assumed to be open already. A null result
 			// throws here.
 			InvitePopup invitePopup = (InvitePopup)PopupManager.GetPopup("InvitePopup", false);
@@ -380,11 +380,11 @@ public class MasterRecv
 			for (int i = 0; i < playerKeys.Length; i++)
 			{
 				ISFSObject playerObject = dataObject.GetSFSObject(playerKeys[i].ToString());
-				int playerID = playerObject.GetInt(StringKey.ID_5);
-				int eqFrame = playerObject.GetInt(StringKey.EQ_FRAME_8);
-				int gender = playerObject.GetInt(StringKey.GENDER_9);
-				int avatarID = playerObject.GetInt(StringKey.AVATAR_10);
-				string name = playerObject.GetUtfString(StringKey.NAME_7);
+				int playerID = playerObject.GetInt(ServerConstant.USER_ID);
+				int eqFrame = playerObject.GetInt(ServerConstant.GENDER);
+				int gender = playerObject.GetInt(ServerConstant.EXP);
+				int avatarID = playerObject.GetInt(ServerConstant.LEVEL);
+				string name = playerObject.GetUtfString(ServerConstant.NICKNAME);
 
 				invitePopup.AddNewProfileObject(playerID, eqFrame, name, avatarID);
 			}
@@ -398,22 +398,22 @@ public class MasterRecv
 	/// </summary>
 	public static void sendCoinToUser(SFSObject dataObject)
 	{
-		if (dataObject.ContainsKey(StringKey.STR_998))
+		if (dataObject.ContainsKey(ServerConstant.ERROR_CODE))
 		{
 			List<string> tmpErrorMessage = new List<string>();
-			tmpErrorMessage.AddRange(dataObject.GetUtfStringArray(StringKey.STR_999));
+			tmpErrorMessage.AddRange(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE));
 
 			ServerManager.Instance.SendServerError(
-				dataObject.GetUtfString(StringKey.STR_998),
+				dataObject.GetUtfString(ServerConstant.ERROR_CODE),
 				tmpErrorMessage);
 
-			string inHandMoney = tmpErrorMessage[StringDataManager.ActiveLanguages];
+			string inHandMoney = tmpErrorMessage[(int)StringDataManager.ActiveLanguages];
 
 			PopupManager.ShowNotificationStorePopup(inHandMoney);
 		}
 		else
 		{
-			long inHandMoney = dataObject.GetLong(StringKey.INHANDMONEY_3);
+			long inHandMoney = dataObject.GetLong(ServerConstant.COINS);
 			// For example, 1500 becomes {"InHandMoney":1500}.
 			string newProfile = "{\"InHandMoney\":" + inHandMoney.ToString() + "}";
 			ServerManager.Instance.completeSendGift(newProfile);
@@ -433,19 +433,19 @@ public class MasterRecv
 		// stored value silences them.
 		if (PlayerPrefs.GetInt("BlockInvite", 1) == 1)
 		{
-			if (dataObject.ContainsKey(StringKey.STR_998))
+			if (dataObject.ContainsKey(ServerConstant.ERROR_CODE))
 			{
-				string errorCode = dataObject.GetUtfString(StringKey.STR_998);
-				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+				string errorCode = dataObject.GetUtfString(ServerConstant.ERROR_CODE);
+				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
 			}
 			else if (SceneManager.CurrentScene.GetType() != typeof(RoomScene))
 			{
-				int id = dataObject.GetInt(StringKey.ID_5);
-				int eqframe = dataObject.GetInt(StringKey.EQ_FRAME_8);
-				int roomKey = dataObject.GetInt(StringKey.ROOM_50);
-				string nickName = dataObject.GetUtfString(StringKey.NAME_7);
+				int id = dataObject.GetInt(ServerConstant.USER_ID);
+				int eqframe = dataObject.GetInt(ServerConstant.GENDER);
+				int roomKey = dataObject.GetInt(ServerConstant.ROOM_KEY);
+				string nickName = dataObject.GetUtfString(ServerConstant.NICKNAME);
 
-				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 				long TurnTime = dataObject.GetLong("51");
 				bool AllowJoinMidGame = dataObject.GetBool("52");
 				bool isAnonymous = dataObject.GetBool("53");
@@ -499,7 +499,7 @@ public class MasterRecv
 		for (int i = 0; i < 12; i++)
 		{
 			ISFSObject Player = dataObject.GetSFSObject(i.ToString());
-			int id = Player.GetInt(StringKey.ID_5);
+			int id = Player.GetInt(ServerConstant.USER_ID);
 			bool online = Player.GetBool("16");
 			GenderType gender = (GenderType)Player.GetInt("8");
 
@@ -523,8 +523,8 @@ public class MasterRecv
 		{
 			ISFSObject FriendList = dataObject.GetSFSObject(i.ToString());
 			FriendStatusData friendStatus = new FriendStatusData();
-			friendStatus.PlayerID = FriendList.GetInt(StringKey.ID_5);
-			friendStatus.nickname = FriendList.GetUtfString(StringKey.NAME_7);
+			friendStatus.PlayerID = FriendList.GetInt(ServerConstant.USER_ID);
+			friendStatus.nickname = FriendList.GetUtfString(ServerConstant.NICKNAME);
 			friendStatus.isOnline = FriendList.GetBool("16");
 			friendStatus.isInGame = FriendList.GetBool("20");
 			if (friendStatus.isOnline)
@@ -549,7 +549,7 @@ public class MasterRecv
 		// BlockRequest works like BlockInvite: a value of 1, the default, shows the request.
 		if (PlayerPrefs.GetInt("BlockRequest", 1) == 1)
 		{
-			int playerID = dataObject.GetInt(StringKey.ID_5);
+			int playerID = dataObject.GetInt(ServerConstant.USER_ID);
 			PopupManager.ShowFriendRequestPopup(playerID, true);
 		}
 	}
@@ -558,7 +558,7 @@ public class MasterRecv
 	public static void searchUser(SFSObject dataObject)
 	{
 		FriendStatusData friendStatus = new FriendStatusData();
-		friendStatus.PlayerID = dataObject.GetInt(StringKey.ID_5);
+		friendStatus.PlayerID = dataObject.GetInt(ServerConstant.USER_ID);
 		friendStatus.isOnline = dataObject.GetBool("16");
 		friendStatus.isInGame = dataObject.GetBool("20");
 
@@ -581,18 +581,18 @@ public class MasterRecv
 	/// </summary>
 	public static void playTournament(SFSObject dataObject)
 	{
-		if (dataObject.ContainsKey(StringKey.STR_998))
+		if (dataObject.ContainsKey(ServerConstant.ERROR_CODE))
 		{
-			string errorCode = dataObject.GetUtfString(StringKey.STR_998);
+			string errorCode = dataObject.GetUtfString(ServerConstant.ERROR_CODE);
 			if (errorCode == "E701")
 			{
-				int currentRoomKey = dataObject.GetInt(StringKey.ROOM_50);
+				int currentRoomKey = dataObject.GetInt(ServerConstant.ROOM_KEY);
 				ServerManager.Instance.CurrentRoomKey = currentRoomKey;
 
-				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 				ServerManager.Instance.GameHost = gameHost;
 
-				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]) as NotificationPopup;
+				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
 				finish_2 = delegate {
 
 					SceneManager.LoadScene("RoomScene");
@@ -603,15 +603,15 @@ public class MasterRecv
 				popup.SetButton(finish_2);
 			}
 			else {
-				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(StringKey.STR_999)[StringDataManager.ActiveLanguages]);
+				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
 			}
 		}
 		else {
 			CapsaUtilities.CallDelayedMethod(2f, delegate {
 				SceneManager.LoadScene("RoomScene");
-				ServerManager.Instance.CurrentRoomKey = dataObject.GetInt(StringKey.ROOM_50);
+				ServerManager.Instance.CurrentRoomKey = dataObject.GetInt(ServerConstant.ROOM_KEY);
 
-				string gameHost = dataObject.GetUtfString(StringKey.STR_6);
+				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 				ServerManager.Instance.GameHost = gameHost;
 
 				ServerManager.Instance.StartSFServer();
@@ -626,9 +626,9 @@ public class MasterRecv
 	/// </summary>
 	public static void tournamentInfo(SFSObject dataObject) {
 
-		int[] tournamentRegion = dataObject.GetIntArray(StringKey.TOURNAMENT_REGION_74);
-		int thisTurnament = dataObject.GetInt(StringKey.TOURNAMENT_ROUND_70);
-		bool tournamentIsFinish = dataObject.GetBool(StringKey.TOURNAMENT_ROUND_FINISH_73);
+		int[] tournamentRegion = dataObject.GetIntArray(ServerConstant.CURRENT_TOURNAMENT_PLAYER);
+		int thisTurnament = dataObject.GetInt(ServerConstant.TOURNAMENT_ROUND);
+		bool tournamentIsFinish = dataObject.GetBool(ServerConstant.HAS_TOURNAMENT_BUFF);
 		TournamentScene findTournament = SceneManager.CurrentScene as TournamentScene;
 		if (findTournament == null) {
 			return;

@@ -29,7 +29,7 @@ public class MessageItem : MonoBehaviour
 		Date.text = sentTime;
 		Message.text = message;
 		IsRead = isRead;
-		// The raw int is cast unchecked; any value other than GT_MALE falls to the female default.
+		// The raw int is cast unchecked; any value other than Male falls to the female default.
 		Gender = (GenderType)gender;
 
 		// Sender 0 is treated as a system message, using a fixed photo and no download.
@@ -41,7 +41,7 @@ public class MessageItem : MonoBehaviour
 		else
 		{
 			GMNameBG.SetActive (false);
-			if (Gender == GenderType.GT_MALE)
+			if (Gender == GenderType.Male)
 			{
 				Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
 			}
@@ -117,7 +117,7 @@ public class MessageItem : MonoBehaviour
 			}
 			else
 			{
-				if (Gender == GenderType.GT_MALE)
+				if (Gender == GenderType.Male)
 				{
 					Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
 				}
@@ -129,7 +129,7 @@ public class MessageItem : MonoBehaviour
 		}
 		else
 		{
-			if (Gender == GenderType.GT_MALE)
+			if (Gender == GenderType.Male)
 			{
 				Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
 			}

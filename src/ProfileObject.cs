@@ -36,7 +36,7 @@ public class ProfileObject : MonoBehaviour {
 			}
 			else
 			{
-				if(playerData.Gender == GenderType.MALE)
+				if(playerData.Gender == GenderType.Male)
 				{
 					Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale") as Texture2D;
 				}
@@ -99,7 +99,7 @@ public class ProfileObject : MonoBehaviour {
 				}
 				else
 				{
-					if(playerData.Gender == GenderType.MALE)
+					if(playerData.Gender == GenderType.Male)
 					{
 						Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale") as Texture2D;
 					}

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
-using SampleClassLibrary;
 
 public class ProfileScene : Scene {
 

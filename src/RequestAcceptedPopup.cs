@@ -58,7 +58,7 @@ public class RequestAcceptedPopup : Popup {
 			}
 			else
 			{
-				if(playerGender == GenderType.MALE)
+				if(playerGender == GenderType.Male)
 				{
 					Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale") as Texture2D;
 				}
@@ -70,7 +70,7 @@ public class RequestAcceptedPopup : Popup {
 		}
 		else
 		{
-			if(playerGender == GenderType.MALE)
+			if(playerGender == GenderType.Male)
 			{
 				Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale") as Texture2D;
 			}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Newtonsoft.Json;
-using SmartFoxClientAPI.Data;
 using UnityEngine.UI;
 
 public class Scene : MonoBehaviour {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 #pragma warning disable CS0649 // Field is never assigned to, and will always have its default value null

@@ -69,9 +69,9 @@ public class TableObject : MonoBehaviour
         string nickname1, string nickname2, string nickname3, string nickname4,
         int seat1, int seat2, int seat3, int seat4,
         int gender1, int gender2, int gender3, int gender4,
-        int level1, int level2, int level3, int level4,
-        bool hidden,  bool exrRules, bool viproom, bool fastroom,int maxPly,bool vip1, bool vip2, bool vip3, bool vip4,
-        bool admin1, bool admin2, bool admin3, bool admin4)
+        int level1 = 0, int level2 = 0, int level3 = 0, int level4 = 0,
+        bool hidden = false,  bool exrRules = false, bool viproom = false, bool fastroom = false,int maxPly = 4,bool vip1 = false, bool vip2 = false, bool vip3 = false, bool vip4 = false,
+        bool admin1 = false, bool admin2 = false, bool admin3 = false, bool admin4 = false)
     {
         this.roomKey = roomKey;
         this.host = host;

@@ -1,0 +1,6 @@
+public enum AccountType
+{
+	GameServer = 0,
+	Facebook,
+	GoogleAccount
+}

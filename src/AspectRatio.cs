@@ -1,0 +1,6 @@
+public enum AspectRatio
+{
+	FourThree,
+	ThreeTwo,
+	SixteenNine
+}

@@ -1,0 +1,5 @@
+public enum GiftType
+{
+	Money = 0,
+	Property = 1
+}

@@ -1,0 +1,6 @@
+public enum KindOfPrize
+{
+	first,
+	second,
+	third
+}

@@ -1,0 +1,6 @@
+public enum PropertyPopupType
+{
+	Store,
+	ProfileScene,
+	ProfilePopup
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// The project's scene switcher: remembers the current and previous scene names.
+/// </summary>
+public static class SceneManager
+{
+	public static Scene CurrentScene;
+	public static string CurrentSceneName = string.Empty;
+	public static string LastSceneName = string.Empty;
+
+	public static void LoadScene(string sceneName)
+	{
+		LastSceneName = CurrentSceneName;
+		CurrentSceneName = sceneName;
+		Application.LoadLevel(sceneName);
+	}
+}

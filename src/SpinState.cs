@@ -1,0 +1,7 @@
+public enum SpinState
+{
+	WatingSwipe,
+	RequestedServerResult,
+	ReceivedResult,
+	ShowResult
+}

@@ -1,0 +1,108 @@
+// Stand-in for the UniWebView plug-in (UniWebView, UniWebViewOrientation, UniWebViewTransitionEdge) and its
+// demo script UniWebDemo. The web view has no screen: Load fetches url through WWW and keeps the page text
+// in PageText; Navigate(url) acts as the user tapping a link in the page (a "uniwebview://" link becomes
+// OnReceivedMessage, any other url is loaded). Show/Hide set Visible. Events come on a later frame.
+// Compiled into the Game assembly (not Plugins), as it needs UniWebViewMessage and UniWebViewEdgeInsets from src.
+using System;
+using System.Collections;
+using UnityEngine;
+
+public enum UniWebViewOrientation { Portrait, LandScape }
+public enum UniWebViewTransitionEdge { None }
+
+public class UniWebView : MonoBehaviour
+{
+	public delegate void LoadCompleteDelegate(UniWebView webView, bool success, string errorMessage);
+	public delegate void ReceivedMessageDelegate(UniWebView webView, UniWebViewMessage message);
+	public delegate void EvalJavaScriptFinishedDelegate(UniWebView webView, string result);
+	public delegate bool WebViewShouldCloseDelegate(UniWebView webView);
+	public delegate UniWebViewEdgeInsets InsetsForScreenOreitationDelegate(UniWebView webView, UniWebViewOrientation orientation);
+
+	public event LoadCompleteDelegate OnLoadComplete;
+	public event ReceivedMessageDelegate OnReceivedMessage;
+	public event EvalJavaScriptFinishedDelegate OnEvalJavaScriptFinished;
+	public event WebViewShouldCloseDelegate OnWebViewShouldClose;
+	public event InsetsForScreenOreitationDelegate InsetsForScreenOreitation;
+
+	public string url { get; set; }
+	public string PageText { get; private set; }
+	public bool Visible { get; private set; }
+	public bool ShowSpinnerWhenLoading { get; private set; }
+	// Where the page sits on screen, as InsetsForScreenOreitation answered when it was shown.
+	public UniWebViewEdgeInsets insets { get; private set; }
+
+	public void SetShowSpinnerWhenLoading(bool show)
+	{
+		ShowSpinnerWhenLoading = show;
+	}
+
+	public void Load()
+	{
+		StartCoroutine(LoadPage());
+	}
+
+	IEnumerator LoadPage()
+	{
+		WWW www = new WWW(url);
+		yield return www;
+		bool success = string.IsNullOrEmpty(www.error);
+		PageText = success ? www.text : null;
+		if (OnLoadComplete != null)
+			OnLoadComplete(this, success, www.error);
+	}
+
+	public void Show(bool fade = false, UniWebViewTransitionEdge direction = UniWebViewTransitionEdge.None, float duration = 0.4f, Action finishAction = null)
+	{
+		Visible = true;
+		if (InsetsForScreenOreitation != null)
+			insets = InsetsForScreenOreitation(this, Screen.width > Screen.height ? UniWebViewOrientation.LandScape : UniWebViewOrientation.Portrait);
+		Later(finishAction);
+	}
+
+	public void Hide(bool fade = false, UniWebViewTransitionEdge direction = UniWebViewTransitionEdge.None, float duration = 0.4f, Action finishAction = null)
+	{
+		Visible = false;
+		Later(finishAction);
+	}
+
+	// The page runs no script here, so the result is empty.
+	public void EvaluatingJavaScript(string javaScript)
+	{
+		Debug.Log("UniWebView script: " + javaScript);
+		Later(() => {
+			if (OnEvalJavaScriptFinished != null)
+				OnEvalJavaScriptFinished(this, "");
+		});
+	}
+
+	public void Navigate(string url)
+	{
+		if (!url.StartsWith("uniwebview://")) {
+			this.url = url;
+			Load();
+			return;
+		}
+		Later(() => {
+			if (OnReceivedMessage != null)
+				OnReceivedMessage(this, new UniWebViewMessage(url));
+		});
+	}
+
+	// Runs the action on a later frame unless the web view has been destroyed by then.
+	void Later(Action action)
+	{
+		if (action != null)
+			Engine.Post(() => {
+				if (this != null)
+					action();
+			});
+	}
+}
+
+public class UniWebDemo : MonoBehaviour
+{
+	public void ShowAlertInWebview(float time, bool first)
+	{
+		Debug.Log("UniWebDemo: target hit after " + time + " s" + (first ? " (first hit)" : ""));
+	}
+}
