@@ -291,6 +291,7 @@ public class Launcher : MonoBehaviour
 		}
 		else 
 		{
+			ServerManager.Instance.OnGetUserData -= HandleOnGetUserData;
 			Application.LoadLevel ("MainMenuScene");
 		}
     }

@@ -2,7 +2,11 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Sfs2X;
+using Sfs2X.Core;
+using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 
 /// <summary>
@@ -12,6 +16,16 @@ using Sfs2X.Requests;
 public class ServerManager : MonoBehaviour
 {
 	public delegate void OnResponseReceived(string jsonString);
+
+	/// <summary>
+	/// Base of the HTTP API until the version check's Redirect replaces it. Each request is a POST to the
+	/// base + the action name, with the request JSON in the form field "data".
+	/// </summary>
+	public const string SERVER_URL = "https://api.game-host.example/";
+	// Zone of both SmartFox servers; a user logs in with its PlayerID and the session of the HTTP login.
+	const string SFS_ZONE = "Capsa";
+	// Seconds to wait for the CHECK_IS_IN_GAME_ROOM reply before offering a reconnect.
+	const float SERVER_RESPONSE_TIMEOUT = 10f;
 
 	public static ServerManager m_instance;
 	public static bool nowLauncher = false;
@@ -34,7 +48,7 @@ public class ServerManager : MonoBehaviour
 	public UserProfileData PlayerData;
 	public int PlayerID;
 	public Texture2D PlayerPhoto;
-	public string ImageURL;
+	public string ImageURL = SERVER_URL + "images/";
 	public SmartFox MServer = new SmartFox();
 	public SmartFox GameSmartFox;
 	public int CurrentRoomKey;
@@ -47,9 +61,9 @@ public class ServerManager : MonoBehaviour
 	public int UnreadMessage;
 	public int totalInvite;
 	public AccountType accountType;
-	public Version clientVersion;
-	public string gameInternalCode;
-	public string loginOS;
+	public Version clientVersion = new Version(1, 0, 0);
+	public string gameInternalCode = "1";
+	public string loginOS = "Android";
 	public string apnsKey;
 	public string gcmKey;
 	public string testMessage;
@@ -62,7 +76,164 @@ public class ServerManager : MonoBehaviour
 
 	public bool IsRegistered
 	{
-		get { throw new NotImplementedException(); }
+		get { return PlayerPrefs.HasKey("CapsaSaveData"); }
+	}
+
+	string serverURL = SERVER_URL;
+	// Issued by each login; also the SmartFox password.
+	string session;
+	// Master server "host:port" from the login reply, kept for RestartMasterServer.
+	string masterServer;
+	List<KeyValuePair<QueuedRequest, RequestData>> requestQueue = new List<KeyValuePair<QueuedRequest, RequestData>>();
+	// The request whose reply was an error, kept for Reconnect.
+	KeyValuePair<QueuedRequest, RequestData> failedRequest;
+	bool isSending;
+	#endregion
+
+	#region lifecycle
+	void Awake()
+	{
+		accountType = (AccountType)PlayerPrefs.GetInt("AccountType", (int)AccountType.GameServer);
+
+		MServer.AddEventListener(SFSEvent.CONNECTION, OnMasterConnection);
+		MServer.AddEventListener(SFSEvent.CONNECTION_LOST, OnMasterConnectionLost);
+		MServer.AddEventListener(SFSEvent.LOGIN, OnMasterLogin);
+		MServer.AddEventListener(SFSEvent.LOGIN_ERROR, OnMasterLoginError);
+		MServer.AddEventListener(SFSEvent.EXTENSION_RESPONSE, delegate(BaseEvent evt) { Dispatch(masterHandlers, evt); });
+	}
+
+	void Update()
+	{
+		MServer.ProcessEvents();
+		// Game events wait until RoomScene's GameManager exists, since GameRecv uses it at once.
+		if (GameSmartFox != null && GameManager.Instance != null)
+			GameSmartFox.ProcessEvents();
+	}
+
+	/// <summary>
+	/// Scene.cs destroys this instance on a restart, so its connections must not outlive it.
+	/// </summary>
+	void OnDestroy()
+	{
+		MServer.RemoveAllEventListeners();
+		MServer.Disconnect();
+		if (GameSmartFox != null)
+		{
+			GameSmartFox.RemoveAllEventListeners();
+			GameSmartFox.Disconnect();
+		}
+	}
+
+	/// <summary>
+	/// Calls the handlers one at a time, so an exception in one is logged and the others still run.
+	/// </summary>
+	void Raise(OnResponseReceived handlers, string jsonString)
+	{
+		if (handlers == null)
+			return;
+		foreach (OnResponseReceived handler in handlers.GetInvocationList())
+		{
+			try
+			{
+				handler(jsonString);
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
+		}
+	}
+
+	static string ErrorJson(string errorCode, List<string> errorMessages)
+	{
+		return JsonConvert.SerializeObject(new ErrorReport { ErrorCode = errorCode, ErrorMessage = errorMessages });
+	}
+	#endregion
+
+	#region HTTP requests
+	/// <summary>
+	/// Queues a request; one is in flight at a time. Once logged in, the player's id and session go with
+	/// every request.
+	/// </summary>
+	void SendRequest(string action, JObject sendObject, OnResponseReceived callback)
+	{
+		if (session != null)
+		{
+			sendObject["PlayerID"] = PlayerID;
+			sendObject["Session"] = session;
+		}
+		WWWForm form = new WWWForm();
+		form.AddField("data", sendObject.ToString(Formatting.None));
+		RequestData data = new RequestData { CachedSendObject = sendObject, CachedForm = form };
+		requestQueue.Add(new KeyValuePair<QueuedRequest, RequestData>(new QueuedRequest(form, serverURL + action, callback), data));
+		if (!isSending)
+			StartCoroutine(ProcessRequests());
+	}
+
+	IEnumerator ProcessRequests()
+	{
+		isSending = true;
+		while (requestQueue.Count > 0)
+		{
+			KeyValuePair<QueuedRequest, RequestData> request = requestQueue[0];
+			requestQueue.RemoveAt(0);
+			request.Value.CachedWebServer = new WWW(request.Key.QueuedServerLocation, request.Value.CachedForm);
+			yield return request.Value.CachedWebServer;
+			HandleReply(request);
+		}
+		isSending = false;
+	}
+
+	/// <summary>
+	/// No answer is E001 and an answer that is not the API's JSON is E002. These and an error reply raise
+	/// OnServerError and keep the request for Reconnect; any other reply goes to the request's callback.
+	/// </summary>
+	void HandleReply(KeyValuePair<QueuedRequest, RequestData> request)
+	{
+		WWW www = request.Value.CachedWebServer;
+		string errorJson = null;
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			errorJson = www.responseHeaders.ContainsKey("STATUS")
+				? ErrorJson("E002", Repeat("The server's reply could not be read."))
+				: ErrorJson("E001", Repeat("Could not connect to the server. Please check the network connection."));
+		}
+		else
+		{
+			try
+			{
+				JToken reply = JToken.Parse(www.text);
+				if (reply is JObject && reply["ErrorCode"] != null)
+					errorJson = www.text;
+			}
+			catch (Exception)
+			{
+				errorJson = ErrorJson("E002", Repeat("The server's reply could not be read."));
+			}
+		}
+
+		if (errorJson != null)
+		{
+			failedRequest = request;
+			Raise(OnServerError, errorJson);
+			return;
+		}
+		try
+		{
+			request.Key.ExecuteCallback(www.text);
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
+	}
+
+	/// <summary>
+	/// One text per language (EN, ID, TH, KR), for errors that have no string table entry.
+	/// </summary>
+	static List<string> Repeat(string text)
+	{
+		return new List<string> { text, text, text, text };
 	}
 	#endregion
 
@@ -107,18 +278,102 @@ public class ServerManager : MonoBehaviour
 	#endregion
 
 	#region login, account and version
-	public void CheckClientVersion() { throw new NotImplementedException(); }
-	public void changeUrl(string redirectUrl) { throw new NotImplementedException(); }
-	public void LoginToServer() { throw new NotImplementedException(); }
-	public void LoginToServer(string id, string password, string loginType) { throw new NotImplementedException(); }
-	public void RegisterAsGuest() { throw new NotImplementedException(); }
+	public void CheckClientVersion()
+	{
+		SendRequest("CheckClientVersion", new JObject { ["Version"] = clientVersion.ToString() }, delegate(string json) { Raise(OnCheckClientVersion, json); });
+	}
+
+	public void changeUrl(string redirectUrl)
+	{
+		serverURL = redirectUrl;
+		ImageURL = redirectUrl + "images/";
+	}
+
+	/// <summary>
+	/// Logs in with the credentials saved by the last successful login.
+	/// </summary>
+	public void LoginToServer()
+	{
+		JObject saved = JObject.Parse(PlayerPrefs.GetString("CapsaSaveData"));
+		LoginToServer((string)saved["LoginID"], (string)saved["Password"], (string)saved["LoginType"]);
+	}
+
+	public void LoginToServer(string id, string password, string loginType)
+	{
+		SendRequest("Login", new JObject { ["LoginID"] = id, ["Password"] = password, ["LoginType"] = loginType }, delegate(string json) { OnLoginReply(json, password); });
+	}
+
+	/// <summary>
+	/// The reply also carries the new guest's generated password.
+	/// </summary>
+	public void RegisterAsGuest()
+	{
+		SendRequest("RegisterAsGuest", new JObject(), delegate(string json) { OnLoginReply(json, null); });
+	}
+
+	/// <summary>
+	/// Keeps the session, saves the credentials for the next start, connects the master server, then
+	/// raises OnServerLogin.
+	/// </summary>
+	void OnLoginReply(string json, string password)
+	{
+		JObject reply = JObject.Parse(json);
+		PlayerID = (int)reply["PlayerID"];
+		session = (string)reply["Session"];
+
+		JObject saved = new JObject { ["LoginID"] = reply["LoginID"], ["Password"] = password ?? (string)reply["Password"], ["LoginType"] = reply["LoginType"] };
+		PlayerPrefs.SetString("CapsaSaveData", saved.ToString(Formatting.None));
+		accountType = AccountType.GameServer;
+		PlayerPrefs.SetInt("AccountType", (int)accountType);
+
+		ConnectMasterServer((string)reply["MasterServer"]);
+		Raise(OnServerLogin, json);
+	}
 	public void RegisterToServer(string id, string password, GenderType gender, string email) { throw new NotImplementedException(); }
 	public void LoginToServerWithFacebook(string fbId, string firstName, string lastName, string accessToken, string tokenForBusiness, GenderType gender) { throw new NotImplementedException(); }
 	public void LoginToServerWithGoogle(string googleId, string givenName, string familyName, string accessToken, GenderType gender, string imageUrl) { throw new NotImplementedException(); }
-	public void GetUserData() { throw new NotImplementedException(); }
-	public void GetUserBuff() { throw new NotImplementedException(); }
-	public void Reconnect() { throw new NotImplementedException(); }
-	public void SendServerError(string errorCode, List<string> errorMessages) { throw new NotImplementedException(); }
+	public void GetUserData()
+	{
+		SendRequest("GetUserData", new JObject(), delegate(string json) {
+			// Stored before the event, since the main menu reads PlayerData as soon as it starts.
+			PlayerData = JsonConvert.DeserializeObject<UserProfileData>(json);
+			PlayerID = PlayerData.PlayerID;
+			Raise(OnGetUserData, json);
+		});
+	}
+
+	/// <summary>
+	/// The reply is {"Total": n, "Data": [{"BuffID": id, "Value": text}, ...]}; no event follows.
+	/// </summary>
+	public void GetUserBuff()
+	{
+		SendRequest("GetUserBuff", new JObject(), delegate(string json) {
+			playerBuffList.buffData.Clear();
+			foreach (JToken buff in (JArray)JObject.Parse(json)["Data"])
+				playerBuffList.buffData[(int)buff["BuffID"]] = (string)buff["Value"];
+		});
+	}
+
+	/// <summary>
+	/// Sends the request whose reply was an error again, ahead of any waiting ones.
+	/// </summary>
+	public void Reconnect()
+	{
+		if (failedRequest.Key == null)
+			return;
+		requestQueue.Insert(0, failedRequest);
+		failedRequest = new KeyValuePair<QueuedRequest, RequestData>();
+		if (!isSending)
+			StartCoroutine(ProcessRequests());
+	}
+
+	/// <summary>
+	/// Raises OnServerError with the error, as if the server had sent it.
+	/// </summary>
+	public void SendServerError(string errorCode, List<string> errorMessages)
+	{
+		Raise(OnServerError, ErrorJson(errorCode, errorMessages));
+	}
 	#endregion
 
 	#region player, profile and social
@@ -171,10 +426,197 @@ public class ServerManager : MonoBehaviour
 	#endregion
 
 	#region SmartFox connections
-	public void StartSFServer() { throw new NotImplementedException(); }
-	public void SendGameRequest(ExtensionRequest request) { throw new NotImplementedException(); }
-	public void KeepMasterServerAlive() { throw new NotImplementedException(); }
-	public void KeepGameServerAlive() { throw new NotImplementedException(); }
-	public void RestartMasterServer() { throw new NotImplementedException(); }
+	static readonly Dictionary<string, Action<SFSObject>> masterHandlers = new Dictionary<string, Action<SFSObject>>
+	{
+		{ ServerConstant.ROOM_INFO_CHANGED, MasterRecv.RoomInfoChanged },
+		// Creating a room and quick play are answered with the room to enter.
+		{ ServerConstant.CREATE_ROOM, MasterRecv.roomToEnter },
+		{ ServerConstant.QUICK_PLAY, MasterRecv.roomToEnter },
+		{ ServerConstant.ROOM_TO_ENTER, MasterRecv.roomToEnter },
+		{ ServerConstant.FIND_ROOM, MasterRecv.findRoom },
+		{ ServerConstant.CHECK_IS_IN_GAME_ROOM, MasterRecv.CheckIsInGameRoom },
+		{ ServerConstant.FIND_ROOM_WITH_RANGE, MasterRecv.FindRoomWithRange },
+		{ ServerConstant.DISPLAY_SOME_USERS, MasterRecv.displaySomeUser },
+		{ ServerConstant.GET_FRIEND_REQUEST, MasterRecv.getFriendRequest },
+		{ ServerConstant.LIST_MY_FRIENDS, MasterRecv.listMyFriends },
+		{ ServerConstant.SEARCH_USER, MasterRecv.searchUser },
+		{ ServerConstant.APPROVED_FRIEND_REQUEST, MasterRecv.ApprovedFriendRequest },
+		{ ServerConstant.SEND_COIN_TO_USER, MasterRecv.sendCoinToUser },
+		{ ServerConstant.PLAY_TOURNAMENT, MasterRecv.playTournament },
+		{ ServerConstant.TOURNAMENT_INFO, MasterRecv.tournamentInfo },
+		{ ServerConstant.INVITE_GET_USERS, MasterRecv.inviteGetUser },
+		{ ServerConstant.INVITE_TO_GAME, MasterRecv.inviteGame },
+	};
+
+	static readonly Dictionary<string, Action<SFSObject>> gameHandlers = new Dictionary<string, Action<SFSObject>>
+	{
+		{ ServerConstant.JOIN_ROOM, GameRecv.joinRoom },
+		{ ServerConstant.MISSION, GameRecv.mission },
+		{ ServerConstant.USER_ENTER_ROOM, GameRecv.enterUserRoom },
+		{ ServerConstant.USER_LEAVE_ROOM, GameRecv.userLeaveRoom },
+		{ ServerConstant.WAIT_FOR_OTHER_USER, delegate(SFSObject data) { GameRecv.waitForOthderUser(); } },
+		{ ServerConstant.ROOM_INFORMATION, GameRecv.roomInfomation },
+		{ ServerConstant.COUNTDOWN_START_GAME, GameRecv.countDownStartGame },
+		{ ServerConstant.SHUFFLE_CARD, GameRecv.shuffleCard },
+		{ ServerConstant.NEW_TURN, GameRecv.newTurn },
+		{ ServerConstant.PLAY_CARD, GameRecv.playCard },
+		{ ServerConstant.PASS_TURN, GameRecv.passTurn },
+		{ ServerConstant.GAIN_MISSION, GameRecv.gainMission },
+		{ ServerConstant.BANKRUPT_LEAVE, delegate(SFSObject data) { GameRecv.bankruptLeave(); } },
+		{ ServerConstant.CURRENT_GAME_INFO, GameRecv.currentGameInfo },
+		{ ServerConstant.BUY_DECO, GameRecv.buyDeco },
+		{ ServerConstant.GET_DECO, GameRecv.getDeco },
+		{ ServerConstant.GET_ROOM_MESSAGE, GameRecv.getRoomMessage },
+		{ ServerConstant.GET_ROOM_EXPRESION, GameRecv.getRoomExpresion },
+		{ ServerConstant.GET_SPECIAL_HAND, GameRecv.getSpecialHand },
+		// A tournament room's result has a handler of its own.
+		{ ServerConstant.GAME_RESULT, delegate(SFSObject data) {
+			if (Instance.tournamentRoom)
+				GameRecv.tournamentGameResult(data);
+			else
+				GameRecv.gameResult(data);
+		} },
+		{ ServerConstant.YOU_GOT_KICKED, delegate(SFSObject data) { GameRecv.youGotKicked(); } },
+		{ ServerConstant.COLLECT_TOURNAMENT_FEE, GameRecv.collectTournamentFee },
+	};
+
+	static void Dispatch(Dictionary<string, Action<SFSObject>> handlers, BaseEvent evt)
+	{
+		string cmd = (string)evt.Params["cmd"];
+		Action<SFSObject> handler;
+		if (!handlers.TryGetValue(cmd, out handler))
+		{
+			Debug.LogWarning("No handler for server command " + cmd);
+			return;
+		}
+		try
+		{
+			handler((SFSObject)evt.Params["params"]);
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
+	}
+
+	/// <summary>
+	/// address is "host:port".
+	/// </summary>
+	static void Connect(SmartFox sfs, string address)
+	{
+		int colon = address.LastIndexOf(':');
+		sfs.Connect(address.Substring(0, colon), int.Parse(address.Substring(colon + 1)));
+	}
+
+	void ConnectMasterServer(string address)
+	{
+		masterServer = address;
+		MServer.Disconnect();
+		Connect(MServer, address);
+	}
+
+	void OnMasterConnection(BaseEvent evt)
+	{
+		if ((bool)evt.Params["success"])
+			MServer.Send(new LoginRequest(PlayerID.ToString(), session, SFS_ZONE));
+		else
+			ShowRetryConnection();
+	}
+
+	void OnMasterConnectionLost(BaseEvent evt)
+	{
+		// A disconnect made here (reconnect, teardown) needs no prompt.
+		if ((string)evt.Params["reason"] != "manual")
+			ShowRetryConnection();
+	}
+
+	void OnMasterLoginError(BaseEvent evt)
+	{
+		Debug.LogWarning("Master server login failed: " + evt.Params["errorMessage"]);
+		ShowRetryConnection();
+	}
+
+	/// <summary>
+	/// Asks whether a game of this player is still going on; MasterRecv.CheckIsInGameRoom ends the wait.
+	/// </summary>
+	void OnMasterLogin(BaseEvent evt)
+	{
+		isWaitingForServerResponse = true;
+		StopCoroutine("WaitForServerResponse");
+		StartCoroutine("WaitForServerResponse");
+		MServer.Send(new ExtensionRequest(ServerConstant.CHECK_IS_IN_GAME_ROOM, new SFSObject()));
+	}
+
+	IEnumerator WaitForServerResponse()
+	{
+		yield return new WaitForSeconds(SERVER_RESPONSE_TIMEOUT);
+		isWaitingForServerResponse = false;
+		ShowRetryConnection();
+	}
+
+	/// <summary>
+	/// The popup's Retry calls RestartMasterServer.
+	/// </summary>
+	void ShowRetryConnection()
+	{
+		PopupManager.HidePopups("LoadingPopup");
+		PopupManager.ShowPopup("RetryConnectionPopup");
+	}
+
+	/// <summary>
+	/// Connects a new game connection to GameHost ("host:port"), logs in and joins CurrentRoomKey with
+	/// JOIN_ROOM. Callers strip the old connection's listeners, so each start makes a new one.
+	/// </summary>
+	public void StartSFServer()
+	{
+		if (GameSmartFox != null)
+		{
+			GameSmartFox.RemoveAllEventListeners();
+			GameSmartFox.Disconnect();
+		}
+		SmartFox sfs = GameSmartFox = new SmartFox();
+		sfs.AddEventListener(SFSEvent.CONNECTION, delegate(BaseEvent evt) {
+			if ((bool)evt.Params["success"])
+				sfs.Send(new LoginRequest(PlayerID.ToString(), session, SFS_ZONE));
+			else
+				Debug.LogWarning("Game server connection failed: " + evt.Params["errorMessage"]);
+		});
+		sfs.AddEventListener(SFSEvent.LOGIN, delegate(BaseEvent evt) {
+			SFSObject join = new SFSObject();
+			join.PutInt(ServerConstant.ROOM_KEY, CurrentRoomKey);
+			sfs.Send(new ExtensionRequest(ServerConstant.JOIN_ROOM, join));
+		});
+		sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, delegate(BaseEvent evt) { Dispatch(gameHandlers, evt); });
+		Connect(sfs, GameHost);
+	}
+
+	/// <summary>
+	/// Dropped without a game connection, e.g. an automatic pass after the room was left.
+	/// </summary>
+	public void SendGameRequest(ExtensionRequest request)
+	{
+		if (GameSmartFox != null)
+			GameSmartFox.Send(request);
+	}
+
+	public void KeepMasterServerAlive()
+	{
+		MServer.Send(new ExtensionRequest(ServerConstant.KEEP_ALIVE, new SFSObject()));
+	}
+
+	public void KeepGameServerAlive()
+	{
+		GameSmartFox.Send(new ExtensionRequest(ServerConstant.KEEP_ALIVE, new SFSObject()));
+	}
+
+	/// <summary>
+	/// Connects and logs in to the master server again; the login is followed by the CHECK_IS_IN_GAME_ROOM
+	/// request as after the first one.
+	/// </summary>
+	public void RestartMasterServer()
+	{
+		if (masterServer != null)
+			ConnectMasterServer(masterServer);
+	}
 	#endregion
 }

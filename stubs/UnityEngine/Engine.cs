@@ -116,6 +116,8 @@ namespace UnityEngine
 		// Forgets every object and all engine state (for tests that start over in one process).
 		public static void Reset()
 		{
+			// Like quitting the app: live scripts get OnDestroy, then everything is forgotten.
+			foreach (MonoBehaviour mb in scripts.ToArray()) if (!mb.destroyed) Try(() => Call(mb, "OnDestroy"));
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); scripts.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); timedDestroys.Clear();
 			while (posted.TryDequeue(out _)) { }

@@ -1,0 +1,212 @@
+// Part of the game-server stand-in: the HTTP/JSON API that the client's ServerManager calls. Each action is
+// POST /<Action> with the request JSON in the form field "data"; the reply is JSON, an error being
+// {"ErrorCode":"E0xx","ErrorMessage":[EN, ID, TH, KR]}. It also serves the maintenance-message files the client fetches.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Web;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	class ApiError : Exception
+	{
+		public readonly string Code;
+
+		public ApiError(string code, string message) : base(message)
+		{
+			Code = code;
+		}
+	}
+
+	class HttpApi
+	{
+		const string StoreURL = "https://play.google.com/store/apps/details?id=com.example.cardclub";
+
+		readonly Server server;
+		readonly HttpListener listener = new HttpListener();
+		readonly Dictionary<string, Func<JObject, HttpListenerRequest, JObject>> actions;
+
+		public HttpApi(Server server, int port)
+		{
+			this.server = server;
+			listener.Prefixes.Add("http://" + server.Options.HttpHost + ":" + port + "/");
+			actions = new Dictionary<string, Func<JObject, HttpListenerRequest, JObject>>
+			{
+				{ "CheckClientVersion", CheckClientVersion },
+				{ "RegisterAsGuest", (d, r) => LoginReply(server.World.CreateGuest(), true) },
+				{ "Login", Login },
+				{ "GetUserData", (d, r) => Auth(d).Profile() },
+				{ "GetUserBuff", GetUserBuff },
+			};
+		}
+
+		public void Start()
+		{
+			listener.Start();
+			new Thread(Loop) { IsBackground = true }.Start();
+		}
+
+		public void Stop()
+		{
+			listener.Close();
+		}
+
+		void Loop()
+		{
+			while (true)
+			{
+				HttpListenerContext ctx;
+				try
+				{
+					ctx = listener.GetContext();
+				}
+				catch (Exception)
+				{
+					return;
+				}
+				ThreadPool.QueueUserWorkItem(_ => Serve(ctx));
+			}
+		}
+
+		void Serve(HttpListenerContext ctx)
+		{
+			HttpListenerRequest req = ctx.Request;
+			string path = req.Url.AbsolutePath;
+			Func<JObject, HttpListenerRequest, JObject> action;
+			JObject reply;
+			if (req.HttpMethod == "GET" && path.StartsWith("/message/maintenance/"))
+				reply = MaintenanceFile();
+			else if (req.HttpMethod == "POST" && actions.TryGetValue(path.Substring(1), out action))
+				reply = Run(path.Substring(1), action, req);
+			else
+				reply = null;
+			try
+			{
+				if (reply == null)
+					ctx.Response.StatusCode = 404;
+				else
+				{
+					byte[] body = Encoding.UTF8.GetBytes(reply.ToString(Formatting.None));
+					ctx.Response.ContentType = "application/json; charset=utf-8";
+					ctx.Response.OutputStream.Write(body, 0, body.Length);
+				}
+				ctx.Response.Close();
+			}
+			catch (Exception)
+			{
+				// the client went away
+			}
+		}
+
+		JObject Run(string name, Func<JObject, HttpListenerRequest, JObject> action, HttpListenerRequest req)
+		{
+			try
+			{
+				JObject data;
+				try
+				{
+					data = JObject.Parse(HttpUtility.ParseQueryString(new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd())["data"]);
+				}
+				catch (Exception)
+				{
+					throw new ApiError("E003", "The request could not be read.");
+				}
+				lock (server.World.Lock)
+				{
+					if (server.Options.Maintenance != null && name != "CheckClientVersion")
+						throw new ApiError("E009", server.Options.Maintenance);
+					return action(data, req);
+				}
+			}
+			catch (ApiError e)
+			{
+				return Error(e.Code, e.Message);
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine(name + ": " + e);
+				return Error("E003", "The request could not be read.");
+			}
+		}
+
+		/// <summary>The same text for every language: EN, ID, TH, KR.</summary>
+		static JArray Texts(string text)
+		{
+			return new JArray(text, text, text, text);
+		}
+
+		static JObject Error(string code, string message)
+		{
+			return new JObject { ["ErrorCode"] = code, ["ErrorMessage"] = Texts(message) };
+		}
+
+		Player Auth(JObject data)
+		{
+			Player p = server.World.BySession((int)data["PlayerID"], (string)data["Session"]);
+			if (p == null)
+				throw new ApiError("E010", "Your session has ended. Please start the game again.");
+			return p;
+		}
+
+		JObject CheckClientVersion(JObject data, HttpListenerRequest req)
+		{
+			// The client keeps using the host it asked, or this server when it was asked directly.
+			string host = req.Headers["X-Original-Host"];
+			return new JObject
+			{
+				["Version"] = server.Options.Version,
+				["Redirect"] = host != null ? "https://" + host + "/" : "http://" + req.Url.Authority + "/",
+				["ShowNews"] = server.Options.ShowNews,
+				["SignupBonus"] = new JObject { ["N"] = World.SignupBonusNormal, ["F"] = World.SignupBonusFacebook, ["G"] = World.SignupBonusGoogle },
+				["MaintenanceStatus"] = server.Options.Maintenance != null ? 1 : 0,
+				["MaintenanceMessage"] = Texts(server.Options.Maintenance ?? ""),
+				["URL"] = StoreURL,
+			};
+		}
+
+		/// <summary>A new session and where the master server is; a new guest also learns its credentials.</summary>
+		JObject LoginReply(Player p, bool withPassword)
+		{
+			JObject reply = new JObject
+			{
+				["PlayerID"] = p.PlayerID,
+				["LoginID"] = p.LoginID,
+				["LoginType"] = p.LoginType,
+				["Session"] = server.World.StartSession(p),
+				["MasterServer"] = server.Master.Address,
+			};
+			if (withPassword)
+				reply["Password"] = p.Password;
+			return reply;
+		}
+
+		/// <summary>ID and password, whatever LoginType the client names; the reply tells the account's own.</summary>
+		JObject Login(JObject data, HttpListenerRequest req)
+		{
+			Player p = server.World.FindLogin((string)data["LoginID"]);
+			if (p == null || p.Password == null || p.Password != (string)data["Password"])
+				throw new ApiError("E101", "The ID or password is not correct.");
+			return LoginReply(p, false);
+		}
+
+		JObject GetUserBuff(JObject data, HttpListenerRequest req)
+		{
+			JArray list = new JArray();
+			foreach (KeyValuePair<int, string> b in Auth(data).Buffs)
+				list.Add(new JObject { ["BuffID"] = b.Key, ["Value"] = b.Value });
+			return new JObject { ["Total"] = list.Count, ["Data"] = list };
+		}
+
+		/// <summary>The maintenance notice in the form the client's PopupManager reads; empty texts when there is none.</summary>
+		JObject MaintenanceFile()
+		{
+			string text = server.Options.Maintenance ?? "";
+			return new JObject { ["LANG_ENG"] = text, ["LANG_INI"] = text, ["LANGTHAI"] = text, ["LANG_KOR"] = text };
+		}
+	}
+}

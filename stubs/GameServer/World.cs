@@ -1,0 +1,115 @@
+// Part of the game-server stand-in: the players and their state, kept in memory behind one lock (World.Lock).
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	/// <summary>One account. Its public members, named as in the client's UserProfileData, are its profile JSON.</summary>
+	public class Player
+	{
+		public int PlayerID;
+		public string LoginID;
+		public string LoginType;			// "Guest", "Email", "Facebook" or "Google"
+		public string Nickname;
+		public string PersonalMessage = "";
+		public int Gender;					// 0 male, 1 female
+		public long InHandMoney;
+		public long BankMoney;
+		public int PlayerEXP;
+		public int ActiveGirl;				// 0: none
+		public long ExpiryDate;				// the active girl's expiry, seconds since 1970
+		public int WinCount;
+		public int TotalMatchPlayed;
+		public int HighestJackpot;
+		public int TournamentWinCount;
+		public int TotalTournamentPlay;
+		public int DailySpinUsage;
+		public int TournamentRound;
+		public string RegistrationTime;		// "yyyy-MM-dd HH:mm:ss"
+		public string LastLogin;
+		public int FreeNickname = 1;		// 1: the next nickname change is free
+		public bool isVip;
+		public int TotalFriend { get { return Friends.Count; } }
+
+		[JsonIgnore] public string Password;
+		[JsonIgnore] public string Session;	// issued by each HTTP login; the SmartFox servers take it as the password
+		[JsonIgnore] public long Diamonds;
+		[JsonIgnore] public int RoomKey = -1;	// the game room the player sits in, -1 for none
+		[JsonIgnore] public readonly HashSet<int> Friends = new HashSet<int>();
+		[JsonIgnore] public readonly Dictionary<int, string> Buffs = new Dictionary<int, string>();	// buff id -> expiry time
+
+		public JObject Profile()
+		{
+			return JObject.FromObject(this);
+		}
+	}
+
+	public class World
+	{
+		// A new guest holds ten minimum bets (the client's CapsaUtilities.MINIMUM_BET is 10 000).
+		public const long GuestStartCoins = 100000;
+		// Paid on registering a guest into a normal, Facebook or Google account (SignupBonus N, F, G).
+		public const long SignupBonusNormal = 50000;
+		public const long SignupBonusFacebook = 100000;
+		public const long SignupBonusGoogle = 100000;
+
+		public readonly object Lock = new object();
+		public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
+
+		public static string Now()
+		{
+			return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+		}
+
+		static string Token(int length)
+		{
+			return Guid.NewGuid().ToString("N").Substring(0, length);
+		}
+
+		/// <summary>A guest with a generated LoginID and password and a unique nickname "Guest" + id.</summary>
+		public Player CreateGuest()
+		{
+			Player p = new Player { PlayerID = Players.Count + 1, LoginType = "Guest", RegistrationTime = Now(), InHandMoney = GuestStartCoins };
+			p.Nickname = "Guest" + p.PlayerID;
+			for (int n = 2; FindNickname(p.Nickname) != null; n++)
+				p.Nickname = "Guest" + p.PlayerID + "_" + n;
+			do
+				p.LoginID = "guest" + Token(8);
+			while (FindLogin(p.LoginID) != null);
+			p.Password = Token(12);
+			Players.Add(p.PlayerID, p);
+			return p;
+		}
+
+		public Player FindLogin(string loginID)
+		{
+			foreach (Player p in Players.Values)
+				if (p.LoginID == loginID)
+					return p;
+			return null;
+		}
+
+		public Player FindNickname(string nickname)
+		{
+			foreach (Player p in Players.Values)
+				if (string.Equals(p.Nickname, nickname, StringComparison.OrdinalIgnoreCase))
+					return p;
+			return null;
+		}
+
+		/// <summary>A new session replaces the player's old one.</summary>
+		public string StartSession(Player p)
+		{
+			p.LastLogin = Now();
+			return p.Session = Token(32);
+		}
+
+		public Player BySession(int playerID, string session)
+		{
+			Player p;
+			return session != null && Players.TryGetValue(playerID, out p) && p.Session == session ? p : null;
+		}
+	}
+}
