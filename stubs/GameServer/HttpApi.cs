@@ -35,14 +35,13 @@ namespace GameServer
 		{
 			this.server = server;
 			listener.Prefixes.Add("http://" + server.Options.HttpHost + ":" + port + "/");
-			actions = new Dictionary<string, Func<JObject, HttpListenerRequest, JObject>>
-			{
-				{ "CheckClientVersion", CheckClientVersion },
-				{ "RegisterAsGuest", (d, r) => LoginReply(server.World.CreateGuest(), true) },
-				{ "Login", Login },
-				{ "GetUserData", (d, r) => Auth(d).Profile() },
-				{ "GetUserBuff", GetUserBuff },
-			};
+			// Server.Actions already holds what the other parts registered.
+			actions = server.Actions;
+			actions["CheckClientVersion"] = CheckClientVersion;
+			actions["RegisterAsGuest"] = (d, r) => LoginReply(server.World.CreateGuest(), true);
+			actions["Login"] = Login;
+			actions["GetUserData"] = (d, r) => Auth(d).Profile();
+			actions["GetUserBuff"] = GetUserBuff;
 		}
 
 		public void Start()
@@ -135,17 +134,17 @@ namespace GameServer
 		}
 
 		/// <summary>The same text for every language: EN, ID, TH, KR.</summary>
-		static JArray Texts(string text)
+		internal static JArray Texts(string text)
 		{
 			return new JArray(text, text, text, text);
 		}
 
-		static JObject Error(string code, string message)
+		internal static JObject Error(string code, string message)
 		{
 			return new JObject { ["ErrorCode"] = code, ["ErrorMessage"] = Texts(message) };
 		}
 
-		Player Auth(JObject data)
+		internal Player Auth(JObject data)
 		{
 			Player p = server.World.BySession((int)data["PlayerID"], (string)data["Session"]);
 			if (p == null)

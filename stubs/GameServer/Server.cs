@@ -1,6 +1,8 @@
 // Part of the game-server stand-in: its settings and the Server that runs the HTTP API, the master server and
 // the game server on one World. Tests use it in-process: new Server(options).Start(), then HttpURL and the ports.
 using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 using System.Net;
 using System.Net.Sockets;
 
@@ -45,7 +47,9 @@ namespace GameServer
 		public readonly World World = new World();
 		public readonly SfsServer Master;
 		public readonly SfsServer Game;
-		HttpApi http;
+		/// <summary>The HTTP API's actions by name; each part of the server registers its own.</summary>
+		internal readonly Dictionary<string, Func<JObject, HttpListenerRequest, JObject>> Actions = new Dictionary<string, Func<JObject, HttpListenerRequest, JObject>>();
+		internal HttpApi Http;
 
 		public Server(Options options)
 		{
@@ -74,15 +78,15 @@ namespace GameServer
 				HttpPort = ((IPEndPoint)probe.LocalEndpoint).Port;
 				probe.Stop();
 			}
-			http = new HttpApi(this, HttpPort);
-			http.Start();
+			Http = new HttpApi(this, HttpPort);
+			Http.Start();
 			Master.Start(IPEndPoint.Parse(Options.Master));
 			Game.Start(IPEndPoint.Parse(Options.Game));
 		}
 
 		public void Stop()
 		{
-			http.Stop();
+			Http.Stop();
 			Master.Stop();
 			Game.Stop();
 		}

@@ -6,8 +6,9 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
-	/// <summary>One account. Its public members, named as in the client's UserProfileData, are its profile JSON.</summary>
-	public class Player
+	/// <summary>One account. Its public members, named as in the client's UserProfileData, are its profile JSON.
+	/// Each part of the server adds the state it keeps in a partial of its own, with [JsonIgnore].</summary>
+	public partial class Player
 	{
 		public int PlayerID;
 		public string LoginID;
@@ -39,6 +40,9 @@ namespace GameServer
 		[JsonIgnore] public int RoomKey = -1;	// the game room the player sits in, -1 for none
 		[JsonIgnore] public readonly HashSet<int> Friends = new HashSet<int>();
 		[JsonIgnore] public readonly Dictionary<int, string> Buffs = new Dictionary<int, string>();	// buff id -> expiry time
+		[JsonIgnore] public readonly Dictionary<int, int> Properties = new Dictionary<int, int>();	// PropertyID -> quantity owned
+		[JsonIgnore] public readonly Dictionary<int, long> Girls = new Dictionary<int, long>();		// GirlID -> expiry, seconds since 1970
+		[JsonIgnore] public readonly List<Gift> Gifts = new List<Gift>();							// the gift box
 
 		public JObject Profile()
 		{
@@ -46,7 +50,19 @@ namespace GameServer
 		}
 	}
 
-	public class World
+	/// <summary>A gift waiting in a player's gift box: coins (GiftType 0) or a property (1, Value = PropertyID),
+	/// from a player or, with SenderID 0, from the game (then ExtraMessage {Type, ID, Message} says why).</summary>
+	public class Gift
+	{
+		public int GiftID;
+		public int SenderID;
+		public int GiftType;
+		public int Value;
+		public string SendTime;
+		public JObject ExtraMessage;
+	}
+
+	public partial class World
 	{
 		// A new guest holds ten minimum bets (the client's CapsaUtilities.MINIMUM_BET is 10 000).
 		public const long GuestStartCoins = 100000;
