@@ -382,7 +382,10 @@ public class ServerManager : MonoBehaviour
 	public void GetPlayerAchievement(int playerID) { throw new NotImplementedException(); }
 	public void GetUserPropertyList() { throw new NotImplementedException(); }
 	public void GetUserFriendRequest() { throw new NotImplementedException(); }
-	public void ListAllMyFriends() { throw new NotImplementedException(); }
+	public void ListAllMyFriends()
+	{
+		SendRequest("ListAllMyFriends", new JObject(), delegate(string json) { Raise(OnListAllMyFriends, json); });
+	}
 	public void RequestTotalInvite() { throw new NotImplementedException(); }
 	public void ChangeNickname(string nickname) { throw new NotImplementedException(); }
 	public void ChangePersonalMessage(string message) { throw new NotImplementedException(); }
@@ -406,14 +409,70 @@ public class ServerManager : MonoBehaviour
 	#region gifts, store and purchases
 	public void ListMyGift() { throw new NotImplementedException(); }
 	public void AcceptGift(List<int> giftIDs) { throw new NotImplementedException(); }
-	public void SendGiftToFriend(int targetPlayerID, GiftType type, int itemID) { throw new NotImplementedException(); }
+	/// <summary>
+	/// Only property gifts exist; the reply is {"InHandMoney": n, "Diamonds": n}.
+	/// </summary>
+	public void SendGiftToFriend(int targetPlayerID, GiftType type, int itemID)
+	{
+		SendRequest("SendGiftToFriend", new JObject { ["TargetPlayerID"] = targetPlayerID, ["ItemID"] = itemID }, delegate(string json) { Raise(OnCompleteSendGift, json); });
+	}
 	public void SellProperty(int propertyID) { throw new NotImplementedException(); }
-	public void BuyProperty(int propertyID, List<int> receiverIDs) { throw new NotImplementedException(); }
-	public void BuyPropertyUseDiamond(int propertyID, List<int> receiverIDs) { throw new NotImplementedException(); }
-	public void BuyItemUseDiamond(string itemID) { throw new NotImplementedException(); }
-	public void BuyCoinUseDiamond(string coinStoreID) { throw new NotImplementedException(); }
-	public void BuyCapsaGirlUseDiamond(int girlStoreID) { throw new NotImplementedException(); }
-	public void RequestApplyGooglePurchase(BillingResult result) { throw new NotImplementedException(); }
+	public void BuyProperty(int propertyID, List<int> receiverIDs)
+	{
+		Buy("BuyProperty", new JObject { ["PropertyID"] = propertyID, ["ReceiverIDs"] = new JArray(receiverIDs) });
+	}
+	public void BuyPropertyUseDiamond(int propertyID, List<int> receiverIDs)
+	{
+		Buy("BuyPropertyUseDiamond", new JObject { ["PropertyID"] = propertyID, ["ReceiverIDs"] = new JArray(receiverIDs) });
+	}
+	/// <summary>
+	/// The buff list is asked for after the purchase, so it holds the item's buff.
+	/// </summary>
+	public void BuyItemUseDiamond(string itemID)
+	{
+		Buy("BuyItemUseDiamond", new JObject { ["ItemID"] = itemID });
+		GetUserBuff();
+	}
+	public void BuyCoinUseDiamond(string coinStoreID)
+	{
+		Buy("BuyCoinUseDiamond", new JObject { ["CoinStoreID"] = coinStoreID });
+	}
+	public void BuyCapsaGirlUseDiamond(int girlStoreID)
+	{
+		Buy("BuyCapsaGirlUseDiamond", new JObject { ["GirlID"] = girlStoreID });
+	}
+
+	/// <summary>
+	/// No caller waits for a purchase's reply: on success the user data is fetched again, so OnGetUserData
+	/// shows the new coins, and the store shows its new diamond balance. A refusal is an error reply, shown
+	/// through OnServerError.
+	/// </summary>
+	void Buy(string action, JObject request)
+	{
+		SendRequest(action, request, delegate(string json) {
+			GetUserData();
+			StoreScene store = SceneManager.CurrentScene as StoreScene;
+			if (store != null)
+				store.displayDiamond();
+		});
+	}
+
+	/// <summary>
+	/// Credits the consumed purchase's diamonds; the reply's IsSuccess picks the event, raised with the same result.
+	/// </summary>
+	public void RequestApplyGooglePurchase(BillingResult result)
+	{
+		SendRequest("ApplyGooglePurchase", new JObject { ["SKU"] = result.purchase.SKU }, delegate(string json) {
+			if ((bool)JObject.Parse(json)["IsSuccess"])
+			{
+				GetUserData();
+				if (OnGoogleInAppSuccessConsume != null)
+					OnGoogleInAppSuccessConsume(result);
+			}
+			else if (OnGoogleInAppFailedConsume != null)
+				OnGoogleInAppFailedConsume(result);
+		});
+	}
 	public void RequestBuyingDiamond(string diamondAmount) { throw new NotImplementedException(); }
 	public void IOSInApp(string purchaseResult, string productID) { throw new NotImplementedException(); }
 	#endregion

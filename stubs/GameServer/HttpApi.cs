@@ -77,9 +77,13 @@ namespace GameServer
 			HttpListenerRequest req = ctx.Request;
 			string path = req.Url.AbsolutePath;
 			Func<JObject, HttpListenerRequest, JObject> action;
+			Func<HttpListenerRequest, JObject> page;
 			JObject reply;
 			if (req.HttpMethod == "GET" && path.StartsWith("/message/maintenance/"))
 				reply = MaintenanceFile();
+			else if (req.HttpMethod == "GET" && server.Pages.TryGetValue(path, out page))
+				lock (server.World.Lock)
+					reply = page(req);
 			else if (req.HttpMethod == "POST" && actions.TryGetValue(path.Substring(1), out action))
 				reply = Run(path.Substring(1), action, req);
 			else

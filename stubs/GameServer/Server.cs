@@ -49,6 +49,8 @@ namespace GameServer
 		public readonly SfsServer Game;
 		/// <summary>The HTTP API's actions by name; each part of the server registers its own.</summary>
 		internal readonly Dictionary<string, Func<JObject, HttpListenerRequest, JObject>> Actions = new Dictionary<string, Func<JObject, HttpListenerRequest, JObject>>();
+		/// <summary>GET pages by path, answered as JSON; each part of the server registers its own.</summary>
+		internal readonly Dictionary<string, Func<HttpListenerRequest, JObject>> Pages = new Dictionary<string, Func<HttpListenerRequest, JObject>>();
 		internal HttpApi Http;
 
 		public Server(Options options)
@@ -57,6 +59,7 @@ namespace GameServer
 			Master = new SfsServer("master", World);
 			Game = new SfsServer("game", World);
 			MasterCommands.Register(this);
+			StoreApi.Register(this);
 			Game.Commands["0"] = (c, p) => { };
 		}
 

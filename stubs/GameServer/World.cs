@@ -36,7 +36,7 @@ namespace GameServer
 
 		[JsonIgnore] public string Password;
 		[JsonIgnore] public string Session;	// issued by each HTTP login; the SmartFox servers take it as the password
-		[JsonIgnore] public long Diamonds;
+		[JsonIgnore] public long Diamonds = World.StartDiamonds;
 		[JsonIgnore] public int RoomKey = -1;	// the game room the player sits in, -1 for none
 		[JsonIgnore] public readonly HashSet<int> Friends = new HashSet<int>();
 		[JsonIgnore] public readonly Dictionary<int, string> Buffs = new Dictionary<int, string>();	// buff id -> expiry time
