@@ -60,7 +60,12 @@ public class ServerManager : MonoBehaviour
 	public int FriendRequest;
 	public int UnreadMessage;
 	public int totalInvite;
-	public AccountType accountType;
+	// Read from PlayerPrefs each time, so a sign-out (which deletes the key) reaches the next launch.
+	public AccountType accountType
+	{
+		get { return (AccountType)PlayerPrefs.GetInt("AccountType", (int)AccountType.GameServer); }
+		set { PlayerPrefs.SetInt("AccountType", (int)value); }
+	}
 	public Version clientVersion = new Version(1, 0, 0);
 	public string gameInternalCode = "1";
 	public string loginOS = "Android";
@@ -74,9 +79,12 @@ public class ServerManager : MonoBehaviour
 	public bool chkPopup;
 	public bool isWaitingForServerResponse;
 
+	/// <summary>
+	/// Also true for an account remembered by SignInPopup's toggle, which a sign-out keeps.
+	/// </summary>
 	public bool IsRegistered
 	{
-		get { return PlayerPrefs.HasKey("CapsaSaveData"); }
+		get { return PlayerPrefs.HasKey("CapsaSaveData") || PlayerPrefs.HasKey(SignInPopup.REMEMBERED_ID_KEY); }
 	}
 
 	string serverURL = SERVER_URL;
@@ -93,8 +101,6 @@ public class ServerManager : MonoBehaviour
 	#region lifecycle
 	void Awake()
 	{
-		accountType = (AccountType)PlayerPrefs.GetInt("AccountType", (int)AccountType.GameServer);
-
 		MServer.AddEventListener(SFSEvent.CONNECTION, OnMasterConnection);
 		MServer.AddEventListener(SFSEvent.CONNECTION_LOST, OnMasterConnectionLost);
 		MServer.AddEventListener(SFSEvent.LOGIN, OnMasterLogin);
@@ -216,6 +222,10 @@ public class ServerManager : MonoBehaviour
 		{
 			failedRequest = request;
 			Raise(OnServerError, errorJson);
+			// No answer or no readable one; in the Launcher its own reconnect popup hides this one.
+			string code = JsonConvert.DeserializeObject<ErrorReport>(errorJson).ErrorCode;
+			if (code == "E001" || code == "E002")
+				PopupManager.ShowPopup("RetryFetchPopup");
 			return;
 		}
 		try
@@ -290,17 +300,38 @@ public class ServerManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Logs in with the credentials saved by the last successful login.
+	/// Logs in with the credentials saved by the last successful login, or else the remembered account.
 	/// </summary>
 	public void LoginToServer()
 	{
+		if (!PlayerPrefs.HasKey("CapsaSaveData"))
+		{
+			LoginToServer(PlayerPrefs.GetString(SignInPopup.REMEMBERED_ID_KEY), PlayerPrefs.GetString(SignInPopup.REMEMBERED_PW_KEY), "Email");
+			return;
+		}
 		JObject saved = JObject.Parse(PlayerPrefs.GetString("CapsaSaveData"));
 		LoginToServer((string)saved["LoginID"], (string)saved["Password"], (string)saved["LoginType"]);
 	}
 
+	/// <summary>
+	/// An ID sign-in is remembered when SignInPopup's toggle was on (REMEMBER_ACOUNT_STATE_KEY), and
+	/// forgotten when it was off.
+	/// </summary>
 	public void LoginToServer(string id, string password, string loginType)
 	{
-		SendRequest("Login", new JObject { ["LoginID"] = id, ["Password"] = password, ["LoginType"] = loginType }, delegate(string json) { OnLoginReply(json, password); });
+		SendRequest("Login", new JObject { ["LoginID"] = id, ["Password"] = password, ["LoginType"] = loginType }, delegate(string json) {
+			if (loginType == "Email" && PlayerPrefs.GetInt(SignInPopup.REMEMBER_ACOUNT_STATE_KEY, 0) == 1)
+			{
+				PlayerPrefs.SetString(SignInPopup.REMEMBERED_ID_KEY, id);
+				PlayerPrefs.SetString(SignInPopup.REMEMBERED_PW_KEY, password);
+			}
+			else if (loginType == "Email")
+			{
+				PlayerPrefs.DeleteKey(SignInPopup.REMEMBERED_ID_KEY);
+				PlayerPrefs.DeleteKey(SignInPopup.REMEMBERED_PW_KEY);
+			}
+			OnLoginReply(json, password, AccountType.GameServer);
+		});
 	}
 
 	/// <summary>
@@ -308,30 +339,55 @@ public class ServerManager : MonoBehaviour
 	/// </summary>
 	public void RegisterAsGuest()
 	{
-		SendRequest("RegisterAsGuest", new JObject(), delegate(string json) { OnLoginReply(json, null); });
+		SendRequest("RegisterAsGuest", new JObject(), delegate(string json) { OnLoginReply(json, null, AccountType.GameServer); });
 	}
 
 	/// <summary>
 	/// Keeps the session, saves the credentials for the next start, connects the master server, then
-	/// raises OnServerLogin.
+	/// raises OnServerLogin and OnSignInSuccess. A Facebook or Google account signs in through its
+	/// provider at the next start, and falls back to a guest, so no credentials are kept for it.
 	/// </summary>
-	void OnLoginReply(string json, string password)
+	void OnLoginReply(string json, string password, AccountType type)
 	{
 		JObject reply = JObject.Parse(json);
 		PlayerID = (int)reply["PlayerID"];
 		session = (string)reply["Session"];
 
 		JObject saved = new JObject { ["LoginID"] = reply["LoginID"], ["Password"] = password ?? (string)reply["Password"], ["LoginType"] = reply["LoginType"] };
-		PlayerPrefs.SetString("CapsaSaveData", saved.ToString(Formatting.None));
-		accountType = AccountType.GameServer;
-		PlayerPrefs.SetInt("AccountType", (int)accountType);
+		if (type == AccountType.GameServer)
+			PlayerPrefs.SetString("CapsaSaveData", saved.ToString(Formatting.None));
+		else
+			PlayerPrefs.DeleteKey("CapsaSaveData");
+		accountType = type;
 
 		ConnectMasterServer((string)reply["MasterServer"]);
 		Raise(OnServerLogin, json);
+		if (OnSignInSuccess != null)
+			OnSignInSuccess();
 	}
-	public void RegisterToServer(string id, string password, GenderType gender, string email) { throw new NotImplementedException(); }
-	public void LoginToServerWithFacebook(string fbId, string firstName, string lastName, string accessToken, string tokenForBusiness, GenderType gender) { throw new NotImplementedException(); }
-	public void LoginToServerWithGoogle(string googleId, string givenName, string familyName, string accessToken, GenderType gender, string imageUrl) { throw new NotImplementedException(); }
+
+	/// <summary>
+	/// Signs the player up; a guest keeps its progress. An ID already taken is error E201.
+	/// </summary>
+	public void RegisterToServer(string id, string password, GenderType gender, string email)
+	{
+		SendRequest("Register", new JObject { ["LoginID"] = id, ["Password"] = password, ["Gender"] = (int)gender, ["Email"] = email }, delegate(string json) { OnLoginReply(json, password, AccountType.GameServer); });
+	}
+
+	/// <summary>
+	/// The server finds the account by token_for_business, or makes one (from a guest, which keeps its progress).
+	/// </summary>
+	public void LoginToServerWithFacebook(string fbId, string firstName, string lastName, string accessToken, string tokenForBusiness, GenderType gender)
+	{
+		JObject data = new JObject { ["FacebookID"] = fbId, ["FirstName"] = firstName, ["LastName"] = lastName, ["AccessToken"] = accessToken, ["TokenForBusiness"] = tokenForBusiness, ["Gender"] = (int)gender };
+		SendRequest("LoginWithFacebook", data, delegate(string json) { OnLoginReply(json, null, AccountType.Facebook); });
+	}
+
+	public void LoginToServerWithGoogle(string googleId, string givenName, string familyName, string accessToken, GenderType gender, string imageUrl)
+	{
+		JObject data = new JObject { ["GoogleID"] = googleId, ["GivenName"] = givenName, ["FamilyName"] = familyName, ["AccessToken"] = accessToken, ["Gender"] = (int)gender, ["ImageURL"] = imageUrl };
+		SendRequest("LoginWithGoogle", data, delegate(string json) { OnLoginReply(json, null, AccountType.GoogleAccount); });
+	}
 	public void GetUserData()
 	{
 		SendRequest("GetUserData", new JObject(), delegate(string json) {
@@ -389,7 +445,16 @@ public class ServerManager : MonoBehaviour
 	public void UploadProfilePicture(Texture2D picture) { throw new NotImplementedException(); }
 	public void GetMyGirlList() { throw new NotImplementedException(); }
 	public void ChangeActiveGirl(int girlID) { throw new NotImplementedException(); }
-	public void InputReferralCode(string code) { throw new NotImplementedException(); }
+	/// <summary>
+	/// An unknown code or a second use is an E5xx error; on success the credited coins are fetched.
+	/// </summary>
+	public void InputReferralCode(string code)
+	{
+		SendRequest("InputReferralCode", new JObject { ["Code"] = code }, delegate(string json) {
+			Raise(OnInputReferralCodeSuccess, json);
+			GetUserData();
+		});
+	}
 	public void SendReportServer(int targetID, string targetNickname, byte reportType) { throw new NotImplementedException(); }
 	public void LoadAllMessages() { throw new NotImplementedException(); }
 	public void ReadMessage(int inboxID) { throw new NotImplementedException(); }
@@ -523,10 +588,19 @@ public class ServerManager : MonoBehaviour
 			ShowRetryConnection();
 	}
 
+	/// <summary>
+	/// The server kicks this connection when the same account logs in on another device.
+	/// </summary>
 	void OnMasterConnectionLost(BaseEvent evt)
 	{
+		string reason = (string)evt.Params["reason"];
+		if (reason == "kick")
+		{
+			PopupManager.HidePopups("LoadingPopup");
+			PopupManager.ShowPopup("LoggedOnAnotherDevicePopup");
+		}
 		// A disconnect made here (reconnect, teardown) needs no prompt.
-		if ((string)evt.Params["reason"] != "manual")
+		else if (reason != "manual")
 			ShowRetryConnection();
 	}
 

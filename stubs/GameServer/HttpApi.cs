@@ -169,7 +169,7 @@ namespace GameServer
 		}
 
 		/// <summary>A new session and where the master server is; a new guest also learns its credentials.</summary>
-		JObject LoginReply(Player p, bool withPassword)
+		internal JObject LoginReply(Player p, bool withPassword)
 		{
 			JObject reply = new JObject
 			{

@@ -147,6 +147,12 @@ namespace GameServer
 					c.Write(new JsonObject { ["t"] = "login", ["ok"] = false, ["error"] = "Unknown user or session" });
 					return;
 				}
+				// The same account logged in elsewhere: the first connection is told so and closed.
+				if (clients.TryGetValue(id, out SfsClient old) && old != c)
+				{
+					old.Write(new JsonObject { ["t"] = "kick" });
+					old.Tcp.Close();
+				}
 				c.PlayerID = id;
 				clients[id] = c;
 				c.Write(new JsonObject { ["t"] = "login", ["ok"] = true, ["user"] = new JsonObject { ["id"] = id, ["name"] = p.Nickname } });
