@@ -60,6 +60,7 @@ namespace GameServer
 			Game = new SfsServer("game", World);
 			MasterCommands.Register(this);
 			StoreApi.Register(this);
+			AccountApi.Register(this);
 			Game.Commands["0"] = (c, p) => { };
 		}
 
