@@ -83,7 +83,7 @@ public class Screenshot : MonoBehaviour {
 		while(delay < 3f) {
 			// Waits up to about 2.5 seconds for a file to appear, then moves whatever is there.
 			// Time is added twice per frame, so the real wait is about half of that.
-			if(isFolderEmpty(Application.persistentDataPath) && delay < 2.5f) {
+			if(isFolderEmpty(Application.persistentDataPath + "/Screenshot/") && delay < 2.5f) {
 				delay += Time.deltaTime;
 				yield return null;
 				delay += Time.deltaTime;
@@ -91,14 +91,14 @@ public class Screenshot : MonoBehaviour {
 			else {
 				CheckFolder(screenshotFolder);
 
-				DirectoryInfo dir = new DirectoryInfo(Application.persistentDataPath);
+				DirectoryInfo dir = new DirectoryInfo(Application.persistentDataPath + "/Screenshot/");
 				FileInfo[] info = dir.GetFiles("*.*");
 				int i = 0;
 				foreach (FileInfo f in info) 
 				{
 					string destinationFolder = screenshotFolder + "/";
 					string destination = destinationFolder + f.Name;
-					// This moves every file in persistentDataPath, not only the screenshot. It
+					// This moves every file in the Screenshot folder, not only the new shot. It
 					// throws if the destination already exists.
 					File.Move(f.FullName, destination);
 
@@ -107,7 +107,7 @@ public class Screenshot : MonoBehaviour {
 				
 				screenCaptured = false;
 
-				LookFileInsideFolder(Application.persistentDataPath);
+				LookFileInsideFolder(Application.persistentDataPath + "/Screenshot/");
 				yield break;
 			}
 

@@ -89,6 +89,7 @@ public class UploadPicturePopup : Popup
 		SetupString();
 		// Paired with the removal in Hide so picks arriving after the popup closes are ignored.
 		AndroidCamera.instance.OnImagePicked += OnImagePicked;
+		_fileBrowserPanel.GetComponent<FileBrowser>().OnImagePicked = OnImagePicked;
 
 		if (ServerManager.Instance.PlayerPhoto != null)
 		{
@@ -112,6 +113,7 @@ public class UploadPicturePopup : Popup
 	public void GetImageFromGallery()
 	{
 		_chooseOrUsePhotoRoot.SetActive(false);
+		_fileBrowserPanel.SetActive(true);
 
 		SoundManager.instance.PlayButtonSound();
 		AndroidCamera.instance.GetImageFromGallery();

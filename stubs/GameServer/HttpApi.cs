@@ -133,10 +133,10 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>The same text for every language: EN, ID, TH, KR.</summary>
+		/// <summary>The text in every language: EN, ID, TH, KR (see Translations).</summary>
 		internal static JArray Texts(string text)
 		{
-			return new JArray(text, text, text, text);
+			return Translations.Of(text);
 		}
 
 		internal static JObject Error(string code, string message)
@@ -204,8 +204,8 @@ namespace GameServer
 		/// <summary>The maintenance notice in the form the client's PopupManager reads; empty texts when there is none.</summary>
 		JObject MaintenanceFile()
 		{
-			string text = server.Options.Maintenance ?? "";
-			return new JObject { ["LANG_ENG"] = text, ["LANG_INI"] = text, ["LANGTHAI"] = text, ["LANG_KOR"] = text };
+			JArray text = Texts(server.Options.Maintenance ?? "");
+			return new JObject { ["LANG_ENG"] = text[0], ["LANG_INI"] = text[1], ["LANGTHAI"] = text[2], ["LANG_KOR"] = text[3] };
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace GameServer
 		public string Master = "127.0.0.1:9933";
 		public string Game = "127.0.0.1:9934";
 		public string Version = "1.0.0";			// the current client version
-		public string Maintenance;					// the maintenance text, or null when there is none
+		public string Maintenance;					// the maintenance text ("EN|ID|TH|KR": one a language), or null when there is none
 		public int ShowNews = 1;					// 1: the main menu opens the news page
 
 		internal string HttpHost { get { return IPEndPoint.Parse(Http).Address.ToString(); } }

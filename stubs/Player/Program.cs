@@ -1,6 +1,6 @@
 // The start program standing in for the engine's player: it opens the Launcher scene, runs frames in real time
 // (about 30 a second) and takes the user's input from standard input, a command a line, between frames:
-//   screen | tap Class.Method [args] | set Class.field value | back | pause | resume | wait s | quit
+//   screen | tap Class[text].Method [args] | set Class[text].field value | back | pause | resume | wait s | quit
 // (back is the Android back key; pause and resume: the app leaves and regains the foreground)
 // The server address comes from GAME_SERVER_URL (read by the engine's WWW stand-in).
 using System;
@@ -83,7 +83,8 @@ static class Player
 		throw new FormatException("not true/false: " + s);
 	}
 
-	// The open scene, then each open popup and each other root object with text; under each, the active Texts by path.
+	// The open scene, then each open popup and each other root object with text; under each, the active Texts by path
+	// (with Slider values and images other than the blank 1x1 placeholders).
 	static void Screen()
 	{
 		var groups = new List<(string head, List<string> lines, bool always)> { ("scene " + Engine.SceneName, new List<string>(), true) };
@@ -108,6 +109,10 @@ static class Player
 		foreach (Component c in Engine.Components(go))
 			if (c is Text t && t.enabled && !string.IsNullOrEmpty(t.text))
 				groups[g].lines.Add("  " + (path == "" ? go.name : path) + ": " + t.text.Replace("\r", "").Replace("\n", "\\n"));
+			else if (c is Slider s)
+				groups[g].lines.Add("  " + (path == "" ? go.name : path) + " = " + s.value.ToString(CultureInfo.InvariantCulture));
+			else if (c is RawImage r && r.texture != null && r.texture.width * r.texture.height > 1)
+				groups[g].lines.Add("  " + (path == "" ? go.name : path) + " = image " + r.texture.width + "x" + r.texture.height);
 		for (int i = 0; i < go.transform.childCount; i++)
 		{
 			GameObject ch = go.transform.GetChild(i).gameObject;
@@ -115,15 +120,15 @@ static class Player
 		}
 	}
 
-	// The active component of the class named cls: the latest in a popup, else the latest anywhere.
-	static Component Find(string cls)
+	// The active component of the class named cls (showing the text label, when given): the latest in a popup, else the latest anywhere.
+	static Component Find(string cls, string label)
 	{
 		Type type = typeof(Popup).Assembly.GetType(cls) ?? typeof(Text).Assembly.GetType("UnityEngine.UI." + cls) ?? typeof(Text).Assembly.GetType("UnityEngine." + cls);
 		if (type == null || !typeof(Component).IsAssignableFrom(type)) throw new Exception("no class " + cls);
 		Component found = null, inPopup = null;
 		foreach (Component c in Engine.ActiveComponents<Component>())
 		{
-			if (!type.IsInstanceOfType(c)) continue;
+			if (!type.IsInstanceOfType(c) || label != null && !Shows(c.transform, label)) continue;
 			found = c;
 			for (Transform t = c.transform; t != null; t = t.parent) if (t.GetComponent<Popup>() != null) { inPopup = c; break; }
 		}
@@ -131,11 +136,19 @@ static class Player
 		return inPopup ?? found;
 	}
 
+	static bool Shows(Transform at, string label)
+	{
+		foreach (Text t in Engine.ActiveComponents<Text>())
+			for (Transform p = t.transform; t.text == label && p != null; p = p.parent)
+				if (p == at) return true;
+		return false;
+	}
+
 	static (Component, string) Target(string s)
 	{
-		int dot = s.IndexOf('.');
-		if (dot < 0) throw new Exception("expected Class.member");
-		return (Find(s.Substring(0, dot)), s.Substring(dot + 1));
+		int br = s.IndexOf('['), end = br < 0 ? -1 : s.IndexOf(']', br), dot = s.IndexOf('.', end + 1);
+		if (dot < 0 || br >= 0 && (end < 0 || end + 1 != dot)) throw new Exception("expected Class.member or Class[text].member");
+		return (Find(s.Substring(0, br < 0 ? dot : br), br < 0 ? null : s.Substring(br + 1, end - br - 1)), s.Substring(dot + 1));
 	}
 
 	// Words after the method name are its arguments; extra words join the last one when it is a string.

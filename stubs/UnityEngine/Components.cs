@@ -27,7 +27,11 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing && clip != null && (loop || Time.time - startedAt < clip.length); } }
 		public void Play() { playing = true; startedAt = Time.time; }
 		public void Stop() { playing = false; }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		// There is no speaker: a one-shot sound is told on the console with its loudness (volumeScale times volume).
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+			if (!mute) System.Console.WriteLine("sound " + clip.name + " at volume " + (volume * volumeScale).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+		}
 	}
 
 	public class Camera : Behaviour
