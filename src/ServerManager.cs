@@ -450,12 +450,19 @@ public class ServerManager : MonoBehaviour
 
 	static readonly Dictionary<string, Action<SFSObject>> gameHandlers = new Dictionary<string, Action<SFSObject>>
 	{
-		{ ServerConstant.JOIN_ROOM, GameRecv.joinRoom },
+		// A failed join and the room's information answer the join, which ends GameManager's "FETCHING" wait.
+		{ ServerConstant.JOIN_ROOM, delegate(SFSObject data) {
+			PopupManager.HidePopups("LoadingPopup");
+			GameRecv.joinRoom(data);
+		} },
 		{ ServerConstant.MISSION, GameRecv.mission },
 		{ ServerConstant.USER_ENTER_ROOM, GameRecv.enterUserRoom },
 		{ ServerConstant.USER_LEAVE_ROOM, GameRecv.userLeaveRoom },
 		{ ServerConstant.WAIT_FOR_OTHER_USER, delegate(SFSObject data) { GameRecv.waitForOthderUser(); } },
-		{ ServerConstant.ROOM_INFORMATION, GameRecv.roomInfomation },
+		{ ServerConstant.ROOM_INFORMATION, delegate(SFSObject data) {
+			PopupManager.HidePopups("LoadingPopup");
+			GameRecv.roomInfomation(data);
+		} },
 		{ ServerConstant.COUNTDOWN_START_GAME, GameRecv.countDownStartGame },
 		{ ServerConstant.SHUFFLE_CARD, GameRecv.shuffleCard },
 		{ ServerConstant.NEW_TURN, GameRecv.newTurn },
@@ -536,11 +543,20 @@ public class ServerManager : MonoBehaviour
 		ShowRetryConnection();
 	}
 
-	/// <summary>
-	/// Asks whether a game of this player is still going on; MasterRecv.CheckIsInGameRoom ends the wait.
-	/// </summary>
 	void OnMasterLogin(BaseEvent evt)
 	{
+		StopCoroutine("CheckIsInGameRoom");
+		StartCoroutine("CheckIsInGameRoom");
+	}
+
+	/// <summary>
+	/// Asks whether a game of this player is still going on, once a scene is up: the reply's handler,
+	/// MasterRecv.CheckIsInGameRoom, needs one (the Launcher is none) and ends the wait.
+	/// </summary>
+	IEnumerator CheckIsInGameRoom()
+	{
+		while (SceneManager.CurrentScene == null)
+			yield return null;
 		isWaitingForServerResponse = true;
 		StopCoroutine("WaitForServerResponse");
 		StartCoroutine("WaitForServerResponse");

@@ -47,6 +47,8 @@ namespace GameServer
 	public class SfsServer
 	{
 		public readonly Dictionary<string, Action<SfsClient, ISFSObject>> Commands = new Dictionary<string, Action<SfsClient, ISFSObject>>();
+		/// <summary>Runs under World.Lock when a logged-in player's connection ends (not when a newer one replaced it).</summary>
+		public event Action<SfsClient> Disconnected;
 		readonly string name;
 		readonly World world;
 		readonly Dictionary<int, SfsClient> clients = new Dictionary<int, SfsClient>();	// logged in, by player
@@ -131,7 +133,17 @@ namespace GameServer
 			{
 				open.Remove(c);
 				if (c.PlayerID != 0 && clients.TryGetValue(c.PlayerID, out SfsClient now) && now == c)
+				{
 					clients.Remove(c.PlayerID);
+					try
+					{
+						Disconnected?.Invoke(c);
+					}
+					catch (Exception e)
+					{
+						Console.Error.WriteLine(name + " disconnect: " + e);
+					}
+				}
 			}
 			tcp.Dispose();
 		}

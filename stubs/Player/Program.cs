@@ -115,9 +115,18 @@ static class Player
 		}
 	}
 
-	// The active component of the class named cls: the latest in a popup, else the latest anywhere.
+	// The active component of the class named cls: the latest in a popup, else the latest anywhere; "Class[n]" is the
+	// n-th active one, from 0 (e.g. one of several tables).
 	static Component Find(string cls)
 	{
+		int at = cls.IndexOf('[');
+		if (at > 0)
+		{
+			List<Component> all = Engine.ActiveComponents<Component>().FindAll(k => k.GetType().Name == cls.Substring(0, at));
+			int n = int.Parse(cls.Substring(at + 1).TrimEnd(']'));
+			if (n >= all.Count) throw new Exception("no active " + cls);
+			return all[n];
+		}
 		Type type = typeof(Popup).Assembly.GetType(cls) ?? typeof(Text).Assembly.GetType("UnityEngine.UI." + cls) ?? typeof(Text).Assembly.GetType("UnityEngine." + cls);
 		if (type == null || !typeof(Component).IsAssignableFrom(type)) throw new Exception("no class " + cls);
 		Component found = null, inPopup = null;

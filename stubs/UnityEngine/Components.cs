@@ -3,15 +3,31 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	// Holds the parameters the code sets; there are no animation controllers to play.
+	// Holds the parameters the code sets; there are no animation controllers to play. What a scene's absent controller
+	// holds comes from SceneData: "parameters" its defaults as "name=value"; "events" as "name=v1|v2:Method": setting
+	// the parameter to one of the values plays a clip whose animation event calls Method on the object's scripts at
+	// its end, ClipLength seconds later.
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+		public string[] parameters { set { foreach (string p in value) { string[] kv = p.Split('='); if (bool.TryParse(kv[1], out bool b)) bools[kv[0]] = b; else ints[kv[0]] = int.Parse(kv[1]); } } }
+		public string[] events { get; set; } = new string[0];
+		const float ClipLength = 0.5f;
 		public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
-		public void SetBool(string name, bool value) { bools[name] = value; }
+		public void SetBool(string name, bool value) { if (GetBool(name) != value) Play(name, value.ToString()); bools[name] = value; }
 		public int GetInteger(string name) { return ints.TryGetValue(name, out int v) ? v : 0; }
-		public void SetInteger(string name, int value) { ints[name] = value; }
+		public void SetInteger(string name, int value) { if (GetInteger(name) != value) Play(name, value.ToString()); ints[name] = value; }
+		void Play(string name, string value)
+		{
+			foreach (string e in events)
+			{
+				string[] p = e.Split('=', ':');
+				if (p[0] == name && System.Array.Exists(p[1].Split('|'), v => v.Equals(value, System.StringComparison.OrdinalIgnoreCase)))
+					foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+						mb.Invoke(p[2], ClipLength);
+			}
+		}
 	}
 
 	public class AudioSource : Behaviour
