@@ -61,6 +61,7 @@ namespace GameServer
 			MasterCommands.Register(this);
 			StoreApi.Register(this);
 			AccountApi.Register(this);
+			LobbyCommands.Register(this);
 			Game.Commands["0"] = (c, p) => { };
 		}
 

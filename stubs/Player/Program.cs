@@ -120,15 +120,22 @@ static class Player
 		}
 	}
 
-	// The active component of the class named cls (showing the text label, when given): the latest in a popup, else the latest anywhere.
+	// The active component of the class named cls: the latest in a popup, else the latest anywhere. "Class[n]" is the
+	// n-th active one, from 0 (e.g. one of several tables); "Class[text]" the one showing that text.
 	static Component Find(string cls, string label)
 	{
 		Type type = typeof(Popup).Assembly.GetType(cls) ?? typeof(Text).Assembly.GetType("UnityEngine.UI." + cls) ?? typeof(Text).Assembly.GetType("UnityEngine." + cls);
 		if (type == null || !typeof(Component).IsAssignableFrom(type)) throw new Exception("no class " + cls);
 		Component found = null, inPopup = null;
-		foreach (Component c in Engine.ActiveComponents<Component>())
+		List<Component> all = Engine.ActiveComponents<Component>().FindAll(type.IsInstanceOfType);
+		if (int.TryParse(label, out int n))
 		{
-			if (!type.IsInstanceOfType(c) || label != null && !Shows(c.transform, label)) continue;
+			if (n >= all.Count) throw new Exception("no active " + cls + "[" + n + "]");
+			return all[n];
+		}
+		foreach (Component c in all)
+		{
+			if (label != null && !Shows(c.transform, label)) continue;
 			found = c;
 			for (Transform t = c.transform; t != null; t = t.parent) if (t.GetComponent<Popup>() != null) { inPopup = c; break; }
 		}
@@ -147,7 +154,7 @@ static class Player
 	static (Component, string) Target(string s)
 	{
 		int br = s.IndexOf('['), end = br < 0 ? -1 : s.IndexOf(']', br), dot = s.IndexOf('.', end + 1);
-		if (dot < 0 || br >= 0 && (end < 0 || end + 1 != dot)) throw new Exception("expected Class.member or Class[text].member");
+		if (dot < 0 || br >= 0 && (end < 0 || end + 1 != dot)) throw new Exception("expected Class.member, Class[n].member or Class[text].member");
 		return (Find(s.Substring(0, br < 0 ? dot : br), br < 0 ? null : s.Substring(br + 1, end - br - 1)), s.Substring(dot + 1));
 	}
 
