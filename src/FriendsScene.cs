@@ -226,10 +226,6 @@ public class FriendsScene : Scene
         }
     }
 
-    private void OnDestroy()
-    {
-    }
-
     /// <summary>
     /// Detects whether each list grid is still scrolling. Any frame in which a grid moved resets
     /// its countdown to 0.1 s, and the countdown only drains while the grid stays put. The

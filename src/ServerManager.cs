@@ -327,6 +327,8 @@ public class ServerManager : MonoBehaviour
 		PlayerPrefs.SetInt("AccountType", (int)accountType);
 
 		ConnectMasterServer((string)reply["MasterServer"]);
+		// Fills BlockedChatID, which room chat is checked against.
+		LoadBlockList();
 		Raise(OnServerLogin, json);
 	}
 	public void RegisterToServer(string id, string password, GenderType gender, string email) { throw new NotImplementedException(); }
@@ -377,13 +379,28 @@ public class ServerManager : MonoBehaviour
 	#endregion
 
 	#region player, profile and social
-	public void GetPlayerData(int playerID) { throw new NotImplementedException(); }
+	public void GetPlayerData(int playerID)
+	{
+		SendRequest("GetPlayerData", new JObject { ["TargetID"] = playerID }, delegate(string json) { Raise(OnGetPlayerData, json); });
+	}
+
 	public void GetPlayerPropertyData(int playerID) { throw new NotImplementedException(); }
 	public void GetPlayerAchievement(int playerID) { throw new NotImplementedException(); }
 	public void GetUserPropertyList() { throw new NotImplementedException(); }
-	public void GetUserFriendRequest() { throw new NotImplementedException(); }
+	/// <summary>
+	/// The reply's {"Total", "Data"} list goes on as the bare list of {PlayerID, UpdateTime}.
+	/// </summary>
+	public void GetUserFriendRequest()
+	{
+		SendRequest("GetUserFriendRequest", new JObject(), delegate(string json) { Raise(OnGetFriendRequestList, JObject.Parse(json)["Data"].ToString(Formatting.None)); });
+	}
+
 	public void ListAllMyFriends() { throw new NotImplementedException(); }
-	public void RequestTotalInvite() { throw new NotImplementedException(); }
+	public void RequestTotalInvite()
+	{
+		SendRequest("RequestTotalInvite", new JObject(), delegate(string json) { totalInvite = (int)JObject.Parse(json)["Total"]; });
+	}
+
 	public void ChangeNickname(string nickname) { throw new NotImplementedException(); }
 	public void ChangePersonalMessage(string message) { throw new NotImplementedException(); }
 	public void UploadProfilePicture(Texture2D picture) { throw new NotImplementedException(); }
@@ -391,21 +408,86 @@ public class ServerManager : MonoBehaviour
 	public void ChangeActiveGirl(int girlID) { throw new NotImplementedException(); }
 	public void InputReferralCode(string code) { throw new NotImplementedException(); }
 	public void SendReportServer(int targetID, string targetNickname, byte reportType) { throw new NotImplementedException(); }
-	public void LoadAllMessages() { throw new NotImplementedException(); }
-	public void ReadMessage(int inboxID) { throw new NotImplementedException(); }
-	public void DeleteMessages(List<int> inboxIDs) { throw new NotImplementedException(); }
-	public void ComposeMessageByNickname(string receiverNickname, string content) { throw new NotImplementedException(); }
-	public void BlockPlayer(int playerID) { throw new NotImplementedException(); }
-	public void UnblockPlayers(List<int> playerIDs) { throw new NotImplementedException(); }
-	public void LoadBlockList() { throw new NotImplementedException(); }
+	public void LoadAllMessages()
+	{
+		SendRequest("LoadAllMessages", new JObject(), delegate(string json) { Raise(OnLoadAllMessages, json); });
+	}
+
+	public void ReadMessage(int inboxID)
+	{
+		SendRequest("ReadMessage", new JObject { ["InboxID"] = inboxID }, delegate(string json) { Raise(OnReadMessage, json); });
+	}
+
+	public void DeleteMessages(List<int> inboxIDs)
+	{
+		SendRequest("DeleteMessages", new JObject { ["InboxIDs"] = new JArray(inboxIDs) }, delegate(string json) { Raise(OnDeleteMessages, json); });
+	}
+
+	/// <summary>
+	/// The compose popup shows its loading circle while sending and refuses to send again while it is
+	/// on, so the reply turns it off.
+	/// </summary>
+	public void ComposeMessageByNickname(string receiverNickname, string content)
+	{
+		SendRequest("ComposeMessageByNickname", new JObject { ["Nickname"] = receiverNickname, ["Message"] = content }, delegate(string json) {
+			(PopupManager.GetPopup("ComposeMessagePopup", false) as ComposeMessagePopup).ShowLoadingCircle(false);
+			Raise(OnComposeMessageByNickname, json);
+		});
+	}
+
+	/// <summary>
+	/// BlockedChatID follows the block list, so room chat from blocked players is dropped.
+	/// </summary>
+	public void BlockPlayer(int playerID)
+	{
+		SendRequest("BlockPlayer", new JObject { ["TargetID"] = playerID }, delegate(string json) {
+			if ((bool)JObject.Parse(json)["IsSucess"] && !BlockedChatID.Contains(playerID))
+				BlockedChatID.Add(playerID);
+			Raise(OnBlockPlayer, json);
+		});
+	}
+
+	public void UnblockPlayers(List<int> playerIDs)
+	{
+		JArray ids = new JArray(playerIDs);
+		SendRequest("UnblockPlayers", new JObject { ["TargetIDs"] = ids }, delegate(string json) {
+			foreach (JToken id in ids)
+				BlockedChatID.Remove((int)id);
+			Raise(OnUnblockPlayer, json);
+		});
+	}
+
+	public void LoadBlockList()
+	{
+		SendRequest("LoadBlockList", new JObject(), delegate(string json) {
+			BlockedChatID.Clear();
+			foreach (JToken blocked in (JArray)JObject.Parse(json)["Data"])
+				BlockedChatID.Add((int)blocked["BlockID"]);
+			Raise(OnLoadBlockList, json);
+		});
+	}
 	public void RequestSpecialEventNumbers() { throw new NotImplementedException(); }
 	public void RequestDailySpinResult() { throw new NotImplementedException(); }
 	public void ClaimBankrupt() { throw new NotImplementedException(); }
 	#endregion
 
 	#region gifts, store and purchases
-	public void ListMyGift() { throw new NotImplementedException(); }
-	public void AcceptGift(List<int> giftIDs) { throw new NotImplementedException(); }
+	public void ListMyGift()
+	{
+		SendRequest("ListMyGift", new JObject(), delegate(string json) { Raise(OnListMyGift, json); });
+	}
+
+	/// <summary>
+	/// The reply's coin total is kept in PlayerData as well as shown by the gift box.
+	/// </summary>
+	public void AcceptGift(List<int> giftIDs)
+	{
+		SendRequest("AcceptGift", new JObject { ["GiftIDs"] = new JArray(giftIDs) }, delegate(string json) {
+			PlayerData.InHandMoney = (long)JObject.Parse(json)["InHandMoney"];
+			Raise(OnAcceptGift, json);
+		});
+	}
+
 	public void SendGiftToFriend(int targetPlayerID, GiftType type, int itemID) { throw new NotImplementedException(); }
 	public void SellProperty(int propertyID) { throw new NotImplementedException(); }
 	public void BuyProperty(int propertyID, List<int> receiverIDs) { throw new NotImplementedException(); }
@@ -419,9 +501,9 @@ public class ServerManager : MonoBehaviour
 	#endregion
 
 	#region replies built by MasterRecv
-	public void getPlayerList(string json) { throw new NotImplementedException(); }
-	public void getFriendList(string json) { throw new NotImplementedException(); }
-	public void getSearchFriendResult(string json) { throw new NotImplementedException(); }
+	public void getPlayerList(string json) { Raise(OnGetPlayerList, json); }
+	public void getFriendList(string json) { Raise(OnGetFriendList, json); }
+	public void getSearchFriendResult(string json) { Raise(OnGetSearchFriendResult, json); }
 	public void completeSendGift(string json) { throw new NotImplementedException(); }
 	#endregion
 

@@ -90,6 +90,12 @@ namespace GameServer
 			return true;
 		}
 
+		/// <summary>Whether the player is logged in here; the caller holds World.Lock.</summary>
+		public bool IsOnline(int playerID)
+		{
+			return clients.ContainsKey(playerID);
+		}
+
 		void Accept()
 		{
 			while (true)

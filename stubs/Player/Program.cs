@@ -115,19 +115,22 @@ static class Player
 		}
 	}
 
-	// The active component of the class named cls: the latest in a popup, else the latest anywhere.
+	// The active component of the class named cls: the latest in a popup, else the latest anywhere; "cls[n]" is the n-th one.
 	static Component Find(string cls)
 	{
+		int n = -1, b = cls.IndexOf('[');
+		if (b > 0 && cls.EndsWith("]")) { n = int.Parse(cls.Substring(b + 1, cls.Length - b - 2)); cls = cls.Substring(0, b); }
 		Type type = typeof(Popup).Assembly.GetType(cls) ?? typeof(Text).Assembly.GetType("UnityEngine.UI." + cls) ?? typeof(Text).Assembly.GetType("UnityEngine." + cls);
 		if (type == null || !typeof(Component).IsAssignableFrom(type)) throw new Exception("no class " + cls);
 		Component found = null, inPopup = null;
 		foreach (Component c in Engine.ActiveComponents<Component>())
 		{
 			if (!type.IsInstanceOfType(c)) continue;
+			if (n-- == 0) return c;
 			found = c;
 			for (Transform t = c.transform; t != null; t = t.parent) if (t.GetComponent<Popup>() != null) { inPopup = c; break; }
 		}
-		if (found == null) throw new Exception("no active " + cls);
+		if (found == null || n >= 0) throw new Exception("no active " + cls);
 		return inPopup ?? found;
 	}
 

@@ -8,6 +8,7 @@
 //   "class": "C"            component class to carry (default: the name itself; the entry of C applies too, under this one)
 //   "components": ["A",..]  more components on the same object        "objects": ["N",..]  more root objects (scenes)
 //   "active": false         initial activeSelf                          "count": 52          LoadAll: sprites in the sheet
+//   "size": [w, h]          the RectTransform's sizeDelta
 //   "onClick"/"onValueChanged"/"onEndEdit"/...: "M" or "C.M"  persistent listener on that event of an engine control
 //                           on the object, calling M on the owner script (or on the first component C)
 //   "<field>": v (or inside "fields": {..})  a serialized field or a settable property of the object's components.
@@ -116,7 +117,7 @@ namespace UnityEngine
 			return layers;
 		}
 
-		static readonly HashSet<string> reserved = new HashSet<string> { "class", "components", "objects", "active", "count", "fields" };
+		static readonly HashSet<string> reserved = new HashSet<string> { "class", "components", "objects", "active", "count", "fields", "size" };
 
 		// Field values: the entry's own non-reserved keys, then its "fields" (which win).
 		static Dictionary<string, JsonElement> Specs(List<JsonElement> layers)
@@ -139,6 +140,8 @@ namespace UnityEngine
 			var go = new GameObject(objName, true) { activeSelf_ = false };
 			if (parent != null) { go._transform._parent = parent; parent.children.Add(go._transform); }
 			else ((RectTransform)go._transform).sd = new Vector2(Screen.width, Screen.height);
+			JsonElement? size = Get(layers, "size");
+			if (size != null) ((RectTransform)go._transform).sd = new Vector2(size.Value[0].GetSingle(), size.Value[1].GetSingle());
 			var comps = new List<Component>();
 			Component main = Add(go, cls, comps);
 			foreach (JsonElement x in All(layers, "components")) Add(go, x.GetString(), comps);

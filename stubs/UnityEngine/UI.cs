@@ -9,8 +9,14 @@ namespace UnityEngine.UI
 	{
 		Color m_Color = Color.white;
 		Material m_Material;
+		static Material s_DefaultMaterial;
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-		public virtual Material material { get { return m_Material; } set { m_Material = value; } }
+		// As in Unity, a graphic with no material of its own gives the one default material all such graphics share.
+		public virtual Material material
+		{
+			get { return m_Material ?? (s_DefaultMaterial ?? (s_DefaultMaterial = new Material(Shader.Find("UI/Default")))); }
+			set { m_Material = value; }
+		}
 		public virtual Texture mainTexture { get { return m_Material != null ? m_Material.mainTexture : null; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public virtual void SetNativeSize() { }
