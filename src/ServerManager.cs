@@ -361,6 +361,8 @@ public class ServerManager : MonoBehaviour
 		accountType = type;
 
 		ConnectMasterServer((string)reply["MasterServer"]);
+		// Fills BlockedChatID, which room chat is checked against.
+		LoadBlockList();
 		Raise(OnServerLogin, json);
 		if (OnSignInSuccess != null)
 			OnSignInSuccess();
@@ -433,16 +435,31 @@ public class ServerManager : MonoBehaviour
 	#endregion
 
 	#region player, profile and social
-	public void GetPlayerData(int playerID) { throw new NotImplementedException(); }
+	public void GetPlayerData(int playerID)
+	{
+		SendRequest("GetPlayerData", new JObject { ["TargetID"] = playerID }, delegate(string json) { Raise(OnGetPlayerData, json); });
+	}
+
 	public void GetPlayerPropertyData(int playerID) { throw new NotImplementedException(); }
 	public void GetPlayerAchievement(int playerID) { throw new NotImplementedException(); }
 	public void GetUserPropertyList() { throw new NotImplementedException(); }
-	public void GetUserFriendRequest() { throw new NotImplementedException(); }
+	/// <summary>
+	/// The reply's {"Total", "Data"} list goes on as the bare list of {PlayerID, UpdateTime}.
+	/// </summary>
+	public void GetUserFriendRequest()
+	{
+		SendRequest("GetUserFriendRequest", new JObject(), delegate(string json) { Raise(OnGetFriendRequestList, JObject.Parse(json)["Data"].ToString(Formatting.None)); });
+	}
+
 	public void ListAllMyFriends()
 	{
 		SendRequest("ListAllMyFriends", new JObject(), delegate(string json) { Raise(OnListAllMyFriends, json); });
 	}
-	public void RequestTotalInvite() { throw new NotImplementedException(); }
+	public void RequestTotalInvite()
+	{
+		SendRequest("RequestTotalInvite", new JObject(), delegate(string json) { totalInvite = (int)JObject.Parse(json)["Total"]; });
+	}
+
 	public void ChangeNickname(string nickname) { throw new NotImplementedException(); }
 	public void ChangePersonalMessage(string message) { throw new NotImplementedException(); }
 	public void UploadProfilePicture(Texture2D picture) { throw new NotImplementedException(); }
@@ -459,21 +476,86 @@ public class ServerManager : MonoBehaviour
 		});
 	}
 	public void SendReportServer(int targetID, string targetNickname, byte reportType) { throw new NotImplementedException(); }
-	public void LoadAllMessages() { throw new NotImplementedException(); }
-	public void ReadMessage(int inboxID) { throw new NotImplementedException(); }
-	public void DeleteMessages(List<int> inboxIDs) { throw new NotImplementedException(); }
-	public void ComposeMessageByNickname(string receiverNickname, string content) { throw new NotImplementedException(); }
-	public void BlockPlayer(int playerID) { throw new NotImplementedException(); }
-	public void UnblockPlayers(List<int> playerIDs) { throw new NotImplementedException(); }
-	public void LoadBlockList() { throw new NotImplementedException(); }
+	public void LoadAllMessages()
+	{
+		SendRequest("LoadAllMessages", new JObject(), delegate(string json) { Raise(OnLoadAllMessages, json); });
+	}
+
+	public void ReadMessage(int inboxID)
+	{
+		SendRequest("ReadMessage", new JObject { ["InboxID"] = inboxID }, delegate(string json) { Raise(OnReadMessage, json); });
+	}
+
+	public void DeleteMessages(List<int> inboxIDs)
+	{
+		SendRequest("DeleteMessages", new JObject { ["InboxIDs"] = new JArray(inboxIDs) }, delegate(string json) { Raise(OnDeleteMessages, json); });
+	}
+
+	/// <summary>
+	/// The compose popup shows its loading circle while sending and refuses to send again while it is
+	/// on, so the reply turns it off.
+	/// </summary>
+	public void ComposeMessageByNickname(string receiverNickname, string content)
+	{
+		SendRequest("ComposeMessageByNickname", new JObject { ["Nickname"] = receiverNickname, ["Message"] = content }, delegate(string json) {
+			(PopupManager.GetPopup("ComposeMessagePopup", false) as ComposeMessagePopup).ShowLoadingCircle(false);
+			Raise(OnComposeMessageByNickname, json);
+		});
+	}
+
+	/// <summary>
+	/// BlockedChatID follows the block list, so room chat from blocked players is dropped.
+	/// </summary>
+	public void BlockPlayer(int playerID)
+	{
+		SendRequest("BlockPlayer", new JObject { ["TargetID"] = playerID }, delegate(string json) {
+			if ((bool)JObject.Parse(json)["IsSucess"] && !BlockedChatID.Contains(playerID))
+				BlockedChatID.Add(playerID);
+			Raise(OnBlockPlayer, json);
+		});
+	}
+
+	public void UnblockPlayers(List<int> playerIDs)
+	{
+		JArray ids = new JArray(playerIDs);
+		SendRequest("UnblockPlayers", new JObject { ["TargetIDs"] = ids }, delegate(string json) {
+			foreach (JToken id in ids)
+				BlockedChatID.Remove((int)id);
+			Raise(OnUnblockPlayer, json);
+		});
+	}
+
+	public void LoadBlockList()
+	{
+		SendRequest("LoadBlockList", new JObject(), delegate(string json) {
+			BlockedChatID.Clear();
+			foreach (JToken blocked in (JArray)JObject.Parse(json)["Data"])
+				BlockedChatID.Add((int)blocked["BlockID"]);
+			Raise(OnLoadBlockList, json);
+		});
+	}
 	public void RequestSpecialEventNumbers() { throw new NotImplementedException(); }
 	public void RequestDailySpinResult() { throw new NotImplementedException(); }
 	public void ClaimBankrupt() { throw new NotImplementedException(); }
 	#endregion
 
 	#region gifts, store and purchases
-	public void ListMyGift() { throw new NotImplementedException(); }
-	public void AcceptGift(List<int> giftIDs) { throw new NotImplementedException(); }
+	public void ListMyGift()
+	{
+		SendRequest("ListMyGift", new JObject(), delegate(string json) { Raise(OnListMyGift, json); });
+	}
+
+	/// <summary>
+	/// The reply's coin total is kept in PlayerData as well as shown by the gift box.
+	/// </summary>
+	public void AcceptGift(List<int> giftIDs)
+	{
+		SendRequest("AcceptGift", new JObject { ["GiftIDs"] = new JArray(giftIDs) }, delegate(string json) {
+			PlayerData.InHandMoney = (long)JObject.Parse(json)["InHandMoney"];
+			Raise(OnAcceptGift, json);
+		});
+	}
+
 	/// <summary>
 	/// Only property gifts exist; the reply is {"InHandMoney": n, "Diamonds": n}.
 	/// </summary>
@@ -543,9 +625,9 @@ public class ServerManager : MonoBehaviour
 	#endregion
 
 	#region replies built by MasterRecv
-	public void getPlayerList(string json) { throw new NotImplementedException(); }
-	public void getFriendList(string json) { throw new NotImplementedException(); }
-	public void getSearchFriendResult(string json) { throw new NotImplementedException(); }
+	public void getPlayerList(string json) { Raise(OnGetPlayerList, json); }
+	public void getFriendList(string json) { Raise(OnGetFriendList, json); }
+	public void getSearchFriendResult(string json) { Raise(OnGetSearchFriendResult, json); }
 	public void completeSendGift(string json) { throw new NotImplementedException(); }
 	#endregion
 
