@@ -81,6 +81,8 @@ public class Launcher : MonoBehaviour
 	{
 		ServerManager.Instance.OnServerError += OnServerError;
         ServerManager.Instance.OnCheckClientVersion += HandleOnVersionCheck;
+        // Starts the push registration, whose id goes with the login.
+        PushNotificationManager.instance.CheckPushNotificationEnable();
 
 		// Subscribe before sending the request so the reply cannot arrive with no handler
 		// attached.

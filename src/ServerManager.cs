@@ -100,6 +100,8 @@ public class ServerManager : MonoBehaviour
 		MServer.AddEventListener(SFSEvent.LOGIN, OnMasterLogin);
 		MServer.AddEventListener(SFSEvent.LOGIN_ERROR, OnMasterLoginError);
 		MServer.AddEventListener(SFSEvent.EXTENSION_RESPONSE, delegate(BaseEvent evt) { Dispatch(masterHandlers, evt); });
+		// The server's announcements come as admin messages.
+		MServer.AddEventListener(SFSEvent.ADMIN_MESSAGE, delegate(BaseEvent evt) { PopupManager.ShowServerAnnouncementPopup((string)evt.Params["message"]); });
 	}
 
 	void Update()
@@ -300,7 +302,7 @@ public class ServerManager : MonoBehaviour
 
 	public void LoginToServer(string id, string password, string loginType)
 	{
-		SendRequest("Login", new JObject { ["LoginID"] = id, ["Password"] = password, ["LoginType"] = loginType }, delegate(string json) { OnLoginReply(json, password); });
+		SendRequest("Login", new JObject { ["LoginID"] = id, ["Password"] = password, ["LoginType"] = loginType, ["PushKey"] = gcmKey }, delegate(string json) { OnLoginReply(json, password); });
 	}
 
 	/// <summary>
@@ -308,7 +310,7 @@ public class ServerManager : MonoBehaviour
 	/// </summary>
 	public void RegisterAsGuest()
 	{
-		SendRequest("RegisterAsGuest", new JObject(), delegate(string json) { OnLoginReply(json, null); });
+		SendRequest("RegisterAsGuest", new JObject { ["PushKey"] = gcmKey }, delegate(string json) { OnLoginReply(json, null); });
 	}
 
 	/// <summary>
@@ -398,9 +400,43 @@ public class ServerManager : MonoBehaviour
 	public void BlockPlayer(int playerID) { throw new NotImplementedException(); }
 	public void UnblockPlayers(List<int> playerIDs) { throw new NotImplementedException(); }
 	public void LoadBlockList() { throw new NotImplementedException(); }
-	public void RequestSpecialEventNumbers() { throw new NotImplementedException(); }
-	public void RequestDailySpinResult() { throw new NotImplementedException(); }
-	public void ClaimBankrupt() { throw new NotImplementedException(); }
+	public void RequestSpecialEventNumbers()
+	{
+		SendRequest("RequestSpecialEventNumbers", new JObject(), delegate(string json) { Raise(OnGetSpecialEventNumbers, json); });
+	}
+
+	/// <summary>
+	/// An error reply to this request (none left, no connection) raises OnGetUseDailySpinResultFailed with null
+	/// after OnServerError.
+	/// </summary>
+	public void RequestDailySpinResult()
+	{
+		JObject request = new JObject();
+		OnResponseReceived failed = null;
+		failed = delegate(string errorJson) {
+			if (failedRequest.Value == null || failedRequest.Value.CachedSendObject != request)
+				return;
+			OnServerError -= failed;
+			Raise(OnGetUseDailySpinResultFailed, null);
+		};
+		OnServerError += failed;
+		SendRequest("RequestDailySpinResult", request, delegate(string json) {
+			OnServerError -= failed;
+			Raise(OnGetUseDailySpinResult, json);
+		});
+	}
+
+	/// <summary>
+	/// No event of its own: once the server has paid, the profile and the event numbers are asked for again, so the
+	/// coins and the buttons show it.
+	/// </summary>
+	public void ClaimBankrupt()
+	{
+		SendRequest("ClaimBankrupt", new JObject(), delegate(string json) {
+			GetUserData();
+			RequestSpecialEventNumbers();
+		});
+	}
 	#endregion
 
 	#region gifts, store and purchases

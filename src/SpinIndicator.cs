@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The wheel's pointer. Once the wheel has slowed to its crawl (isGoingtoStop), the slot nearest
-/// the pointer is checked each frame; when it is stopPrizeIndex, the wheel's stop phase starts.
+/// The wheel's pointer. The wheel's slots sit clockwise in list order, the first under the pointer while the wheel
+/// is unturned, so the wheel's angle tells which slot is under the pointer. Once the wheel has slowed to its crawl
+/// (isGoingtoStop), that slot is checked each frame; when it is stopPrizeIndex, the wheel's stop phase starts.
 /// </summary>
 public class SpinIndicator : MonoBehaviour
 {
@@ -28,20 +29,11 @@ public class SpinIndicator : MonoBehaviour
 		if (stopSignaled)
 			return;
 
-		SpinPrizeObject nearest = null;
-		float nearestDistance = 0;
-		for (int i = 0; i < prizeObjects.Count; i++)
-		{
-			Vector3 d = prizeObjects[i].transform.position - transform.position;
-			float distance = d.x * d.x + d.y * d.y;
-			if (nearest == null || distance < nearestDistance)
-			{
-				nearest = prizeObjects[i];
-				nearestDistance = distance;
-			}
-		}
+		// The wheel turns clockwise, so its z angle falls; slot i comes under the pointer at i slot widths.
+		float slotAngle = 360f / prizeObjects.Count;
+		int slot = Mathf.RoundToInt(wheelRotator.transform.localEulerAngles.z / slotAngle) % prizeObjects.Count;
 
-		if (nearest != null && nearest.index == stopPrizeIndex)
+		if (prizeObjects[slot].index == stopPrizeIndex)
 		{
 			stopSignaled = true;
 			wheelRotator.StartStopSpinProcess();

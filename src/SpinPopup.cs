@@ -190,7 +190,7 @@ public class SpinPopup : Popup {
         // the swipe area every frame.
         if (spinState == SpinState.WatingSwipe)
         {
-            if (currentSelectedToggle == todayToggle)
+            if (currentSelectedToggle == todayToggle && availableCount > 0)
             {
                 swipeController.gameObject.SetActive(true);
             }

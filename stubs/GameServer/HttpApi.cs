@@ -38,7 +38,7 @@ namespace GameServer
 			// Server.Actions already holds what the other parts registered.
 			actions = server.Actions;
 			actions["CheckClientVersion"] = CheckClientVersion;
-			actions["RegisterAsGuest"] = (d, r) => LoginReply(server.World.CreateGuest(), true);
+			actions["RegisterAsGuest"] = (d, r) => LoginReply(server.World.CreateGuest().TakePushKey(d), true);
 			actions["Login"] = Login;
 			actions["GetUserData"] = (d, r) => Auth(d).Profile();
 			actions["GetUserBuff"] = GetUserBuff;
@@ -190,7 +190,7 @@ namespace GameServer
 			Player p = server.World.FindLogin((string)data["LoginID"]);
 			if (p == null || p.Password == null || p.Password != (string)data["Password"])
 				throw new ApiError("E101", "The ID or password is not correct.");
-			return LoginReply(p, false);
+			return LoginReply(p.TakePushKey(data), false);
 		}
 
 		JObject GetUserBuff(JObject data, HttpListenerRequest req)
@@ -201,10 +201,10 @@ namespace GameServer
 			return new JObject { ["Total"] = list.Count, ["Data"] = list };
 		}
 
-		/// <summary>The maintenance notice in the form the client's PopupManager reads; empty texts when there is none.</summary>
+		/// <summary>The maintenance notice (on, else announced) in the form the client's PopupManager reads; empty texts when there is none.</summary>
 		JObject MaintenanceFile()
 		{
-			string text = server.Options.Maintenance ?? "";
+			string text = server.Options.Maintenance ?? server.World.MaintenanceNotice ?? "";
 			return new JObject { ["LANG_ENG"] = text, ["LANG_INI"] = text, ["LANGTHAI"] = text, ["LANG_KOR"] = text };
 		}
 	}

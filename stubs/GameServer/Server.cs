@@ -57,6 +57,7 @@ namespace GameServer
 			Master = new SfsServer("master", World);
 			Game = new SfsServer("game", World);
 			MasterCommands.Register(this);
+			EventsApi.Register(this);
 			Game.Commands["0"] = (c, p) => { };
 		}
 

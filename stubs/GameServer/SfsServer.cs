@@ -90,6 +90,14 @@ namespace GameServer
 			return true;
 		}
 
+		/// <summary>Sends a SmartFox admin message to every logged-in user and tells how many; the caller holds World.Lock.</summary>
+		public int AdminMessage(string message)
+		{
+			foreach (SfsClient c in clients.Values)
+				c.Write(new JsonObject { ["t"] = "admin", ["message"] = message });
+			return clients.Count;
+		}
+
 		void Accept()
 		{
 			while (true)

@@ -1,6 +1,6 @@
 // The start program standing in for the engine's player: it opens the Launcher scene, runs frames in real time
 // (about 30 a second) and takes the user's input from standard input, a command a line, between frames:
-//   screen | tap Class.Method [args] | set Class.field value | back | pause | resume | wait s | quit
+//   screen | tap Class.Method [args] | set Class.field value | drag Class dx dy [s] | back | pause | resume | wait s | quit
 // (back is the Android back key; pause and resume: the app leaves and regains the foreground)
 // The server address comes from GAME_SERVER_URL (read by the engine's WWW stand-in).
 using System;
@@ -11,6 +11,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 static class Player
@@ -61,6 +62,7 @@ static class Player
 			case "screen": Screen(); return;
 			case "tap": Tap(rest); return;
 			case "set": Set(rest); return;
+			case "drag": Drag(rest); return;
 			case "back": Input.SimulateKeyDown(KeyCode.Escape); return;
 			case "pause": Engine.SendApplicationFocus(false); Engine.SendApplicationPause(true); return;
 			case "resume": Engine.SendApplicationPause(false); Engine.SendApplicationFocus(true); return;
@@ -166,7 +168,34 @@ static class Player
 		if (t == typeof(string)) return s;
 		if (t.IsEnum) return Enum.Parse(t, s, true);
 		if (t == typeof(bool)) return Bool(s);
+		// An object argument (as a button's call passes) is named by its GameObject's name.
+		if (typeof(Component).IsAssignableFrom(t))
+		{
+			foreach (Component c in Engine.ActiveComponents<Component>()) if (t.IsInstanceOfType(c) && c.name == s) return c;
+			throw new Exception("no active " + t.Name + " named " + s);
+		}
 		return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+	}
+
+	// A finger on that component's object from the screen's centre, moved by dx,dy over s seconds (default 0.2) and
+	// lifted: its drag handlers get the begin, drag and end events, as the event system sends them.
+	static void Drag(string rest)
+	{
+		string[] w = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length < 3) throw new Exception("expected Class dx dy [seconds]");
+		GameObject go = Find(w[0]).gameObject;
+		var press = new Vector2(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2);
+		var e = new PointerEventData { pressPosition = press, position = press };
+		Input.mousePosition = press;
+		foreach (Component c in Engine.Components(go)) if (c is IBeginDragHandler h) h.OnBeginDrag(e);
+		double end = clock.Elapsed.TotalSeconds + (w.Length > 3 ? double.Parse(w[3], CultureInfo.InvariantCulture) : 0.2);
+		while (clock.Elapsed.TotalSeconds < end && stop == null) Frame();
+		e.position = press + new Vector2(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture));
+		e.delta = e.position - press;
+		Input.mousePosition = e.position;
+		foreach (Component c in Engine.Components(go)) if (c is IDragHandler h) h.OnDrag(e);
+		foreach (Component c in Engine.Components(go)) if (c is IEndDragHandler h) h.OnEndDrag(e);
+		Console.WriteLine("dragged");
 	}
 
 	// Sets an InputField, Toggle or Slider held by the field/property, calling the listeners as the user would.

@@ -1,10 +1,15 @@
 // Stand-in for the UniWebView plug-in (UniWebView, UniWebViewOrientation, UniWebViewTransitionEdge) and its
 // demo script UniWebDemo. The web view has no screen: Load fetches url through WWW and keeps the page text
-// in PageText; Navigate(url) acts as the user tapping a link in the page (a "uniwebview://" link becomes
-// OnReceivedMessage, any other url is loaded). Show/Hide set Visible. Events come on a later frame.
+// in PageText (the app's own files, file:///android_asset/..., are the project's Assets/StreamingAssets/...);
+// Navigate(url) acts as the user tapping a link in the page (a "uniwebview://" link becomes
+// OnReceivedMessage, any other url is loaded). Show/Hide set Visible; Show prints the page's text, each link
+// as "text [url]". Events come on a later frame.
 // Compiled into the Game assembly (not Plugins), as it needs UniWebViewMessage and UniWebViewEdgeInsets from src.
 using System;
 using System.Collections;
+using System.IO;
+using System.Net;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public enum UniWebViewOrientation { Portrait, LandScape }
@@ -43,7 +48,8 @@ public class UniWebView : MonoBehaviour
 
 	IEnumerator LoadPage()
 	{
-		WWW www = new WWW(url);
+		const string appFiles = "file:///android_asset/";
+		WWW www = new WWW(url.StartsWith(appFiles) ? new Uri(Path.Combine(Application.dataPath, "StreamingAssets", url.Substring(appFiles.Length))).AbsoluteUri : url);
 		yield return www;
 		bool success = string.IsNullOrEmpty(www.error);
 		PageText = success ? www.text : null;
@@ -56,6 +62,8 @@ public class UniWebView : MonoBehaviour
 		Visible = true;
 		if (InsetsForScreenOreitation != null)
 			insets = InsetsForScreenOreitation(this, Screen.width > Screen.height ? UniWebViewOrientation.LandScape : UniWebViewOrientation.Portrait);
+		if (PageText != null)
+			Console.WriteLine("web view " + url + ":\n" + Render(PageText));
 		Later(finishAction);
 	}
 
@@ -63,6 +71,20 @@ public class UniWebView : MonoBehaviour
 	{
 		Visible = false;
 		Later(finishAction);
+	}
+
+	// The text of the page's body a line a block, each link as "text [url]".
+	static string Render(string html)
+	{
+		string s = Regex.Replace(html, "<head.*?</head>|<script.*?</script>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+		s = Regex.Replace(s, "<a\\s[^>]*href=\"([^\"]*)\"[^>]*>(.*?)</a>", "$2 [$1]", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+		s = Regex.Replace(s, "<br\\s*/?>|</(p|div|h\\d|li)>", "\n", RegexOptions.IgnoreCase);
+		s = WebUtility.HtmlDecode(Regex.Replace(s, "<[^>]*>", ""));
+		string text = "";
+		foreach (string line in s.Split('\n'))
+			if (line.Trim() != "")
+				text += "  " + Regex.Replace(line.Trim(), "\\s+", " ") + "\n";
+		return text.TrimEnd();
 	}
 
 	// The page runs no script here, so the result is empty.

@@ -26,6 +26,7 @@ namespace Sfs2X.Core
 		public const string ROOM_JOIN = "roomJoin";					// room (Room)
 		public const string ROOM_JOIN_ERROR = "roomJoinError";		// errorMessage
 		public const string EXTENSION_RESPONSE = "extensionResponse";	// cmd (string), params (SFSObject)
+		public const string ADMIN_MESSAGE = "adminMessage";			// message (string)
 
 		public SFSEvent(string type, IDictionary<string, object> args) : base(type, args)
 		{

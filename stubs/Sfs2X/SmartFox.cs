@@ -121,6 +121,9 @@ namespace Sfs2X
 				case "ext":
 					Raise(SFSEvent.EXTENSION_RESPONSE, "cmd", (string)m["cmd"], "params", Wire.FromNode(m["p"].AsObject()));
 					break;
+				case "admin":
+					Raise(SFSEvent.ADMIN_MESSAGE, "message", (string)m["message"]);
+					break;
 			}
 		}
 

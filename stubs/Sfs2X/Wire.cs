@@ -10,6 +10,7 @@
 //   {"t":"join","room":{"id":n,"name":s}}              sets LastJoinedRoom -> ROOM_JOIN
 //   {"t":"join","error":s}                                                -> ROOM_JOIN_ERROR
 //   {"t":"ext","cmd":c,"p":SFSOBJ}                                        -> EXTENSION_RESPONSE
+//   {"t":"admin","message":s}                                             -> ADMIN_MESSAGE
 //   {"t":"kick"}, then close                           CONNECTION_LOST reason "kick" (plain close: "unknown")
 // SFSOBJ: {"<key>":{"t":T,"v":V},...}, T one of bool, int, long, utf, int[], utf[], obj (V is a nested SFSOBJ),
 //   null (no "v"). Values keep their type, so a typed getter on the other side sees exactly what was put.

@@ -202,13 +202,18 @@ namespace UnityEngine
 	{
 		internal readonly string className;
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
-		// There is no Java VM: static object fields come back as handles, other calls do nothing.
+		// There is no Java VM: static object fields come back as handles, other calls do nothing but the activity's
+		// updateIconBadge, which sets the number on the app's launcher icon (printed when it changes).
+		public static int IconBadge { get; private set; }
 		public FieldType GetStatic<FieldType>(string fieldName)
 		{
 			if (typeof(FieldType) == typeof(AndroidJavaObject)) return (FieldType)(object)new AndroidJavaObject(className + "." + fieldName);
 			return default(FieldType);
 		}
-		public void CallStatic(string methodName, params object[] args) { }
+		public void CallStatic(string methodName, params object[] args)
+		{
+			if (methodName == "updateIconBadge" && (int)args[0] != IconBadge) Console.WriteLine("icon badge: " + (IconBadge = (int)args[0]));
+		}
 		public void Dispose() { }
 	}
 

@@ -39,6 +39,7 @@ public sealed class Harness : IDisposable
 	/// <summary>Starts the app as its user does: the Launcher scene on a fresh engine.</summary>
 	public void Launch()
 	{
+		System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Launcher).TypeHandle);	// loads the game's assembly, where the engine looks its script classes up by name
 		Engine.Reset();
 		Engine.LoadFirstScene("Launcher");
 	}
