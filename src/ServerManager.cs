@@ -106,6 +106,8 @@ public class ServerManager : MonoBehaviour
 		MServer.AddEventListener(SFSEvent.LOGIN, OnMasterLogin);
 		MServer.AddEventListener(SFSEvent.LOGIN_ERROR, OnMasterLoginError);
 		MServer.AddEventListener(SFSEvent.EXTENSION_RESPONSE, delegate(BaseEvent evt) { Dispatch(masterHandlers, evt); });
+		// The server's announcements come as admin messages.
+		MServer.AddEventListener(SFSEvent.ADMIN_MESSAGE, delegate(BaseEvent evt) { PopupManager.ShowServerAnnouncementPopup((string)evt.Params["message"]); });
 	}
 
 	void Update()
@@ -319,7 +321,7 @@ public class ServerManager : MonoBehaviour
 	/// </summary>
 	public void LoginToServer(string id, string password, string loginType)
 	{
-		SendRequest("Login", new JObject { ["LoginID"] = id, ["Password"] = password, ["LoginType"] = loginType }, delegate(string json) {
+		SendRequest("Login", new JObject { ["LoginID"] = id, ["Password"] = password, ["LoginType"] = loginType, ["PushKey"] = gcmKey }, delegate(string json) {
 			if (loginType == "Email" && PlayerPrefs.GetInt(SignInPopup.REMEMBER_ACOUNT_STATE_KEY, 0) == 1)
 			{
 				PlayerPrefs.SetString(SignInPopup.REMEMBERED_ID_KEY, id);
@@ -339,7 +341,7 @@ public class ServerManager : MonoBehaviour
 	/// </summary>
 	public void RegisterAsGuest()
 	{
-		SendRequest("RegisterAsGuest", new JObject(), delegate(string json) { OnLoginReply(json, null, AccountType.GameServer); });
+		SendRequest("RegisterAsGuest", new JObject { ["PushKey"] = gcmKey }, delegate(string json) { OnLoginReply(json, null, AccountType.GameServer); });
 	}
 
 	/// <summary>
@@ -373,7 +375,7 @@ public class ServerManager : MonoBehaviour
 	/// </summary>
 	public void RegisterToServer(string id, string password, GenderType gender, string email)
 	{
-		SendRequest("Register", new JObject { ["LoginID"] = id, ["Password"] = password, ["Gender"] = (int)gender, ["Email"] = email }, delegate(string json) { OnLoginReply(json, password, AccountType.GameServer); });
+		SendRequest("Register", new JObject { ["LoginID"] = id, ["Password"] = password, ["Gender"] = (int)gender, ["Email"] = email, ["PushKey"] = gcmKey }, delegate(string json) { OnLoginReply(json, password, AccountType.GameServer); });
 	}
 
 	/// <summary>
@@ -381,13 +383,13 @@ public class ServerManager : MonoBehaviour
 	/// </summary>
 	public void LoginToServerWithFacebook(string fbId, string firstName, string lastName, string accessToken, string tokenForBusiness, GenderType gender)
 	{
-		JObject data = new JObject { ["FacebookID"] = fbId, ["FirstName"] = firstName, ["LastName"] = lastName, ["AccessToken"] = accessToken, ["TokenForBusiness"] = tokenForBusiness, ["Gender"] = (int)gender };
+		JObject data = new JObject { ["FacebookID"] = fbId, ["FirstName"] = firstName, ["LastName"] = lastName, ["AccessToken"] = accessToken, ["TokenForBusiness"] = tokenForBusiness, ["Gender"] = (int)gender, ["PushKey"] = gcmKey };
 		SendRequest("LoginWithFacebook", data, delegate(string json) { OnLoginReply(json, null, AccountType.Facebook); });
 	}
 
 	public void LoginToServerWithGoogle(string googleId, string givenName, string familyName, string accessToken, GenderType gender, string imageUrl)
 	{
-		JObject data = new JObject { ["GoogleID"] = googleId, ["GivenName"] = givenName, ["FamilyName"] = familyName, ["AccessToken"] = accessToken, ["Gender"] = (int)gender, ["ImageURL"] = imageUrl };
+		JObject data = new JObject { ["GoogleID"] = googleId, ["GivenName"] = givenName, ["FamilyName"] = familyName, ["AccessToken"] = accessToken, ["Gender"] = (int)gender, ["ImageURL"] = imageUrl, ["PushKey"] = gcmKey };
 		SendRequest("LoginWithGoogle", data, delegate(string json) { OnLoginReply(json, null, AccountType.GoogleAccount); });
 	}
 	public void GetUserData()
@@ -503,6 +505,32 @@ public class ServerManager : MonoBehaviour
 		});
 	}
 
+	public void RequestSpecialEventNumbers()
+	{
+		SendRequest("RequestSpecialEventNumbers", new JObject(), delegate(string json) { Raise(OnGetSpecialEventNumbers, json); });
+	}
+
+	/// <summary>
+	/// An error reply to this request (none left, no connection) raises OnGetUseDailySpinResultFailed with null
+	/// after OnServerError.
+	/// </summary>
+	public void RequestDailySpinResult()
+	{
+		JObject request = new JObject();
+		OnResponseReceived failed = null;
+		failed = delegate(string errorJson) {
+			if (failedRequest.Value == null || failedRequest.Value.CachedSendObject != request)
+				return;
+			OnServerError -= failed;
+			Raise(OnGetUseDailySpinResultFailed, null);
+		};
+		OnServerError += failed;
+		SendRequest("RequestDailySpinResult", request, delegate(string json) {
+			OnServerError -= failed;
+			Raise(OnGetUseDailySpinResult, json);
+		});
+	}
+
 	/// <summary>
 	/// BlockedChatID follows the block list, so room chat from blocked players is dropped.
 	/// </summary>
@@ -534,9 +562,18 @@ public class ServerManager : MonoBehaviour
 			Raise(OnLoadBlockList, json);
 		});
 	}
-	public void RequestSpecialEventNumbers() { throw new NotImplementedException(); }
-	public void RequestDailySpinResult() { throw new NotImplementedException(); }
-	public void ClaimBankrupt() { throw new NotImplementedException(); }
+
+	/// <summary>
+	/// No event of its own: once the server has paid, the profile and the event numbers are asked for again, so the
+	/// coins and the buttons show it.
+	/// </summary>
+	public void ClaimBankrupt()
+	{
+		SendRequest("ClaimBankrupt", new JObject(), delegate(string json) {
+			GetUserData();
+			RequestSpecialEventNumbers();
+		});
+	}
 	#endregion
 
 	#region gifts, store and purchases

@@ -61,7 +61,7 @@ namespace GameServer
 			Player p = SignUp(server, data, "Email", (string)data["LoginID"], World.SignupBonusNormal);
 			p.Password = (string)data["Password"];
 			p.Email = (string)data["Email"];
-			return server.Http.LoginReply(p, false);
+			return server.Http.LoginReply(p.TakePushKey(data), false);
 		}
 
 		/// <summary>Signs in the provider's account with that id, or signs one up.</summary>
@@ -69,8 +69,8 @@ namespace GameServer
 		{
 			foreach (Player p in server.World.Players.Values)
 				if (p.LoginType == loginType && p.LoginID == id)
-					return server.Http.LoginReply(p, false);
-			return server.Http.LoginReply(SignUp(server, data, loginType, id, bonus), false);
+					return server.Http.LoginReply(p.TakePushKey(data), false);
+			return server.Http.LoginReply(SignUp(server, data, loginType, id, bonus).TakePushKey(data), false);
 		}
 
 		/// <summary>Once per player, another player's code: both get the reward. Replies the new InHandMoney.</summary>

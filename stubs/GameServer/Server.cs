@@ -63,6 +63,7 @@ namespace GameServer
 			AccountApi.Register(this);
 			LobbyCommands.Register(this);
 			SocialApi.Register(this);
+			EventsApi.Register(this);
 			Game.Commands["0"] = (c, p) => { };
 		}
 
