@@ -1,12 +1,16 @@
+using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// Another player's profile, with the same figures and property pages ProfileScene shows for one's
-/// own.
+/// own, and what one can do to that player: ask to be friends, send coins or a gift, report and
+/// block.
 /// </summary>
 public class PlayerProfilePopup : Popup
 {
@@ -24,6 +28,7 @@ public class PlayerProfilePopup : Popup
 	public Text TournamentWinCount;
 	public Text TotalFriend;
 	public Text JoinDate;
+	public Text LastLogin;
 	public Text PlayerLevel;
 	public Image PlayerLevelImage;
 	public Slider PlayerEXP;
@@ -35,6 +40,9 @@ public class PlayerProfilePopup : Popup
 	public ProfilePropertyContainer FirstPropertyGrid;
 	public Image[] PageIndicator;
 
+	public GameObject AddFriendButton;
+	public GameObject BlockButton;
+
 	int _playerID;
 
 	public void Show(int playerID, Texture photo)
@@ -42,6 +50,8 @@ public class PlayerProfilePopup : Popup
 		base.Show();
 		_playerID = playerID;
 		Photo.texture = photo;
+		AddFriendButton.SetActive(false);
+		BlockButton.SetActive(!ServerManager.Instance.BlockedChatID.Contains(playerID));
 		ClearPropertyPanel();
 
 		ServerManager.Instance.OnGetPlayerProperty += InitializeProperty;
@@ -63,6 +73,7 @@ public class PlayerProfilePopup : Popup
 	{
 		ServerManager.Instance.OnGetPlayerData -= HandleOnGetPlayerData;
 		ServerManager.Instance.OnGetPlayerProperty -= InitializeProperty;
+		ServerManager.Instance.OnBlockPlayer -= HandleOnBlockPlayer;
 		base.Hide();
 	}
 
@@ -84,6 +95,8 @@ public class PlayerProfilePopup : Popup
 		PersonalMessage.text = data.GetPersnalMessage();
 		InHandMoney.text = CapsaUtilities.ConvertDisplayNumber(data.InHandMoney);
 		JoinDate.text = data.GetJoinDate();
+		LastLogin.text = data.GetLastLogin();
+		AddFriendButton.SetActive(data.IsFriend == 0);
 		if (data.TotalMatchPlayed > 0)
 			WinCount.text = string.Format("{0:N0} ({1:N2}%)", data.WinCount, (data.WinCount / (float)data.TotalMatchPlayed) * 100f);
 		else
@@ -135,6 +148,73 @@ public class PlayerProfilePopup : Popup
 			PageIndicator[i].gameObject.SetActive(i < PropertyGridCount);
 		}
 		ResetPageIndicator(0);
+	}
+
+	/// <summary>
+	/// Sends ADD_FRIEND_REQUEST; the server pushes the request to the player.
+	/// </summary>
+	public void AddFriend_Click()
+	{
+		SoundManager.instance.PlayButtonSound();
+		if (IsGuest())
+			return;
+		SFSObject obj = new SFSObject();
+		obj.PutInt(ServerConstant.USER_ID, _playerID);
+		ServerManager.Instance.MServer.Send(new ExtensionRequest(ServerConstant.ADD_FRIEND_REQUEST, obj));
+		AddFriendButton.SetActive(false);
+	}
+
+	public void TransferCoins_Click()
+	{
+		SoundManager.instance.PlayButtonSound();
+		if (!IsGuest())
+			PopupManager.ShowTransferCoinPopup(_playerID, Nickname.text, ServerManager.Instance.PlayerData.InHandMoney);
+	}
+
+	public void SendGift_Click()
+	{
+		SoundManager.instance.PlayButtonSound();
+		if (!IsGuest())
+			PopupManager.ShowSendGiftPopup(_playerID, Nickname.text);
+	}
+
+	/// <summary>
+	/// ReportPlayerPopup keeps in ReportTimer when its one-minute wait ends; until then no report
+	/// opens.
+	/// </summary>
+	public void Report_Click()
+	{
+		SoundManager.instance.PlayButtonSound();
+		if (!PlayerPrefs.HasKey("ReportTimer") || DateTime.UtcNow.Ticks >= long.Parse(PlayerPrefs.GetString("ReportTimer")))
+			PopupManager.ShowReportPlayerPopup(_playerID, Nickname.text);
+	}
+
+	public void Block_Click()
+	{
+		SoundManager.instance.PlayButtonSound();
+		ServerManager.Instance.OnBlockPlayer += HandleOnBlockPlayer;
+		ServerManager.Instance.BlockPlayer(_playerID);
+	}
+
+	void HandleOnBlockPlayer(string jsonData)
+	{
+		ServerManager.Instance.OnBlockPlayer -= HandleOnBlockPlayer;
+		if ((bool)JObject.Parse(jsonData)["IsSucess"])
+		{
+			PopupManager.ShowFadeMessagePopup(string.Format(StringDataManager.GetString("NOTIFICATION", "PLAYER_BLOCKED"), Nickname.text), new Color(124f / 255f, 239f / 255f, 1f));
+			BlockButton.SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// Guests are asked to sign in, as in ProfileScene.
+	/// </summary>
+	bool IsGuest()
+	{
+		if (ServerManager.Instance.PlayerData.LoginType != "Guest")
+			return false;
+		PopupManager.ShowPopup("RestrictPopup");
+		return true;
 	}
 
 	public void ResetPageIndicator(int index)

@@ -363,6 +363,7 @@ public class ServerManager : MonoBehaviour
 		accountType = type;
 
 		ConnectMasterServer((string)reply["MasterServer"]);
+		StartCoroutine(LoadPlayerPhoto());
 		// Fills BlockedChatID, which room chat is checked against.
 		LoadBlockList();
 		Raise(OnServerLogin, json);
@@ -442,9 +443,21 @@ public class ServerManager : MonoBehaviour
 		SendRequest("GetPlayerData", new JObject { ["TargetID"] = playerID }, delegate(string json) { Raise(OnGetPlayerData, json); });
 	}
 
-	public void GetPlayerPropertyData(int playerID) { throw new NotImplementedException(); }
-	public void GetPlayerAchievement(int playerID) { throw new NotImplementedException(); }
-	public void GetUserPropertyList() { throw new NotImplementedException(); }
+	public void GetPlayerPropertyData(int playerID)
+	{
+		SendRequest("GetPlayerPropertyData", new JObject { ["TargetID"] = playerID }, delegate(string json) { Raise(OnGetPlayerProperty, json); });
+	}
+
+	public void GetPlayerAchievement(int playerID)
+	{
+		SendRequest("GetPlayerAchievement", new JObject { ["TargetID"] = playerID }, delegate(string json) { Raise(OnGetAchievementList, json); });
+	}
+
+	public void GetUserPropertyList()
+	{
+		SendRequest("GetUserPropertyList", new JObject(), delegate(string json) { Raise(OnGetUserPropertyList, json); });
+	}
+
 	/// <summary>
 	/// The reply's {"Total", "Data"} list goes on as the bare list of {PlayerID, UpdateTime}.
 	/// </summary>
@@ -462,11 +475,51 @@ public class ServerManager : MonoBehaviour
 		SendRequest("RequestTotalInvite", new JObject(), delegate(string json) { totalInvite = (int)JObject.Parse(json)["Total"]; });
 	}
 
-	public void ChangeNickname(string nickname) { throw new NotImplementedException(); }
-	public void ChangePersonalMessage(string message) { throw new NotImplementedException(); }
-	public void UploadProfilePicture(Texture2D picture) { throw new NotImplementedException(); }
-	public void GetMyGirlList() { throw new NotImplementedException(); }
-	public void ChangeActiveGirl(int girlID) { throw new NotImplementedException(); }
+	/// <summary>
+	/// The first change is free, each later one costs 100 000 coins; a refusal is an E3xx error.
+	/// </summary>
+	public void ChangeNickname(string nickname)
+	{
+		SendRequest("ChangeNickname", new JObject { ["Nickname"] = nickname }, delegate(string json) { Raise(OnProfileNickEdit, json); });
+	}
+
+	public void ChangePersonalMessage(string message)
+	{
+		SendRequest("ChangePersonalMessage", new JObject { ["PersonalMessage"] = message }, delegate(string json) { Raise(OnProfilePerEdit, json); });
+	}
+
+	/// <summary>
+	/// The server then serves the picture at ImageURL + PlayerID + ".jpg" to every client.
+	/// </summary>
+	public void UploadProfilePicture(Texture2D picture)
+	{
+		SendRequest("UploadProfilePicture", new JObject { ["Picture"] = Convert.ToBase64String(picture.EncodeToJPG(100)) }, delegate(string json) {
+			PlayerPhoto = picture;
+			Raise(OnChangeProfilePicture, json);
+		});
+	}
+
+	/// <summary>
+	/// Downloads the player's own picture after a login; a player without one keeps none.
+	/// </summary>
+	IEnumerator LoadPlayerPhoto()
+	{
+		WWW www = new WWW(ImageURL + PlayerID + ".jpg");
+		yield return www;
+		PlayerPhoto = string.IsNullOrEmpty(www.error) ? www.texture : null;
+		Raise(OnProfilePictureUpdate, "{}");
+	}
+
+	public void GetMyGirlList()
+	{
+		SendRequest("GetMyGirlList", new JObject(), delegate(string json) { Raise(OnGetMyGirlList, json); });
+	}
+
+	public void ChangeActiveGirl(int girlID)
+	{
+		SendRequest("ChangeActiveGirl", new JObject { ["GirlID"] = girlID }, delegate(string json) { Raise(OnChangeActiveGirl, json); });
+	}
+
 	/// <summary>
 	/// An unknown code or a second use is an E5xx error; on success the credited coins are fetched.
 	/// </summary>
@@ -477,7 +530,14 @@ public class ServerManager : MonoBehaviour
 			GetUserData();
 		});
 	}
-	public void SendReportServer(int targetID, string targetNickname, byte reportType) { throw new NotImplementedException(); }
+	/// <summary>
+	/// No event follows.
+	/// </summary>
+	public void SendReportServer(int targetID, string targetNickname, byte reportType)
+	{
+		SendRequest("SendReport", new JObject { ["TargetID"] = targetID, ["Nickname"] = targetNickname, ["ReportType"] = reportType }, delegate(string json) { });
+	}
+
 	public void LoadAllMessages()
 	{
 		SendRequest("LoadAllMessages", new JObject(), delegate(string json) { Raise(OnLoadAllMessages, json); });
@@ -600,7 +660,11 @@ public class ServerManager : MonoBehaviour
 	{
 		SendRequest("SendGiftToFriend", new JObject { ["TargetPlayerID"] = targetPlayerID, ["ItemID"] = itemID }, delegate(string json) { Raise(OnCompleteSendGift, json); });
 	}
-	public void SellProperty(int propertyID) { throw new NotImplementedException(); }
+	public void SellProperty(int propertyID)
+	{
+		SendRequest("SellProperty", new JObject { ["PropertyID"] = propertyID }, delegate(string json) { Raise(OnSellProperty, json); });
+	}
+
 	public void BuyProperty(int propertyID, List<int> receiverIDs)
 	{
 		Buy("BuyProperty", new JObject { ["PropertyID"] = propertyID, ["ReceiverIDs"] = new JArray(receiverIDs) });
@@ -665,7 +729,7 @@ public class ServerManager : MonoBehaviour
 	public void getPlayerList(string json) { Raise(OnGetPlayerList, json); }
 	public void getFriendList(string json) { Raise(OnGetFriendList, json); }
 	public void getSearchFriendResult(string json) { Raise(OnGetSearchFriendResult, json); }
-	public void completeSendGift(string json) { throw new NotImplementedException(); }
+	public void completeSendGift(string json) { Raise(OnCompleteSendGift, json); }
 	#endregion
 
 	#region SmartFox connections

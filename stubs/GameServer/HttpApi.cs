@@ -81,6 +81,11 @@ namespace GameServer
 			JObject reply;
 			if (req.HttpMethod == "GET" && path.StartsWith("/message/maintenance/"))
 				reply = MaintenanceFile();
+			else if (req.HttpMethod == "GET" && path.StartsWith("/images/"))
+			{
+				ProfileApi.Picture(server, ctx);
+				return;
+			}
 			else if (req.HttpMethod == "GET" && server.Pages.TryGetValue(path, out page))
 				lock (server.World.Lock)
 					reply = page(req);

@@ -64,6 +64,7 @@ namespace GameServer
 			LobbyCommands.Register(this);
 			SocialApi.Register(this);
 			EventsApi.Register(this);
+			ProfileApi.Register(this);
 			Game.Commands["0"] = (c, p) => { };
 		}
 

@@ -1,6 +1,6 @@
 // Part of the game-server stand-in: friends, friend requests, messages, block lists and the gift box.
 // HTTP actions (besides the player's PlayerID and Session):
-//   GetPlayerData {TargetID} -> that player's profile          GetUserFriendRequest -> {Total, Data [{PlayerID, UpdateTime}]}
+//   GetPlayerData {TargetID} -> that player's profile, IsFriend   GetUserFriendRequest -> {Total, Data [{PlayerID, UpdateTime}]}
 //   RequestTotalInvite -> {Total}: players who joined with this player's referral (Player.ReferredBy)
 //   LoadAllMessages -> {Total, Data [{InboxID, SenderID, SentTime, Message, IsRead, Gender, Nickname}]}, oldest first
 //   ReadMessage {InboxID} -> {SenderID, Message[, Gender, Nickname, PersonalMessage, InHandMoney, PlayerEXP, IsBlocked]}
@@ -57,7 +57,12 @@ namespace GameServer
 		{
 			World w = server.World;
 			Func<JObject, Player> auth = d => server.Http.Auth(d);
-			server.Actions["GetPlayerData"] = (d, r) => { auth(d); return Other(w, (int)d["TargetID"]).Profile(); };
+			server.Actions["GetPlayerData"] = (d, r) => {
+				Player me = auth(d);
+				JObject o = Other(w, (int)d["TargetID"]).Profile();
+				o["IsFriend"] = me.Friends.Contains((int)d["TargetID"]) ? 1 : 0;
+				return o;
+			};
 			server.Actions["GetUserFriendRequest"] = (d, r) => {
 				JArray list = new JArray();
 				foreach (KeyValuePair<int, string> q in auth(d).FriendRequests)
@@ -264,6 +269,8 @@ namespace GameServer
 			me.Friends.Add(from.PlayerID);
 			from.Friends.Add(me.PlayerID);
 			from.FriendRequests.Remove(me.PlayerID);
+			server.World.CheckAchievements(me);
+			server.World.CheckAchievements(from);
 			SFSObject push = new SFSObject();
 			push.PutInt("5", me.PlayerID);
 			push.PutUtfString("7", me.Nickname);

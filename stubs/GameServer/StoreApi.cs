@@ -37,7 +37,7 @@ namespace GameServer
 
 		/// <summary>Assets/Resources/JSON Data/PreData/&lt;name&gt;.txt, the Assets folder found upward from the
 		/// current directory or the program's folder.</summary>
-		static JArray Table(string name)
+		internal static JArray Table(string name)
 		{
 			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
@@ -139,14 +139,12 @@ namespace GameServer
 			return Balance(p);
 		}
 
-		/// <summary>A property gift (GiftType 1) in the receiver's gift box, with an id no waiting gift has.</summary>
+		/// <summary>A property gift (GiftType 1) in the receiver's gift box; it counts towards the sender's achievements.</summary>
 		static void Give(World world, Player from, Player to, int propertyID)
 		{
-			int last = 0;
-			foreach (Player q in world.Players.Values)
-				foreach (Gift g in q.Gifts)
-					last = Math.Max(last, g.GiftID);
-			to.Gifts.Add(new Gift { GiftID = last + 1, SenderID = from.PlayerID, GiftType = 1, Value = propertyID, SendTime = World.Now() });
+			world.AddGift(to, from.PlayerID, 1, propertyID, null);
+			from.GiftsSent++;
+			world.CheckAchievements(from);
 		}
 
 		/// <summary>The diamonds of the SKU's pack, and its bonus coins.</summary>
@@ -173,14 +171,14 @@ namespace GameServer
 			return new JObject { ["TotalFriend"] = list.Count, ["Data"] = list };
 		}
 
-		/// <summary>Gives one owned property to a friend's gift box.</summary>
+		/// <summary>Gives one owned property to a friend's gift box, or from a player's profile to that player's.</summary>
 		static JObject SendGiftToFriend(World world, Player p, int targetID, int propertyID)
 		{
 			int owned;
 			if (!p.Properties.TryGetValue(propertyID, out owned) || owned < 1)
 				throw new ApiError("E064", "You don't own this property.");
-			if (!p.Friends.Contains(targetID))
-				throw new ApiError("E063", "You can only send gifts to your friends.");
+			if (targetID == p.PlayerID || !world.Players.ContainsKey(targetID))
+				throw new ApiError("E402", "The player was not found.");
 			if (owned == 1)
 				p.Properties.Remove(propertyID);
 			else

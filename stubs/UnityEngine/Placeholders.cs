@@ -8,7 +8,7 @@
 //   "class": "C"            component class to carry (default: the name itself; the entry of C applies too, under this one)
 //   "components": ["A",..]  more components on the same object        "objects": ["N",..]  more root objects (scenes)
 //   "active": false         initial activeSelf                          "count": 52          LoadAll: sprites in the sheet
-//   "size": [w, h]          the RectTransform's sizeDelta
+//   "size": [w, h]          the RectTransform's sizeDelta             "children": {"N": {..},..}  child objects N, inline entries
 //   "onClick"/"onValueChanged"/"onEndEdit"/...: "M" or "C.M"  persistent listener on that event of an engine control
 //                           on the object, calling M on the owner script (or on the first component C)
 //   "<field>": v (or inside "fields": {..})  a serialized field or a settable property of the object's components.
@@ -117,7 +117,7 @@ namespace UnityEngine
 			return layers;
 		}
 
-		static readonly HashSet<string> reserved = new HashSet<string> { "class", "components", "objects", "active", "count", "fields", "size" };
+		static readonly HashSet<string> reserved = new HashSet<string> { "class", "components", "objects", "active", "count", "fields", "size", "children" };
 
 		// Field values: the entry's own non-reserved keys, then its "fields" (which win).
 		static Dictionary<string, JsonElement> Specs(List<JsonElement> layers)
@@ -142,6 +142,8 @@ namespace UnityEngine
 			else ((RectTransform)go._transform).sd = new Vector2(Screen.width, Screen.height);
 			JsonElement? size = Get(layers, "size");
 			if (size != null) ((RectTransform)go._transform).sd = new Vector2(size.Value[0].GetSingle(), size.Value[1].GetSingle());
+			JsonElement? kids = Get(layers, "children");
+			if (kids != null) foreach (JsonProperty k in kids.Value.EnumerateObject()) Build(k.Name, null, k.Value, go._transform, null, ctx, out _);
 			var comps = new List<Component>();
 			Component main = Add(go, cls, comps);
 			foreach (JsonElement x in All(layers, "components")) Add(go, x.GetString(), comps);

@@ -1,0 +1,408 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
+using GameServer;
+using Sfs2X;
+using Sfs2X.Core;
+using Sfs2X.Requests;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using P = GameServer.Player;
+
+/// <summary>
+/// The profile scene and another player's profile popup, through the real scenes and popups; the other players
+/// are accounts in the server's World.
+/// </summary>
+public class ProfileTests : IDisposable
+{
+	// Pushes are dropped while the news page is open, so it stays closed.
+	readonly Harness h = new Harness(o => o.ShowNews = 0);
+	P me;
+
+	// The popup's cache of profiles by id outlives the engine, and ids start again on each test's server.
+	public ProfileTests() { PlayerProfilePopup.g_proFileJson.Clear(); }
+
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("PICK_IMAGE_FILE", null);
+		h.Dispose();
+	}
+
+	/// <summary>At the main menu as Alice: an e-mail account when signedIn (sign-up is another issue's, so the World
+	/// makes it), else the guest the first start makes; setup changes the account before the login.</summary>
+	void Start(Action<P> setup = null, bool signedIn = true)
+	{
+		h.Launch();
+		Assert.True(h.RunToScene("MainMenuScene"));
+		me = h.Server.World.Players[ServerManager.Instance.PlayerID];
+		lock (h.Server.World.Lock)
+		{
+			if (signedIn) { me.LoginType = "Email"; me.Nickname = "Alice"; }
+			setup?.Invoke(me);
+		}
+		h.Launch();
+		Assert.True(h.RunToScene("MainMenuScene"));
+		Assert.True(h.Run(() => ServerManager.Instance.PlayerData != null && ServerManager.Instance.MServer.IsConnected));
+	}
+
+	ProfileScene Profile(Action<P> setup = null, bool signedIn = true)
+	{
+		Start(setup, signedIn);
+		h.Find<ProfileObject>().OnClick();
+		Assert.True(h.RunToScene("ProfileScene"));
+		ProfileScene scene = h.Find<ProfileScene>();
+		// The user data has come once the diamond display is reset.
+		Assert.True(h.Run(() => scene.DiamondAmount.GetComponent<Text>().text != ""));
+		return scene;
+	}
+
+	P Other(string nickname)
+	{
+		lock (h.Server.World.Lock)
+		{
+			P p = h.Server.World.CreateGuest();
+			p.LoginType = "Email";
+			p.Nickname = nickname;
+			h.Server.World.StartSession(p);
+			return p;
+		}
+	}
+
+	static void Befriend(P a, P b) { a.Friends.Add(b.PlayerID); b.Friends.Add(a.PlayerID); }
+
+	T Locked<T>(Func<T> f) { lock (h.Server.World.Lock) return f(); }
+
+	bool Faded(string text) { return h.Run(() => h.Find<FadeMessagePopup>() != null && h.Texts().Contains(text), 5); }
+
+	/// <summary>The player's profile popup, from the search row of the friends scene (J55).</summary>
+	PlayerProfilePopup Search(P other)
+	{
+		h.Find<MainMenuScene>().GoToFriendsScene();
+		Assert.True(h.RunToScene("FriendsScene"));
+		FriendsScene scene = h.Find<FriendsScene>();
+		scene.SearchFriend_Click();
+		scene.SearchPlayerField.text = other.Nickname;
+		scene.SearchPlayerField.onEndEdit.Invoke(other.Nickname);
+		Assert.True(h.Run(() => scene.SearchFriendStatus.gameObject.activeSelf && scene.SearchFriendStatus.nickname == other.Nickname));
+		scene.SearchFriendStatus.On_Click();
+		return Shown(other);
+	}
+
+	PlayerProfilePopup Shown(P other)
+	{
+		PlayerProfilePopup popup = (PlayerProfilePopup)PopupManager.GetPopup("PlayerProfilePopup", false);
+		Assert.True(h.Run(() => popup.isShow && popup.Nickname.text == other.Nickname));
+		return popup;
+	}
+
+	[Fact]
+	public void HistoryPropertiesAndAchievementsShowTheRecordAndEarnTheRewardsOnce()
+	{
+		int[] owned = { 1, 2, 3, 11, 12, 13, 21, 22, 23 };
+		ProfileScene scene = Profile(p => { p.WinCount = 10; p.TotalMatchPlayed = 40; foreach (int id in owned) p.Properties[id] = 1; });
+		Assert.Equal("10 (25.00%)", scene.WinCount.text);
+
+		scene.PropertyTab_Click();
+		Assert.True(h.Run(() => scene.PropertyGridCount == 2 && scene.PropertyGrid.Count == 2 && scene.PropertyGrid[1].transform.childCount == 1));
+		// The first page keeps its store tile before its 8 properties.
+		Assert.Equal(9, scene.PropertyGrid[0].transform.childCount);
+		Assert.Equal(new[] { true, true, false }, scene.PageIndicator.Take(3).Select(i => i.gameObject.activeSelf));
+		Input.mousePosition = new Vector3(600, 300);
+		scene.PropertyGrid[0].OnBeginDrag();
+		Input.mousePosition = new Vector3(100, 300);
+		scene.PropertyGrid[0].OnEndDrag();
+		Assert.Equal(255, ((Color32)scene.PageIndicator[1].color).a);
+
+		scene.ArchiveTab_Click();
+		Assert.True(h.Run(() => h.Texts().Contains("Millionaire")));
+		List<AchievementItem> items = Engine.ActiveComponents<AchievementItem>();
+		Assert.Equal(new[] { "First Victory", "Rising Star", "Card Shark" }, items.Take(3).Select(i => i.AchievementName.text));
+		Assert.Equal(new[] { false, false, true }, items.Take(3).Select(i => i.AchievementIcon.color.a < 1));
+		items[1].OnItem_Click();
+		Assert.Contains("Win 10 games.", h.Texts());
+		Assert.Contains("Rewards : 50K Coins", h.Texts());
+
+		ServerManager.Instance.GetPlayerAchievement(me.PlayerID);
+		h.Wait(1);
+		List<Gift> gifts = Locked(() => me.Gifts.ToList());
+		Assert.Equal(new[] { (0, 0, 10000, 0), (0, 0, 50000, 1) }, gifts.Select(g => (g.SenderID, g.GiftType, g.Value, (int)g.ExtraMessage["ID"])));
+	}
+
+	[Fact]
+	public void ANicknameNeedsSixToSixteenCharactersIsFreeOnceThenCostsCoins()
+	{
+		ProfileScene scene = Profile(p => p.InHandMoney = 150000);
+		scene.ChangeNicknameClick();
+		NicknamePopup popup = h.Find<NicknamePopup>();
+		popup.NicknameField.text = "Ali";
+		popup.OK_Click();
+		Assert.Equal("Your nickname needs at least 6 characters.", popup.ErrorText.text);
+		popup.NicknameField.text = "AliceOfTheCards20chr";
+		popup.OK_Click();
+		Assert.Equal("Your nickname can have at most 16 characters.", popup.ErrorText.text);
+		popup.NicknameField.text = "AliceCards";
+		popup.OK_Click();
+		Assert.True(h.Run(() => !popup.isShow && scene.Nickname.text == "AliceCards"));
+		Assert.Equal(150000, Locked(() => me.InHandMoney));
+
+		scene.ChangeNicknameClick();
+		Assert.Equal("Changing your nickname costs diamonds.", popup.DescriptionText.text);
+		popup.NicknameField.text = "AliceCards2";
+		popup.OK_Click();
+		Assert.True(h.Run(() => !popup.isShow && scene.CurrentCoins.text == "50,000"));
+		Assert.Equal(("AliceCards2", 50000L), Locked(() => (me.Nickname, me.InHandMoney)));
+
+		scene.ChangeNicknameClick();
+		popup.NicknameField.text = "AliceCards3";
+		popup.OK_Click();
+		Assert.True(h.Run(() => popup.ErrorText.text == "You need 100,000 coins to change your nickname."));
+		Assert.Equal(("AliceCards2", 50000L), Locked(() => (me.Nickname, me.InHandMoney)));
+	}
+
+	[Fact]
+	public void TheIntroductionHasAtMostSeventyFiveCharacters()
+	{
+		ProfileScene scene = Profile();
+		scene.ChangePersonalMessageClick();
+		PersonalMessagePopup popup = h.Find<PersonalMessagePopup>();
+		popup.PMField.text = new string('a', 76);
+		popup.OK_Click();
+		Assert.Equal("Your introduction can have at most 75 characters.", popup.ErrorText.text);
+		popup.PMField.text = "Capsa every night.";
+		popup.OK_Click();
+		Assert.True(h.Run(() => !popup.isShow && scene.PersonalMessage.text == "Capsa every night."));
+		Assert.Equal("Capsa every night.", Locked(() => me.PersonalMessage));
+	}
+
+	[Fact]
+	public void APictureFromTheCameraIsCroppedUploadedAndServedByTheImageURL()
+	{
+		P bob = Other("Bobby");
+		ProfileScene scene = Profile();
+		string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+		File.WriteAllBytes(file, new Texture2D(300, 200).EncodeToPNG());
+		Environment.SetEnvironmentVariable("PICK_IMAGE_FILE", file);
+		scene.ChangeProfilePictureClick();
+		UploadPicturePopup popup = h.Find<UploadPicturePopup>();
+		popup.GetImageFromCamera();
+		Assert.True(h.Run(() => h.Texts().Contains("Crop")));
+		popup.OnCrop();
+		popup.UsePicture_Click();
+		Assert.True(h.Run(() => scene.Photo.texture.width == 100 && Locked(() => me.Picture) != null));
+
+		var http = new HttpClient();
+		Assert.Equal(Locked(() => me.Picture), http.GetByteArrayAsync(h.Server.HttpURL + "/images/" + me.PlayerID + ".jpg").Result);
+		Assert.Equal(HttpStatusCode.NotFound, http.GetAsync(h.Server.HttpURL + "/images/" + bob.PlayerID + ".jpg").Result.StatusCode);
+		h.Launch();
+		Assert.True(h.RunToScene("MainMenuScene"));
+		Assert.True(h.Run(() => ServerManager.Instance.PlayerPhoto != null && ServerManager.Instance.PlayerPhoto.width == 100));
+	}
+
+	[Fact]
+	public void TheActiveGirlIsChosenAmongTheGirlsOwned()
+	{
+		ProfileScene scene = Profile(p => p.Girls[2] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 10 * 86400);
+		scene.ChangeGirl_Click();
+		Assert.True(h.Run(() => Engine.ActiveComponents<PopupCapsagirlObjects>().Count == 6));
+		PopupCapsagirlObjects girl = Assert.Single(Engine.ActiveComponents<PopupCapsagirlObjects>(), g => g.isBought);
+		Assert.Equal("Angelica", girl.txtName.text);
+		girl.SelectCapsaGirl();
+		Assert.True(h.Run(() => scene.ActiveGirlName.text == "Angelica"));
+		Assert.Equal("Time left: 10 days", scene.ActiveGirlExpiryDate.text);
+		Assert.Equal(2, Locked(() => me.ActiveGirl));
+	}
+
+	[Fact]
+	public void SellingAPropertyPaysItsSellPrice()
+	{
+		ProfileScene scene = Profile(p => p.Properties[31] = 1);
+		scene.PropertyTab_Click();
+		Assert.True(h.Run(() => h.Find<ProfilePropertyItem>() != null));
+		h.Find<ProfilePropertyItem>().Property_Click();
+		Assert.Contains("Sell for 180,000 Coins", h.Texts());
+		h.Find<PropertyPopup>().SellProperty();
+		Assert.True(h.Run(() => scene.CurrentCoins.text == "280,000" && h.Find<ProfilePropertyItem>() == null));
+		Assert.Equal(280000, Locked(() => me.InHandMoney));
+		Assert.Empty(Locked(() => me.Properties));
+	}
+
+	[Fact]
+	public void AnOwnedPropertyIsGivenToAFriend()
+	{
+		P bob = Other("Bobby");
+		ProfileScene scene = Profile(p => { p.Properties[31] = 2; Befriend(p, bob); });
+		scene.PropertyTab_Click();
+		Assert.True(h.Run(() => h.Find<ProfilePropertyItem>() != null));
+		ProfilePropertyItem item = h.Find<ProfilePropertyItem>();
+		item.Property_Click();
+		h.Find<PropertyPopup>().GiftOwnedPropertyToFriends();
+		Assert.True(h.Run(() => h.Find<GiftFriendObject>() != null));
+		h.Find<GiftFriendObject>().SelectFriends();
+		h.Find<GiftToFriendPopup>().GiveToFriend_Click();
+		Assert.True(Faded("Your gift was sent!"));
+		Assert.Equal(1, item.Quantity);
+		Gift gift = Locked(() => Assert.Single(bob.Gifts));
+		Assert.Equal((me.PlayerID, 1, 31), (gift.SenderID, gift.GiftType, gift.Value));
+		Assert.Equal((1, 1), Locked(() => (me.Properties[31], me.GiftsSent)));
+	}
+
+	[Fact]
+	public void AGuestIsAskedToSignInAndSignsInFromTheProfile()
+	{
+		P account = Other("Carla");
+		lock (h.Server.World.Lock) { account.LoginID = "carla01"; account.Password = "secret1"; }
+		ProfileScene scene = Profile(signedIn: false);
+		foreach (Action edit in new Action[] { scene.ChangeNicknameClick, scene.ChangePersonalMessageClick, scene.ChangeProfilePictureClick, scene.ChangeGirl_Click })
+		{
+			edit();
+			Assert.Equal(new[] { "RestrictPopup" }, new[] { "RestrictPopup", "NicknamePopup", "PersonalMessagePopup", "UploadPicturePopup", "CapsaGirlPopup" }.Where(PopupManager.isShowPopups));
+			h.Find<RestrictPopup>().Cancel_Click();
+		}
+
+		scene.ChangeNicknameClick();
+		h.Find<RestrictPopup>().OK_Click();
+		SignInPopup signIn = h.Find<SignInPopup>();
+		foreach ((string field, string text) in new[] { ("_ID", "carla01"), ("_password", "secret1") })
+		{
+			InputField input = (InputField)typeof(SignInPopup).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(signIn);
+			input.text = text;
+			input.onEndEdit.Invoke(text);
+		}
+		signIn.OnSignIn();
+		Assert.True(h.Run(() => scene.PlayerID.text == "carla01" && scene.Nickname.text == "Carla"));
+		Assert.True(scene.SignOutButton.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AnotherPlayersProfileOpensFromASearchOrAFriendRowAndAsksToBeFriends()
+	{
+		P bob = Other("Bobby"), carol = Other("Carol");
+		var pushes = new List<string>();
+		SmartFox sfs = new SmartFox();
+		sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, e => pushes.Add((string)e.Params["cmd"]));
+		sfs.Connect("127.0.0.1", h.Server.MasterPort);
+		Assert.True(h.Run(() => sfs.IsConnected));
+		sfs.Send(new LoginRequest(bob.PlayerID.ToString(), bob.Session, "Capsa"));
+		Assert.True(h.Run(() => Locked(() => h.Server.Master.IsOnline(bob.PlayerID))));
+		Start(p => Befriend(p, carol));
+
+		PlayerProfilePopup popup = Search(bob);
+		Assert.True(popup.AddFriendButton.activeSelf);
+		popup.AddFriend_Click();
+		Assert.True(h.Run(() => { sfs.ProcessEvents(); return pushes.Contains("40"); }));
+		Assert.True(Locked(() => bob.FriendRequests.ContainsKey(me.PlayerID)));
+		Assert.False(popup.AddFriendButton.activeSelf);
+		popup.Hide();
+
+		FriendsScene scene = h.Find<FriendsScene>();
+		scene.OpenFriendListTab();
+		Assert.True(h.Run(() => h.Find<FriendStatus>() != null && h.Find<FriendStatus>().nickname == "Carol"));
+		h.Find<FriendStatus>().On_Click();
+		Assert.False(Shown(carol).AddFriendButton.activeSelf);
+		sfs.Disconnect();
+	}
+
+	[Fact]
+	public void CoinsGoToThePlayersGiftBoxUpToThirtyPercentOfTheBalance()
+	{
+		P bob = Other("Bobby");
+		Start();
+		Search(bob).TransferCoins_Click();
+		TransferCoinsPopup transfer = h.Find<TransferCoinsPopup>();
+		Assert.Equal("20K", transfer.MaxText.text);
+		transfer.PlusButton_Click();
+		long amount = transfer.GetAmount();
+		transfer.SendButton_Click();
+		Assert.True(Faded("Coins sent!"));
+		Assert.False(PopupManager.isShowPopups("PlayerProfilePopup"));
+		Assert.Equal(100000 - amount, ServerManager.Instance.PlayerData.InHandMoney);
+		Gift gift = Locked(() => Assert.Single(bob.Gifts));
+		Assert.Equal((me.PlayerID, 0, (int)amount), (gift.SenderID, gift.GiftType, gift.Value));
+
+		// Coins spent since the popup showed the balance: the same amount is now over the cap.
+		lock (h.Server.World.Lock) me.InHandMoney = 10000;
+		h.Find<FriendsScene>().SearchFriendStatus.On_Click();
+		Shown(bob).TransferCoins_Click();
+		transfer.PlusButton_Click();
+		transfer.SendButton_Click();
+		Assert.True(h.Run(() => h.Find<NotificationStorePopup>() != null && h.Texts().Contains("You can send at most 30% of your coins.")));
+		Assert.Equal(10000, Locked(() => me.InHandMoney));
+		Assert.Single(bob.Gifts);
+	}
+
+	[Fact]
+	public void AReportIsSentAtMostOnceAMinute()
+	{
+		P bob = Other("Bobby");
+		Start();
+		Search(bob).Report_Click();
+		h.Find<ReportPlayerPopup>().ReportBehaviour_Click();
+		Assert.True(Faded("Thank you. Your report has been sent."));
+		Assert.True(h.Run(() => Locked(() => h.Server.World.Reports.Count) == 1));
+		Assert.Equal((me.PlayerID, bob.PlayerID, 3), Locked(() => { var r = h.Server.World.Reports[0]; return ((int)r["ReporterID"], (int)r["TargetID"], (int)r["ReportType"]); }));
+
+		h.Find<FriendsScene>().SearchFriendStatus.On_Click();
+		Shown(bob).Report_Click();
+		Assert.False(PopupManager.isShowPopups("ReportPlayerPopup"));
+		PlayerPrefs.SetString("ReportTimer", DateTime.UtcNow.Ticks.ToString());
+		Shown(bob).Report_Click();
+		Assert.True(PopupManager.isShowPopups("ReportPlayerPopup"));
+	}
+
+	[Fact]
+	public void APropertyGiftGoesToThePlayersGiftBox()
+	{
+		P bob = Other("Bobby");
+		Start(p => { p.Properties[21] = 1; p.Properties[31] = 1; });
+		Search(bob).SendGift_Click();
+		Assert.True(h.Run(() => Engine.ActiveComponents<PropertyToggle>().Count == 2));
+		h.Find<SendGiftPopup>().GiftButton_Click();
+		Assert.True(Faded("Your gift was sent!"));
+		Gift gift = Locked(() => Assert.Single(bob.Gifts));
+		Assert.Equal((me.PlayerID, 1, 21), (gift.SenderID, gift.GiftType, gift.Value));
+		Assert.Equal(new[] { 31 }, Locked(() => me.Properties.Keys.ToArray()));
+	}
+
+	[Fact]
+	public void APlayerIsBlockedFromTheProfile()
+	{
+		P bob = Other("Bobby");
+		Start();
+		PlayerProfilePopup popup = Search(bob);
+		popup.Block_Click();
+		Assert.True(Faded("Bobby has been blocked."));
+		Assert.False(popup.BlockButton.activeSelf);
+		Assert.True(Locked(() => me.Blocked.ContainsKey(bob.PlayerID)));
+		Assert.Contains(bob.PlayerID, ServerManager.Instance.BlockedChatID);
+	}
+
+	[Fact]
+	public void TheProfileOpensFromATableCardAndASeat()
+	{
+		P rival = Other("Rival");
+		Room r = new Room { BaseBet = 1000, Mission = true };
+		Start();
+		lock (h.Server.World.Lock)
+		{
+			h.Server.World.Sit(rival, h.Server.World.AddRoom(r));
+			LobbyCommands.Changed(h.Server, r);
+		}
+		h.Find<MainMenuScene>().GoToFindRoomScene();
+		Assert.True(h.RunToScene("FindRoomScene"));
+		FindRoomScene scene = h.Find<FindRoomScene>();
+		Assert.True(h.Run(() => scene.tableObjects[0].gameObject.activeSelf && scene.tableObjects[0].roomKey == r.Key));
+		scene.tableObjects[0].ShowProfile_Click(0);
+		Shown(rival).Hide();
+
+		scene.tableObjects[0].JoinRoom_Click();
+		Assert.True(h.RunToScene("RoomScene"));
+		Assert.True(h.Run(() => GameManager.Instance != null && GameManager.Instance.Players.Any(p => p.PlayerID == rival.PlayerID)));
+		GameManager.Instance.Players.First(p => p.PlayerID == rival.PlayerID).ShowProfile_Click();
+		Shown(rival);
+	}
+}
