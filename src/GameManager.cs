@@ -3161,14 +3161,15 @@ public class GameManager : MonoBehaviour
     public void GiveDecorationItem(int senderID, int[] receiverID, long coins, int decoID)
     {
         // Starts the flying items at the sender's seat. If the sender is not found, seat 0 is
-        // used. The sender's coin label and the local coin balance both take the new coin value.
+        // used. The sender's coin label takes the new coin value, and so does the local balance when the sender is local.
         int receiverIndex = 0;
         for (int i = 0; i < 4; i++)
         {
             if (Players[i].PlayerID == senderID)
             {
                 Players[i].CoinLabel.text = CapsaUtilities.ConvertDisplayNumber(coins);
-                ServerManager.Instance.PlayerData.InHandMoney = coins;
+                if (i == 0)
+                    ServerManager.Instance.PlayerData.InHandMoney = coins;
                 receiverIndex = i;
                 break;
             }

@@ -145,13 +145,14 @@ namespace GameServer
 			SFSObject o = new SFSObject();
 			o.PutInt("5", s.PlayerID);
 			Player p;
-			o.PutLong("3", !s.Bot && w.Players.TryGetValue(s.PlayerID, out p) ? p.InHandMoney : 0);
+			o.PutLong("3", w.Players.TryGetValue(s.PlayerID, out p) ? p.InHandMoney : 0);
 			o.PutUtfString("7", s.Nickname);
 			o.PutInt("8", s.Gender);
 			o.PutInt("10", s.Level);
 			o.PutBool("117", s.Waiting);
 			o.PutBool("128", s.Vip);
 			o.PutBool("133", s.Admin);
+			o.PutInt("177", s.Decoration);
 			return o;
 		}
 
@@ -160,7 +161,7 @@ namespace GameServer
 		public static SFSObject RoomInformation(World w, Room r, bool back)
 		{
 			SFSObject o = new SFSObject();
-			o.PutLong("25", System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+			o.PutLong("25", w.Millis());
 			o.PutLong("51", r.BaseBet);
 			o.PutBool("52", r.Mission);
 			o.PutBool("53", r.WinnerOnly);
@@ -172,6 +173,7 @@ namespace GameServer
 			o.PutBool("123", back);
 			for (int i = 0; i < r.MaxPlayers; i++)
 				o.PutSFSObject(i.ToString(), SeatInfo(w, r.Seats[i]));
+			TableCommands.Describe(o, r);
 			return o;
 		}
 
@@ -224,7 +226,7 @@ namespace GameServer
 		{
 			Seat s = r.Seats[seat];
 			Player player;
-			if (server.World.Players.TryGetValue(s.PlayerID, out player) && !s.Bot)
+			if (server.World.Players.TryGetValue(s.PlayerID, out player))
 				player.RoomKey = -1;
 			r.Seats[seat] = new Seat();
 			SFSObject left = new SFSObject();
@@ -234,8 +236,14 @@ namespace GameServer
 				if (!o.Bot && !o.IsEmpty)
 					server.Game.Push(o.PlayerID, "151", left);
 			if (r.Count(false) == 0)
+			{
 				server.World.Rooms.Remove(r.Key);
+				foreach (Seat o in r.Seats)
+					if (o.Bot)
+						server.World.Players[o.PlayerID].RoomKey = -1;
+			}
 			Changed(server, r);
+			TableCommands.Left(server, r);
 		}
 	}
 }

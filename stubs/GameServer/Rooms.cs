@@ -6,7 +6,7 @@ using Sfs2X.Entities.Data;
 namespace GameServer
 {
 	/// <summary>One seat: empty (PlayerID -1), a player or a bot, with what the lobby and the table show of it.</summary>
-	public class Seat
+	public partial class Seat
 	{
 		public int PlayerID = -1;
 		public bool Bot;
@@ -21,7 +21,7 @@ namespace GameServer
 	}
 
 	/// <summary>A room: its key, its options as CREATE_ROOM carries them, its seats and whether a game is on.</summary>
-	public class Room
+	public partial class Room
 	{
 		// The stakes of the lobby's bet slider (index 0-11), and of VIP rooms.
 		public static readonly long[] Stakes = { 500, 1000, 3000, 5000, 8000, 10000, 20000, 50000, 100000, 250000, 500000, 1000000 };

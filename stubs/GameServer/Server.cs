@@ -62,6 +62,7 @@ namespace GameServer
 			StoreApi.Register(this);
 			AccountApi.Register(this);
 			LobbyCommands.Register(this);
+			TableCommands.Register(this);
 			Game.Commands["0"] = (c, p) => { };
 		}
 

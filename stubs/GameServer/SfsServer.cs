@@ -82,6 +82,11 @@ namespace GameServer
 					c.Tcp.Dispose();
 		}
 
+		public bool Online(int playerID)
+		{
+			return clients.ContainsKey(playerID);
+		}
+
 		/// <summary>Sends to the player when connected here; the caller holds World.Lock.</summary>
 		public bool Push(int playerID, string cmd, ISFSObject p)
 		{

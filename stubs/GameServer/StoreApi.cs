@@ -37,7 +37,7 @@ namespace GameServer
 
 		/// <summary>Assets/Resources/JSON Data/PreData/&lt;name&gt;.txt, the Assets folder found upward from the
 		/// current directory or the program's folder.</summary>
-		static JArray Table(string name)
+		internal static JArray Table(string name)
 		{
 			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)

@@ -1,6 +1,6 @@
 // The start program standing in for the engine's player: it opens the Launcher scene, runs frames in real time
 // (about 30 a second) and takes the user's input from standard input, a command a line, between frames:
-//   screen | tap Class[text].Method [args] | set Class[text].field value | back | pause | resume | wait s | quit
+//   screen | tap Class[text].Method [args] | set Class[text].field value | type text | back | pause | resume | wait s | quit
 // (back is the Android back key; pause and resume: the app leaves and regains the foreground)
 // The server address comes from GAME_SERVER_URL (read by the engine's WWW stand-in).
 using System;
@@ -61,6 +61,7 @@ static class Player
 			case "screen": Screen(); return;
 			case "tap": Tap(rest); return;
 			case "set": Set(rest); return;
+			case "type": AndroidKeyboard.Submit(rest); return;
 			case "back": Input.SimulateKeyDown(KeyCode.Escape); return;
 			case "pause": Engine.SendApplicationFocus(false); Engine.SendApplicationPause(true); return;
 			case "resume": Engine.SendApplicationPause(false); Engine.SendApplicationFocus(true); return;
@@ -111,6 +112,8 @@ static class Player
 				groups[g].lines.Add("  " + (path == "" ? go.name : path) + ": " + t.text.Replace("\r", "").Replace("\n", "\\n"));
 			else if (c is Slider s)
 				groups[g].lines.Add("  " + (path == "" ? go.name : path) + " = " + s.value.ToString(CultureInfo.InvariantCulture));
+			else if (c is CardObject k && !string.IsNullOrEmpty(k.CardCode))
+				groups[g].lines.Add("  " + (path == "" ? go.name : path) + " = card " + k.CardCode + (k.IsPicked ? " picked" : ""));
 			else if (c is RawImage r && r.texture != null && r.texture.width * r.texture.height > 1)
 				groups[g].lines.Add("  " + (path == "" ? go.name : path) + " = image " + r.texture.width + "x" + r.texture.height);
 		for (int i = 0; i < go.transform.childCount; i++)
@@ -135,7 +138,7 @@ static class Player
 		}
 		foreach (Component c in all)
 		{
-			if (label != null && !Shows(c.transform, label)) continue;
+			if (label != null && !Shows(c.transform, label) && !(c is CardObject k && k.CardCode == label)) continue;
 			found = c;
 			for (Transform t = c.transform; t != null; t = t.parent) if (t.GetComponent<Popup>() != null) { inPopup = c; break; }
 		}
