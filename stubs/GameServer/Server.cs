@@ -92,6 +92,8 @@ namespace GameServer
 
 		public void Stop()
 		{
+			lock (World.Lock)
+				World.Rooms.Clear();	// the tables' pending steps end with their rooms
 			Http.Stop();
 			Master.Stop();
 			Game.Stop();

@@ -113,7 +113,7 @@ static class Player
 			else if (c is Slider s)
 				groups[g].lines.Add("  " + (path == "" ? go.name : path) + " = " + s.value.ToString(CultureInfo.InvariantCulture));
 			else if (c is CardObject k && !string.IsNullOrEmpty(k.CardCode))
-				groups[g].lines.Add("  " + (path == "" ? go.name : path) + " = card " + k.CardCode + (k.IsPicked ? " picked" : ""));
+				groups[g].lines.Add("  " + (path == "" ? go.name : path) + " = card " + k.CardCode + (k.IsPicked && k.GroupIndex >= 0 ? " picked" : ""));
 			else if (c is RawImage r && r.texture != null && r.texture.width * r.texture.height > 1)
 				groups[g].lines.Add("  " + (path == "" ? go.name : path) + " = image " + r.texture.width + "x" + r.texture.height);
 		for (int i = 0; i < go.transform.childCount; i++)

@@ -234,6 +234,24 @@ public class GameTests
 	}
 
 	[Fact]
+	public void AGameLeftWhileItIsPlayedIsTakenUpAgainWithTheCardsLeft()
+	{
+		using var h = ToMainMenu();
+		Room room = ToTable(h);
+		Assert.True(Dealt(h));
+		h.Launch();
+		Assert.True(h.RunToScene("MainMenuScene"));
+		Assert.True(h.RunToScene("RoomScene"));
+		Func<int> left = () =>
+		{
+			lock (h.Server.World.Lock)
+				return LobbyCommands.RoomInformation(h.Server.World, room, true).GetSFSObject(room.SeatOf(ServerManager.Instance.PlayerID).ToString()).GetInt("121");
+		};
+		Assert.True(h.Run(() => GameManager.Instance.IsPlaying && GameManager.Instance.Players[0].HandCardObject.Count == left()));
+		Assert.Equal(2, GameManager.Instance.Players.Count(p => p.PlayerID != -1 && p.HandCardObject.Count > 0 && p != GameManager.Instance.Players[0]));
+	}
+
+	[Fact]
 	public void TwoPlayersAtOneTableSeeEachOthersPlays()
 	{
 		using var h = ToMainMenu();
