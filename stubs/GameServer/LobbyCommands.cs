@@ -161,7 +161,7 @@ namespace GameServer
 		public static SFSObject RoomInformation(World w, Room r, bool back)
 		{
 			SFSObject o = new SFSObject();
-			o.PutLong("25", w.Millis());
+			o.PutLong("25", w.Clock());
 			o.PutLong("51", r.BaseBet);
 			o.PutBool("52", r.Mission);
 			o.PutBool("53", r.WinnerOnly);

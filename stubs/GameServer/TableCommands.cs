@@ -50,11 +50,6 @@ namespace GameServer
 		/// game's time.</summary>
 		public Func<long> Clock = () => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
-		public long Millis()
-		{
-			return Clock();
-		}
-
 		/// <summary>A bot at no table with 20 times r's base bet, or else a new one with 100 times it (at least a guest's
 		/// coins). Bots are accounts that never log in (LoginType "Bot").</summary>
 		public Player Bot(Room r)
@@ -108,10 +103,10 @@ namespace GameServer
 		static void Later(Server s, Room r, double seconds, Action step)
 		{
 			int n = ++r.Step;
-			long due = s.World.Millis() + (long)(seconds * 1000);
+			long due = s.World.Clock() + (long)(seconds * 1000);
 			Task.Run(async () =>
 			{
-				while (s.World.Millis() < due && r.Step == n)
+				while (s.World.Clock() < due && r.Step == n)
 					await Task.Delay(10);
 				lock (s.World.Lock)
 				{
@@ -262,15 +257,20 @@ namespace GameServer
 		static void Turn(Server s, Room r, int actor, string[] played)
 		{
 			Game g = r.Game;
-			g.TurnEnd = s.World.Millis() + TurnSeconds(r) * 1000;
-			for (int i = 0; i < 4; i++)
-				if (!r.Seats[i].Bot && !r.Seats[i].IsEmpty)
-					s.Game.Push(r.Seats[i].PlayerID, "157", TurnInfo(s, r, i, actor, played, false));
+			g.TurnEnd = s.World.Clock() + TurnSeconds(r) * 1000;
+			TellTurn(s, r, actor, played, false);
 			int seat = g.Turn;
 			if (r.Seats[seat].Bot)
 				Later(s, r, BotTime, () => Act(s, r, seat, CardRules.BotPlay(g.Hands[seat], g.Table, g.SpecialRound)));
 			else
 				Later(s, r, TurnSeconds(r) + Grace, () => Act(s, r, seat, g.Table.Length > 0 ? null : new[] { g.Hands[seat].OrderBy(CardRules.Rank).First() }));
+		}
+
+		static void TellTurn(Server s, Room r, int actor, string[] played, bool record)
+		{
+			for (int i = 0; i < 4; i++)
+				if (!r.Seats[i].Bot && !r.Seats[i].IsEmpty)
+					s.Game.Push(r.Seats[i].PlayerID, "157", TurnInfo(s, r, i, actor, played, record));
 		}
 
 		/// <summary>NEW_TURN as the player at seat gets it (also the reply to CURRENT_GAME_INFO): "190"-"193" the move
@@ -308,8 +308,8 @@ namespace GameServer
 			o.PutInt("5", r.Seats[g.Turn].PlayerID);
 			o.PutInt("164", g.Turn);
 			o.PutInt("169", 0);
-			o.PutLong("25", s.World.Millis());
-			o.PutInt("1", (int)Math.Ceiling((g.TurnEnd - s.World.Millis()) / 1000.0));
+			o.PutLong("25", s.World.Clock());
+			o.PutInt("1", (int)Math.Ceiling((g.TurnEnd - s.World.Clock()) / 1000.0));
 			o.PutInt("171", g.Table.Length);
 			o.PutUtfStringArray("170", (g.Hands[seat] ?? new List<string>()).ToArray());
 			for (int i = 0; i < 4; i++)
@@ -349,11 +349,7 @@ namespace GameServer
 				}
 			}
 			if (g.Hands[seat].Count == 0)
-			{
-				for (int i = 0; i < 4; i++)
-					if (!r.Seats[i].Bot && !r.Seats[i].IsEmpty)
-						s.Game.Push(r.Seats[i].PlayerID, "157", TurnInfo(s, r, i, seat, play, true));
-			}
+				TellTurn(s, r, seat, play, true);
 			else
 			{
 				bool newTrick;

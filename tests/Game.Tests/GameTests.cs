@@ -79,7 +79,7 @@ public class GameTests
 	/// <summary>The server's tables on the game's time, which runs fast (a new start goes on from where it was).</summary>
 	static Harness OnGameTime(Harness h)
 	{
-		long ms = h.Server.World.Millis();
+		long ms = h.Server.World.Clock();
 		float last = 0;
 		h.Server.World.Clock = () =>
 		{
