@@ -65,6 +65,7 @@ namespace GameServer
 			SocialApi.Register(this);
 			EventsApi.Register(this);
 			ProfileApi.Register(this);
+			TableCommands.Register(this);
 			Game.Commands["0"] = (c, p) => { };
 		}
 
@@ -94,6 +95,8 @@ namespace GameServer
 
 		public void Stop()
 		{
+			lock (World.Lock)
+				World.Rooms.Clear();	// the tables' pending steps end with their rooms
 			Http.Stop();
 			Master.Stop();
 			Game.Stop();
