@@ -22,7 +22,7 @@ namespace GameServer
 		{
 			SFSObject o = new SFSObject();
 			o.PutUtfString("998", code);
-			o.PutUtfStringArray("999", new[] { text, text, text, text });
+			o.PutUtfStringArray("999", Translations.Of(text).ToObject<string[]>());
 			return o;
 		}
 
