@@ -236,8 +236,7 @@ public class AccountTests
 	{
 		using var h = AtMainMenu();
 		// The requests of this session end first: after the other login they would end it with an error instead.
-		h.Wait(5);
-		Assert.Equal(0, Engine.PendingRequests);
+		Assert.True(h.Run(() => Engine.PendingRequests == 0));
 		GameServer.Player me = h.Server.World.Players[1];
 		string session;
 		lock (h.Server.World.Lock)
