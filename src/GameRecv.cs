@@ -888,6 +888,7 @@ public class GameRecv
                 // The rank is the position in finishing order, counted from 1.
                 tournamentResultPopup.myRanking = i+1;
                 tournamentResultPopup.winCoins = winningMoney[i];
+                ServerManager.Instance.PlayerData.InHandMoney = moneyAccount[i];
                 tournamentResultPopup.setLocalize();
             }
         }

@@ -35,7 +35,7 @@ namespace GameServer
 		}
 
 		/// <summary>A player who already sits in a room is sent back to it: E701 with the room to enter.</summary>
-		static bool InRoom(Server server, SfsClient c, string cmd)
+		internal static bool InRoom(Server server, SfsClient c, string cmd)
 		{
 			Player player = server.World.Players[c.PlayerID];
 			if (player.RoomKey != -1)
@@ -78,7 +78,7 @@ namespace GameServer
 			Player player = w.Players[c.PlayerID];
 			Room best = null;
 			foreach (Room r in w.Rooms.Values)
-				if (!r.Hidden && !r.Vip && w.CannotSit(player, r) == null && (best == null || r.Count(true) > best.Count(true)))
+				if (r.Round == 0 && !r.Hidden && !r.Vip && w.CannotSit(player, r) == null && (best == null || r.Count(true) > best.Count(true)))
 					best = r;
 			if (best == null)
 			{
@@ -105,6 +105,8 @@ namespace GameServer
 			SFSObject reply = new SFSObject();
 			foreach (Room r in w.Rooms.Values)
 			{
+				if (r.Round > 0)
+					continue;
 				int i = System.Array.IndexOf(r.Vip ? Room.VipStakes : Room.Stakes, r.BaseBet);
 				if (i >= 0)
 					(r.Vip ? vipCounts : counts)[i]++;
@@ -130,6 +132,8 @@ namespace GameServer
 		/// <summary>Tells the players in the find-room scene that the room changed or, when it is gone, was deleted.</summary>
 		public static void Changed(Server server, Room r)
 		{
+			if (r.Round > 0)
+				return;
 			SFSObject o = new SFSObject();
 			o.PutInt("50", r.Key);
 			o.PutBool("12", !server.World.Rooms.ContainsKey(r.Key));

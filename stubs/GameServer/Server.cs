@@ -66,6 +66,7 @@ namespace GameServer
 			EventsApi.Register(this);
 			ProfileApi.Register(this);
 			TableCommands.Register(this);
+			TournamentCommands.Register(this);
 			Game.Commands["0"] = (c, p) => { };
 		}
 

@@ -138,10 +138,10 @@ namespace GameServer
 		{
 			if (!Alive(s, r) || r.Playing || r.Counting)
 				return;
-			if (!r.Hidden && r.Count(true) < r.MaxPlayers - 1)
+			if (!r.Hidden && r.Count(true) < r.BotSeats)
 				Later(s, r, BotWait, () =>
 				{
-					while (r.Count(true) < r.MaxPlayers - 1)
+					while (r.Count(true) < r.BotSeats)
 						SitBot(s, r);
 					Countdown(s, r, CountFrom);
 				});
@@ -197,6 +197,8 @@ namespace GameServer
 			Game g = r.Game = new Game();
 			List<string> deck = CardRules.Deck.OrderBy(c => s.World.Random.Next()).ToList();
 			r.Playing = true;
+			if (r.Round > 0)
+				TournamentCommands.CollectFee(s, r);
 			int lowest = 99;
 			for (int i = 0, n = 0; i < r.MaxPlayers; i++)
 				if (!r.Seats[i].IsEmpty)
@@ -398,6 +400,8 @@ namespace GameServer
 			int multiplier = dragon > 0 ? dragon : (g.MissionGot[winner] ? CardRules.MissionModifier(g.Mission) : 1) * g.Special[winner];
 			long[] change = CardRules.Settle(r.BaseBet, r.WinnerOnly, winner, multiplier, left, coins);
 			List<int> order = Enumerable.Range(0, 4).Where(i => left[i] >= 0).OrderBy(i => left[i]).ThenBy(i => (i - winner + 4) % 4).ToList();
+			if (r.Round > 0)
+				change = TournamentCommands.Prize(r, order);
 			SFSObject o = new SFSObject();
 			for (int k = 0; k < 4; k++)
 			{
@@ -413,6 +417,8 @@ namespace GameServer
 					p.TotalMatchPlayed++;
 					p.WinCount += i == winner ? 1 : 0;
 					p.DragonWins += i == winner && dragon > 0 ? 1 : 0;
+					if (r.Round > 0)
+						TournamentCommands.Record(p, r, k);
 					if (p.LoginType != "Bot")
 						w.CheckAchievements(p);
 					seat.Level = World.Level(p.PlayerEXP);
@@ -439,6 +445,8 @@ namespace GameServer
 				o.PutUtfStringArray("187", g.Hands[winner].OrderBy(CardRules.Rank).ToArray());
 			}
 			ToAll(s, r, "200", o);
+			if (r.Round > 0)
+				TournamentCommands.End(s, r);
 			for (int i = 0; i < r.MaxPlayers && Alive(s, r); i++)
 			{
 				Seat seat = r.Seats[i];
@@ -483,13 +491,13 @@ namespace GameServer
 				c.Send("163", TurnInfo(s, r, r.SeatOf(c.PlayerID), -1, null, false));
 		}
 
-		/// <summary>What ROOM_INFORMATION tells of the game under way: "119" the mission, "72" a tournament room (not
-		/// yet), and for each seat "121" its cards left, "159" passed, "120" mission obtained.</summary>
+		/// <summary>What ROOM_INFORMATION tells of the game under way: "119" the mission, "72" a tournament room, and
+		/// for each seat "121" its cards left, "159" passed, "120" mission obtained.</summary>
 		public static void Describe(SFSObject o, Room r)
 		{
 			Game g = r.Game;
 			o.PutInt("119", g == null ? 0 : g.Mission);
-			o.PutBool("72", false);
+			o.PutBool("72", r.Round > 0);
 			for (int i = 0; i < r.MaxPlayers; i++)
 			{
 				ISFSObject seat = o.GetSFSObject(i.ToString());
@@ -613,8 +621,8 @@ namespace GameServer
 			o.PutBool("53", r.WinnerOnly);
 			o.PutBool("55", r.Hidden);
 			o.PutBool("17", from.Friends.Contains(to));
-			o.PutBool("71", false);
-			o.PutInt("70", 0);
+			o.PutBool("71", r.Round > 0);
+			o.PutInt("70", Math.Max(r.Round - 1, 0));
 			if (!s.Master.Push(to, "174", o))
 				s.Master.Push(from.PlayerID, "174", LobbyCommands.Error("E711", "This player is not online any more."));
 		}
