@@ -40,6 +40,9 @@ namespace GameServer
 			["You can send at most 30% of your coins."] = new[] { "Kamu hanya bisa mengirim paling banyak 30% koinmu.", "คุณส่งได้ไม่เกิน 30% ของเหรียญที่มี", "보유 코인의 최대 30%까지만 보낼 수 있습니다." },
 			["This decoration cannot be given here."] = new[] { "Dekorasi ini tidak bisa diberikan di sini.", "ให้ของตกแต่งนี้ที่นี่ไม่ได้", "이 장식은 여기서 줄 수 없습니다." },
 			["This player is not online any more."] = new[] { "Pemain ini sudah tidak online.", "ผู้เล่นคนนี้ไม่ได้ออนไลน์แล้ว", "이 플레이어는 더 이상 접속해 있지 않습니다." },
+			["Sign up to play the tournament."] = new[] { "Daftar untuk bermain turnamen.", "สมัครสมาชิกเพื่อเล่นทัวร์นาเมนต์", "토너먼트에 참가하려면 가입하세요." },
+			["This round of the tournament is not open to you."] = new[] { "Babak turnamen ini belum terbuka untukmu.", "รอบนี้ของทัวร์นาเมนต์ยังไม่เปิดให้คุณ", "이 토너먼트 라운드는 아직 참가할 수 없습니다." },
+			["You don't have enough coins to enter the tournament."] = new[] { "Koin kamu tidak cukup untuk ikut turnamen.", "เหรียญของคุณไม่พอสำหรับเข้าร่วมทัวร์นาเมนต์", "토너먼트에 참가하기에는 코인이 부족합니다." },
 		};
 
 		/// <summary>[EN, ID, TH, KR]: "EN|ID|TH|KR" gives its four parts (a maintenance text typed on the command line);
