@@ -12,10 +12,6 @@ namespace DG.Tweening
 	public delegate void DOSetter<in T>(T pNewValue);
 
 	public enum Ease { Linear = 1, OutQuad = 6, InCubic = 8, OutBack = 27, OutBounce = 30 }
-	public enum LoopType { Restart }
-	public enum RotateMode { Fast }
-	public enum LogBehaviour { Default }
-	public interface IDOTweenInit { }
 
 	public abstract class Tween
 	{
@@ -23,7 +19,7 @@ namespace DG.Tweening
 		internal float duration;
 		internal int loops = 1;
 		internal Ease ease = Ease.OutQuad;
-		internal float overshoot = 1.70158f;
+		internal const float overshoot = 1.70158f;
 		internal float elapsed;
 		internal bool killed;
 
@@ -134,17 +130,15 @@ namespace DG.Tweening
 	public class TweenParams
 	{
 		internal Ease? ease;
-		internal float? overshoot;
 		internal int? loops;
 
-		public TweenParams SetEase(Ease ease, float? overshootOrAmplitude = null, float? period = null)
+		public TweenParams SetEase(Ease ease)
 		{
 			this.ease = ease;
-			overshoot = overshootOrAmplitude;
 			return this;
 		}
 
-		public TweenParams SetLoops(int loops, LoopType? loopType = null)
+		public TweenParams SetLoops(int loops)
 		{
 			this.loops = loops;
 			return this;
@@ -156,14 +150,13 @@ namespace DG.Tweening
 		internal static List<Tween> tweens = new List<Tween>();
 		static DOTweenComponent driver;
 
-		public static IDOTweenInit Init(bool? recycleAllByDefault = null, bool? useSafeMode = null, LogBehaviour? logBehaviour = null)
+		public static void Init()
 		{
 			if (driver == null) {
 				GameObject go = new GameObject("[DOTween]");
 				UnityEngine.Object.DontDestroyOnLoad(go);
 				driver = go.AddComponent<DOTweenComponent>();
 			}
-			return driver;
 		}
 
 		internal static T Add<T>(T t) where T : Tween
@@ -186,25 +179,19 @@ namespace DG.Tweening
 
 		public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
 		{
-			return To(null, getter, setter, endValue, duration, false);
+			return To(null, getter, setter, endValue, duration);
 		}
 
-		internal static Tweener To(object target, DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 end, float duration, bool snapping)
+		internal static Tweener To(object target, DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 end, float duration)
 		{
 			Vector2 s = default(Vector2);
-			return Add(new Tweener(target, duration, () => s = getter(), f => {
-				Vector2 v = Vector2.LerpUnclamped(s, end, f);
-				setter(snapping ? new Vector2(Mathf.Round(v.x), Mathf.Round(v.y)) : v);
-			}));
+			return Add(new Tweener(target, duration, () => s = getter(), f => setter(Vector2.LerpUnclamped(s, end, f))));
 		}
 
-		internal static Tweener To(object target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 end, float duration, bool snapping)
+		internal static Tweener To(object target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 end, float duration)
 		{
 			Vector3 s = default(Vector3);
-			return Add(new Tweener(target, duration, () => s = getter(), f => {
-				Vector3 v = Vector3.LerpUnclamped(s, end, f);
-				setter(snapping ? new Vector3(Mathf.Round(v.x), Mathf.Round(v.y), Mathf.Round(v.z)) : v);
-			}));
+			return Add(new Tweener(target, duration, () => s = getter(), f => setter(Vector3.LerpUnclamped(s, end, f))));
 		}
 
 		internal static Tweener To(object target, DOGetter<float> getter, DOSetter<float> setter, float end, float duration)
@@ -213,26 +200,21 @@ namespace DG.Tweening
 			return Add(new Tweener(target, duration, () => s = getter(), f => setter(s + (end - s) * f)));
 		}
 
-		public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false)
+		public static bool IsTweening(object targetOrId)
 		{
 			return tweens.Exists(t => Equals(t.target, targetOrId));
 		}
 
-		public static int KillAll(bool complete = false)
+		public static void KillAll()
 		{
-			Tween[] all = tweens.ToArray();
-			foreach (Tween t in all) {
-				if (complete && t.loops >= 0)
-					t.Goto(t.duration * t.loops);
+			foreach (Tween t in tweens.ToArray())
 				Kill(t);
-			}
-			return all.Length;
 		}
 	}
 
 	// The hidden driver: advances the live tweens once per frame. As in DOTween's safe mode, a tween
 	// that fails (say, its setter meets a destroyed object) is logged and killed.
-	class DOTweenComponent : MonoBehaviour, IDOTweenInit
+	class DOTweenComponent : MonoBehaviour
 	{
 		void Update()
 		{
@@ -253,23 +235,23 @@ namespace DG.Tweening
 
 	public static class ShortcutExtensions
 	{
-		public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+		public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
 		{
-			return DOTween.To(target, () => target.localPosition, x => target.localPosition = x, endValue, duration, snapping);
+			return DOTween.To(target, () => target.localPosition, x => target.localPosition = x, endValue, duration);
 		}
 
-		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
 		{
-			return DOTween.To(target, () => target.position, x => target.position = x, endValue, duration, snapping);
+			return DOTween.To(target, () => target.position, x => target.position = x, endValue, duration);
 		}
 
 		public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
 		{
-			return DOTween.To(target, () => target.localScale, x => target.localScale = x, endValue, duration, false);
+			return DOTween.To(target, () => target.localScale, x => target.localScale = x, endValue, duration);
 		}
 
-		// Fast: each angle turns the short way round (at most 180 degrees).
-		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+		// Each angle turns the short way round (at most 180 degrees).
+		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
 		{
 			Vector3 s = default(Vector3), d = default(Vector3);
 			return DOTween.Add(new Tweener(target, duration, () => {
@@ -287,14 +269,15 @@ namespace DG.Tweening
 
 	public static class ShortcutExtensions46
 	{
+		// src passes snapping only as false.
 		public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
 		{
-			return DOTween.To(target, () => target.anchoredPosition, x => target.anchoredPosition = x, endValue, duration, snapping);
+			return DOTween.To(target, () => target.anchoredPosition, x => target.anchoredPosition = x, endValue, duration);
 		}
 
-		public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
+		public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)
 		{
-			return DOTween.To(target, () => target.sizeDelta, x => target.sizeDelta = x, endValue, duration, snapping);
+			return DOTween.To(target, () => target.sizeDelta, x => target.sizeDelta = x, endValue, duration);
 		}
 
 		public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
@@ -340,8 +323,6 @@ namespace DG.Tweening
 		{
 			if (tweenParams.ease != null)
 				t.ease = tweenParams.ease.Value;
-			if (tweenParams.overshoot != null)
-				t.overshoot = tweenParams.overshoot.Value;
 			if (tweenParams.loops != null)
 				t.SetLoops(tweenParams.loops.Value);
 			return t;

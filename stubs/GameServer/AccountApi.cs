@@ -9,7 +9,6 @@ namespace GameServer
 {
 	public partial class Player
 	{
-		[JsonIgnore] public string Email;
 		[JsonIgnore] public int ReferredBy;	// the player whose referral code this one entered, 0 for none
 	}
 
@@ -60,7 +59,6 @@ namespace GameServer
 				throw new ApiError("E201", "This ID is already taken.");
 			Player p = SignUp(server, data, "Email", (string)data["LoginID"], World.SignupBonusNormal);
 			p.Password = (string)data["Password"];
-			p.Email = (string)data["Email"];
 			return server.Http.LoginReply(p.TakePushKey(data), false);
 		}
 

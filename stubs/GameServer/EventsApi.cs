@@ -15,7 +15,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -120,19 +119,14 @@ namespace GameServer
 			return new JObject { ["DailySpinLeft"] = SpinsLeft(p), ["RewardType"] = 0, ["RewardValue"] = value, ["RewardIndex"] = index };
 		}
 
-		/// <summary>The three DailySpin PreData tables the client shows, from the Assets/Resources found upward.</summary>
+		/// <summary>The three DailySpin PreData tables the client shows.</summary>
 		static List<JArray> Prizes()
 		{
 			if (prizeLists == null)
 			{
-				string dir = null;
-				foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
-					for (DirectoryInfo d = new DirectoryInfo(start); d != null && dir == null; d = d.Parent)
-						if (Directory.Exists(Path.Combine(d.FullName, "Assets", "Resources")))
-							dir = Path.Combine(d.FullName, "Assets", "Resources", "JSON Data", "PreData");
 				List<JArray> lists = new List<JArray>();
 				for (int i = 1; i <= 3; i++)
-					lists.Add(JArray.Parse(File.ReadAllText(Path.Combine(dir, "PrizeList0" + i + ".txt"))));
+					lists.Add(StoreApi.Table("PrizeList0" + i));
 				prizeLists = lists;
 			}
 			return prizeLists;

@@ -93,14 +93,19 @@ namespace GameServer
 				reply = Run(path.Substring(1), action, req);
 			else
 				reply = null;
+			Reply(ctx, "application/json; charset=utf-8", reply == null ? null : Encoding.UTF8.GetBytes(reply.ToString(Formatting.None)));
+		}
+
+		/// <summary>Sends body as contentType, or 404 when it is null.</summary>
+		internal static void Reply(HttpListenerContext ctx, string contentType, byte[] body)
+		{
 			try
 			{
-				if (reply == null)
+				if (body == null)
 					ctx.Response.StatusCode = 404;
 				else
 				{
-					byte[] body = Encoding.UTF8.GetBytes(reply.ToString(Formatting.None));
-					ctx.Response.ContentType = "application/json; charset=utf-8";
+					ctx.Response.ContentType = contentType;
 					ctx.Response.OutputStream.Write(body, 0, body.Length);
 				}
 				ctx.Response.Close();
@@ -142,15 +147,19 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>The text in every language: EN, ID, TH, KR (see Translations).</summary>
-		internal static JArray Texts(string text)
-		{
-			return Translations.Of(text);
-		}
-
 		internal static JObject Error(string code, string message)
 		{
-			return new JObject { ["ErrorCode"] = code, ["ErrorMessage"] = Texts(message) };
+			return new JObject { ["ErrorCode"] = code, ["ErrorMessage"] = Translations.Of(message) };
+		}
+
+		internal static JObject List(JArray list)
+		{
+			return new JObject { ["Total"] = list.Count, ["Data"] = list };
+		}
+
+		internal static JObject Done(bool ok)
+		{
+			return new JObject { ["IsSucess"] = ok };
 		}
 
 		internal Player Auth(JObject data)
@@ -158,6 +167,14 @@ namespace GameServer
 			Player p = server.World.BySession((int)data["PlayerID"], (string)data["Session"]);
 			if (p == null)
 				throw new ApiError("E010", "Your session has ended. Please start the game again.");
+			return p;
+		}
+
+		internal static Player Other(World w, int id)
+		{
+			Player p;
+			if (!w.Players.TryGetValue(id, out p))
+				throw new ApiError("E402", "The player was not found.");
 			return p;
 		}
 
@@ -172,7 +189,7 @@ namespace GameServer
 				["ShowNews"] = server.Options.ShowNews,
 				["SignupBonus"] = new JObject { ["N"] = World.SignupBonusNormal, ["F"] = World.SignupBonusFacebook, ["G"] = World.SignupBonusGoogle },
 				["MaintenanceStatus"] = server.Options.Maintenance != null ? 1 : 0,
-				["MaintenanceMessage"] = Texts(server.Options.Maintenance ?? ""),
+				["MaintenanceMessage"] = Translations.Of(server.Options.Maintenance ?? ""),
 				["URL"] = StoreURL,
 			};
 		}
@@ -207,13 +224,13 @@ namespace GameServer
 			JArray list = new JArray();
 			foreach (KeyValuePair<int, string> b in Auth(data).Buffs)
 				list.Add(new JObject { ["BuffID"] = b.Key, ["Value"] = b.Value });
-			return new JObject { ["Total"] = list.Count, ["Data"] = list };
+			return List(list);
 		}
 
 		/// <summary>The maintenance notice (on, else announced) in the form the client's PopupManager reads; empty texts when there is none.</summary>
 		JObject MaintenanceFile()
 		{
-			JArray text = Texts(server.Options.Maintenance ?? server.World.MaintenanceNotice ?? "");
+			JArray text = Translations.Of(server.Options.Maintenance ?? server.World.MaintenanceNotice ?? "");
 			return new JObject { ["LANG_ENG"] = text[0], ["LANG_INI"] = text[1], ["LANGTHAI"] = text[2], ["LANG_KOR"] = text[3] };
 		}
 	}

@@ -27,7 +27,7 @@ namespace GameServer
 		}
 
 		/// <summary>The room to enter: "50" its key, "6" the game server.</summary>
-		static SFSObject RoomToEnter(Server server, SFSObject o, Room r)
+		internal static SFSObject RoomToEnter(Server server, SFSObject o, Room r)
 		{
 			o.PutInt("50", r.Key);
 			o.PutUtfString("6", server.Game.Address);
@@ -166,14 +166,7 @@ namespace GameServer
 		{
 			SFSObject o = new SFSObject();
 			o.PutLong("25", w.Clock());
-			o.PutLong("51", r.BaseBet);
-			o.PutBool("52", r.Mission);
-			o.PutBool("53", r.WinnerOnly);
-			o.PutBool("55", r.Hidden);
-			o.PutBool("61", r.ExtraRule);
-			o.PutInt("62", r.MaxPlayers);
-			o.PutBool("63", r.Vip);
-			o.PutBool("64", r.Fast);
+			r.PutOptions(o);
 			o.PutBool("123", back);
 			for (int i = 0; i < r.MaxPlayers; i++)
 				o.PutSFSObject(i.ToString(), SeatInfo(w, r.Seats[i]));
@@ -205,14 +198,18 @@ namespace GameServer
 			if (seat == -1)
 				seat = w.Sit(player, r);
 			c.Send("154", RoomInformation(w, r, back));
+			Entered(server, r, seat);
+			Changed(server, r);
+		}
+
+		/// <summary>USER_ENTER_ROOM ("150") to the others at the table: the seat ("4"), its number and whether it waits.</summary>
+		internal static void Entered(Server server, Room r, int seat)
+		{
 			SFSObject enter = new SFSObject();
-			enter.PutSFSObject("4", SeatInfo(w, r.Seats[seat]));
+			enter.PutSFSObject("4", SeatInfo(server.World, r.Seats[seat]));
 			enter.PutInt("115", seat);
 			enter.PutBool("117", r.Seats[seat].Waiting);
-			foreach (Seat s in r.Seats)
-				if (!s.Bot && s.PlayerID != player.PlayerID)
-					server.Game.Push(s.PlayerID, "150", enter);
-			Changed(server, r);
+			TableCommands.ToAll(server, r, "150", enter, r.Seats[seat].PlayerID);
 		}
 
 		/// <summary>A player gone from the game server leaves its room, unless it is playing the game under way: then its
@@ -236,9 +233,7 @@ namespace GameServer
 			SFSObject left = new SFSObject();
 			left.PutInt("5", s.PlayerID);
 			left.PutInt("115", seat);
-			foreach (Seat o in r.Seats)
-				if (!o.Bot && !o.IsEmpty)
-					server.Game.Push(o.PlayerID, "151", left);
+			TableCommands.ToAll(server, r, "151", left);
 			if (r.Count(false) == 0)
 			{
 				server.World.Rooms.Remove(r.Key);

@@ -70,24 +70,24 @@ namespace GameServer
 			server.Actions["GetPlayerPropertyData"] = (d, r) => {
 				auth(d);
 				JArray list = new JArray();
-				foreach (KeyValuePair<int, int> q in Other(w, (int)d["TargetID"]).Properties)
+				foreach (KeyValuePair<int, int> q in HttpApi.Other(w, (int)d["TargetID"]).Properties)
 					list.Add(new JObject { ["PropertyID"] = q.Key, ["Quantity"] = q.Value });
-				return List(list);
+				return HttpApi.List(list);
 			};
 			server.Actions["GetUserPropertyList"] = (d, r) => {
 				JArray list = new JArray();
 				foreach (int id in auth(d).Properties.Keys)
 					list.Add(new JObject { ["PropertyID"] = id });
-				return List(list);
+				return HttpApi.List(list);
 			};
 			server.Actions["GetPlayerAchievement"] = (d, r) => {
 				auth(d);
-				Player q = Other(w, (int)d["TargetID"]);
+				Player q = HttpApi.Other(w, (int)d["TargetID"]);
 				w.CheckAchievements(q);
 				JArray list = new JArray();
 				foreach (KeyValuePair<int, string> a in q.Achievements)
 					list.Add(new JObject { ["AchievementID"] = a.Key, ["CompletionTime"] = a.Value });
-				return List(list);
+				return HttpApi.List(list);
 			};
 			server.Actions["ChangeNickname"] = (d, r) => ChangeNickname(w, auth(d), (string)d["Nickname"]);
 			server.Actions["ChangePersonalMessage"] = (d, r) => {
@@ -100,7 +100,7 @@ namespace GameServer
 			};
 			server.Actions["UploadProfilePicture"] = (d, r) => {
 				auth(d).Picture = Convert.FromBase64String((string)d["Picture"]);
-				return new JObject { ["IsSucess"] = true };
+				return HttpApi.Done(true);
 			};
 			server.Actions["GetMyGirlList"] = (d, r) => {
 				JArray list = new JArray();
@@ -121,24 +121,11 @@ namespace GameServer
 			};
 			server.Actions["SellProperty"] = (d, r) => SellProperty(w, auth(d), (int)d["PropertyID"]);
 			server.Actions["SendReport"] = (d, r) => {
-				Player p = auth(d), q = Other(w, (int)d["TargetID"]);
+				Player p = auth(d), q = HttpApi.Other(w, (int)d["TargetID"]);
 				w.Reports.Add(new JObject { ["ReporterID"] = p.PlayerID, ["TargetID"] = q.PlayerID, ["Nickname"] = d["Nickname"], ["ReportType"] = d["ReportType"], ["Time"] = World.Now() });
-				return new JObject { ["IsSucess"] = true };
+				return HttpApi.Done(true);
 			};
 			server.Master.Commands["47"] = (c, p) => c.Send("47", SendCoins(w, w.Players[c.PlayerID], p.GetInt("5"), p.GetLong("3")));
-		}
-
-		static Player Other(World w, int id)
-		{
-			Player p;
-			if (!w.Players.TryGetValue(id, out p))
-				throw new ApiError("E402", "The player was not found.");
-			return p;
-		}
-
-		static JObject List(JArray list)
-		{
-			return new JObject { ["Total"] = list.Count, ["Data"] = list };
 		}
 
 		/// <summary>6 to 16 characters, no other player's; the first change is free, each later one costs NicknamePrice.</summary>
@@ -164,16 +151,10 @@ namespace GameServer
 			int owned;
 			if (!p.Properties.TryGetValue(id, out owned))
 				throw new ApiError("E064", "You don't own this property.");
-			JObject row = null;
-			foreach (JObject x in StoreApi.Table("PropertyData"))
-				if ((int)x["PropertyID"] == id)
-					row = x;
+			JObject row = StoreApi.Row("PropertyData", "PropertyID", id);
 			int price = (int)row["Price"];
 			p.InHandMoney += (string)row["PriceType"] == "Cash" ? price * 10000 : price - (int)Math.Floor(0.1f * price);
-			if (owned == 1)
-				p.Properties.Remove(id);
-			else
-				p.Properties[id] = owned - 1;
+			p.AddProperty(id, -1);
 			w.CheckAchievements(p);
 			return new JObject { ["InHandMoney"] = p.InHandMoney };
 		}
@@ -204,21 +185,7 @@ namespace GameServer
 			lock (server.World.Lock)
 				if (m.Success && int.TryParse(m.Groups[1].Value, out id) && server.World.Players.TryGetValue(id, out p))
 					picture = p.Picture;
-			try
-			{
-				if (picture == null)
-					ctx.Response.StatusCode = 404;
-				else
-				{
-					ctx.Response.ContentType = "image/jpeg";
-					ctx.Response.OutputStream.Write(picture, 0, picture.Length);
-				}
-				ctx.Response.Close();
-			}
-			catch (Exception)
-			{
-				// the client went away
-			}
+			HttpApi.Reply(ctx, "image/jpeg", picture);
 		}
 	}
 }

@@ -56,20 +56,26 @@ namespace GameServer
 			return n;
 		}
 
+		/// <summary>Puts the options as CREATE_ROOM carries them.</summary>
+		public void PutOptions(SFSObject o)
+		{
+			o.PutLong("51", BaseBet);
+			o.PutBool("52", Mission);
+			o.PutBool("53", WinnerOnly);
+			o.PutBool("55", Hidden);
+			o.PutBool("61", ExtraRule);
+			o.PutInt("62", MaxPlayers);
+			o.PutBool("63", Vip);
+			o.PutBool("64", Fast);
+		}
+
 		/// <summary>The room as the lobby lists it ("37") and pushes it ("29" under "154"); host is the game server.</summary>
 		public SFSObject LobbyInfo(string host)
 		{
 			SFSObject o = new SFSObject();
 			o.PutUtfString("6", host);
-			o.PutLong("51", BaseBet);
-			o.PutBool("52", Mission);
-			o.PutBool("53", WinnerOnly);
+			PutOptions(o);
 			o.PutBool("57", Playing);
-			o.PutBool("55", Hidden);
-			o.PutBool("61", ExtraRule);
-			o.PutBool("63", Vip);
-			o.PutBool("64", Fast);
-			o.PutInt("62", MaxPlayers);
 			for (int i = 0; i < 4; i++)
 			{
 				Seat s = Seats[i];

@@ -82,11 +82,6 @@ namespace GameServer
 					c.Tcp.Dispose();
 		}
 
-		public bool Online(int playerID)
-		{
-			return clients.ContainsKey(playerID);
-		}
-
 		/// <summary>Sends to the player when connected here; the caller holds World.Lock.</summary>
 		public bool Push(int playerID, string cmd, ISFSObject p)
 		{
@@ -186,7 +181,7 @@ namespace GameServer
 				}
 				c.PlayerID = id;
 				clients[id] = c;
-				c.Write(new JsonObject { ["t"] = "login", ["ok"] = true, ["user"] = new JsonObject { ["id"] = id, ["name"] = p.Nickname } });
+				c.Write(new JsonObject { ["t"] = "login", ["ok"] = true });
 			}
 		}
 

@@ -59,7 +59,7 @@ namespace GameServer
 			Func<JObject, Player> auth = d => server.Http.Auth(d);
 			server.Actions["GetPlayerData"] = (d, r) => {
 				Player me = auth(d);
-				JObject o = Other(w, (int)d["TargetID"]).Profile();
+				JObject o = HttpApi.Other(w, (int)d["TargetID"]).Profile();
 				o["IsFriend"] = me.Friends.Contains((int)d["TargetID"]) ? 1 : 0;
 				return o;
 			};
@@ -67,7 +67,7 @@ namespace GameServer
 				JArray list = new JArray();
 				foreach (KeyValuePair<int, string> q in auth(d).FriendRequests)
 					list.Add(new JObject { ["PlayerID"] = q.Key, ["UpdateTime"] = q.Value });
-				return List(list);
+				return HttpApi.List(list);
 			};
 			server.Actions["RequestTotalInvite"] = (d, r) => {
 				Player p = auth(d);
@@ -85,7 +85,7 @@ namespace GameServer
 					list.Add(new JObject { ["InboxID"] = m.InboxID, ["SenderID"] = m.SenderID, ["SentTime"] = m.SentTime, ["Message"] = m.Message,
 						["IsRead"] = m.IsRead, ["Gender"] = s.Gender, ["Nickname"] = s.Nickname });
 				}
-				return List(list);
+				return HttpApi.List(list);
 			};
 			server.Actions["ReadMessage"] = (d, r) => {
 				Player p = auth(d);
@@ -108,24 +108,24 @@ namespace GameServer
 			};
 			server.Actions["DeleteMessages"] = (d, r) => {
 				List<int> ids = d["InboxIDs"].ToObject<List<int>>();
-				return Done(auth(d).Inbox.RemoveAll(m => ids.Contains(m.InboxID)) > 0);
+				return HttpApi.Done(auth(d).Inbox.RemoveAll(m => ids.Contains(m.InboxID)) > 0);
 			};
 			server.Actions["ComposeMessageByNickname"] = (d, r) => {
 				Player p = auth(d), to = w.FindNickname((string)d["Nickname"]);
-				return Done(to != null && to != p && w.SendMessage(p.PlayerID, to, (string)d["Message"]));
+				return HttpApi.Done(to != null && to != p && w.SendMessage(p.PlayerID, to, (string)d["Message"]));
 			};
 			server.Actions["BlockPlayer"] = (d, r) => {
-				Player p = auth(d), q = Other(w, (int)d["TargetID"]);
+				Player p = auth(d), q = HttpApi.Other(w, (int)d["TargetID"]);
 				if (q != p)
 					p.Blocked[q.PlayerID] = World.Now();
-				return Done(q != p);
+				return HttpApi.Done(q != p);
 			};
 			server.Actions["UnblockPlayers"] = (d, r) => {
 				Player p = auth(d);
 				bool any = false;
 				foreach (int id in d["TargetIDs"].ToObject<List<int>>())
 					any |= p.Blocked.Remove(id);
-				return Done(any);
+				return HttpApi.Done(any);
 			};
 			server.Actions["LoadBlockList"] = (d, r) => {
 				JArray list = new JArray();
@@ -134,7 +134,7 @@ namespace GameServer
 					Player q = w.Players[b.Key];
 					list.Add(new JObject { ["BlockID"] = b.Key, ["BlockTime"] = b.Value, ["Gender"] = q.Gender, ["Nickname"] = q.Nickname });
 				}
-				return List(list);
+				return HttpApi.List(list);
 			};
 			server.Actions["ListMyGift"] = (d, r) => {
 				JArray list = new JArray();
@@ -147,7 +147,7 @@ namespace GameServer
 						o["ExtraMessage"] = g.ExtraMessage;
 					list.Add(o);
 				}
-				return List(list);
+				return HttpApi.List(list);
 			};
 			server.Actions["AcceptGift"] = (d, r) => {
 				Player p = auth(d);
@@ -158,7 +158,7 @@ namespace GameServer
 					if (g.GiftType == 0)
 						p.InHandMoney += g.Value;
 					else
-						p.Properties[g.Value] = (p.Properties.TryGetValue(g.Value, out int q) ? q : 0) + 1;
+						p.AddProperty(g.Value, 1);
 					return true;
 				});
 				return new JObject { ["IsSucess"] = n > 0, ["InHandMoney"] = p.InHandMoney };
@@ -189,29 +189,11 @@ namespace GameServer
 			};
 		}
 
-		static Player Other(World w, int id)
-		{
-			Player p;
-			if (!w.Players.TryGetValue(id, out p))
-				throw new ApiError("E402", "The player was not found.");
-			return p;
-		}
-
 		/// <summary>The game (id 0, or a player no longer there) sends with an empty name.</summary>
 		static Player Sender(World w, int id)
 		{
 			Player p;
 			return w.Players.TryGetValue(id, out p) ? p : new Player { Nickname = "" };
-		}
-
-		static JObject List(JArray list)
-		{
-			return new JObject { ["Total"] = list.Count, ["Data"] = list };
-		}
-
-		static JObject Done(bool ok)
-		{
-			return new JObject { ["IsSucess"] = ok };
 		}
 
 		/// <summary>"5" id, "7" nickname, "16" online (on the master server), "20" in a game room.</summary>

@@ -49,7 +49,7 @@ namespace GameServer
 			throw new FileNotFoundException("no PreData table " + name);
 		}
 
-		static JObject Row(string table, string key, JToken value)
+		internal static JObject Row(string table, string key, JToken value)
 		{
 			foreach (JObject row in Table(table))
 				if (JToken.DeepEquals(row[key], value))
@@ -131,7 +131,7 @@ namespace GameServer
 			foreach (int r in receivers)
 			{
 				if (r == p.PlayerID)
-					p.Properties[id] = (p.Properties.ContainsKey(id) ? p.Properties[id] : 0) + 1;
+					p.AddProperty(id, 1);
 				else
 					Give(world, p, world.Players[r], id);
 			}
@@ -179,10 +179,7 @@ namespace GameServer
 				throw new ApiError("E064", "You don't own this property.");
 			if (targetID == p.PlayerID || !world.Players.ContainsKey(targetID))
 				throw new ApiError("E402", "The player was not found.");
-			if (owned == 1)
-				p.Properties.Remove(propertyID);
-			else
-				p.Properties[propertyID] = owned - 1;
+			p.AddProperty(propertyID, -1);
 			Give(world, p, world.Players[targetID], propertyID);
 			return Balance(p);
 		}

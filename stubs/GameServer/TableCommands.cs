@@ -125,7 +125,7 @@ namespace GameServer
 		}
 
 		/// <summary>To every player seated at r (bots hear nothing), but except.</summary>
-		static void ToAll(Server s, Room r, string cmd, ISFSObject o, int except = -1)
+		internal static void ToAll(Server s, Room r, string cmd, ISFSObject o, int except = -1)
 		{
 			foreach (Seat seat in r.Seats)
 				if (!seat.Bot && !seat.IsEmpty && seat.PlayerID != except)
@@ -167,11 +167,7 @@ namespace GameServer
 		{
 			int i = s.World.Sit(s.World.Bot(r), r);
 			r.Seats[i].Bot = true;
-			SFSObject enter = new SFSObject();
-			enter.PutSFSObject("4", LobbyCommands.SeatInfo(s.World, r.Seats[i]));
-			enter.PutInt("115", i);
-			enter.PutBool("117", false);
-			ToAll(s, r, "150", enter);
+			LobbyCommands.Entered(s, r, i);
 			LobbyCommands.Changed(s, r);
 		}
 
@@ -454,7 +450,7 @@ namespace GameServer
 				if (seat.IsEmpty)
 					continue;
 				long have = w.Players[seat.PlayerID].InHandMoney;
-				if (seat.Bot ? have < r.BaseBet * 20 : !s.Game.Online(seat.PlayerID))
+				if (seat.Bot ? have < r.BaseBet * 20 : !s.Game.IsOnline(seat.PlayerID))
 					LobbyCommands.Leave(s, r, i);
 				else if (!seat.Bot && have < r.BaseBet)
 					s.Game.Push(seat.PlayerID, "162", new SFSObject());
@@ -587,7 +583,7 @@ namespace GameServer
 			SFSObject o = new SFSObject();
 			if (w.Rooms.TryGetValue(me.RoomKey, out r))
 				foreach (Player p in w.Players.Values)
-					if (p.RoomKey == -1 && s.Master.Online(p.PlayerID) && p != me && (!friends || me.Friends.Contains(p.PlayerID)) && w.CannotSit(p, r) == null)
+					if (p.RoomKey == -1 && s.Master.IsOnline(p.PlayerID) && p != me && (!friends || me.Friends.Contains(p.PlayerID)) && w.CannotSit(p, r) == null)
 					{
 						SFSObject u = new SFSObject();
 						u.PutInt("5", p.PlayerID);
@@ -614,8 +610,7 @@ namespace GameServer
 			o.PutInt("5", from.PlayerID);
 			o.PutInt("8", from.Gender);
 			o.PutUtfString("7", from.Nickname);
-			o.PutInt("50", r.Key);
-			o.PutUtfString("6", s.Game.Address);
+			LobbyCommands.RoomToEnter(s, o, r);
 			o.PutLong("51", r.BaseBet);
 			o.PutBool("52", r.Mission);
 			o.PutBool("53", r.WinnerOnly);

@@ -82,10 +82,7 @@ namespace GameServer
 			Room r = w.AddRoom(new Room { Round = round, BaseBet = Fees[round - 1] });
 			w.Sit(p, r);
 			p.RoomKey = -1;
-			SFSObject o = new SFSObject();
-			o.PutInt("50", r.Key);
-			o.PutUtfString("6", s.Game.Address);
-			c.Send("48", o);
+			c.Send("48", LobbyCommands.RoomToEnter(s, new SFSObject(), r));
 		}
 
 		/// <summary>As a round's game starts each seated player pays the fee; COLLECT_TOURNAMENT_FEE tells all the coins
@@ -103,9 +100,7 @@ namespace GameServer
 				seat.PutLong("3", p == null ? 0 : p.InHandMoney);
 				o.PutSFSObject(i.ToString(), seat);
 			}
-			foreach (Seat seat in r.Seats)
-				if (!seat.Bot && !seat.IsEmpty)
-					s.Game.Push(seat.PlayerID, "207", o);
+			TableCommands.ToAll(s, r, "207", o);
 		}
 
 		/// <summary>What each seat wins by its rank (order: the seats from the winner on).</summary>

@@ -48,6 +48,17 @@ namespace GameServer
 		{
 			return JObject.FromObject(this);
 		}
+
+		/// <summary>n more (or, negative, fewer) of a property; none left is not owned.</summary>
+		public void AddProperty(int id, int n)
+		{
+			int owned;
+			Properties.TryGetValue(id, out owned);
+			if (owned + n > 0)
+				Properties[id] = owned + n;
+			else
+				Properties.Remove(id);
+		}
 	}
 
 	/// <summary>A gift waiting in a player's gift box: coins (GiftType 0) or a property (1, Value = PropertyID),

@@ -25,12 +25,10 @@ namespace UnionAssets.FLE
 
 	public class CEvent
 	{
-		public string name { get; private set; }
 		public object data { get; private set; }
 
-		public CEvent(string name, object data)
+		public CEvent(object data)
 		{
-			this.name = name;
 			this.data = data;
 		}
 	}
@@ -65,7 +63,7 @@ namespace UnionAssets.FLE
 				if (d is EventHandlerFunction)
 					((EventHandlerFunction)d)();
 				else
-					((DataEventHandlerFunction)d)(new CEvent(eventName, data));
+					((DataEventHandlerFunction)d)(new CEvent(data));
 			}
 		}
 
@@ -258,19 +256,13 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 	}
 }
 
-public class AndroidActivityResult
-{
-	public bool IsSucceeded { get; protected set; }
-}
-
-public class AndroidImagePickResult : AndroidActivityResult
+public class AndroidImagePickResult
 {
 	public Texture2D image { get; private set; }
 
 	public AndroidImagePickResult(Texture2D image)
 	{
 		this.image = image;
-		IsSucceeded = image != null;
 	}
 }
 

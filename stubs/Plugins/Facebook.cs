@@ -41,7 +41,7 @@ public static class FB
 	public static bool IsLoggedIn { get { return account != null; } }
 	public static string AccessToken { get; private set; } = "";
 
-	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
+	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
 	{
 		Engine.Post(() => {
 			IsInitialized = true;

@@ -1,4 +1,4 @@
-// Stand-in for the UniWebView plug-in (UniWebView, UniWebViewOrientation, UniWebViewTransitionEdge) and its
+// Stand-in for the UniWebView plug-in (UniWebView, UniWebViewOrientation) and its
 // demo script UniWebDemo. The web view has no screen: Load fetches url through WWW and keeps the page text
 // in PageText (the app's own files, file:///android_asset/..., are the project's Assets/StreamingAssets/...);
 // Navigate(url) acts as the user tapping a link in the page (a "uniwebview://" link becomes
@@ -12,8 +12,7 @@ using System.Net;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
-public enum UniWebViewOrientation { Portrait, LandScape }
-public enum UniWebViewTransitionEdge { None }
+public enum UniWebViewOrientation { }
 
 public class UniWebView : MonoBehaviour
 {
@@ -32,13 +31,9 @@ public class UniWebView : MonoBehaviour
 	public string url { get; set; }
 	public string PageText { get; private set; }
 	public bool Visible { get; private set; }
-	public bool ShowSpinnerWhenLoading { get; private set; }
-	// Where the page sits on screen, as InsetsForScreenOreitation answered when it was shown.
-	public UniWebViewEdgeInsets insets { get; private set; }
 
 	public void SetShowSpinnerWhenLoading(bool show)
 	{
-		ShowSpinnerWhenLoading = show;
 	}
 
 	public void Load()
@@ -57,20 +52,16 @@ public class UniWebView : MonoBehaviour
 			OnLoadComplete(this, success, www.error);
 	}
 
-	public void Show(bool fade = false, UniWebViewTransitionEdge direction = UniWebViewTransitionEdge.None, float duration = 0.4f, Action finishAction = null)
+	public void Show()
 	{
 		Visible = true;
-		if (InsetsForScreenOreitation != null)
-			insets = InsetsForScreenOreitation(this, Screen.width > Screen.height ? UniWebViewOrientation.LandScape : UniWebViewOrientation.Portrait);
 		if (PageText != null)
 			Console.WriteLine("web view " + url + ":\n" + Render(PageText));
-		Later(finishAction);
 	}
 
-	public void Hide(bool fade = false, UniWebViewTransitionEdge direction = UniWebViewTransitionEdge.None, float duration = 0.4f, Action finishAction = null)
+	public void Hide()
 	{
 		Visible = false;
-		Later(finishAction);
 	}
 
 	// The text of the page's body a line a block, each link as "text [url]".
@@ -113,11 +104,10 @@ public class UniWebView : MonoBehaviour
 	// Runs the action on a later frame unless the web view has been destroyed by then.
 	void Later(Action action)
 	{
-		if (action != null)
-			Engine.Post(() => {
-				if (this != null)
-					action();
-			});
+		Engine.Post(() => {
+			if (this != null)
+				action();
+		});
 	}
 }
 

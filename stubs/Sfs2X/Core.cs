@@ -21,7 +21,7 @@ namespace Sfs2X.Core
 	{
 		public const string CONNECTION = "connection";				// success (bool), errorMessage when it failed
 		public const string CONNECTION_LOST = "connectionLost";		// reason: "manual", "kick" or "unknown"
-		public const string LOGIN = "login";						// user (User, may be null)
+		public const string LOGIN = "login";
 		public const string LOGIN_ERROR = "loginError";				// errorMessage
 		public const string ROOM_JOIN = "roomJoin";					// room (Room)
 		public const string ROOM_JOIN_ERROR = "roomJoinError";		// errorMessage

@@ -6,9 +6,6 @@ namespace Sfs2X.Entities.Data
 {
 	public interface ISFSObject
 	{
-		bool ContainsKey(string key);
-		string[] GetKeys();
-		int Size();
 		bool GetBool(string key);
 		int GetInt(string key);
 		long GetLong(string key);
@@ -20,19 +17,11 @@ namespace Sfs2X.Entities.Data
 		void PutInt(string key, int val);
 		void PutLong(string key, long val);
 		void PutUtfString(string key, string val);
-		void PutIntArray(string key, int[] val);
-		void PutUtfStringArray(string key, string[] val);
-		void PutSFSObject(string key, ISFSObject val);
 	}
 
 	public class SFSObject : ISFSObject
 	{
 		internal readonly Dictionary<string, object> data = new Dictionary<string, object>();
-
-		public static SFSObject NewInstance()
-		{
-			return new SFSObject();
-		}
 
 		T Get<T>(string key)
 		{
@@ -41,7 +30,6 @@ namespace Sfs2X.Entities.Data
 		}
 
 		public bool ContainsKey(string key) { return data.ContainsKey(key); }
-		public string[] GetKeys() { return new List<string>(data.Keys).ToArray(); }
 		public int Size() { return data.Count; }
 		public bool GetBool(string key) { return Get<bool>(key); }
 		public int GetInt(string key) { return Get<int>(key); }

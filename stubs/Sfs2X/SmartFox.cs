@@ -101,10 +101,7 @@ namespace Sfs2X
 			{
 				case "login":
 					if ((bool)m["ok"])
-					{
-						JsonNode u = m["user"];
-						Raise(SFSEvent.LOGIN, "user", u == null ? null : new User((int)u["id"], (string)u["name"]));
-					}
+						Raise(SFSEvent.LOGIN);
 					else
 						Raise(SFSEvent.LOGIN_ERROR, "errorMessage", (string)m["error"]);
 					break;
@@ -114,7 +111,7 @@ namespace Sfs2X
 						Raise(SFSEvent.ROOM_JOIN_ERROR, "errorMessage", (string)m["error"]);
 					else
 					{
-						LastJoinedRoom = new Room((int)r["id"], (string)r["name"]);
+						LastJoinedRoom = new Room((int)r["id"]);
 						Raise(SFSEvent.ROOM_JOIN, "room", LastJoinedRoom);
 					}
 					break;
@@ -198,15 +195,6 @@ namespace Sfs2X
 			EventListenerDelegate d;
 			listeners.TryGetValue(eventType, out d);
 			listeners[eventType] = d + listener;
-		}
-
-		public void RemoveEventListener(string eventType, EventListenerDelegate listener)
-		{
-			EventListenerDelegate d;
-			if (listeners.TryGetValue(eventType, out d) && (d -= listener) != null)
-				listeners[eventType] = d;
-			else
-				listeners.Remove(eventType);
 		}
 
 		public void RemoveAllEventListeners()

@@ -5,9 +5,9 @@
 //   {"t":"ext","cmd":c,"p":SFSOBJ}                     zone-level extension request
 //   {"t":"ext","cmd":c,"p":SFSOBJ,"room":id}           room-level extension request
 // Server -> client:
-//   {"t":"login","ok":true,"user":{"id":n,"name":s}}   ("user" optional)  -> LOGIN
+//   {"t":"login","ok":true}                                               -> LOGIN
 //   {"t":"login","ok":false,"error":s}                                    -> LOGIN_ERROR
-//   {"t":"join","room":{"id":n,"name":s}}              sets LastJoinedRoom -> ROOM_JOIN
+//   {"t":"join","room":{"id":n}}                       sets LastJoinedRoom -> ROOM_JOIN
 //   {"t":"join","error":s}                                                -> ROOM_JOIN_ERROR
 //   {"t":"ext","cmd":c,"p":SFSOBJ}                                        -> EXTENSION_RESPONSE
 //   {"t":"admin","message":s}                                             -> ADMIN_MESSAGE
@@ -71,16 +71,6 @@ namespace Sfs2X.Protocol
 				}
 			}
 			return obj;
-		}
-
-		public static string ToJson(ISFSObject obj)
-		{
-			return ToNode(obj).ToJsonString();
-		}
-
-		public static SFSObject FromJson(string json)
-		{
-			return FromNode(JsonNode.Parse(json).AsObject());
 		}
 
 		public static void WriteMessage(Stream stream, JsonObject msg)

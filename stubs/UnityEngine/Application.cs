@@ -7,16 +7,10 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { Android = 11 }
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish,
-		French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish,
-		Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese,
-		ChineseSimplified, ChineseTraditional, Unknown
-	}
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+	public enum SystemLanguage { English = 10, Indonesian = 20, Korean = 23, Thai = 36 }
+	public enum KeyCode { Escape = 27, Menu = 319 }
 
 	public static class Application
 	{
@@ -107,15 +101,13 @@ namespace UnityEngine
 	public struct Resolution
 	{
 		public int width { get; set; }
-		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public static class Screen
 	{
 		public static int width { get { return 1280; } }
 		public static int height { get { return 720; } }
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static Resolution currentResolution { get { return new Resolution { width = width }; } }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 	}
 
@@ -127,20 +119,19 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get; set; }
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
 		// Stand-in API: the key goes down on the next frame and comes up on the frame after.
 		public static void SimulateKeyDown(KeyCode key) { lock (queued) queued.Add(key); }
 
-		internal static void Clear() { lock (queued) queued.Clear(); down.Clear(); held.Clear(); up.Clear(); }
+		internal static void Clear() { lock (queued) queued.Clear(); held.Clear(); up.Clear(); }
 		internal static void NewFrame()
 		{
-			up.Clear(); up.UnionWith(held); held.Clear(); down.Clear();
-			lock (queued) { down.UnionWith(queued); held.UnionWith(queued); queued.Clear(); }
+			up.Clear(); up.UnionWith(held); held.Clear();
+			lock (queued) { held.UnionWith(queued); queued.Clear(); }
 		}
 	}
 

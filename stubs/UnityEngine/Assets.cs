@@ -76,10 +76,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
+		public TextAsset() : this(new byte[0]) { }
 		internal TextAsset(byte[] bytes) { data = bytes; }
-		public byte[] bytes { get { return data; } }
 		public string text
 		{
 			get
@@ -90,7 +88,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { ARGB32 = 5 }
 
 	public class Texture : Object
 	{
@@ -105,10 +103,9 @@ namespace UnityEngine
 	{
 		Color[] pixels;
 		byte[] encoded;
-		public TextureFormat format { get; private set; }
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { w = Math.Max(1, width); h = Math.Max(1, height); this.format = format; }
+		public Texture2D(int width, int height) { w = Math.Max(1, width); h = Math.Max(1, height); }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
 		Color[] Pixels { get { return pixels ?? (pixels = new Color[w * h]); } }
 		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
@@ -124,8 +121,6 @@ namespace UnityEngine
 			if (colors == null || colors.Length != w * h) throw new ArgumentException("Array size must be at least width*height");
 			pixels = (Color[])colors.Clone(); encoded = null;
 		}
-		public Color GetPixel(int x, int y) { return Pixels[Math.Clamp(y, 0, h - 1) * w + Math.Clamp(x, 0, w - 1)]; }
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) { Pixels[y * w + x] = c; encoded = null; } }
 		public bool Resize(int width, int height) { w = width; h = height; pixels = null; encoded = null; return true; }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
@@ -229,8 +224,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		Material() { }
-		public Material(Shader shader) { this.shader = shader; _name = ""; }
-		public Shader shader { get; set; }
+		public Material(Shader shader) { _name = ""; }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public void SetTexture(string name, Texture value) { textures[name] = value; }
 		public Texture GetTexture(string name) { return textures.TryGetValue(name, out Texture t) ? t : null; }

@@ -68,14 +68,11 @@ namespace UnityEngine
 	{
 		public float alpha { get; set; } = 1;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 
 	public class CanvasRenderer : Component
 	{
-		float alpha = 1;
-		public void SetAlpha(float alpha) { this.alpha = alpha; }
-		public float GetAlpha() { return alpha; }
+		public void SetAlpha(float alpha) { }
 	}
 
 	public class Collider2D : Behaviour

@@ -1,5 +1,5 @@
 // Part of the stand-in for the Unity engine: the frame loop, message dispatch, object lifetime and scene switching.
-// Public API for the Player and tests: LoadFirstScene, Step, RunUntil, Post, Roots, ActiveObjects, QuitRequested, ...
+// Public API for the Player and tests: LoadFirstScene, Step, Post, Roots, ActiveObjects, QuitRequested, ...
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -18,7 +18,6 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<Object> destroyQueue = new List<Object>();
-		static readonly List<KeyValuePair<Object, float>> timedDestroys = new List<KeyValuePair<Object, float>>();
 		static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static int buildingAsset;
@@ -45,8 +44,6 @@ namespace UnityEngine
 			Time.Advance(deltaSeconds);
 			while (posted.TryDequeue(out Action a)) Try(a);
 			Input.NewFrame();
-			foreach (var td in timedDestroys.ToArray())
-				if (td.Value <= Time.time) { timedDestroys.Remove(td); Object.Destroy(td.Key); }
 			RunStarts();
 			fixedAccum += Time.deltaTime;
 			for (int n = 0; fixedAccum >= Time.fixedDeltaTime && n < 10; n++)
@@ -77,20 +74,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Steps frames of deltaSeconds until done() is true (returns true) or maxSeconds of game time pass (false).
-		// While a WWW request is in flight it sleeps 1 ms per frame so the network can keep up.
-		public static bool RunUntil(Func<bool> done, float maxSeconds, float deltaSeconds = 1f / 30)
-		{
-			float end = Time.time + maxSeconds;
-			while (!done())
-			{
-				if (Time.time >= end || QuitRequested) return false;
-				if (WWW.inFlight > 0) System.Threading.Thread.Sleep(1);
-				Step(deltaSeconds);
-			}
-			return true;
-		}
-
 		// Thread-safe: the action runs on the main thread at the start of the next frame.
 		public static void Post(Action action) { posted.Enqueue(action); }
 
@@ -119,7 +102,7 @@ namespace UnityEngine
 			// Like quitting the app: live scripts get OnDestroy, then everything is forgotten.
 			foreach (MonoBehaviour mb in scripts.ToArray()) if (!mb.destroyed) Try(() => Call(mb, "OnDestroy"));
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
-			objects.Clear(); scripts.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); timedDestroys.Clear();
+			objects.Clear(); scripts.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			while (posted.TryDequeue(out _)) { }
 			pendingScene = null; pendingOp = null; fixedAccum = 0; SceneName = null; QuitRequested = false;
 			Time.Reset(); Input.Clear();
@@ -132,8 +115,6 @@ namespace UnityEngine
 			if (pendingOp != null && pendingOp != op) pendingOp.done = true;
 			pendingOp = op;
 		}
-
-		internal static void DestroyLater(Object o, float t) { timedDestroys.Add(new KeyValuePair<Object, float>(o, Time.time + t)); }
 
 		static void Try(Action a) { try { a(); } catch (Exception e) { Debug.LogException(e); } }
 

@@ -11,12 +11,7 @@ namespace UnityEngine.EventSystems
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
-	public abstract class AbstractEventData
-	{
-		public bool used { get; private set; }
-		public void Use() { used = true; }
-	}
-	public class BaseEventData : AbstractEventData { }
+	public class BaseEventData { }
 	public class PointerEventData : BaseEventData
 	{
 		public Vector2 position { get; set; }
@@ -26,8 +21,7 @@ namespace UnityEngine.EventSystems
 
 	public enum EventTriggerType
 	{
-		PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6, Scroll = 7,
-		UpdateSelected = 8, Select = 9, Deselect = 10, Move = 11, InitializePotentialDrag = 12, BeginDrag = 13, EndDrag = 14, Submit = 15, Cancel = 16
+		PointerClick = 4, Drag = 5, BeginDrag = 13, EndDrag = 14
 	}
 
 	// Runs its entries for the drag events it receives (the Player/tests call OnBeginDrag/OnDrag/OnEndDrag).

@@ -6,7 +6,6 @@ using System.Runtime.ExceptionServices;
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 
 	public abstract class UnityEventBase
@@ -17,10 +16,6 @@ namespace UnityEngine.Events
 		internal List<Delegate> calls = new List<Delegate>();
 
 		public void AddPersistentListener(Object target, string methodName) { persistent.Add(new KeyValuePair<Object, string>(target, methodName)); }
-		public int GetPersistentEventCount() { return persistent.Count; }
-		public Object GetPersistentTarget(int index) { return persistent[index].Key; }
-		public string GetPersistentMethodName(int index) { return persistent[index].Value; }
-		public void RemoveAllListeners() { calls.Clear(); }
 
 		internal UnityEventBase CloneFor(Dictionary<object, object> map)
 		{
@@ -47,17 +42,9 @@ namespace UnityEngine.Events
 		}
 	}
 
-	public class UnityEvent : UnityEventBase
-	{
-		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
-		public void Invoke() { Fire(new object[0]); foreach (Delegate d in calls.ToArray()) ((UnityAction)d)(); }
-	}
-
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
 		public void Invoke(T0 arg0) { Fire(new object[] { arg0 }); foreach (Delegate d in calls.ToArray()) ((UnityAction<T0>)d)(arg0); }
 	}
 }

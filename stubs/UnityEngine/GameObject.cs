@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+	public enum SendMessageOptions { DontRequireReceiver = 1 }
 
 	public sealed class GameObject : Object
 	{
@@ -12,7 +12,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelf_ = true, dontDestroy, isAsset;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 		internal GameObject(string name, bool rect)
 		{
@@ -87,10 +86,8 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
-			bool found = false;
 			foreach (Component c in Alive().components.ToArray())
-				if (c is MonoBehaviour mb && !mb.destroyed && Engine.Call(mb, methodName)) found = true;
-			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+				if (c is MonoBehaviour mb && !mb.destroyed) Engine.Call(mb, methodName);
 		}
 	}
 
@@ -109,7 +106,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return Alive()._go; } }
 		public Transform transform { get { return Alive()._go._transform; } }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 		public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
@@ -123,6 +119,5 @@ namespace UnityEngine
 			get { return _enabled; }
 			set { if (_enabled == value) return; _enabled = value; if (this is MonoBehaviour mb) Engine.EnabledChanged(mb); }
 		}
-		public bool isActiveAndEnabled { get { return _enabled && (object)_go != null && _go.activeInHierarchy; } }
 	}
 }

@@ -27,7 +27,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = this, methodName = methodName, top = routine };
+			var co = new Coroutine { owner = this, methodName = methodName };
 			co.stack.Push(routine);
 			Engine.coroutines.Add(co);
 			co.Advance();
@@ -35,10 +35,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(Coroutine routine) { if (routine != null && (object)routine.owner == this) routine.Stop(); }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in Engine.coroutines.ToArray()) if ((object)c.owner == this && c.top == routine) c.Stop();
-		}
 		// Only stops coroutines that were started by name, as in Unity.
 		public void StopCoroutine(string methodName)
 		{
@@ -65,7 +61,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal string methodName;
-		internal IEnumerator top;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waiting;   // what the coroutine waits for; null = the next frame
 		internal float resumeAt;

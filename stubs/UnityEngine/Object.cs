@@ -16,7 +16,6 @@ namespace UnityEngine
 		public string name { get { return GetName(); } set { SetName(value); } }
 		internal virtual string GetName() { return _name; }
 		internal virtual void SetName(string n) { _name = n; }
-		public int GetInstanceID() { return id; }
 
 		// A destroyed object compares equal to null, as in Unity.
 		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
@@ -31,12 +30,9 @@ namespace UnityEngine
 		public override int GetHashCode() { return id; }
 		public override string ToString() { return GetName() + " (" + GetType().FullName + ")"; }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0); }
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
-			if (IsNull(obj)) return;
-			if (t > 0) Engine.DestroyLater(obj, t);
-			else if (!obj.destroyQueued) { obj.destroyQueued = true; Engine.destroyQueue.Add(obj); }
+			if (!IsNull(obj) && !obj.destroyQueued) { obj.destroyQueued = true; Engine.destroyQueue.Add(obj); }
 		}
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
@@ -52,7 +48,6 @@ namespace UnityEngine
 			foreach (Object o in Engine.FindAll(type)) return o;
 			return null;
 		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
 		public static Object Instantiate(Object original)
 		{
@@ -64,7 +59,6 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 		public static ScriptableObject CreateInstance(Type t) { var o = (ScriptableObject)Activator.CreateInstance(t, true); o._name = ""; return o; }
 	}
 

@@ -9,7 +9,7 @@
 //   "components": ["A",..]  more components on the same object        "objects": ["N",..]  more root objects (scenes)
 //   "active": false         initial activeSelf                          "count": 52          LoadAll: sprites in the sheet
 //   "size": [w, h]          the RectTransform's sizeDelta             "children": {"N": {..},..}  child objects N, inline entries
-//   "onClick"/"onValueChanged"/"onEndEdit"/...: "M" or "C.M"  persistent listener on that event of an engine control
+//   "onValueChanged"/"onEndEdit"/...: "M" or "C.M"  persistent listener on that event of an engine control
 //                           on the object, calling M on the owner script (or on the first component C)
 //   "<field>": v (or inside "fields": {..})  a serialized field or a settable property of the object's components.
 // A value v is: a number/bool/string for a plain field; a number for an array/List = its length (blank elements);

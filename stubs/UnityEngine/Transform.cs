@@ -22,7 +22,6 @@ namespace UnityEngine
 			get { return (object)_parent == null ? lr : _parent.rotation * lr; }
 			set { lr = (object)_parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 position
 		{
 			get { return (object)_parent == null ? LP : _parent.TransformPoint(LP); }
@@ -30,7 +29,6 @@ namespace UnityEngine
 		}
 		public Vector3 lossyScale { get { return (object)_parent == null ? ls : Vector3.Scale(_parent.lossyScale, ls); } }
 		public Transform parent { get { return _parent; } set { SetParent(value); } }
-		public Transform root { get { Transform t = this; while ((object)t._parent != null) t = t._parent; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index)
 		{
@@ -106,8 +104,6 @@ namespace UnityEngine
 		public enum Axis { Horizontal = 0, Vertical = 1 }
 		internal Vector2 aMin = new Vector2(0.5f, 0.5f), aMax = new Vector2(0.5f, 0.5f), sd = new Vector2(100, 100), pv = new Vector2(0.5f, 0.5f);
 
-		public Vector2 anchorMin { get { return aMin; } set { aMin = value; } }
-		public Vector2 anchorMax { get { return aMax; } set { aMax = value; } }
 		public Vector2 sizeDelta { get { return sd; } set { sd = value; } }
 		public Vector2 pivot { get { return pv; } set { pv = value; } }
 

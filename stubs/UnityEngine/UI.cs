@@ -53,11 +53,10 @@ namespace UnityEngine.UI
 	{
 		public Color normalColor { get; set; }
 		public Color highlightedColor { get; set; }
-		public Color pressedColor { get; set; }
 		public Color disabledColor { get; set; }
 		public static ColorBlock defaultColorBlock
 		{
-			get { return new ColorBlock { normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f), disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) }; }
+			get { return new ColorBlock { normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) }; }
 		}
 	}
 
@@ -65,17 +64,12 @@ namespace UnityEngine.UI
 	{
 		Image m_Image;
 		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-		public bool interactable { get; set; } = true;
 		// The target graphic; by default the Image on the same object.
 		public Image image { get { return m_Image != null ? m_Image : GetComponent<Image>(); } set { m_Image = value; } }
 		public virtual void Select() { }
 	}
 
-	public class Button : Selectable
-	{
-		public class ButtonClickedEvent : UnityEvent { }
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-	}
+	public class Button : Selectable { }
 
 	public class Toggle : Selectable
 	{
@@ -118,7 +112,6 @@ namespace UnityEngine.UI
 			foreach (Toggle t in Members()) if (t != on && t.isOn) { bool a = allowSwitchOff; allowSwitchOff = true; t.isOn = false; allowSwitchOff = a; }
 		}
 		internal bool AnyOtherOn(Toggle t) { return Members().Exists(o => o != t && o.isOn); }
-		public bool AnyTogglesOn() { return Members().Exists(o => o.isOn); }
 		public IEnumerable<Toggle> ActiveToggles() { return Members().FindAll(t => t.isOn); }
 	}
 
@@ -169,7 +162,7 @@ namespace UnityEngine.UI
 
 	public class ScrollRect : UIBehaviour
 	{
-		public enum MovementType { Unrestricted = 0, Elastic = 1, Clamped = 2 }
+		public enum MovementType { Unrestricted = 0, Elastic = 1 }
 		public RectTransform content { get; set; }
 		public bool horizontal { get; set; } = true;
 		public bool vertical { get; set; } = true;

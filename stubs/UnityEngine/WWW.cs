@@ -22,19 +22,16 @@ namespace UnityEngine
 		Dictionary<string, string> respHeaders = new Dictionary<string, string>();
 		Texture2D tex;
 
-		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		public WWW(string url) : this(url, null) { }
+		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
+			byte[] post = form == null ? null : form.data;
 			Interlocked.Increment(ref inFlight);
-			Task.Run(() => Fetch(url, postData, headers));
+			Task.Run(() => Fetch(url, post));
 		}
 
-		public string url { get; private set; }
 		// Set last by the background task; everything else is read on the main thread after isDone.
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1 : 0; } }
 		public string error { get { return done ? err : null; } }
 		public byte[] bytes { get { return done ? data : new byte[0]; } }
 		public string text
@@ -59,10 +56,9 @@ namespace UnityEngine
 		}
 		public void Dispose() { }
 
-		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
 		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 
-		async Task Fetch(string url, byte[] post, Dictionary<string, string> headers)
+		async Task Fetch(string url, byte[] post)
 		{
 			try
 			{
@@ -72,15 +68,10 @@ namespace UnityEngine
 				Uri target = string.IsNullOrEmpty(server) ? u : new Uri(server.TrimEnd('/') + u.PathAndQuery);
 				var req = new HttpRequestMessage(post == null ? HttpMethod.Get : HttpMethod.Post, target);
 				if (!string.IsNullOrEmpty(server)) req.Headers.TryAddWithoutValidation("X-Original-Host", u.Host);
-				string contentType = "application/x-www-form-urlencoded";
-				if (headers != null)
-					foreach (var h in headers)
-						if (h.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) contentType = h.Value;
-						else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
 				if (post != null)
 				{
 					req.Content = new ByteArrayContent(post);
-					req.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
+					req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
 				}
 				using (HttpResponseMessage resp = await client.SendAsync(req))
 				{
@@ -99,41 +90,11 @@ namespace UnityEngine
 
 	public class WWWForm
 	{
-		readonly List<(string name, byte[] value, string file, string mime)> fields = new List<(string, byte[], string, string)>();
-		readonly string boundary = "----form" + Guid.NewGuid().ToString("N");
-		bool binary;
+		readonly List<string> fields = new List<string>();
 
-		public void AddField(string fieldName, string value) { fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null)); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
-		{
-			binary = true;
-			fields.Add((fieldName, contents ?? new byte[0], fileName ?? "file.dat", mimeType ?? "application/octet-stream"));
-		}
+		public void AddField(string fieldName, string value) { fields.Add(WebUtility.UrlEncode(fieldName) + "=" + WebUtility.UrlEncode(value ?? "")); }
 
-		// urlencoded unless binary data was added, then multipart/form-data.
-		public Dictionary<string, string> headers
-		{
-			get { return new Dictionary<string, string> { ["Content-Type"] = binary ? "multipart/form-data; boundary=" + boundary : "application/x-www-form-urlencoded" }; }
-		}
-		public byte[] data
-		{
-			get
-			{
-				var s = new MemoryStream();
-				void W(string t) { byte[] b = Encoding.UTF8.GetBytes(t); s.Write(b, 0, b.Length); }
-				for (int i = 0; i < fields.Count; i++)
-				{
-					var f = fields[i];
-					if (!binary) { W((i > 0 ? "&" : "") + WebUtility.UrlEncode(f.name) + "=" + WebUtility.UrlEncode(Encoding.UTF8.GetString(f.value))); continue; }
-					W("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + f.name + "\"");
-					W(f.file != null ? "; filename=\"" + f.file + "\"\r\nContent-Type: " + f.mime + "\r\n\r\n" : "\r\n\r\n");
-					s.Write(f.value, 0, f.value.Length);
-					W("\r\n");
-				}
-				if (binary) W("--" + boundary + "--\r\n");
-				return s.ToArray();
-			}
-		}
+		// urlencoded
+		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields)); } }
 	}
 }

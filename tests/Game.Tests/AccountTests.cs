@@ -1,38 +1,16 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Harness;
 
 public class AccountTests
 {
-	// Types into a popup's InputField as the user does: the text, then the end of editing.
-	static void Type(object owner, string field, string text)
-	{
-		var input = (InputField)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
-		input.text = text;
-		input.onEndEdit.Invoke(text);
-	}
-
-	static Toggle Toggle(object owner, string field)
-	{
-		return (Toggle)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-	}
-
-	static GameServer.Player Account(Harness h, string id, string password)
-	{
-		GameServer.Player p = h.Server.World.CreateGuest();
-		p.LoginType = "Email";
-		p.LoginID = id;
-		p.Password = password;
-		return p;
-	}
-
 	static Harness AtMainMenu()
 	{
 		var h = new Harness();
@@ -57,7 +35,7 @@ public class AccountTests
 	public void SignInChecksItsFieldsShowsAWrongPasswordAndRemembersTheAccountPastASignOut()
 	{
 		using var h = AtMainMenu();
-		GameServer.Player account = Account(h, "player1", "secret1");
+		GameServer.Player account = h.Account("player1", "secret1");
 		h.Find<MainMenuScene>().Trial();
 		var popup = h.Find<SignInPopup>();
 		popup.OnSignIn();
@@ -70,7 +48,7 @@ public class AccountTests
 		Assert.True(h.Run(() => h.Texts().Contains("The ID or password is not correct.")));
 
 		Type(popup, "_password", "secret1");
-		Toggle(popup, "_rememberAcountToggle").isOn = true;
+		Field<Toggle>(popup, "_rememberAcountToggle").isOn = true;
 		popup.OnSignIn();
 		Assert.True(h.Run(() => h.Find<SignInPopup>() == null && ServerManager.Instance.PlayerData.LoginID == "player1"));
 
@@ -91,7 +69,7 @@ public class AccountTests
 	public void AGuestSignsUpThroughThePromptKeepsItsCoinsWithTheBonusAndSignsInLater()
 	{
 		using var h = AtMainMenu();
-		Account(h, "taken1", "secret1");
+		h.Account("taken1", "secret1");
 		h.Find<MainMenuScene>().SignUp_Click();
 		h.Find<ForceSignUpPopup>().SignUp_Click();
 		var popup = h.Find<SignUpPopup>();
@@ -105,7 +83,7 @@ public class AccountTests
 		Assert.True(h.Run(() => h.Texts().Contains("This ID is already taken.")));
 
 		Type(popup, "_ID", "newbie1");
-		Toggle(popup, "_female").isOn = true;
+		Field<Toggle>(popup, "_female").isOn = true;
 		popup.OnSignUp();
 		Assert.True(h.Run(() => h.Find<ReferralPopup>() != null && h.Texts().Contains("150K")));
 		GameServer.Player me = h.Server.World.Players[1];

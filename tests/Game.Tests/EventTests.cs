@@ -11,16 +11,6 @@ public class EventTests
 {
 	static GamePlayer Me(Harness h) { return h.Server.World.Players[1]; }
 
-	/// <summary>The main menu of a guest whose server state setup changed since its first start.</summary>
-	static void MainMenuAfter(Harness h, Action<GamePlayer> setup)
-	{
-		h.Launch();
-		Assert.True(h.RunToScene("MainMenuScene"));
-		lock (h.Server.World.Lock) setup(Me(h));
-		h.Launch();
-		Assert.True(h.RunToScene("MainMenuScene"));
-	}
-
 	static GameObject[] Buttons(Harness h) { return h.Find<SpecialEvetButtonList>().buttons; }
 
 	static ToggleValue Toggle(string name) { return Engine.ActiveComponents<ToggleValue>().First(t => t.name == name); }
@@ -35,7 +25,7 @@ public class EventTests
 	public void EventButtonsShowGiftsAndActiveBuffsAndTheIconBadgeCountsTheGifts()
 	{
 		using var h = new Harness();
-		MainMenuAfter(h, p => {
+		h.MainMenuAfter(p => {
 			p.Gifts.Add(new GameServer.Gift { GiftID = 1, Value = 1000 });
 			p.Gifts.Add(new GameServer.Gift { GiftID = 2, Value = 1000 });
 			p.Buffs[GameServer.World.BuffJump] = DateTime.Now.AddHours(5).ToString("yyyy-MM-dd HH:mm:ss");
@@ -52,13 +42,13 @@ public class EventTests
 	public void ABankruptPlayerIsOfferedFreeCoinsOnceADayThenTheLimitedOffer()
 	{
 		using var h = new Harness();
-		MainMenuAfter(h, p => p.InHandMoney = 5000);
+		h.MainMenuAfter(p => p.InHandMoney = 5000);
 		Assert.True(h.Run(() => h.Find<FreeChargePopup>() != null));
 		h.Find<FreeChargePopup>().GetCoins_Click();
 		Assert.True(h.Run(() => h.Texts().Contains("55K") && !Buttons(h)[3].activeSelf));
 		Assert.Equal(55000, Me(h).InHandMoney);
 
-		MainMenuAfter(h, p => p.InHandMoney = 5000);
+		h.MainMenuAfter(p => p.InHandMoney = 5000);
 		Assert.True(h.Run(() => h.Find<LimitedOfferPopup>() != null && Buttons(h)[1].activeSelf));
 		Assert.Null(h.Find<FreeChargePopup>());
 		Assert.False(Buttons(h)[3].activeSelf);
@@ -108,7 +98,7 @@ public class EventTests
 	public void WithNoSpinLeftTheWheelStaysStillAndTheServerRefusesASpin()
 	{
 		using var h = new Harness();
-		MainMenuAfter(h, p => { p.SpinDay = DateTime.Today; p.DailySpinUsage = GameServer.World.DailySpins; });
+		h.MainMenuAfter(p => { p.SpinDay = DateTime.Today; p.DailySpinUsage = GameServer.World.DailySpins; });
 		h.Wait(2);
 		Assert.False(Buttons(h)[2].activeSelf);
 		h.Find<MainMenuScene>().DailySpin_Click();
@@ -188,7 +178,7 @@ public class EventTests
 		Assert.False(string.IsNullOrEmpty(Me(h).PushKey));
 		Assert.Equal(ServerManager.Instance.gcmKey, Me(h).PushKey);
 
-		MainMenuAfter(h, p => p.PushKey = null);
+		h.MainMenuAfter(p => p.PushKey = null);
 		Assert.Equal(ServerManager.Instance.gcmKey, Me(h).PushKey);
 	}
 }

@@ -76,28 +76,10 @@ sealed class Other : IDisposable
 
 public class GameTests
 {
-	/// <summary>The server's tables on the game's time, which runs fast (a new start goes on from where it was).</summary>
-	static Harness OnGameTime(Harness h)
-	{
-		long ms = h.Server.World.Clock();
-		float last = 0;
-		h.Server.World.Clock = () =>
-		{
-			lock (h)
-			{
-				float t = Time.time;
-				ms += t > last ? (long)((t - last) * 1000) : 0;
-				last = t;
-				return ms;
-			}
-		};
-		return h;
-	}
-
 	/// <summary>A fresh start to the main menu.</summary>
 	static Harness ToMainMenu(long coins = 0, Action<Options> options = null)
 	{
-		var h = OnGameTime(new Harness(options));
+		var h = new Harness(options).OnGameTime();
 		h.Launch();
 		Assert.True(h.RunToScene("MainMenuScene"));
 		Assert.True(h.Run(() => ServerManager.Instance.MServer.IsConnected && ServerManager.Instance.PlayerData != null));

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -64,6 +65,77 @@ public sealed class Harness : IDisposable
 	public T Find<T>() where T : class { return Engine.ActiveComponents<T>().LastOrDefault(); }
 
 	public List<string> Texts() { return Engine.ActiveComponents<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.text).ToList(); }
+
+	/// <summary>Starts the app to the main menu, changes the account the first start made (setup, in the server's
+	/// World), and starts it again to the main menu; gives that account.</summary>
+	public GameServer.Player MainMenuAfter(Action<GameServer.Player> setup)
+	{
+		Launch();
+		Assert.True(RunToScene("MainMenuScene"));
+		GameServer.Player me = Server.World.Players[ServerManager.Instance.PlayerID];
+		lock (Server.World.Lock) setup(me);
+		Launch();
+		Assert.True(RunToScene("MainMenuScene"));
+		return me;
+	}
+
+	/// <summary>The server's tables on the game's time, which runs fast (a new start goes on from where it was).</summary>
+	public Harness OnGameTime()
+	{
+		long ms = Server.World.Clock();
+		float last = 0;
+		Server.World.Clock = () =>
+		{
+			lock (this)
+			{
+				float t = Time.time;
+				ms += t > last ? (long)((t - last) * 1000) : 0;
+				last = t;
+				return ms;
+			}
+		};
+		return this;
+	}
+
+	/// <summary>An e-mail account made in the server's World (sign-up is another job's).</summary>
+	public GameServer.Player Account(string login, string password)
+	{
+		lock (Server.World.Lock)
+		{
+			GameServer.Player p = Server.World.CreateGuest();
+			p.LoginType = "Email";
+			p.LoginID = login;
+			p.Password = password;
+			return p;
+		}
+	}
+
+	/// <summary>Another player: an e-mail account in the server's World with that nickname, its session started.</summary>
+	public GameServer.Player Other(string nickname)
+	{
+		lock (Server.World.Lock)
+		{
+			GameServer.Player p = Server.World.CreateGuest();
+			p.LoginType = "Email";
+			p.Nickname = nickname;
+			Server.World.StartSession(p);
+			return p;
+		}
+	}
+
+	/// <summary>A field of o by name, public or not.</summary>
+	public static T Field<T>(object o, string name)
+	{
+		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+	}
+
+	/// <summary>Types into owner's InputField as the user does: the text, then the end of editing.</summary>
+	public static void Type(object owner, string field, string text)
+	{
+		InputField input = Field<InputField>(owner, field);
+		input.text = text;
+		input.onEndEdit.Invoke(text);
+	}
 
 	public void Dispose()
 	{

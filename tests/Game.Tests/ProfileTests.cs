@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Reflection;
 using GameServer;
 using Sfs2X;
 using Sfs2X.Core;
@@ -12,6 +11,7 @@ using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Harness;
 using P = GameServer.Player;
 
 /// <summary>
@@ -37,16 +37,11 @@ public class ProfileTests : IDisposable
 	/// makes it), else the guest the first start makes; setup changes the account before the login.</summary>
 	void Start(Action<P> setup = null, bool signedIn = true)
 	{
-		h.Launch();
-		Assert.True(h.RunToScene("MainMenuScene"));
-		me = h.Server.World.Players[ServerManager.Instance.PlayerID];
-		lock (h.Server.World.Lock)
+		me = h.MainMenuAfter(p =>
 		{
-			if (signedIn) { me.LoginType = "Email"; me.Nickname = "Alice"; }
-			setup?.Invoke(me);
-		}
-		h.Launch();
-		Assert.True(h.RunToScene("MainMenuScene"));
+			if (signedIn) { p.LoginType = "Email"; p.Nickname = "Alice"; }
+			setup?.Invoke(p);
+		});
 		Assert.True(h.Run(() => ServerManager.Instance.PlayerData != null && ServerManager.Instance.MServer.IsConnected));
 	}
 
@@ -59,18 +54,6 @@ public class ProfileTests : IDisposable
 		// The user data has come once the diamond display is reset.
 		Assert.True(h.Run(() => scene.DiamondAmount.GetComponent<Text>().text != ""));
 		return scene;
-	}
-
-	P Other(string nickname)
-	{
-		lock (h.Server.World.Lock)
-		{
-			P p = h.Server.World.CreateGuest();
-			p.LoginType = "Email";
-			p.Nickname = nickname;
-			h.Server.World.StartSession(p);
-			return p;
-		}
 	}
 
 	static void Befriend(P a, P b) { a.Friends.Add(b.PlayerID); b.Friends.Add(a.PlayerID); }
@@ -151,7 +134,7 @@ public class ProfileTests : IDisposable
 		Assert.Equal(150000, Locked(() => me.InHandMoney));
 
 		scene.ChangeNicknameClick();
-		Assert.Equal("Changing your nickname costs diamonds.", popup.DescriptionText.text);
+		Assert.Equal("Changing your nickname again costs 100,000 coins.", popup.DescriptionText.text);
 		popup.NicknameField.text = "AliceCards2";
 		popup.OK_Click();
 		Assert.True(h.Run(() => !popup.isShow && scene.CurrentCoins.text == "50,000"));
@@ -182,7 +165,7 @@ public class ProfileTests : IDisposable
 	[Fact]
 	public void APictureFromTheCameraIsCroppedUploadedAndServedByTheImageURL()
 	{
-		P bob = Other("Bobby");
+		P bob = h.Other("Bobby");
 		ProfileScene scene = Profile();
 		string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
 		File.WriteAllBytes(file, new Texture2D(300, 200).EncodeToPNG());
@@ -234,7 +217,7 @@ public class ProfileTests : IDisposable
 	[Fact]
 	public void AnOwnedPropertyIsGivenToAFriend()
 	{
-		P bob = Other("Bobby");
+		P bob = h.Other("Bobby");
 		ProfileScene scene = Profile(p => { p.Properties[31] = 2; Befriend(p, bob); });
 		scene.PropertyTab_Click();
 		Assert.True(h.Run(() => h.Find<ProfilePropertyItem>() != null));
@@ -254,7 +237,7 @@ public class ProfileTests : IDisposable
 	[Fact]
 	public void AGuestIsAskedToSignInAndSignsInFromTheProfile()
 	{
-		P account = Other("Carla");
+		P account = h.Other("Carla");
 		lock (h.Server.World.Lock) { account.LoginID = "carla01"; account.Password = "secret1"; }
 		ProfileScene scene = Profile(signedIn: false);
 		foreach (Action edit in new Action[] { scene.ChangeNicknameClick, scene.ChangePersonalMessageClick, scene.ChangeProfilePictureClick, scene.ChangeGirl_Click })
@@ -267,12 +250,8 @@ public class ProfileTests : IDisposable
 		scene.ChangeNicknameClick();
 		h.Find<RestrictPopup>().OK_Click();
 		SignInPopup signIn = h.Find<SignInPopup>();
-		foreach ((string field, string text) in new[] { ("_ID", "carla01"), ("_password", "secret1") })
-		{
-			InputField input = (InputField)typeof(SignInPopup).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(signIn);
-			input.text = text;
-			input.onEndEdit.Invoke(text);
-		}
+		Type(signIn, "_ID", "carla01");
+		Type(signIn, "_password", "secret1");
 		signIn.OnSignIn();
 		Assert.True(h.Run(() => scene.PlayerID.text == "carla01" && scene.Nickname.text == "Carla"));
 		Assert.True(scene.SignOutButton.gameObject.activeSelf);
@@ -281,7 +260,7 @@ public class ProfileTests : IDisposable
 	[Fact]
 	public void AnotherPlayersProfileOpensFromASearchOrAFriendRowAndAsksToBeFriends()
 	{
-		P bob = Other("Bobby"), carol = Other("Carol");
+		P bob = h.Other("Bobby"), carol = h.Other("Carol");
 		var pushes = new List<string>();
 		SmartFox sfs = new SmartFox();
 		sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, e => pushes.Add((string)e.Params["cmd"]));
@@ -310,7 +289,7 @@ public class ProfileTests : IDisposable
 	[Fact]
 	public void CoinsGoToThePlayersGiftBoxUpToThirtyPercentOfTheBalance()
 	{
-		P bob = Other("Bobby");
+		P bob = h.Other("Bobby");
 		Start();
 		Search(bob).TransferCoins_Click();
 		TransferCoinsPopup transfer = h.Find<TransferCoinsPopup>();
@@ -338,7 +317,7 @@ public class ProfileTests : IDisposable
 	[Fact]
 	public void AReportIsSentAtMostOnceAMinute()
 	{
-		P bob = Other("Bobby");
+		P bob = h.Other("Bobby");
 		Start();
 		Search(bob).Report_Click();
 		h.Find<ReportPlayerPopup>().ReportBehaviour_Click();
@@ -357,7 +336,7 @@ public class ProfileTests : IDisposable
 	[Fact]
 	public void APropertyGiftGoesToThePlayersGiftBox()
 	{
-		P bob = Other("Bobby");
+		P bob = h.Other("Bobby");
 		Start(p => { p.Properties[21] = 1; p.Properties[31] = 1; });
 		Search(bob).SendGift_Click();
 		Assert.True(h.Run(() => Engine.ActiveComponents<PropertyToggle>().Count == 2));
@@ -371,7 +350,7 @@ public class ProfileTests : IDisposable
 	[Fact]
 	public void APlayerIsBlockedFromTheProfile()
 	{
-		P bob = Other("Bobby");
+		P bob = h.Other("Bobby");
 		Start();
 		PlayerProfilePopup popup = Search(bob);
 		popup.Block_Click();
@@ -384,7 +363,7 @@ public class ProfileTests : IDisposable
 	[Fact]
 	public void TheProfileOpensFromATableCardAndASeat()
 	{
-		P rival = Other("Rival");
+		P rival = h.Other("Rival");
 		Room r = new Room { BaseBet = 1000, Mission = true };
 		Start();
 		lock (h.Server.World.Lock)

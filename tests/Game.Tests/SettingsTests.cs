@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Sfs2X.Entities.Data;
@@ -10,14 +9,10 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Harness;
 
 public class SettingsTests
 {
-	static T Field<T>(object o, string name)
-	{
-		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-	}
-
 	static Harness AtMainMenu(Action<GameServer.Options> configure = null)
 	{
 		var h = new Harness(o => { o.ShowNews = 0; configure?.Invoke(o); });

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using Sfs2X;
 using Sfs2X.Core;
@@ -11,6 +10,7 @@ using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using UnityEngine;
 using Xunit;
+using static Harness;
 using P = GameServer.Player;
 
 /// <summary>
@@ -27,25 +27,7 @@ public class SocialTests : IDisposable
 	/// <summary>Starts the client signed in as nickname (sign-up is another issue's, so the World makes the account).</summary>
 	P SignedIn(string nickname)
 	{
-		h.Launch();
-		Assert.True(h.RunToScene("MainMenuScene"));
-		P me = h.Server.World.Players[ServerManager.Instance.PlayerID];
-		lock (h.Server.World.Lock) { me.LoginType = "Email"; me.Nickname = nickname; }
-		h.Launch();
-		Assert.True(h.RunToScene("MainMenuScene"));
-		return me;
-	}
-
-	P Other(string nickname)
-	{
-		lock (h.Server.World.Lock)
-		{
-			P p = h.Server.World.CreateGuest();
-			p.LoginType = "Email";
-			p.Nickname = nickname;
-			h.Server.World.StartSession(p);
-			return p;
-		}
+		return h.MainMenuAfter(me => { me.LoginType = "Email"; me.Nickname = nickname; });
 	}
 
 	/// <summary>The other player's master connection; the pushes it gets are collected by cmd.</summary>
@@ -93,14 +75,13 @@ public class SocialTests : IDisposable
 		return Enumerable.Range(0, grid.transform.childCount).Select(i => grid.transform.GetChild(i)).Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<T>()).ToList();
 	}
 
-	static T Field<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
 
 	bool Faded(string text) { return h.Run(() => h.Find<FadeMessagePopup>() != null && h.Texts().Contains(text)); }
 
 	[Fact]
 	public void FriendStripShowsFriendsEveryMinuteAndAFaceOpensTheProfile()
 	{
-		P me = SignedIn("Alice"), bob = Other("Bob");
+		P me = SignedIn("Alice"), bob = h.Other("Bob");
 		lock (h.Server.World.Lock) Befriend(me, bob);
 		FriendObject face = h.Find<FriendHUD>().SmallList[0];
 		Assert.True(h.Run(() => face.OnlineStatusIndicator.sprite?.name == "led_grey"));
@@ -114,7 +95,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void FriendListShowsOnlineFriendsFirstAndFiltersThemByNickname()
 	{
-		P me = SignedIn("Alice"), carol = Other("Carol"), bob = Other("Bob");
+		P me = SignedIn("Alice"), carol = h.Other("Carol"), bob = h.Other("Bob");
 		lock (h.Server.World.Lock) { Befriend(me, carol); Befriend(me, bob); }
 		Online(bob);
 		FriendsScene scene = OpenFriends();
@@ -155,7 +136,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void AnIncomingFriendRequestPopsUpAndAcceptingTellsTheRequester()
 	{
-		P me = SignedIn("Alice"), bob = Other("Bob");
+		P me = SignedIn("Alice"), bob = h.Other("Bob");
 		var pushes = new List<string>();
 		SmartFox sfs = Online(bob, pushes);
 		Send(sfs, "39", me.PlayerID);
@@ -172,7 +153,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void TheRequestTabRejectsOneAndAcceptsTheRest()
 	{
-		P me = SignedIn("Alice"), bob = Other("Bob"), carol = Other("Carol"), dan = Other("Dan");
+		P me = SignedIn("Alice"), bob = h.Other("Bob"), carol = h.Other("Carol"), dan = h.Other("Dan");
 		lock (h.Server.World.Lock)
 			foreach (P p in new[] { bob, carol, dan })
 				me.FriendRequests[p.PlayerID] = GameServer.World.Now();
@@ -197,7 +178,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void AnAcceptedRequestShowsWhoAcceptedIt()
 	{
-		P me = SignedIn("Alice"), bob = Other("Bob");
+		P me = SignedIn("Alice"), bob = h.Other("Bob");
 		SmartFox sfs = Online(bob);
 		// What the profile popup (another issue) sends to ask for a friend.
 		Send(ServerManager.Instance.MServer, "39", bob.PlayerID);
@@ -212,7 +193,7 @@ public class SocialTests : IDisposable
 	public void SearchFindsAPlayerByNicknameButNotAnEmptyOrUnknownOne()
 	{
 		SignedIn("Alice");
-		Other("Bob");
+		h.Other("Bob");
 		FriendsScene scene = OpenFriends();
 		scene.SearchFriend_Click();
 		Assert.Equal("Enter a nickname to find players.", scene.SearchErrorMessage.text);
@@ -231,7 +212,7 @@ public class SocialTests : IDisposable
 	public void TheInviteTabCountsInvitedFriendsCopiesTheCodeAndOpensMailSmsGooglePlusAndTheFeed()
 	{
 		P me = SignedIn("Alice");
-		Other("Zoe").ReferredBy = me.PlayerID;
+		h.Other("Zoe").ReferredBy = me.PlayerID;
 		h.Find<MainMenuScene>().Invite_Click();
 		Assert.True(h.RunToScene("FriendsScene"));
 		h.Wait(0.1f);
@@ -268,7 +249,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void ReadingAMessageShowsItsSenderAndMarksItRead()
 	{
-		P me = SignedIn("Alice"), bob = Other("Bob");
+		P me = SignedIn("Alice"), bob = h.Other("Bob");
 		Assert.True((bool)Post(bob, "ComposeMessageByNickname", new JObject { ["Nickname"] = "alice", ["Message"] = "Hello Alice" })["IsSucess"]);
 		h.Find<MainMenuScene>().Message_Click();
 		Assert.True(h.Run(() => h.Find<MessageItem>() != null));
@@ -288,7 +269,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void MessagesAreDeletedFromTheListAndFromTheOpenMessage()
 	{
-		P me = SignedIn("Alice"), bob = Other("Bob");
+		P me = SignedIn("Alice"), bob = h.Other("Bob");
 		lock (h.Server.World.Lock) { h.Server.World.SendMessage(bob.PlayerID, me, "First one"); h.Server.World.SendMessage(bob.PlayerID, me, "Second one"); }
 		h.Find<MainMenuScene>().Message_Click();
 		MessagePopup popup = h.Find<MessagePopup>();
@@ -311,7 +292,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void AMessageIsComposedToANicknameAndARepliesGoToTheSender()
 	{
-		P me = SignedIn("Alice"), bob = Other("Bob");
+		P me = SignedIn("Alice"), bob = h.Other("Bob");
 		lock (h.Server.World.Lock) h.Server.World.SendMessage(bob.PlayerID, me, "Hi there");
 		h.Find<MainMenuScene>().Message_Click();
 		Assert.True(h.Run(() => h.Find<MessageItem>() != null));
@@ -359,7 +340,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void BlockingASenderDropsTheirMessagesAndChatUntilTheBlacklistUnblocksThem()
 	{
-		P me = SignedIn("Alice"), bob = Other("Bob");
+		P me = SignedIn("Alice"), bob = h.Other("Bob");
 		lock (h.Server.World.Lock) h.Server.World.SendMessage(bob.PlayerID, me, "Buy my coins");
 		h.Find<MainMenuScene>().Message_Click();
 		Assert.True(h.Run(() => h.Find<MessageItem>() != null));
@@ -389,7 +370,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void TheGiftBoxCreditsCoinsForOneGiftAndAPropertyForTheRest()
 	{
-		P me = SignedIn("Alice"), bob = Other("Bob");
+		P me = SignedIn("Alice"), bob = h.Other("Bob");
 		lock (h.Server.World.Lock)
 		{
 			me.Gifts.Add(new GameServer.Gift { GiftID = 1, SenderID = bob.PlayerID, GiftType = 0, Value = 5000, SendTime = GameServer.World.Now() });

@@ -9,17 +9,7 @@ public class StoreTests
 {
 	/// <summary>A signed-in player: an e-mail account made in the server's World (sign-up is another job),
 	/// its credentials saved in PlayerPrefs "CapsaSaveData" as ServerManager saves them.</summary>
-	static GameServer.Player Member(Harness h, string login = "jane@example.com")
-	{
-		lock (h.Server.World.Lock)
-		{
-			GameServer.Player p = h.Server.World.CreateGuest();
-			p.LoginType = "Email";
-			p.LoginID = login;
-			p.Password = "secret";
-			return p;
-		}
-	}
+	static GameServer.Player Member(Harness h, string login = "jane@example.com") { return h.Account(login, "secret"); }
 
 	static void SaveLogin(GameServer.Player p)
 	{

@@ -10,19 +10,12 @@ public class TournamentTests
 	/// <summary>The main menu of a player of that kind with those coins, the server's tables on the game's time.</summary>
 	static Harness AtMainMenu(string loginType, long coins)
 	{
-		var h = new Harness(o => o.ShowNews = 0);
-		long ms = h.Server.World.Clock();
-		float last = 0;
-		h.Server.World.Clock = () => { lock (h) { ms += Time.time > last ? (long)((Time.time - last) * 1000) : 0; last = Time.time; return ms; } };
-		h.Launch();
-		Assert.True(h.RunToScene("MainMenuScene"));
-		lock (h.Server.World.Lock)
+		var h = new Harness(o => o.ShowNews = 0).OnGameTime();
+		h.MainMenuAfter(p =>
 		{
-			Me(h).LoginType = loginType;
-			Me(h).InHandMoney = coins;
-		}
-		h.Launch();
-		Assert.True(h.RunToScene("MainMenuScene"));
+			p.LoginType = loginType;
+			p.InHandMoney = coins;
+		});
 		Assert.True(h.Run(() => ServerManager.Instance.PlayerData.InHandMoney == coins && ServerManager.Instance.MServer.IsConnected));
 		h.Find<MainMenuScene>().Tournament_Click();
 		Assert.True(h.RunToScene("TournamentScene"));
