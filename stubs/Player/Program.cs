@@ -156,6 +156,18 @@ static class Player
 		return false;
 	}
 
+	// The words of a command; the first, the target, keeps the spaces of a "[text]" in it.
+	static string[] Words(string rest)
+	{
+		rest = rest.Trim();
+		int end = rest.IndexOf('[') >= 0 && rest.IndexOf('[') < (rest + " ").IndexOf(' ') ? rest.IndexOf(']') : -1;
+		int cut = rest.IndexOf(' ', Math.Max(end, 0));
+		if (cut < 0) return rest.Length == 0 ? new string[0] : new[] { rest };
+		var w = new List<string> { rest.Substring(0, cut) };
+		w.AddRange(rest.Substring(cut + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries));
+		return w.ToArray();
+	}
+
 	static (Component, string) Target(string s)
 	{
 		int br = s.IndexOf('['), end = br < 0 ? -1 : s.IndexOf(']', br), dot = s.IndexOf('.', end + 1);
@@ -166,7 +178,7 @@ static class Player
 	// Words after the method name are its arguments; extra words join the last one when it is a string.
 	static void Tap(string rest)
 	{
-		string[] w = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		string[] w = Words(rest);
 		(Component c, string name) = Target(w.Length > 0 ? w[0] : "");
 		int n = w.Length - 1;
 		MethodInfo m = null;
@@ -224,9 +236,9 @@ static class Player
 	// Sets an InputField, Toggle or Slider held by the field/property, calling the listeners as the user would.
 	static void Set(string rest)
 	{
-		string[] w = rest.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+		string[] w = Words(rest);
 		(Component c, string name) = Target(w.Length > 0 ? w[0] : "");
-		string value = w.Length > 1 ? w[1] : "";
+		string value = w.Length > 1 ? rest.Trim().Substring(w[0].Length).TrimStart(' ') : "";
 		object v = null;
 		bool found = false;
 		for (Type t = c.GetType(); t != null && !found; t = t.BaseType)
