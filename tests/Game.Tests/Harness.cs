@@ -123,6 +123,12 @@ public sealed class Harness : IDisposable
 		}
 	}
 
+	/// <summary>f's answer, read under the server's lock.</summary>
+	public T Locked<T>(Func<T> f) { lock (Server.World.Lock) return f(); }
+
+	/// <summary>Makes a and b friends on the server (a request and its acceptance are another job's).</summary>
+	public static void Befriend(GameServer.Player a, GameServer.Player b) { a.Friends.Add(b.PlayerID); b.Friends.Add(a.PlayerID); }
+
 	/// <summary>A field of o by name, public or not.</summary>
 	public static T Field<T>(object o, string name)
 	{

@@ -56,10 +56,6 @@ public class ProfileTests : IDisposable
 		return scene;
 	}
 
-	static void Befriend(P a, P b) { a.Friends.Add(b.PlayerID); b.Friends.Add(a.PlayerID); }
-
-	T Locked<T>(Func<T> f) { lock (h.Server.World.Lock) return f(); }
-
 	bool Faded(string text) { return h.Run(() => h.Find<FadeMessagePopup>() != null && h.Texts().Contains(text), 5); }
 
 	/// <summary>The player's profile popup, from the search row of the friends scene (J55).</summary>
@@ -112,7 +108,7 @@ public class ProfileTests : IDisposable
 
 		ServerManager.Instance.GetPlayerAchievement(me.PlayerID);
 		h.Wait(1);
-		List<Gift> gifts = Locked(() => me.Gifts.ToList());
+		List<Gift> gifts = h.Locked(() => me.Gifts.ToList());
 		Assert.Equal(new[] { (0, 0, 10000, 0), (0, 0, 50000, 1) }, gifts.Select(g => (g.SenderID, g.GiftType, g.Value, (int)g.ExtraMessage["ID"])));
 	}
 
@@ -131,20 +127,20 @@ public class ProfileTests : IDisposable
 		popup.NicknameField.text = "AliceCards";
 		popup.OK_Click();
 		Assert.True(h.Run(() => !popup.isShow && scene.Nickname.text == "AliceCards"));
-		Assert.Equal(150000, Locked(() => me.InHandMoney));
+		Assert.Equal(150000, h.Locked(() => me.InHandMoney));
 
 		scene.ChangeNicknameClick();
 		Assert.Equal("Changing your nickname again costs 100,000 coins.", popup.DescriptionText.text);
 		popup.NicknameField.text = "AliceCards2";
 		popup.OK_Click();
 		Assert.True(h.Run(() => !popup.isShow && scene.CurrentCoins.text == "50,000"));
-		Assert.Equal(("AliceCards2", 50000L), Locked(() => (me.Nickname, me.InHandMoney)));
+		Assert.Equal(("AliceCards2", 50000L), h.Locked(() => (me.Nickname, me.InHandMoney)));
 
 		scene.ChangeNicknameClick();
 		popup.NicknameField.text = "AliceCards3";
 		popup.OK_Click();
 		Assert.True(h.Run(() => popup.ErrorText.text == "You need 100,000 coins to change your nickname."));
-		Assert.Equal(("AliceCards2", 50000L), Locked(() => (me.Nickname, me.InHandMoney)));
+		Assert.Equal(("AliceCards2", 50000L), h.Locked(() => (me.Nickname, me.InHandMoney)));
 	}
 
 	[Fact]
@@ -159,7 +155,7 @@ public class ProfileTests : IDisposable
 		popup.PMField.text = "Capsa every night.";
 		popup.OK_Click();
 		Assert.True(h.Run(() => !popup.isShow && scene.PersonalMessage.text == "Capsa every night."));
-		Assert.Equal("Capsa every night.", Locked(() => me.PersonalMessage));
+		Assert.Equal("Capsa every night.", h.Locked(() => me.PersonalMessage));
 	}
 
 	[Fact]
@@ -176,10 +172,10 @@ public class ProfileTests : IDisposable
 		Assert.True(h.Run(() => h.Texts().Contains("Crop")));
 		popup.OnCrop();
 		popup.UsePicture_Click();
-		Assert.True(h.Run(() => scene.Photo.texture.width == 100 && Locked(() => me.Picture) != null));
+		Assert.True(h.Run(() => scene.Photo.texture.width == 100 && h.Locked(() => me.Picture) != null));
 
 		var http = new HttpClient();
-		Assert.Equal(Locked(() => me.Picture), http.GetByteArrayAsync(h.Server.HttpURL + "/images/" + me.PlayerID + ".jpg").Result);
+		Assert.Equal(h.Locked(() => me.Picture), http.GetByteArrayAsync(h.Server.HttpURL + "/images/" + me.PlayerID + ".jpg").Result);
 		Assert.Equal(HttpStatusCode.NotFound, http.GetAsync(h.Server.HttpURL + "/images/" + bob.PlayerID + ".jpg").Result.StatusCode);
 		h.Launch();
 		Assert.True(h.RunToScene("MainMenuScene"));
@@ -197,7 +193,7 @@ public class ProfileTests : IDisposable
 		girl.SelectCapsaGirl();
 		Assert.True(h.Run(() => scene.ActiveGirlName.text == "Angelica"));
 		Assert.Equal("Time left: 10 days", scene.ActiveGirlExpiryDate.text);
-		Assert.Equal(2, Locked(() => me.ActiveGirl));
+		Assert.Equal(2, h.Locked(() => me.ActiveGirl));
 	}
 
 	[Fact]
@@ -210,15 +206,15 @@ public class ProfileTests : IDisposable
 		Assert.Contains("Sell for 180,000 Coins", h.Texts());
 		h.Find<PropertyPopup>().SellProperty();
 		Assert.True(h.Run(() => scene.CurrentCoins.text == "280,000" && h.Find<ProfilePropertyItem>() == null));
-		Assert.Equal(280000, Locked(() => me.InHandMoney));
-		Assert.Empty(Locked(() => me.Properties));
+		Assert.Equal(280000, h.Locked(() => me.InHandMoney));
+		Assert.Empty(h.Locked(() => me.Properties));
 	}
 
 	[Fact]
 	public void AnOwnedPropertyIsGivenToAFriend()
 	{
 		P bob = h.Other("Bobby");
-		ProfileScene scene = Profile(p => { p.Properties[31] = 2; Befriend(p, bob); });
+		ProfileScene scene = Profile(p => { p.Properties[31] = 2; Harness.Befriend(p, bob); });
 		scene.PropertyTab_Click();
 		Assert.True(h.Run(() => h.Find<ProfilePropertyItem>() != null));
 		ProfilePropertyItem item = h.Find<ProfilePropertyItem>();
@@ -229,9 +225,9 @@ public class ProfileTests : IDisposable
 		h.Find<GiftToFriendPopup>().GiveToFriend_Click();
 		Assert.True(Faded("Your gift was sent!"));
 		Assert.Equal(1, item.Quantity);
-		Gift gift = Locked(() => Assert.Single(bob.Gifts));
+		Gift gift = h.Locked(() => Assert.Single(bob.Gifts));
 		Assert.Equal((me.PlayerID, 1, 31), (gift.SenderID, gift.GiftType, gift.Value));
-		Assert.Equal((1, 1), Locked(() => (me.Properties[31], me.GiftsSent)));
+		Assert.Equal((1, 1), h.Locked(() => (me.Properties[31], me.GiftsSent)));
 	}
 
 	[Fact]
@@ -267,14 +263,14 @@ public class ProfileTests : IDisposable
 		sfs.Connect("127.0.0.1", h.Server.MasterPort);
 		Assert.True(h.Run(() => sfs.IsConnected));
 		sfs.Send(new LoginRequest(bob.PlayerID.ToString(), bob.Session, "Capsa"));
-		Assert.True(h.Run(() => Locked(() => h.Server.Master.IsOnline(bob.PlayerID))));
-		Start(p => Befriend(p, carol));
+		Assert.True(h.Run(() => h.Locked(() => h.Server.Master.IsOnline(bob.PlayerID))));
+		Start(p => Harness.Befriend(p, carol));
 
 		PlayerProfilePopup popup = Search(bob);
 		Assert.True(popup.AddFriendButton.activeSelf);
 		popup.AddFriend_Click();
 		Assert.True(h.Run(() => { sfs.ProcessEvents(); return pushes.Contains("40"); }));
-		Assert.True(Locked(() => bob.FriendRequests.ContainsKey(me.PlayerID)));
+		Assert.True(h.Locked(() => bob.FriendRequests.ContainsKey(me.PlayerID)));
 		Assert.False(popup.AddFriendButton.activeSelf);
 		popup.Hide();
 
@@ -300,7 +296,7 @@ public class ProfileTests : IDisposable
 		Assert.True(Faded("Coins sent!"));
 		Assert.False(PopupManager.isShowPopups("PlayerProfilePopup"));
 		Assert.Equal(100000 - amount, ServerManager.Instance.PlayerData.InHandMoney);
-		Gift gift = Locked(() => Assert.Single(bob.Gifts));
+		Gift gift = h.Locked(() => Assert.Single(bob.Gifts));
 		Assert.Equal((me.PlayerID, 0, (int)amount), (gift.SenderID, gift.GiftType, gift.Value));
 
 		// Coins spent since the popup showed the balance: the same amount is now over the cap.
@@ -310,7 +306,7 @@ public class ProfileTests : IDisposable
 		transfer.PlusButton_Click();
 		transfer.SendButton_Click();
 		Assert.True(h.Run(() => h.Find<NotificationStorePopup>() != null && h.Texts().Contains("You can send at most 30% of your coins.")));
-		Assert.Equal(10000, Locked(() => me.InHandMoney));
+		Assert.Equal(10000, h.Locked(() => me.InHandMoney));
 		Assert.Single(bob.Gifts);
 	}
 
@@ -322,8 +318,8 @@ public class ProfileTests : IDisposable
 		Search(bob).Report_Click();
 		h.Find<ReportPlayerPopup>().ReportBehaviour_Click();
 		Assert.True(Faded("Thank you. Your report has been sent."));
-		Assert.True(h.Run(() => Locked(() => h.Server.World.Reports.Count) == 1));
-		Assert.Equal((me.PlayerID, bob.PlayerID, 3), Locked(() => { var r = h.Server.World.Reports[0]; return ((int)r["ReporterID"], (int)r["TargetID"], (int)r["ReportType"]); }));
+		Assert.True(h.Run(() => h.Locked(() => h.Server.World.Reports.Count) == 1));
+		Assert.Equal((me.PlayerID, bob.PlayerID, 3), h.Locked(() => { var r = h.Server.World.Reports[0]; return ((int)r["ReporterID"], (int)r["TargetID"], (int)r["ReportType"]); }));
 
 		h.Find<FriendsScene>().SearchFriendStatus.On_Click();
 		Shown(bob).Report_Click();
@@ -342,9 +338,9 @@ public class ProfileTests : IDisposable
 		Assert.True(h.Run(() => Engine.ActiveComponents<PropertyToggle>().Count == 2));
 		h.Find<SendGiftPopup>().GiftButton_Click();
 		Assert.True(Faded("Your gift was sent!"));
-		Gift gift = Locked(() => Assert.Single(bob.Gifts));
+		Gift gift = h.Locked(() => Assert.Single(bob.Gifts));
 		Assert.Equal((me.PlayerID, 1, 21), (gift.SenderID, gift.GiftType, gift.Value));
-		Assert.Equal(new[] { 31 }, Locked(() => me.Properties.Keys.ToArray()));
+		Assert.Equal(new[] { 31 }, h.Locked(() => me.Properties.Keys.ToArray()));
 	}
 
 	[Fact]
@@ -356,7 +352,7 @@ public class ProfileTests : IDisposable
 		popup.Block_Click();
 		Assert.True(Faded("Bobby has been blocked."));
 		Assert.False(popup.BlockButton.activeSelf);
-		Assert.True(Locked(() => me.Blocked.ContainsKey(bob.PlayerID)));
+		Assert.True(h.Locked(() => me.Blocked.ContainsKey(bob.PlayerID)));
 		Assert.Contains(bob.PlayerID, ServerManager.Instance.BlockedChatID);
 	}
 

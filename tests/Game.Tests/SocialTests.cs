@@ -58,10 +58,6 @@ public class SocialTests : IDisposable
 		return JObject.Parse(new HttpClient().PostAsync(h.Server.HttpURL + "/" + action, form).Result.Content.ReadAsStringAsync().Result);
 	}
 
-	bool Locked(Func<bool> f) { lock (h.Server.World.Lock) return f(); }
-
-	static void Befriend(P a, P b) { a.Friends.Add(b.PlayerID); b.Friends.Add(a.PlayerID); }
-
 	FriendsScene OpenFriends()
 	{
 		h.Find<MainMenuScene>().GoToFriendsScene();
@@ -82,7 +78,7 @@ public class SocialTests : IDisposable
 	public void FriendStripShowsFriendsEveryMinuteAndAFaceOpensTheProfile()
 	{
 		P me = SignedIn("Alice"), bob = h.Other("Bob");
-		lock (h.Server.World.Lock) Befriend(me, bob);
+		lock (h.Server.World.Lock) Harness.Befriend(me, bob);
 		FriendObject face = h.Find<FriendHUD>().SmallList[0];
 		Assert.True(h.Run(() => face.OnlineStatusIndicator.sprite?.name == "led_grey"));
 		Online(bob);
@@ -96,7 +92,7 @@ public class SocialTests : IDisposable
 	public void FriendListShowsOnlineFriendsFirstAndFiltersThemByNickname()
 	{
 		P me = SignedIn("Alice"), carol = h.Other("Carol"), bob = h.Other("Bob");
-		lock (h.Server.World.Lock) { Befriend(me, carol); Befriend(me, bob); }
+		lock (h.Server.World.Lock) { Harness.Befriend(me, carol); Harness.Befriend(me, bob); }
 		Online(bob);
 		FriendsScene scene = OpenFriends();
 		Assert.True(h.Run(() => scene.FriendCount.text == "Friends: 2" && h.Texts().Contains("Carol")));
@@ -164,10 +160,10 @@ public class SocialTests : IDisposable
 		Assert.True(h.Run(() => h.Find<FriendRequestPopup>()?.Nickname.text == "Carol"));
 		h.Find<FriendRequestPopup>().Reject_Click();
 		// The tab reloads over HTTP at once, which may overtake the answer sent on the master connection.
-		Assert.True(h.Run(() => Locked(() => !me.FriendRequests.ContainsKey(carol.PlayerID))));
+		Assert.True(h.Run(() => h.Locked(() => !me.FriendRequests.ContainsKey(carol.PlayerID))));
 		Assert.DoesNotContain(carol.PlayerID, me.Friends);
 		scene.AcceptAll_Click();
-		Assert.True(h.Run(() => Locked(() => me.FriendRequests.Count == 0)));
+		Assert.True(h.Run(() => h.Locked(() => me.FriendRequests.Count == 0)));
 		Assert.Equal(new[] { bob.PlayerID, dan.PlayerID }, me.Friends.OrderBy(i => i));
 		// Once the reloads in flight are answered, a new one shows the emptied list.
 		Assert.True(h.Run(() => !Field<bool>(ServerManager.Instance, "isSending")));
@@ -182,7 +178,7 @@ public class SocialTests : IDisposable
 		SmartFox sfs = Online(bob);
 		// What the profile popup (another issue) sends to ask for a friend.
 		Send(ServerManager.Instance.MServer, "39", bob.PlayerID);
-		Assert.True(h.Run(() => Locked(() => bob.FriendRequests.ContainsKey(me.PlayerID))));
+		Assert.True(h.Run(() => h.Locked(() => bob.FriendRequests.ContainsKey(me.PlayerID))));
 		Send(sfs, "41", me.PlayerID, true);
 		Assert.True(h.Run(() => h.Find<RequestAcceptedPopup>() != null));
 		Assert.Equal("Bob", h.Find<RequestAcceptedPopup>().Nickname.text);
