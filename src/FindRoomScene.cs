@@ -1356,8 +1356,8 @@ public class FindRoomScene : Scene
         // The keys are numeric strings that the server extension reads. They must match the server
         // side exactly.
         data.PutLong("51", betRoomsValue);
-        data.PutBool("52", missionInstantRoomsValue);
-        data.PutBool("53", winnerOnlyInstantRoomsValue);
+        data.PutBool("52", missionRoomsValue == 1);
+        data.PutBool("53", roomtypeRoomsValue == 1);
         data.PutBool("55", false);
         data.PutBool("61", true);
         data.PutInt("62", 4);
@@ -1465,6 +1465,7 @@ public class FindRoomScene : Scene
         obj.PutInt("65", speedtypeRoomsValue);
         obj.PutInt("66", maxtypeRoomsValue);
         obj.PutBool("63", m_findVipRoom);
+        obj.PutBool(ServerConstant.IS_FRIEND, m_isONFriendsRoom);
 
         ServerManager.Instance.MServer.Send(new ExtensionRequest("37", obj));
 

@@ -32,6 +32,8 @@ public class ServerAnnouncementPopup : Popup
         // frame.
         base.Show();
 
+        // An announcement still showing is replaced: its timer and ticker stop, so this one gets its full time.
+        StopAllCoroutines();
         StartCoroutine(AutoHide());
     }
 

@@ -79,12 +79,9 @@ public class ServerManager : MonoBehaviour
 	public bool chkPopup;
 	public bool isWaitingForServerResponse;
 
-	/// <summary>
-	/// Also true for an account remembered by SignInPopup's toggle, which a sign-out keeps.
-	/// </summary>
 	public bool IsRegistered
 	{
-		get { return PlayerPrefs.HasKey("CapsaSaveData") || PlayerPrefs.HasKey(SignInPopup.REMEMBERED_ID_KEY); }
+		get { return PlayerPrefs.HasKey("CapsaSaveData"); }
 	}
 
 	string serverURL = SERVER_URL;
@@ -302,38 +299,17 @@ public class ServerManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Logs in with the credentials saved by the last successful login, or else the remembered account.
+	/// Logs in with the credentials saved by the last successful login.
 	/// </summary>
 	public void LoginToServer()
 	{
-		if (!PlayerPrefs.HasKey("CapsaSaveData"))
-		{
-			LoginToServer(PlayerPrefs.GetString(SignInPopup.REMEMBERED_ID_KEY), PlayerPrefs.GetString(SignInPopup.REMEMBERED_PW_KEY), "Email");
-			return;
-		}
 		JObject saved = JObject.Parse(PlayerPrefs.GetString("CapsaSaveData"));
 		LoginToServer((string)saved["LoginID"], (string)saved["Password"], (string)saved["LoginType"]);
 	}
 
-	/// <summary>
-	/// An ID sign-in is remembered when SignInPopup's toggle was on (REMEMBER_ACOUNT_STATE_KEY), and
-	/// forgotten when it was off.
-	/// </summary>
 	public void LoginToServer(string id, string password, string loginType)
 	{
-		SendRequest("Login", new JObject { ["LoginID"] = id, ["Password"] = password, ["LoginType"] = loginType, ["PushKey"] = gcmKey }, delegate(string json) {
-			if (loginType == "Email" && PlayerPrefs.GetInt(SignInPopup.REMEMBER_ACOUNT_STATE_KEY, 0) == 1)
-			{
-				PlayerPrefs.SetString(SignInPopup.REMEMBERED_ID_KEY, id);
-				PlayerPrefs.SetString(SignInPopup.REMEMBERED_PW_KEY, password);
-			}
-			else if (loginType == "Email")
-			{
-				PlayerPrefs.DeleteKey(SignInPopup.REMEMBERED_ID_KEY);
-				PlayerPrefs.DeleteKey(SignInPopup.REMEMBERED_PW_KEY);
-			}
-			OnLoginReply(json, password, AccountType.GameServer);
-		});
+		SendRequest("Login", new JObject { ["LoginID"] = id, ["Password"] = password, ["LoginType"] = loginType, ["PushKey"] = gcmKey }, delegate(string json) { OnLoginReply(json, password, AccountType.GameServer); });
 	}
 
 	/// <summary>
@@ -721,8 +697,14 @@ public class ServerManager : MonoBehaviour
 				OnGoogleInAppFailedConsume(result);
 		});
 	}
-	public void RequestBuyingDiamond(string diamondAmount) { throw new NotImplementedException(); }
-	public void IOSInApp(string purchaseResult, string productID) { throw new NotImplementedException(); }
+	public void RequestBuyingDiamond(string diamondAmount)
+	{
+		Buy("BuyDiamond", new JObject { ["Diamonds"] = diamondAmount });
+	}
+	public void IOSInApp(string purchaseResult, string productID)
+	{
+		Buy("ApplyIOSPurchase", new JObject { ["Receipt"] = purchaseResult, ["ProductID"] = productID });
+	}
 	#endregion
 
 	#region replies built by MasterRecv

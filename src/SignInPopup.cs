@@ -84,7 +84,6 @@ public class SignInPopup : Popup
 		}
 
 		ActiveLoadingBackground(_loadingBackgroundColor);
-		PlayerPrefs.SetInt(REMEMBER_ACOUNT_STATE_KEY, rememberAcount ? 1 : 0);
 		ServerManager.Instance.LoginToServer(ID, password, "Email");
 	}
 

@@ -376,6 +376,7 @@ public class SpinPopup : Popup {
             ServerManager.Instance.PlayerData.InHandMoney = ServerManager.Instance.PlayerData.InHandMoney + resultData.RewardValue;
             (SceneManager.CurrentScene as MainMenuScene).PlayerProfile.InHandMoney.text = CapsaUtilities.ConvertDisplayNumber(ServerManager.Instance.PlayerData.InHandMoney);
         }
+        resultData = null;
     }
 
     public void SetButtonActive(bool active)

@@ -2,6 +2,7 @@
 // ("37", then "29" pushes of room changes until "49"); on the game server: join a room by key ("33", answered with the
 // room information "154"); a disconnect leaves the room. Errors are {"998": code, "999": [text per language]}.
 using System.Collections.Generic;
+using System.Linq;
 using Sfs2X.Entities.Data;
 
 namespace GameServer
@@ -93,7 +94,7 @@ namespace GameServer
 		/// <summary>FIND_ROOM_WITH_RANGE: "28" the rooms per stake of the bet slider, "67" the VIP rooms per VIP stake,
 		/// "34" the keys of up to 20 rooms within the stake range "26"-"27" that pass the filters ("60" mission, "58"
 		/// winner only, "65" fast, each -1 for all; "66" -1 all, 0 four seats, 1 three; "63" VIP rooms), each listed under
-		/// its key. The player then hears of room changes ("29") until it leaves the scene ("49").</summary>
+		/// its key; "17" keeps only rooms where a friend of the player sits. The player then hears of room changes ("29") until it leaves the scene ("49").</summary>
 		static void FindRooms(Server server, SfsClient c, ISFSObject p)
 		{
 			if (InRoom(server, c, "37"))
@@ -112,7 +113,7 @@ namespace GameServer
 					(r.Vip ? vipCounts : counts)[i]++;
 				if (keys.Count < 20 && r.Vip == p.GetBool("63") && r.BaseBet >= p.GetLong("26") && r.BaseBet <= p.GetLong("27")
 					&& Fits(p.GetInt("60"), r.Mission) && Fits(p.GetInt("58"), r.WinnerOnly) && Fits(p.GetInt("65"), r.Fast)
-					&& Fits(p.GetInt("66"), r.MaxPlayers == 3))
+					&& Fits(p.GetInt("66"), r.MaxPlayers == 3) && (!p.GetBool("17") || r.Seats.Any(s => w.Players[c.PlayerID].Friends.Contains(s.PlayerID))))
 				{
 					keys.Add(r.Key);
 					reply.PutSFSObject(r.Key.ToString(), r.LobbyInfo(server.Game.Address));

@@ -1,6 +1,7 @@
 // Part of the game-server stand-in: the store. Buying coins, VIP girls, game items and properties with diamonds or
-// coins, priced from the client's own PreData tables; applying a Google Play purchase; the friend list a gift goes
-// to and giving an owned property; and the diamond-balance page the client's DiamondDisplay asks for.
+// coins, priced from the client's own PreData tables; applying a Google Play purchase (other diamond purchases are
+// refused); the friend list a gift goes to and giving an owned property; and the diamond-balance page the client's
+// DiamondDisplay asks for.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +31,8 @@ namespace GameServer
 			server.Actions["BuyProperty"] = (d, r) => BuyProperty(server.World, auth(d), d, "Coin");
 			server.Actions["BuyPropertyUseDiamond"] = (d, r) => BuyProperty(server.World, auth(d), d, "Cash");
 			server.Actions["ApplyGooglePurchase"] = (d, r) => ApplyGooglePurchase(auth(d), (string)d["SKU"]);
+			// Diamonds bought outside Google Play, and an App Store receipt: there is no payment behind either here.
+			server.Actions["BuyDiamond"] = server.Actions["ApplyIOSPurchase"] = (d, r) => { auth(d); throw new ApiError("E065", "This purchase could not be completed."); };
 			server.Actions["ListAllMyFriends"] = (d, r) => ListAllMyFriends(server.World, auth(d));
 			server.Actions["SendGiftToFriend"] = (d, r) => SendGiftToFriend(server.World, auth(d), (int)d["TargetPlayerID"], (int)d["ItemID"]);
 			server.Pages["/diaGame/1_0/getDiaById.json"] = r => Diamonds(server.World, r);

@@ -207,7 +207,7 @@ namespace GameServer
 					if (g.Hands[i].Min(CardRules.Rank) < lowest)
 					{
 						lowest = g.Hands[i].Min(CardRules.Rank);
-						g.Turn = i;
+						g.Turn = g.Leader = i;
 					}
 				}
 			LobbyCommands.Changed(s, r);
@@ -251,7 +251,7 @@ namespace GameServer
 		}
 
 		/// <summary>NEW_TURN to each player (actor's move: played, or null for a pass; actor -1 for none), then the bot's
-		/// move or the turn's time-out: the player is passed, or on a free lead its lowest card is played for it.</summary>
+		/// move or the turn's time-out, which passes the player as its client does (on a free lead too: the lead moves on).</summary>
 		static void Turn(Server s, Room r, int actor, string[] played)
 		{
 			Game g = r.Game;
@@ -261,7 +261,7 @@ namespace GameServer
 			if (r.Seats[seat].Bot)
 				Later(s, r, BotTime, () => Act(s, r, seat, CardRules.BotPlay(g.Hands[seat], g.Table, g.SpecialRound)));
 			else
-				Later(s, r, TurnSeconds(r) + Grace, () => Act(s, r, seat, g.Table.Length > 0 ? null : new[] { g.Hands[seat].OrderBy(CardRules.Rank).First() }));
+				Later(s, r, TurnSeconds(r) + Grace, () => Act(s, r, seat, null));
 		}
 
 		static void TellTurn(Server s, Room r, int actor, string[] played, bool record)

@@ -17,6 +17,7 @@ namespace GameServer
 			["You don't have enough coins."] = new[] { "Koin kamu tidak cukup.", "เหรียญของคุณไม่พอ", "코인이 부족합니다." },
 			["This item is not for sale."] = new[] { "Barang ini tidak dijual.", "ไอเท็มนี้ไม่ได้วางขาย", "판매하지 않는 아이템입니다." },
 			["You can only send gifts to your friends."] = new[] { "Kamu hanya bisa mengirim hadiah ke teman.", "คุณส่งของขวัญได้เฉพาะเพื่อนเท่านั้น", "친구에게만 선물을 보낼 수 있습니다." },
+			["This purchase could not be completed."] = new[] { "Pembelian ini tidak dapat diselesaikan.", "ไม่สามารถดำเนินการซื้อนี้ให้เสร็จสิ้นได้", "구매를 완료할 수 없습니다." },
 			["You don't own this property."] = new[] { "Kamu tidak memiliki properti ini.", "คุณไม่ได้เป็นเจ้าของทรัพย์สินนี้", "이 재산을 가지고 있지 않습니다." },
 			["Free coins are only for players with fewer than 10,000 coins."] = new[] { "Koin gratis hanya untuk pemain dengan kurang dari 10.000 koin.", "เหรียญฟรีสำหรับผู้เล่นที่มีน้อยกว่า 10,000 เหรียญเท่านั้น", "무료 코인은 코인이 10,000개 미만인 플레이어만 받을 수 있습니다." },
 			["You have taken today's free coins. Come back tomorrow."] = new[] { "Kamu sudah mengambil koin gratis hari ini. Kembali lagi besok.", "คุณรับเหรียญฟรีของวันนี้แล้ว กลับมาใหม่พรุ่งนี้", "오늘의 무료 코인을 이미 받았습니다. 내일 다시 오세요." },

@@ -32,7 +32,7 @@ public class AccountTests
 	}
 
 	[Fact]
-	public void SignInChecksItsFieldsShowsAWrongPasswordAndRemembersTheAccountPastASignOut()
+	public void SignInChecksItsFieldsShowsAWrongPasswordAndASignOutForgetsTheRememberedAccount()
 	{
 		using var h = AtMainMenu();
 		GameServer.Player account = h.Account("player1", "secret1");
@@ -53,7 +53,7 @@ public class AccountTests
 		Assert.True(h.Run(() => h.Find<SignInPopup>() == null && ServerManager.Instance.PlayerData.LoginID == "player1"));
 
 		SignOut(h);
-		Assert.Equal(account.PlayerID, ServerManager.Instance.PlayerID);
+		Assert.NotEqual(account.PlayerID, ServerManager.Instance.PlayerID);
 	}
 
 	[Fact]

@@ -92,6 +92,10 @@ public class EventTests
 		Assert.Contains(string.Format("{0:N0}", won), h.Texts());
 		h.Find<SpinResultPopup>().Hide(false);
 		Assert.True(h.Run(() => h.Texts().Contains(CapsaUtilities.ConvertDisplayNumber(100000 + won))));
+		// Opened again and closed without a spin: the prize is not credited twice.
+		h.Find<MainMenuScene>().DailySpin_Click();
+		h.Find<SpinPopup>().Hide();
+		Assert.Equal(100000 + won, ServerManager.Instance.PlayerData.InHandMoney);
 	}
 
 	[Fact]
@@ -165,8 +169,12 @@ public class EventTests
 		h.Wait(1);
 		Assert.Equal("{\"Players\":1}", Announce(h, "Servers restart at ten."));
 		Assert.True(h.Run(() => h.Find<ServerAnnouncementPopup>()?.AnnouncementText.text == "Servers restart at ten."));
+		h.Wait(10);
 		Announce(h, "[MAINTENANCE] Down from ten to eleven.");
 		Assert.True(h.Run(() => h.Find<ServerAnnouncementPopup>()?.AnnouncementText.text == "Down from ten to eleven."));
+		// The second gets its full time, past the end of the first one's.
+		h.Wait(14);
+		Assert.NotNull(h.Find<ServerAnnouncementPopup>());
 	}
 
 	[Fact]

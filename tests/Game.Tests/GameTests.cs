@@ -335,6 +335,29 @@ public class GameTests
 	}
 
 	[Fact]
+	public void ATurnLetRunOutIsAPassOnAFreeLeadToo()
+	{
+		using var h = ToMainMenu(0, o => o.ShowNews = 0);
+		Room room;
+		lock (h.Server.World.Lock)
+		{
+			GameServer.Player host = h.Server.World.CreateGuest();
+			room = h.Server.World.AddRoom(new Room { BaseBet = 1000, Hidden = true });
+			h.Server.World.Sit(host, room);
+			TableCommands.Invite(h.Server, host, ServerManager.Instance.PlayerID);
+		}
+		Assert.True(h.Run(() => h.Find<ReceiveInvitationPopup>() != null));
+		h.Find<ReceiveInvitationPopup>().Accept_Click();
+		Assert.True(h.RunToScene("RoomScene"));
+		Assert.True(Dealt(h));
+		// Neither of the two plays: each free lead runs out as a pass, and the next trick starts with no card played.
+		Assert.True(h.Run(() => GameManager.Instance.ServerRound >= 1, 120));
+		lock (h.Server.World.Lock)
+			Assert.All(new[] { "0", "1" }, k => Assert.Equal(13, LobbyCommands.RoomInformation(h.Server.World, room, true).GetSFSObject(k).GetInt("121")));
+		Assert.Equal(13, GameManager.Instance.Players[0].HandCardObject.Count);
+	}
+
+	[Fact]
 	public void ChatGoesToTheTableButNotBlankTextOrABlockedPlayers()
 	{
 		using var h = ToMainMenu();

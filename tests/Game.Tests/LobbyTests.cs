@@ -3,6 +3,7 @@ using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static Harness;
 
 public class LobbyTests
 {
@@ -107,18 +108,17 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void TheFriendsTabSearchesAgain()
+	public void TheFriendsTabListsOnlyTheRoomsWhereAFriendSits()
 	{
 		using var h = ToMainMenu();
+		Room stranger = OthersRoom(h, 1000), friend = OthersRoom(h, 1000);
 		FindRoomScene scene = ToFindRoom(h);
-		Room r;
+		Assert.True(h.Run(() => Listed(scene, friend) && Listed(scene, stranger)));
 		lock (h.Server.World.Lock)
-		{
-			Player other = h.Server.World.CreateGuest();
-			h.Server.World.Sit(other, r = h.Server.World.AddRoom(new Room { BaseBet = 1000, Mission = true }));
-		}
+			Befriend(h.Server.World.Players[ServerManager.Instance.PlayerID], h.Server.World.Players[friend.Seats[0].PlayerID]);
 		scene.FriendButton_Click();
-		Assert.True(h.Run(() => Listed(scene, r)));
+		Assert.True(h.Run(() => !Listed(scene, stranger)));
+		Assert.True(Listed(scene, friend));
 	}
 
 	[Fact]
@@ -227,6 +227,8 @@ public class LobbyTests
 		Room r = MyRoom(h);
 		Assert.Equal(5000, r.BaseBet);
 		Assert.True(r.Fast && r.MaxPlayers == 4 && !r.Vip);
+		// The room has what the end table's card showed (a fresh scene: Mission, Regular).
+		Assert.True(r.Mission && !r.WinnerOnly);
 	}
 
 	[Fact]

@@ -144,6 +144,18 @@ public class ProfileTests : IDisposable
 	}
 
 	[Fact]
+	public void TheSameNicknameAgainIsNotChargedAsAChange()
+	{
+		ProfileScene scene = Profile(p => { p.InHandMoney = 150000; p.Nickname = "AliceSmith"; p.FreeNickname = 0; });
+		scene.ChangeNicknameClick();
+		NicknamePopup popup = h.Find<NicknamePopup>();
+		popup.NicknameField.text = "AliceSmith";
+		popup.OK_Click();
+		Assert.True(h.Run(() => !popup.isShow));
+		Assert.Equal(150000, h.Locked(() => me.InHandMoney));
+	}
+
+	[Fact]
 	public void TheIntroductionHasAtMostSeventyFiveCharacters()
 	{
 		ProfileScene scene = Profile();

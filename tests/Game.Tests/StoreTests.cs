@@ -142,6 +142,22 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void DiamondsBoughtOutsideGooglePlayAreRefused()
+	{
+		using var h = new Harness();
+		GameServer.Player p = Member(h);
+		SaveLogin(p);
+		OpenStore(h);
+		foreach (Action buy in new Action[] { () => ServerManager.Instance.RequestBuyingDiamond("50"), () => ServerManager.Instance.IOSInApp("receipt", "diamond_50") })
+		{
+			buy();
+			Assert.Equal("This purchase could not be completed.", Notice(h));
+			h.Find<NotificationPopup>().OnClick();
+		}
+		Assert.Equal(500, p.Diamonds);
+	}
+
+	[Fact]
 	public void TopUpIsEnabledOnlyWhenTheVoucherKeyHasAllItsCharacters()
 	{
 		using var h = new Harness();
