@@ -109,7 +109,10 @@ public class FacebookManager : MonoBehaviour {
 		else if (!FB.IsLoggedIn)
 			lastResponse = "Login cancelled by Player";
 		else
+		{
 			lastResponse = "Login was successful!";
+			FB.API ("/me?fields=friends", Facebook.HttpMethod.GET, GetMyFacebookFriends, null);
+		}
 
 		Debug.Log (lastResponse);
 
@@ -198,6 +201,14 @@ public class FacebookManager : MonoBehaviour {
 				onLoadMyFacebookInfo();
 			}
 		}
+	}
+
+	void GetMyFacebookFriends(FBResult result)
+	{
+		if (result.Error != null)
+			Debug.Log(result.Error);
+		else
+			myFacebookFriend.mGameFriends = DeserializeJSONGameFriends(result.Text);
 	}
 
 	public void GetUserFacebookData(FBResult result)

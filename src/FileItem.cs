@@ -110,12 +110,12 @@ public class FileItem : MonoBehaviour
 		{
 			if(!string.IsNullOrEmpty(_path))
 			{
-				// A path ending in a backslash, such as "C:\", yields an empty name, so "C:" is
-				// shown instead.
-				string n = _path.Substring(_path.LastIndexOf('\\') + 1);
+				// A root, such as "C:\" or "/", yields an empty name, so "C:" or "/" is shown
+				// instead.
+				string n = _path.Substring(_path.LastIndexOfAny(new char[] { '\\', Path.DirectorySeparatorChar }) + 1);
 				if(string.IsNullOrEmpty(n))
 				{
-					n = _path.Substring(0, _path.IndexOf('\\'));
+					n = _path.TrimEnd('\\');
 				}
 				// Zero disables shortening; with 5, "Documents" becomes "Docum...".
 				if (_maxNameLength > 0 && _maxNameLength < n.Length)

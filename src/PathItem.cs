@@ -22,12 +22,12 @@ public class PathItem : MonoBehaviour
 				
 			if (!string.IsNullOrEmpty(_path)) 
 			{
-				// With no backslash, LastIndexOf gives -1, so the whole path is kept.
-				string name = _path.Substring(_path.LastIndexOf('\\') + 1);
+				// With no separator, LastIndexOfAny gives -1, so the whole path is kept.
+				string name = _path.Substring(_path.LastIndexOfAny(new char[] { '\\', System.IO.Path.DirectorySeparatorChar }) + 1);
 
-				// A trailing backslash leaves the name empty; "C:\" falls back to "C:".
+				// A root leaves the name empty; "C:\" falls back to "C:", "/" to "/".
 				if (string.IsNullOrEmpty(name))
-					name = _path.Substring(0, _path.IndexOf('\\'));
+					name = _path.TrimEnd('\\');
 
                 // Zero turns truncation off; with 5, "Documents" shows as "Docum...".
                 if (_maxNameLength > 0 && _maxNameLength < name.Length)

@@ -145,6 +145,9 @@ public class UploadPicturePopup : Popup
 
 	private void OnImagePicked(AndroidImagePickResult result)
 	{
+		// A picture closes the file browser as its own pick does; none leaves it open.
+		if (result.image != null)
+			_fileBrowserPanel.SetActive(false);
 		InitCrop(result.image);
 	}
 	

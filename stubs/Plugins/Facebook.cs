@@ -1,7 +1,8 @@
 // Stand-in for the Facebook SDK for Unity 6.x: FB, FBResult, FacebookDelegate, Facebook.HttpMethod and
 // Facebook.MiniJSON.Json. It signs in the one account named by the environment variable
 //   FACEBOOK_ACCOUNT = "id:first_name:last_name:gender"      e.g. "1234567890:Jane:Doe:female"
-// and answers a login as cancelled by the user when it is unset or empty (malformed: an error).
+// and answers a login as cancelled by the user when it is unset or empty (malformed: an error). Its friends
+// who play the game are named by FACEBOOK_FRIENDS = "id:first_name:last_name:gender[,...]" (unset: none).
 // Graph queries are answered from that account ("/me?fields=..." and "?id=<id>"); token_for_business
 // is derived from the id and the access token is new for each login. Every answer comes later
 // through Engine.Post, never inside the call.
@@ -35,6 +36,8 @@ public static class FB
 {
 	// id, first_name, last_name, gender of the signed-in account; null when nobody is signed in.
 	static string[] account;
+	// id, first_name, last_name, gender of each of its friends who play.
+	static string[][] friends;
 	static int lastId;
 
 	public static bool IsInitialized { get; private set; }
@@ -61,6 +64,11 @@ public static class FB
 			string[] parts = setting.Split(':');
 			if (parts.Length != 4) {
 				Answer(callback, null, "FACEBOOK_ACCOUNT is not id:first_name:last_name:gender");
+				return;
+			}
+			friends = (Environment.GetEnvironmentVariable("FACEBOOK_FRIENDS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(f => f.Split(':')).ToArray();
+			if (friends.Any(f => f.Length != 4)) {
+				Answer(callback, null, "FACEBOOK_FRIENDS is not id:first_name:last_name:gender[,...]");
 				return;
 			}
 			account = parts;
@@ -90,9 +98,9 @@ public static class FB
 				Answer(callback, null, "Unsupported get request. Object with ID '" + id + "' does not exist");
 				return;
 			}
-			Dictionary<string, string> reply = new Dictionary<string, string>();
+			Dictionary<string, object> reply = new Dictionary<string, object>();
 			foreach (string field in (args.ContainsKey("fields") ? args["fields"] : "id,name").Split(',')) {
-				string value = Field(field);
+				object value = Field(field);
 				if (value == null) {
 					Answer(callback, null, "(#100) Tried accessing nonexisting field (" + field + ")");
 					return;
@@ -103,7 +111,7 @@ public static class FB
 		});
 	}
 
-	static string Field(string name)
+	static object Field(string name)
 	{
 		switch (name) {
 		case "id": return account[0];
@@ -112,6 +120,7 @@ public static class FB
 		case "name": return account[1] + " " + account[2];
 		case "gender": return account[3];
 		case "token_for_business": return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(account[0]))).Substring(0, 24).ToLowerInvariant();
+		case "friends": return new { data = friends.Select(f => new { id = f[0], name = f[1] + " " + f[2] }) };
 		default: return null;
 		}
 	}

@@ -168,6 +168,10 @@ public class ProfileTests : IDisposable
 		Environment.SetEnvironmentVariable("PICK_IMAGE_FILE", file);
 		scene.ChangeProfilePictureClick();
 		UploadPicturePopup popup = h.Find<UploadPicturePopup>();
+		popup.GetImageFromGallery();
+		Assert.True(h.Run(() => h.Texts().Contains("Crop")));
+		Assert.Null(h.Find<FileBrowser>());
+		popup.OnCancel();
 		popup.GetImageFromCamera();
 		Assert.True(h.Run(() => h.Texts().Contains("Crop")));
 		popup.OnCrop();

@@ -191,8 +191,11 @@ public class SettingsTests
 		Func<string, FileItem> item = name => Engine.ActiveComponents<FileItem>().FirstOrDefault(f => f.path == Path.Combine(dir, name));
 		Assert.True(h.Run(() => item("Holiday") != null));
 		Assert.Single(Engine.ActiveComponents<FileItem>());
+		Assert.Contains(Path.GetFileName(dir), h.Texts());
+		Assert.Contains("Holiday", h.Texts());
 		item("Holiday").OnClick();
 		Assert.True(h.Run(() => item("Holiday/beach.png") != null));
+		Assert.Contains("beach.png", h.Texts());
 		item("Holiday/beach.png").OnClick();
 
 		Assert.Null(h.Find<FileBrowser>());

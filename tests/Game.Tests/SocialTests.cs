@@ -110,6 +110,7 @@ public class SocialTests : IDisposable
 		SignedIn("Alice");
 		Assert.False(OpenFriends().facebookBtn.gameObject.activeSelf);
 		Environment.SetEnvironmentVariable("FACEBOOK_ACCOUNT", "1001:Ann:Lee:female");
+		Environment.SetEnvironmentVariable("FACEBOOK_FRIENDS", "1002:Bo:Kim:male,1003:Cy:Ng:female");
 		try
 		{
 			FacebookManager.instance.Login();
@@ -120,12 +121,13 @@ public class SocialTests : IDisposable
 			Assert.True(scene.facebookBtn.gameObject.activeSelf);
 			scene.OpenFBFriendListTab();
 			Assert.True(scene.FriendFBList.activeSelf);
-			Assert.Equal("Friends: 0", scene.FBFriendCount.text);
+			Assert.Equal("Friends: 2", scene.FBFriendCount.text);
 		}
 		finally
 		{
 			FB.Logout();
 			Environment.SetEnvironmentVariable("FACEBOOK_ACCOUNT", null);
+			Environment.SetEnvironmentVariable("FACEBOOK_FRIENDS", null);
 		}
 	}
 
