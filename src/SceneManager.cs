@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The project's scene switcher: remembers the current and previous scene names.
+/// The project's scene switcher: remembers the current and previous scene names, and closes the
+/// open popups, which live under PopupManager's root and so outlast the scene.
 /// </summary>
 public static class SceneManager
 {
@@ -13,6 +14,7 @@ public static class SceneManager
 	{
 		LastSceneName = CurrentSceneName;
 		CurrentSceneName = sceneName;
+		PopupManager.HideAllPopups();
 		Application.LoadLevel(sceneName);
 	}
 }

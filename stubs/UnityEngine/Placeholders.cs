@@ -14,8 +14,9 @@
 //   "<field>": v (or inside "fields": {..})  a serialized field or a settable property of the object's components.
 // A value v is: a number/bool/string for a plain field; a number for an array/List = its length (blank elements);
 // for a GameObject/Component field a string "N" = a child built like placeholder N, "prefab:Path" = what
-// Resources.Load(Path) gives, "@C" = the first component C (or object named C) in the same scene/prefab; an object =
-// an inline entry for the child (for a [Serializable] class: its field values); an array = the elements.
+// Resources.Load(Path) gives, "@C" = the first component C (or object named C) under the object whose entry names it,
+// else in the same scene/prefab (so each copy of a placeholder finds its own); an object = an inline entry for the
+// child (for a [Serializable] class: its field values); an array = the elements.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,7 +34,7 @@ namespace UnityEngine
 		class Ctx
 		{
 			public readonly List<GameObject> roots = new List<GameObject>();
-			public readonly List<(string name, Type type, Action<object> set)> refs = new List<(string, Type, Action<object>)>();
+			public readonly List<(string name, Type type, Action<object> set, GameObject at)> refs = new List<(string, Type, Action<object>, GameObject)>();
 		}
 
 		static JsonElement Data
@@ -194,7 +195,7 @@ namespace UnityEngine
 					string s = m.GetString();
 					int dot = s.LastIndexOf('.');
 					if (dot < 0) ev.AddPersistentListener(target, s);
-					else ctx.refs.Add((s.Substring(0, dot), typeof(Component), o => ev.AddPersistentListener((Object)o, s.Substring(dot + 1))));
+					else ctx.refs.Add((s.Substring(0, dot), typeof(Component), o => ev.AddPersistentListener((Object)o, s.Substring(dot + 1)), null));
 				}
 				return true;
 			}
@@ -305,7 +306,7 @@ namespace UnityEngine
 					string str = s.GetString();
 					if (ft == typeof(string)) assign(str);
 					else if (ft.IsEnum) assign(Enum.Parse(ft, str, true));
-					else if (str.StartsWith("@")) ctx.refs.Add((str.Substring(1), ft, assign));
+					else if (str.StartsWith("@")) ctx.refs.Add((str.Substring(1), ft, assign, ownerGo));
 					else if (str.StartsWith("prefab:")) assign(As((GameObject)Resources.Load(str.Substring(7), typeof(GameObject)), ft));
 					else if (objType && (object)ownerGo != null) assign(As(Build(name, str, Entry(str), ownerGo._transform, owner, ctx, out _), ft));
 					else if (typeof(Object).IsAssignableFrom(ft)) assign(Asset(ft, str));
@@ -349,8 +350,8 @@ namespace UnityEngine
 		{
 			foreach (var r in ctx.refs)
 			{
-				object found = null;
-				foreach (GameObject root in ctx.roots) if ((found = Find(root, r.name, r.type)) != null) break;
+				object found = (object)r.at == null ? null : Find(r.at, r.name, r.type);
+				if (found == null) foreach (GameObject root in ctx.roots) if ((found = Find(root, r.name, r.type)) != null) break;
 				if (found == null) Debug.LogWarning("SceneData: @" + r.name + " not found");
 				else r.set(found);
 			}

@@ -148,6 +148,10 @@ public class GameTests
 			gm.ClearPick_Click(true);
 			Assert.Empty(gm.PickedCards);
 		}
+		// A picker's label shows only with its button.
+		RoomScene scene = h.Find<RoomScene>();
+		Assert.Equal(new[] { gm.TripleButton, gm.StraightButton, gm.FlushButton, gm.FullHouseButton, gm.SpecialButton }.Select(b => b.activeSelf),
+			new[] { scene.triBtnText, scene.straBtnText, scene.flsBtnText, scene.fhsBtnText, scene.spcBtnText }.Select(t => t.gameObject.activeInHierarchy));
 
 		// Two cards picked show the group button; grouped, they pick together; ungrouped again.
 		hand()[0].Card_Click();
@@ -165,6 +169,7 @@ public class GameTests
 		// On its turn: four cards never make a play, so the button stays grey and nothing goes; the hint's pick goes
 		// to the table, or with nothing to play the auto-pass passes.
 		Assert.True(h.Run(MyTurn, 60));
+		Assert.False(gm.swCtDnText.gameObject.activeInHierarchy);
 		foreach (CardObject c in hand().Take(4).ToList())
 			c.Card_Click();
 		Assert.False(gm.IsPickedCardsPlayable());
@@ -184,11 +189,13 @@ public class GameTests
 
 		// A later turn with cards to beat, passed.
 		Assert.True(h.Run(() => MyTurn() && !gm.FirstTurn, 100));
+		Assert.False(mine.PassText.gameObject.activeInHierarchy);
 		gm.Pass_Click();
 		Assert.True(mine.PassObject.activeSelf);
 		Assert.True(h.Run(() => gm.CurrentTurn != 0));
 
 		// The rest in auto mode, the exit reserved: the result, the account credited, then back to the menu.
+		Assert.DoesNotContain(StringDataManager.GetString("SCENES", "ROOM_RESERVE_TEXT"), h.Texts());
 		gm.ExitRoom_Click();
 		Assert.True(gm.ReserveExit.activeSelf);
 		gm.AutoPlay_Click(true);
@@ -330,6 +337,7 @@ public class GameTests
 		Assert.True(h.Find<ReceiveInvitationPopup>().LockIcon.activeSelf);
 		h.Find<ReceiveInvitationPopup>().Accept_Click();
 		Assert.True(h.RunToScene("RoomScene"));
+		Assert.Null(h.Find<ReceiveInvitationPopup>());
 		Assert.True(h.Run(() => GameManager.Instance.Players.Any(p => p.NameLabel.text == "Host")));
 		Assert.Same(room, MyRoom(h));
 	}

@@ -90,6 +90,7 @@ public class ProfileTests : IDisposable
 		Assert.True(h.Run(() => scene.PropertyGridCount == 2 && scene.PropertyGrid.Count == 2 && scene.PropertyGrid[1].transform.childCount == 1));
 		// The first page keeps its store tile before its 8 properties.
 		Assert.Equal(9, scene.PropertyGrid[0].transform.childCount);
+		Assert.Contains("Get more properties in the store!", h.Texts());
 		Assert.Equal(new[] { true, true, false }, scene.PageIndicator.Take(3).Select(i => i.gameObject.activeSelf));
 		Input.mousePosition = new Vector3(600, 300);
 		scene.PropertyGrid[0].OnBeginDrag();
@@ -251,6 +252,7 @@ public class ProfileTests : IDisposable
 		signIn.OnSignIn();
 		Assert.True(h.Run(() => scene.PlayerID.text == "carla01" && scene.Nickname.text == "Carla"));
 		Assert.True(scene.SignOutButton.gameObject.activeSelf);
+		Assert.False(scene.signInText.gameObject.activeInHierarchy);
 	}
 
 	[Fact]

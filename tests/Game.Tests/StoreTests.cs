@@ -252,6 +252,10 @@ public class StoreTests
 		GameServer.Gift gift = Assert.Single(bob.Gifts);
 		Assert.Equal((p.PlayerID, 1, 31), (gift.SenderID, gift.GiftType, gift.Value));
 		Assert.Empty(p.Properties);
+		// A diamond price shows without the coin price of the item before.
+		store.PropertiesInStore.Single(i => i.propertyID == 33).ShowPropertyPopup();
+		h.Find<PropertyPopup>().GiftPropertyToFriends();
+		Assert.False(h.Find<GiftToFriendPopup>().txtPriceCoins.gameObject.activeInHierarchy);
 	}
 
 	[Fact]
@@ -320,6 +324,7 @@ public class StoreTests
 		store.StoreTabs[0].ActivateStore();
 		Assert.Equal(new[] { true, false, false, false }, store.StoreTabs.Select(t => t.storeWindow.activeSelf));
 		Assert.Equal(6, Engine.ActiveComponents<StoreCoinsObject>().Count);
+		Assert.Empty(Engine.ActiveComponents<GameItemsStoreObject>());
 		store.StoreTabs[2].ActivateStore();
 		store.PropertiesTabs[3].ActivateWindow();
 		Assert.Equal(new[] { false, false, false, true, false }, store.allPropertyStoreTypes.Select(t => t.gameObject.activeSelf));
