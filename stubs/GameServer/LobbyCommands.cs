@@ -94,7 +94,8 @@ namespace GameServer
 		/// <summary>FIND_ROOM_WITH_RANGE: "28" the rooms per stake of the bet slider, "67" the VIP rooms per VIP stake,
 		/// "34" the keys of up to 20 rooms within the stake range "26"-"27" that pass the filters ("60" mission, "58"
 		/// winner only, "65" fast, each -1 for all; "66" -1 all, 0 four seats, 1 three; "63" VIP rooms), each listed under
-		/// its key; "17" keeps only rooms where a friend of the player sits. The player then hears of room changes ("29") until it leaves the scene ("49").</summary>
+		/// its key; "17" keeps only rooms where a friend of the player sits. The player then hears of room changes ("29")
+		/// until it leaves the scene ("49").</summary>
 		static void FindRooms(Server server, SfsClient c, ISFSObject p)
 		{
 			if (InRoom(server, c, "37"))
