@@ -128,8 +128,8 @@ namespace GameServer
 			server.Master.Commands["47"] = (c, p) => c.Send("47", SendCoins(w, w.Players[c.PlayerID], p.GetInt("5"), p.GetLong("3")));
 		}
 
-		/// <summary>6 to 16 characters, no other player's; the first change is free, each later one costs NicknamePrice. The
-		/// same nickname again is no change.</summary>
+		/// <summary>6 to 16 characters, no other player's and not the player's own; the first change is free, each later one
+		/// costs NicknamePrice.</summary>
 		static JObject ChangeNickname(World w, Player p, string nickname)
 		{
 			if (nickname == null || nickname.Length < 6 || nickname.Length > 16)
@@ -138,7 +138,7 @@ namespace GameServer
 			if (owner != null && owner != p)
 				throw new ApiError("E302", "This nickname is already taken.");
 			if (nickname == p.Nickname)
-				return p.Profile();
+				throw new ApiError("E307", "This is already your nickname.");
 			if (p.FreeNickname == 0 && p.InHandMoney < World.NicknamePrice)
 				throw new ApiError("E303", "You need 100,000 coins to change your nickname.");
 			if (p.FreeNickname == 0)

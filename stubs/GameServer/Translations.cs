@@ -25,6 +25,7 @@ namespace GameServer
 			["This nickname is already taken."] = new[] { "Nama panggilan ini sudah dipakai.", "ชื่อเล่นนี้มีผู้ใช้แล้ว", "이미 사용 중인 닉네임입니다." },
 			["You need 100,000 coins to change your nickname."] = new[] { "Kamu butuh 100.000 koin untuk mengganti nama panggilan.", "คุณต้องมี 100,000 เหรียญเพื่อเปลี่ยนชื่อเล่น", "닉네임을 바꾸려면 코인 100,000개가 필요합니다." },
 			["Your introduction can have at most 75 characters."] = new[] { "Perkenalanmu paling banyak 75 karakter.", "คำแนะนำตัวมีได้ไม่เกิน 75 ตัวอักษร", "자기소개는 최대 75자까지 쓸 수 있습니다." },
+			["This is already your nickname."] = new[] { "Ini sudah nama panggilanmu.", "นี่เป็นชื่อเล่นของคุณอยู่แล้ว", "이미 현재 닉네임입니다." },
 			["Your nickname needs 6 to 16 characters."] = new[] { "Nama panggilan harus 6 sampai 16 karakter.", "ชื่อเล่นต้องมี 6 ถึง 16 ตัวอักษร", "닉네임은 6~16자여야 합니다." },
 			["You don't have this girl."] = new[] { "Kamu tidak memiliki gadis ini.", "คุณไม่มีสาวคนนี้", "이 걸을 가지고 있지 않습니다." },
 			["The message was not found."] = new[] { "Pesan tidak ditemukan.", "ไม่พบข้อความ", "메시지를 찾을 수 없습니다." },

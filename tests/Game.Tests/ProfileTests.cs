@@ -145,14 +145,17 @@ public class ProfileTests : IDisposable
 	}
 
 	[Fact]
-	public void TheSameNicknameAgainIsNotChargedAsAChange()
+	public void AnEmptiedNicknameFieldSendsTheOwnNicknameWhichIsRefusedUncharged()
 	{
 		ProfileScene scene = Profile(p => { p.InHandMoney = 150000; p.Nickname = "AliceSmith"; p.FreeNickname = 0; });
 		scene.ChangeNicknameClick();
 		NicknamePopup popup = h.Find<NicknamePopup>();
-		popup.NicknameField.text = "AliceSmith";
+		popup.NicknameField.text = "";
+		popup.OnEditNickChange("");
+		popup.OnEditNickEnd("");
 		popup.OK_Click();
-		Assert.True(h.Run(() => !popup.isShow));
+		Assert.True(h.Run(() => popup.ErrorText.text == "This is already your nickname."));
+		Assert.Equal(("150,000", 150000L), (scene.CurrentCoins.text, ServerManager.Instance.PlayerData.InHandMoney));
 		Assert.Equal(150000, h.Locked(() => me.InHandMoney));
 	}
 

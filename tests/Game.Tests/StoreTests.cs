@@ -272,6 +272,10 @@ public class StoreTests
 		store.PropertiesInStore.Single(i => i.propertyID == 33).ShowPropertyPopup();
 		h.Find<PropertyPopup>().GiftPropertyToFriends();
 		Assert.False(h.Find<GiftToFriendPopup>().txtPriceCoins.gameObject.activeInHierarchy);
+		// An item with no bonus coins shows no bonus text of the item before.
+		store.PropertiesInStore.Single(i => i.propertyID == 31).ShowPropertyPopup();
+		h.Find<PropertyPopup>().GiftPropertyToFriends();
+		Assert.False(h.Find<GiftToFriendPopup>().txtBonus.gameObject.activeInHierarchy);
 	}
 
 	[Fact]
@@ -337,8 +341,10 @@ public class StoreTests
 		using var h = new Harness();
 		StoreScene store = OpenStore(h);
 		Assert.True(store.StoreTabs[3].storeWindow.activeSelf);
+		Assert.Equal((true, false, false), (store.diamondInfo.gameObject.activeInHierarchy, store.GameItems.gameObject.activeInHierarchy, store.txtBuyCoins.gameObject.activeInHierarchy));
 		store.StoreTabs[0].ActivateStore();
 		Assert.Equal(new[] { true, false, false, false }, store.StoreTabs.Select(t => t.storeWindow.activeSelf));
+		Assert.Equal((false, false, true), (store.diamondInfo.gameObject.activeInHierarchy, store.GameItems.gameObject.activeInHierarchy, store.txtBuyCoins.gameObject.activeInHierarchy));
 		Assert.Equal(6, Engine.ActiveComponents<StoreCoinsObject>().Count);
 		Assert.Empty(Engine.ActiveComponents<GameItemsStoreObject>());
 		store.StoreTabs[2].ActivateStore();
