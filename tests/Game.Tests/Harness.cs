@@ -45,16 +45,46 @@ public sealed class Harness : IDisposable
 		Engine.LoadFirstScene("Launcher");
 	}
 
-	/// <summary>Runs frames of 1/30 s, a few times faster than real time, until done or the game time runs out.</summary>
+	/// <summary>Runs frames of 1/30 s, a few times faster than real time, until done or the game time runs out. Before
+	/// each frame the game's time waits for the rest of this process (the server stand-in, the sockets' readers) to
+	/// finish what it was given, so a busy machine slows the run down but does not change it.</summary>
 	public bool Run(Func<bool> done, float maxSeconds = 20f)
 	{
 		for (float t = 0; t < maxSeconds; t += 1f / 30)
 		{
+			WhileOthersRun();
 			Engine.Step(1f / 30);
 			if (done()) return true;
 			Thread.Sleep(3);
 		}
 		return false;
+	}
+
+	/// <summary>Waits, a second at most, while work is queued for the thread pool or another thread of this process runs
+	/// or is ready to run, as Linux's /proc tells (elsewhere it does not wait).</summary>
+	static void WhileOthersRun()
+	{
+		string self = new FileInfo("/proc/thread-self").LinkTarget;
+		if (self == null) return;
+		self = Path.GetFileName(self);
+		var waited = System.Diagnostics.Stopwatch.StartNew();
+		while (waited.ElapsedMilliseconds < 1000 && (ThreadPool.PendingWorkItemCount > 0
+			|| Directory.GetDirectories("/proc/self/task").Any(task => Path.GetFileName(task) != self && Running(task))))
+			Thread.Sleep(1);
+	}
+
+	/// <summary>The thread's state in its stat file is R: running or ready to run.</summary>
+	static bool Running(string task)
+	{
+		try
+		{
+			string stat = File.ReadAllText(task + "/stat");
+			return stat[stat.LastIndexOf(')') + 2] == 'R';
+		}
+		catch (IOException)
+		{
+			return false;	// it has ended
+		}
 	}
 
 	public void Wait(float seconds) { Run(() => false, seconds); }
