@@ -253,14 +253,20 @@ public class GameTests
 		int seat;
 		lock (h.Server.World.Lock)
 			seat = room.SeatOf(other.Account.PlayerID);
-		// The rival plays as a bot would whenever its turn comes, until each has seen the other's cards.
-		ISFSObject answered = null;
+		// The rival plays as a bot would, 1.5 s into each of its turns, until each has seen the other's cards.
+		ISFSObject came = null, answered = null;
+		float cameAt = 0;
 		string[] rivalPlayed = null, mine = null;
 		bool seen = false;
 		Assert.True(h.Run(() =>
 		{
 			ISFSObject turn = other.Last("157");
-			if (turn != null && turn != answered && turn.GetInt("164") == seat && !turn.GetBool("203"))
+			if (turn != came)
+			{
+				came = turn;
+				cameAt = Time.time;
+			}
+			if (turn != null && turn != answered && turn.GetInt("164") == seat && !turn.GetBool("203") && Time.time >= cameAt + 1.5f)
 			{
 				answered = turn;
 				string[] table = new string[0];
