@@ -46,8 +46,8 @@ public sealed class Harness : IDisposable
 	}
 
 	/// <summary>Runs frames of 1/30 s, a few times faster than real time, until done or the game time runs out. Before
-	/// each frame the game's time waits for the rest of this process (the server stand-in, the sockets' readers) to
-	/// finish what it was given, so a busy machine slows the run down but does not change it.</summary>
+	/// each frame the game's time waits, a second at most, for the rest of this process (the server stand-in, the
+	/// sockets' readers) to finish what it was given, so a reply that waits for a CPU does not come late in game time.</summary>
 	public bool Run(Func<bool> done, float maxSeconds = 20f)
 	{
 		for (float t = 0; t < maxSeconds; t += 1f / 30)
