@@ -30,7 +30,7 @@ public struct UniWebViewMessage {
 			// Connect the reset part, because the query may contains scheme too.
 			string restMessage = string.Empty;
 			for (int i = 1; i < messageApart.Length; i++) {
-				restMessage += messageApart[i];
+				restMessage += (i > 1 ? "://" : "") + messageApart[i];
 			}
 
 			// Only the text between the first and second '?' is read as the query.

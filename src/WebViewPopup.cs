@@ -215,7 +215,7 @@ public class WebViewPopup : Popup {
 
 			string mMessage = mLanguage + "||" + Player.LoginID + "||" + mLevel + "||" + Player.Nickname + "||" + Player.PlayerID.ToString () + "||" + Player.InHandMoney.ToString() + "||" + Player.TotalFriend.ToString() + "||" + SystemInfo.deviceUniqueIdentifier  + "||" + ServerManager.Instance.loginOS + "||" + mTime + "||" + sb.ToString();
 
-			_webView.EvaluatingJavaScript ("getplayerinfo('" + mMessage +  "')");
+			_webView.EvaluatingJavaScript ("getplayerinfo(" + Newtonsoft.Json.JsonConvert.ToString(mMessage) +  ")");
 			
 
 		}

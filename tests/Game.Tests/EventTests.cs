@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -137,6 +139,30 @@ public class EventTests
 		h.Launch();
 		Assert.True(h.RunToScene("MainMenuScene"));
 		Assert.True(h.Run(() => h.Find<WebViewPopup>() != null));
+	}
+
+	[Fact]
+	public void TheNewsPageGetsANicknameWithAQuoteAsTextAndALinksAddressWhole()
+	{
+		using var h = new Harness();
+		TextWriter console = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			h.MainMenuAfter(p => p.Nickname = "O'Neill");
+			Assert.True(h.Run(() => h.Find<UniWebView>() != null && h.Find<UniWebView>().Visible && log.ToString().Contains("O'Neill")));
+			h.Find<UniWebView>().Navigate("uniwebview://openbrowser?url=www.example.com/out%3Fto%3Dhttp://other.example/page");
+			h.Wait(0.2f);
+		}
+		finally { Console.SetOut(console); }
+		string[] lines = log.ToString().Split('\n').Select(l => l.TrimEnd()).ToArray();
+		const string call = "Log: UniWebView script: getplayerinfo(";
+		string script = lines.Last(l => l.StartsWith(call));
+		// The page's function gets one string, the nickname its fourth field.
+		string message = JsonConvert.DeserializeObject<string>(script.Substring(call.Length, script.Length - call.Length - 1));
+		Assert.Equal("O'Neill", message.Split("||")[3]);
+		Assert.Contains("OpenURL: http://www.example.com/out?to=http://other.example/page", lines);
 	}
 
 	[Fact]
