@@ -149,8 +149,8 @@ public class PopupManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Walks children from last to first; a popup whose GameObject name equals rName stays open,
-    /// and the default empty rName hides everything.
+    /// Walks children from last to first; the popup loaded under the name rName stays open, and
+    /// the default empty rName hides everything.
     /// </summary>
     public static void HideAllPopups(string rName = "")
     {
@@ -164,7 +164,7 @@ public class PopupManager : MonoBehaviour {
 
             if (rName.Length > 0)
             {
-                if (popup.name.Equals(rName))
+                if (popup == GetPopup(rName, false))
                     continue;
             }
 

@@ -166,6 +166,19 @@ public class EventTests
 	}
 
 	[Fact]
+	public void HidingAllPopupsButOneKeepsThatOneOpen()
+	{
+		using var h = new Harness(o => o.ShowNews = 0);
+		h.Launch();
+		Assert.True(h.RunToScene("MainMenuScene"));
+		h.Find<MainMenuScene>().ShowSettingsPopup();
+		h.Find<MainMenuScene>().Tutorial_Click();
+		PopupManager.HideAllPopups("SettingsPopup");
+		Assert.True(PopupManager.isShowPopups("SettingsPopup"));
+		Assert.False(PopupManager.isShowPopups("TutorialPopup"));
+	}
+
+	[Fact]
 	public void TheTutorialPagesTurnToTheHandRankingsAndBack()
 	{
 		using var h = new Harness();
