@@ -91,12 +91,8 @@ public class MainMenuScene : Scene
 
         int lastValue = PlayerPrefs.GetInt("WEBVIEWSHOW", 0);
 
-        // The early return also skips nowLauncher, the ID logo swap, the kick message and the news
-        // popup. All of them run only when the saved date is not today.
-        if (lastValue > 0 && showValue == lastValue)
-        {
-            return;
-        }
+        // A saved date of today keeps only the news popup closed.
+        bool shownToday = lastValue > 0 && showValue == lastValue;
 
         ServerManager.nowLauncher = false;
         
@@ -116,7 +112,7 @@ public class MainMenuScene : Scene
 
         // Nothing in this class writes WEBVIEWSHOW, so the once-a-day check above depends on the
         // popup storing the date.
-        if (showNews == 1 )
+        if (showNews == 1 && !shownToday)
         {
             PopupManager.ShowPopup("WebViewPopup");
         }

@@ -479,6 +479,27 @@ public class GameTests
 		Assert.True(h.Run(() => { lock (h.Server.World.Lock) return room.SeatOf(ServerManager.Instance.PlayerID) == -1; }));
 	}
 
+	[Fact]
+	public void AKickIsToldAlsoOnADayTheNewsWasPutAway()
+	{
+		using var h = ToMainMenu();
+		Assert.True(h.Run(() => h.Find<UniWebView>() != null && h.Find<UniWebView>().Visible));
+		h.Find<UniWebView>().Navigate("uniwebview://todayshow");
+		Assert.True(h.Run(() => h.Find<WebViewPopup>() == null));
+		Room room = ToTable(h);
+		using var admin = new Other(h, "Admin");
+		lock (h.Server.World.Lock)
+			admin.Account.Buffs[13] = "2099-01-01 00:00:00";
+		admin.Join(room.Key);
+		Seated(h, admin);
+		SFSObject kick = new SFSObject();
+		kick.PutInt("5", ServerManager.Instance.PlayerID);
+		admin.Send("204", kick);
+		Assert.True(h.RunToScene("MainMenuScene"));
+		Assert.True(Shows(h, "OTHER", "SUPER_ADMIN_KICK_ROOM"));
+		Assert.Null(h.Find<WebViewPopup>());
+	}
+
 	/// <summary>CapsaUtilities against a table built from the scene files (GameManager.roundSpec is its special round).</summary>
 	static GameManager Table()
 	{
