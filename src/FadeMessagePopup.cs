@@ -23,6 +23,7 @@ public class FadeMessagePopup : Popup
 		canvasGroup.alpha = 1.0f;
 		base.Show ();
 
+		StopAllCoroutines ();
 		StartCoroutine (Fade ());
 	}
 	/// <summary>

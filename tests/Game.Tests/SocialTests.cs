@@ -366,6 +366,27 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
+	public void AMessageShownWhileAnEarlierOneFadesGetsItsFullTime()
+	{
+		P me = SignedIn("Alice"), bob = h.Other("Bob");
+		lock (h.Server.World.Lock) h.Server.World.SendMessage(bob.PlayerID, me, "Buy my coins");
+		h.Find<MainMenuScene>().Message_Click();
+		Assert.True(h.Run(() => h.Find<MessageItem>() != null));
+		h.Find<MessageItem>().MessageItem_Click();
+		InboxPopup inbox = h.Find<InboxPopup>();
+		Assert.True(h.Run(() => inbox.NicknameText.text == "Bob"));
+		inbox.BlockButton_Click();
+		Assert.True(Faded("Bob has been blocked."));
+		h.Wait(3);
+		inbox.UnblockButton_Click();
+		Assert.True(Faded("Bob has been unblocked."));
+		h.Wait(1);
+		Assert.Equal(1f, h.Find<FadeMessagePopup>().canvasGroup.alpha);
+		h.Wait(2);
+		Assert.Contains("Bob has been unblocked.", h.Texts());
+	}
+
+	[Fact]
 	public void TheGiftBoxCreditsCoinsForOneGiftAndAPropertyForTheRest()
 	{
 		P me = SignedIn("Alice"), bob = h.Other("Bob");
