@@ -59,7 +59,7 @@ public class Screenshot : MonoBehaviour {
 	}
 	
 	public void MoveScreenshotToDocs(){
-		DirectoryInfo dir = new DirectoryInfo(Application.persistentDataPath);
+		DirectoryInfo dir = Directory.CreateDirectory(Application.persistentDataPath + "/Screenshot/");
 		FileInfo[] info = dir.GetFiles("*.*");
 		// The counter is never read. The destination prefix is files.Count, which is the same for
 		// every file in one call.
@@ -67,6 +67,7 @@ public class Screenshot : MonoBehaviour {
 		foreach (FileInfo f in info) 
 		{
 			string path = screenshotFolder + "/Test/";
+			CheckFolder(path);
 			string destination = path + files.Count.ToString() + f.Name;
 			File.Move(f.FullName, destination);
 			
@@ -75,7 +76,7 @@ public class Screenshot : MonoBehaviour {
 		
 		screenCaptured = false;
 		
-		LookFileInsideFolder(Application.persistentDataPath);
+		LookFileInsideFolder(Application.persistentDataPath + "/Screenshot/");
 	}
 
 	IEnumerator MoveScreenshotToStorage(){

@@ -177,6 +177,20 @@ public class SettingsTests
 	}
 
 	[Fact]
+	public void MovingTheScreenshotsToTheTestFolderMovesNoOtherData()
+	{
+		using var h = AtMainMenu();
+		Screenshot shot = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Screenshot"))).GetComponent<Screenshot>();
+		h.Wait(0.1f);
+		shot.screenshotFolder = Directory.CreateTempSubdirectory("pictures").FullName;
+		Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Screenshot"));
+		Application.CaptureScreenshot(Path.Combine(Application.persistentDataPath, "Screenshot", "shot.png"));
+		shot.MoveScreenshotToDocs();
+		Assert.EndsWith("shot.png", Assert.Single(Directory.GetFiles(Path.Combine(shot.screenshotFolder, "Test"))));
+		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json")));
+	}
+
+	[Fact]
 	public void TheFileBrowserPicksAnImageForTheProfilePhoto()
 	{
 		using var h = AtMainMenu();
