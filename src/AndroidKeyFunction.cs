@@ -17,8 +17,7 @@ public class AndroidKeyFunction
 
 	public static bool isMenuButton(){
 		if (Application.platform == RuntimePlatform.Android) {
-			// GetKey is true on every frame while the key is held, not once.
-			if (Input.GetKey (KeyCode.Menu)) {
+			if (Input.GetKeyUp (KeyCode.Menu)) {
 				return true;
 			}
 		}

@@ -52,7 +52,7 @@ public class CapsaUtilities
 		StreamWriter txtWriter = new StreamWriter(file);
 		// The line is timestamped before it is written so that the file and the console show the
 		// same text.
-		string gLog = DateTime.Now.ToString("yyyyMMdd hh:mm:ss")+" "+gameLog;
+		string gLog = DateTime.Now.ToString("yyyyMMdd HH:mm:ss")+" "+gameLog;
 		txtWriter.WriteLine(gLog);
 		
 		txtWriter.Close();
@@ -132,12 +132,12 @@ public class CapsaUtilities
         else if (number < 1000000000)
         {
             var str = String.Format("{0:N2}", Math.Round(number / 1000000f, 2)).Replace(".00", string.Empty);
-            result = str.Substring(0, Mathf.Min(4, str.Length)) + "M";
+            result = (str.Substring(0, Mathf.Min(4, str.Length)) + "M").Replace(".M", "M");
         }
         else
         {
             var str = String.Format("{0:N2}", Math.Round(number / 1000000000f, 2)).Replace(".00", string.Empty);
-            result = str.Substring(0, Mathf.Min(4, str.Length)) + "B";
+            result = (str.Substring(0, Mathf.Min(4, str.Length)) + "B").Replace(".B", "B");
         }
         return result;
     }

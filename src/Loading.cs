@@ -35,10 +35,11 @@ public class Loading : MonoBehaviour
     private void Update()
     {
         // This keeps counting after the request is sent. If no reply leaves this scene before the
-        // timer runs out, outTournament fires, and it fires again on every frame after that.
+        // timer runs out, outTournament fires once, and Update stops until the scene changes.
         waitTimer -= Time.smoothDeltaTime;
         if(waitTimer <= 0f)
         {
+            enabled = false;
             outTournament();
         }
     }

@@ -135,8 +135,7 @@ public class SoundManager : MonoBehaviour
             return;
         }
 
-        // The clip path uses the channel argument, but playback always goes to the BGM channel.
-        PlayLoop(Channel.BGM, Resources.Load<AudioClip>("Sounds/" + channel + "/" + filename));
+        PlayLoop(channel, Resources.Load<AudioClip>("Sounds/" + channel + "/" + filename));
     }
 
     /// <summary>
