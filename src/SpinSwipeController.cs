@@ -72,7 +72,7 @@ public class SpinSwipeController : MonoBehaviour, IEndDragHandler, IEventSystemH
             float speed = dragDirectionVecter.x / time * -1;
 
             // At or below 700 the state from the previous swipe is kept. If that was STOP,
-            // StartRotate returns without starting and the swipe area stays hidden.
+            // StartRotate returns without starting, and SpinPopup.Update shows the swipe area again.
             if (speed > 3000)
             {
                 speedState = AnimationSpeedState.FAST;
