@@ -1623,15 +1623,15 @@ public class FindRoomScene : Scene
         GetMaxUserCreateRoom();
 
         if (thisSliderBet.value >= 9 && thisSliderBet.value <= 11) {
-            // Each chain of != joined by || is true for any single OnType value, so this branch
-            // always switches tiers when the index is 9-11. The intermediate check below works the
-            // same way for 5-8.
-            if (ExpertAni.GetInteger("OnType") != 1 || ExpertAni.GetInteger("OnType") != 7 || ExpertAni.GetInteger("OnType") != 10 || ExpertAni.GetInteger("OnType") != 11) {
+            // The tier is switched only when it is not already open: expert OnType 1, 7, 10 or 11,
+            // intermediate 1, 3, 5, 10 or 13 below. An open tier plays no animation and so sends
+            // nothing, which leaves the search to the final ChangeValues.
+            if (ExpertAni.GetInteger("OnType") != 1 && ExpertAni.GetInteger("OnType") != 7 && ExpertAni.GetInteger("OnType") != 10 && ExpertAni.GetInteger("OnType") != 11) {
                 bSearchFind = true;
                 OnExpertClick(false);
             }
         } else if (thisSliderBet.value >= 5 && thisSliderBet.value <= 8) {
-            if (IntermediaAni.GetInteger("OnType") != 1 || IntermediaAni.GetInteger("OnType") != 3 || IntermediaAni.GetInteger("OnType") != 5) {
+            if (IntermediaAni.GetInteger("OnType") != 1 && IntermediaAni.GetInteger("OnType") != 3 && IntermediaAni.GetInteger("OnType") != 5 && IntermediaAni.GetInteger("OnType") != 10 && IntermediaAni.GetInteger("OnType") != 13) {
                 bSearchFind = true;
                 OnIntermedianClick(false);
             }
@@ -1936,12 +1936,12 @@ public class FindRoomScene : Scene
     }
     
     /// <summary>
-    /// Intermediate tier switch. OnType 1, 3 and 5 count as "already open" and return early.
+    /// Intermediate tier switch. OnType 1, 3, 5, 10 and 13 count as "already open" and return early.
     /// Otherwise it works like BtnBClick, with 10K to 100K stakes.
     /// </summary>
     public void BtnIClick()
     {
-        if (IntermediaAni.GetInteger("OnType") == 1 || IntermediaAni.GetInteger("OnType") == 3 || IntermediaAni.GetInteger("OnType") == 5)
+        if (IntermediaAni.GetInteger("OnType") == 1 || IntermediaAni.GetInteger("OnType") == 3 || IntermediaAni.GetInteger("OnType") == 5 || IntermediaAni.GetInteger("OnType") == 10 || IntermediaAni.GetInteger("OnType") == 13)
             return;
         OnIntermedianClick();
 

@@ -132,6 +132,11 @@ public class LobbyTests
 		scene.BtnIClick();
 		Assert.True(h.Run(() => Listed(scene, mid) && !Listed(scene, low)));
 		Assert.Equal("(1)", scene.IRoomCnt.text);
+		// A second tap on the open tier changes nothing: the list stays, with no "search failed".
+		scene.BtnIClick();
+		h.Wait(11);
+		Assert.True(Listed(scene, mid));
+		Assert.False(scene.FindFailedText.gameObject.activeSelf);
 
 		scene.BtnBClick();
 		Assert.True(h.Run(() => Listed(scene, low)));
@@ -152,6 +157,22 @@ public class LobbyTests
 		scene.SearchRooms_Click();
 		Assert.True(h.Run(() => Listed(scene, winnerOnly)));
 		Assert.False(Listed(scene, regular));
+	}
+
+	[Fact]
+	public void AnAdvancedSearchInTheOpenTierIsSentToo()
+	{
+		using var h = ToMainMenu();
+		Room regular = OthersRoom(h, 10000), winnerOnly = OthersRoom(h, 10000, r => { r.WinnerOnly = true; r.Mission = false; });
+		FindRoomScene scene = ToFindRoom(h);
+		scene.BtnIClick();
+		Assert.True(h.Run(() => Listed(scene, regular) && Listed(scene, winnerOnly)));
+		scene.ShowSearchPanel_Click();
+		scene.thisSliderBet.value = 6;
+		scene.WinnerOnlyToggle.isOn = true;
+		scene.SearchRooms_Click();
+		Assert.True(h.Run(() => !Listed(scene, regular)));
+		Assert.True(Listed(scene, winnerOnly));
 	}
 
 	[Fact]
