@@ -340,6 +340,7 @@ public class FindRoomScene : Scene
         maxtypeRoomsValue = -1;
 
         tableRectTransform = TableGenerators.GetComponent<RectTransform>();
+        rectHighlighter = highlighter.GetComponent<RectTransform>();
         RecommendButton_Click(false, true);
 
         BeginerAni = BeginerBG.GetComponent<Animator>();

@@ -152,6 +152,12 @@ public class LobbyTests
 		Room regular = OthersRoom(h, 3000), winnerOnly = OthersRoom(h, 3000, r => { r.WinnerOnly = true; r.Mission = false; });
 		FindRoomScene scene = ToFindRoom(h);
 		scene.ShowSearchPanel_Click();
+		// While the bet slider is dragged its value is shown above the handle.
+		scene.OnDragTooltipBet();
+		Assert.True(scene.highlighter.activeSelf);
+		Assert.Same(scene.HandleBet.transform, scene.highlighter.transform.parent);
+		scene.EndDragTooltipBet();
+		Assert.False(scene.highlighter.activeSelf);
 		scene.thisSliderBet.value = 2;
 		scene.WinnerOnlyToggle.isOn = true;
 		scene.SearchRooms_Click();
