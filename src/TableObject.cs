@@ -220,8 +220,10 @@ public class TableObject : MonoBehaviour
         hiddenRoom = otherTable.hiddenRoom;
 
         // Gender 0 gets the male default and any other value gets the female one. This also runs
-        // for slot 2 of a 3-player room, whose gender stays 0.
+        // for slot 2 of a 3-player room, whose gender stays 0. A downloaded photo it replaces
+        // (unnamed, unlike the default assets) is destroyed.
         for (int a = 0; a < 4; a++) {
+            if (Photo[a].texture != null && Photo[a].texture.name == "") Destroy(Photo[a].texture);
             if (gender[a] == 0)        // male
             {
                 Photo[a].texture = Resources.Load<Texture2D>("Images/DefaultMale");
@@ -235,14 +237,16 @@ public class TableObject : MonoBehaviour
     }
 
     /// <summary>
-    /// The incoming list needs at least 4 entries. Textures are shared by reference, not
-    /// duplicated.
+    /// The incoming list needs at least 4 entries. Textures are swapped by reference, not
+    /// duplicated, so no texture is shown by two tables and a replaced one can be destroyed.
     /// </summary>
     public void UpdateImg(List<RawImage> photo)
     {
         for (int a = 0; a < 4; a++)
         {
+            Texture own = Photo[a].texture;
             Photo[a].texture = photo[a].texture;
+            photo[a].texture = own;
             Photo[a].SetNativeSize();
         }
     }
@@ -375,14 +379,20 @@ public class TableObject : MonoBehaviour
                 string photoURL = ServerManager.Instance.ImageURL + seat[i] + ".jpg";
                 WWW WebServer = new WWW(photoURL);
                 yield return WebServer;
+                // Every branch below replaces the photo, so a downloaded one (unnamed, unlike the
+                // default assets) is destroyed now.
+                if (Photo[i].texture != null && Photo[i].texture.name == "") Destroy(Photo[i].texture);
                 if (string.IsNullOrEmpty(WebServer.error))
                 {
-                    if (WebServer.texture != null)
+                    // Each read of WWW.texture makes a new texture, so it is read once.
+                    Texture2D downloaded = WebServer.texture;
+                    if (downloaded != null)
                     {
                         // The downloaded texture is re-encoded as JPG at quality 100 and loaded
                         // into a new ARGB32 texture. The 1x1 size is replaced by LoadImage.
                         Texture2D PlayerPhoto = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-                        PlayerPhoto.LoadImage(WebServer.texture.EncodeToJPG(100));
+                        PlayerPhoto.LoadImage(downloaded.EncodeToJPG(100));
+                        Destroy(downloaded);
                         Photo[i].texture = PlayerPhoto;
                     }
                     else
@@ -410,6 +420,7 @@ public class TableObject : MonoBehaviour
                         Photo[i].texture = Resources.Load<Texture2D>("Images/DefaultFemale");
                     }
                 }
+                WebServer.Dispose();
             }
         }
 
@@ -568,12 +579,15 @@ public class TableObject : MonoBehaviour
             string photoURL = ServerManager.Instance.ImageURL + seat[a] + ".jpg";
             WWW WebServer = new WWW(photoURL);
             yield return WebServer;
+            if (Photo[a].texture != null && Photo[a].texture.name == "") Destroy(Photo[a].texture);
             if (string.IsNullOrEmpty(WebServer.error))
             {
-                if (WebServer.texture != null)
+                Texture2D downloaded = WebServer.texture;
+                if (downloaded != null)
                 {
                     Texture2D PlayerPhoto = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-                    PlayerPhoto.LoadImage(WebServer.texture.EncodeToJPG(100));
+                    PlayerPhoto.LoadImage(downloaded.EncodeToJPG(100));
+                    Destroy(downloaded);
                     Photo[a].texture = PlayerPhoto;
                 }
                 else
@@ -600,6 +614,7 @@ public class TableObject : MonoBehaviour
                     Photo[a].texture = Resources.Load<Texture2D>("Images/DefaultFemale");
                 }
             }
+            WebServer.Dispose();
         }
     }
 
