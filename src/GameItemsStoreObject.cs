@@ -67,15 +67,15 @@ public class GameItemsStoreObject : MonoBehaviour
             }
 
             // BonusCoin serves as a percent discount here: price 100 with 20 shows "100" in pink
-            // and then 80.
+            // and then 80. The discounted price is cut to whole diamonds, as buyItem does.
             if (data.BonusCoin > 0)
             {
                 toolTipsText.text = data.BonusCoin.ToString() + "% OFF";
-                diaText.text = "<color=#f25579>" + data.Price.ToString() + "</color>   " + (data.Price - data.Price * (data.BonusCoin / 100f));
+                diaText.text = "<color=#f25579>" + data.Price.ToString() + "</color>   " + (int)(data.Price - data.Price * (data.BonusCoin / 100f));
 
-                // Adds one dash per digit of the original price so the line covers it as a
-                // strikethrough. It appends to the existing text, so calling Init again makes the
-                // line longer.
+                // Puts one dash per digit of the original price so the line covers it as a
+                // strikethrough.
+                dropLine.text = string.Empty;
                 for (int i = 0; i < data.Price.ToString().Length; i++)
                 {
                     dropLine.text = dropLine.text + "─";
@@ -119,8 +119,8 @@ public class GameItemsStoreObject : MonoBehaviour
                 {
                     if (data.BonusCoin > 0)
                     {
-                        // Truncates to int: price 99 at 15% gives 84.15, which is sent as 84,
-                        // while the row shows 84.15.
+                        // Truncates to int: price 99 at 15% gives 84.15, which the popup and the
+                        // row both show as 84.
                         BuyItemRoot.buyDia = (int)(data.Price - data.Price * (data.BonusCoin / 100f));
                     }
                     else
