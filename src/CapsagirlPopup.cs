@@ -59,8 +59,9 @@ public class CapsagirlPopup : Popup
 
 		LoadingCircle.SetActive (true);
 
-		// The handler removes itself on reply, so each Show adds exactly one subscription for one
-		// request.
+		// The handler removes itself on reply; one still waiting from an earlier Show is removed
+		// first, so there is never more than one subscription.
+		ServerManager.Instance.OnGetMyGirlList -= HandleGirlList;
 		ServerManager.Instance.OnGetMyGirlList += HandleGirlList;
 		ServerManager.Instance.GetMyGirlList ();
 	}
@@ -202,7 +203,8 @@ public class CapsagirlPopup : Popup
 
 	public void CheckActiveCapsagirl()
 	{
-		for (int i = 0; i < allCapsagirlInPopup.Count; i++) {
+		// Card 0 is skipped: GenerateCapsagirlInPopup keeps it hidden.
+		for (int i = 1; i < allCapsagirlInPopup.Count; i++) {
 			// Only cards within half a screen width of the scroll rect's centre stay active; all
 			// others are hidden.
 			if (allCapsagirlInPopup [i].transform.position.x - capsagirlPopupScrollRect.transform.position.x < Screen.currentResolution.width / 2) {
