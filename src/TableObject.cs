@@ -220,10 +220,8 @@ public class TableObject : MonoBehaviour
         hiddenRoom = otherTable.hiddenRoom;
 
         // Gender 0 gets the male default and any other value gets the female one. This also runs
-        // for slot 2 of a 3-player room, whose gender stays 0. A downloaded photo it replaces
-        // (unnamed, unlike the default assets) is destroyed.
+        // for slot 2 of a 3-player room, whose gender stays 0.
         for (int a = 0; a < 4; a++) {
-            if (Photo[a].texture != null && Photo[a].texture.name == "") Destroy(Photo[a].texture);
             if (gender[a] == 0)        // male
             {
                 Photo[a].texture = Resources.Load<Texture2D>("Images/DefaultMale");
@@ -237,16 +235,14 @@ public class TableObject : MonoBehaviour
     }
 
     /// <summary>
-    /// The incoming list needs at least 4 entries. Textures are swapped by reference, not
-    /// duplicated, so no texture is shown by two tables and a replaced one can be destroyed.
+    /// The incoming list needs at least 4 entries. Textures are shared by reference, not
+    /// duplicated.
     /// </summary>
     public void UpdateImg(List<RawImage> photo)
     {
         for (int a = 0; a < 4; a++)
         {
-            Texture own = Photo[a].texture;
             Photo[a].texture = photo[a].texture;
-            photo[a].texture = own;
             Photo[a].SetNativeSize();
         }
     }
@@ -379,9 +375,6 @@ public class TableObject : MonoBehaviour
                 string photoURL = ServerManager.Instance.ImageURL + seat[i] + ".jpg";
                 WWW WebServer = new WWW(photoURL);
                 yield return WebServer;
-                // Every branch below replaces the photo, so a downloaded one (unnamed, unlike the
-                // default assets) is destroyed now.
-                if (Photo[i].texture != null && Photo[i].texture.name == "") Destroy(Photo[i].texture);
                 if (string.IsNullOrEmpty(WebServer.error))
                 {
                     // Each read of WWW.texture makes a new texture, so it is read once.
@@ -579,7 +572,6 @@ public class TableObject : MonoBehaviour
             string photoURL = ServerManager.Instance.ImageURL + seat[a] + ".jpg";
             WWW WebServer = new WWW(photoURL);
             yield return WebServer;
-            if (Photo[a].texture != null && Photo[a].texture.name == "") Destroy(Photo[a].texture);
             if (string.IsNullOrEmpty(WebServer.error))
             {
                 Texture2D downloaded = WebServer.texture;

@@ -97,26 +97,10 @@ public class LobbyTests
 	{
 		using var h = ToMainMenu();
 		Room r = OthersRoom(h, 1000);
-		lock (h.Server.World.Lock)
-			h.Server.World.Players[r.Seats[0].PlayerID].Picture = new Texture2D(100, 80).EncodeToPNG();
 		FindRoomScene scene = ToFindRoom(h);
 		Assert.True(h.Run(() => Listed(scene, r)));
 		Assert.Equal("(1)", scene.BRoomCnt.text);
 		Assert.Contains("Rival", h.Texts());
-
-		// The rival's photo is downloaded; a change of the room and a new search each replace it, and
-		// the photo replaced is destroyed.
-		TableObject table = scene.tableObjects.First(t => t.roomKey == r.Key);
-		Assert.True(h.Run(() => table.Photo[0].texture.width == 100));
-		Texture photo = table.Photo[0].texture;
-		lock (h.Server.World.Lock)
-			LobbyCommands.Changed(h.Server, r);
-		Assert.True(h.Run(() => photo == null));
-		Assert.True(h.Run(() => table.Photo[0].texture.width == 100));
-		photo = table.Photo[0].texture;
-		scene.ChangeValues();
-		Assert.True(h.Run(() => photo == null));
-		Assert.True(h.Run(() => Listed(scene, r) && table.Photo[0].texture.width == 100));
 
 		lock (h.Server.World.Lock)
 			LobbyCommands.Leave(h.Server, r, 0);
