@@ -377,12 +377,15 @@ public class TableObject : MonoBehaviour
                 yield return WebServer;
                 if (string.IsNullOrEmpty(WebServer.error))
                 {
-                    if (WebServer.texture != null)
+                    // Each read of WWW.texture makes a new texture, so it is read once.
+                    Texture2D downloaded = WebServer.texture;
+                    if (downloaded != null)
                     {
                         // The downloaded texture is re-encoded as JPG at quality 100 and loaded
                         // into a new ARGB32 texture. The 1x1 size is replaced by LoadImage.
                         Texture2D PlayerPhoto = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-                        PlayerPhoto.LoadImage(WebServer.texture.EncodeToJPG(100));
+                        PlayerPhoto.LoadImage(downloaded.EncodeToJPG(100));
+                        Destroy(downloaded);
                         Photo[i].texture = PlayerPhoto;
                     }
                     else
@@ -410,6 +413,7 @@ public class TableObject : MonoBehaviour
                         Photo[i].texture = Resources.Load<Texture2D>("Images/DefaultFemale");
                     }
                 }
+                WebServer.Dispose();
             }
         }
 
@@ -570,10 +574,12 @@ public class TableObject : MonoBehaviour
             yield return WebServer;
             if (string.IsNullOrEmpty(WebServer.error))
             {
-                if (WebServer.texture != null)
+                Texture2D downloaded = WebServer.texture;
+                if (downloaded != null)
                 {
                     Texture2D PlayerPhoto = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-                    PlayerPhoto.LoadImage(WebServer.texture.EncodeToJPG(100));
+                    PlayerPhoto.LoadImage(downloaded.EncodeToJPG(100));
+                    Destroy(downloaded);
                     Photo[a].texture = PlayerPhoto;
                 }
                 else
@@ -600,6 +606,7 @@ public class TableObject : MonoBehaviour
                     Photo[a].texture = Resources.Load<Texture2D>("Images/DefaultFemale");
                 }
             }
+            WebServer.Dispose();
         }
     }
 
