@@ -81,11 +81,11 @@ public class TransferCoinsPopup : Popup {
         // slider index 3.
         MaxValue = balance * 3 / 10;
 
-        // Finds the largest step that fits under the cap. If none fits (cap below 500), maxValue
-        // and MaxText are left as they were.
+        // Finds the largest step that fits under the cap. If none fits (cap below 500), the
+        // smallest step is the maximum, and the server refuses it as over the cap.
         for(int i = predefinedValues.Count - 1; i >= 0; i--)
         {
-            if(MaxValue>=predefinedValues[i])
+            if(MaxValue>=predefinedValues[i] || i == 0)
             {
                 MaxText.text = string.Format("{0}", CapsaUtilities.ConvertDisplayNumber(predefinedValues[i]));
                 AmountSlider.maxValue = i;

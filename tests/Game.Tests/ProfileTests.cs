@@ -329,6 +329,19 @@ public class ProfileTests : IDisposable
 		Assert.True(h.Run(() => h.Find<NotificationStorePopup>() != null && h.Texts().Contains("You can send at most 30% of your coins.")));
 		Assert.Equal(10000, h.Locked(() => me.InHandMoney));
 		Assert.Single(bob.Gifts);
+
+		// With 1,000 coins, 30% is under the smallest step: the popup offers that step alone, not the last one's maximum.
+		lock (h.Server.World.Lock) me.InHandMoney = 1000;
+		h.Find<NotificationStorePopup>().OnClick();
+		transfer.CloseButtonClick();
+		h.Find<PlayerProfilePopup>().Hide();
+		h.Find<FriendsScene>().GoToMainMenuScene();
+		Assert.True(h.RunToScene("MainMenuScene"));
+		Assert.True(h.Run(() => ServerManager.Instance.PlayerData.InHandMoney == 1000));
+		Search(bob).TransferCoins_Click();
+		Assert.Equal(("500", 0f), (transfer.MaxText.text, transfer.AmountSlider.maxValue));
+		transfer.PlusButton_Click();
+		Assert.Equal(500, transfer.GetAmount());
 	}
 
 	[Fact]
