@@ -44,7 +44,7 @@ public class NicknamePopup : Popup
             PopupManager.ShowPopup("LoadingTransactionPopup");
             ServerManager.Instance.ChangeNickname(chNickName);
             // Started by name, so the method must stay named answerWait. It closes the popup after
-            // 5 seconds whether or not a reply arrived.
+            // 5 seconds unless a reply closed it first or an error shown here stopped it.
             StartCoroutine( "answerWait" );
         }
     }
@@ -64,10 +64,10 @@ public class NicknamePopup : Popup
         
         // FreeNickname 1 offers the free change and 0 the paid one. Buttons and description follow
         // the same flag.
-        FreeNicknameButton.SetActive(ServerManager.Instance.PlayerData.FreeNickname == 1);
-        PaidNicknameButton.SetActive(ServerManager.Instance.PlayerData.FreeNickname == 0);
+        FreeNicknameButton.SetActive(ServerManager.Instance.PlayerData?.FreeNickname == 1);
+        PaidNicknameButton.SetActive(ServerManager.Instance.PlayerData?.FreeNickname == 0);
 		
-		if(ServerManager.Instance.PlayerData.FreeNickname == 1)
+		if(ServerManager.Instance.PlayerData?.FreeNickname == 1)
 		{
 			DescriptionText.text = StringDataManager.GetString("NOTIFICATION", "FREE_NICKNAME");
 		}
@@ -116,10 +116,12 @@ public class NicknamePopup : Popup
     {
         ErrorReport error = JsonConvert.DeserializeObject<ErrorReport>(JsonData);
 
-        // Only error codes containing "E3" are shown here. Other errors leave the popup as it is.
+        // Only error codes containing "E3" are shown here, and the popup then stays open with them.
+        // Other errors leave the popup as it is.
         if (error.ErrorCode.Contains("E3"))
         {
             ErrorText.text = error.ErrorMessage[0];
+            StopCoroutine("answerWait");
         }
     }
 

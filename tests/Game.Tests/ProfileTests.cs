@@ -142,6 +142,11 @@ public class ProfileTests : IDisposable
 		popup.OK_Click();
 		Assert.True(h.Run(() => popup.ErrorText.text == "You need 100,000 coins to change your nickname."));
 		Assert.Equal(("AliceCards2", 50000L), h.Locked(() => (me.Nickname, me.InHandMoney)));
+		// The refusal stays on screen, without the loading popup, until the user closes it.
+		h.Wait(6);
+		Assert.True(popup.isShow);
+		Assert.Equal("You need 100,000 coins to change your nickname.", popup.ErrorText.text);
+		Assert.False(PopupManager.isShowPopups("LoadingTransactionPopup"));
 	}
 
 	[Fact]
