@@ -380,10 +380,9 @@ public class ProfileScene : Scene {
     }
 
     /// <summary>
-    /// FixedUpdate polls the back key on every physics step. If one press is seen on more than one
-    /// step, BackClick can run more than once.
+    /// Update polls the back key once a frame, so one press runs BackClick once.
     /// </summary>
-    private void FixedUpdate()
+    private void Update()
     {
         BackFunc();
     }
@@ -537,6 +536,7 @@ public class ProfileScene : Scene {
         ServerManager.Instance.OnChangeProfilePicture -= HandleOnChangeProfilePicture;
         ServerManager.Instance.OnProfilePictureUpdate -= HandleOnProfilePictureUpdate;
         ServerManager.Instance.OnGetAchievementList -= HandleOnGetAchievementList;
+        ServerManager.Instance.OnGetPlayerProperty -= InitializeProperty;
         base.OnLeaveScene();
     }
 

@@ -208,6 +208,22 @@ public class ProfileTests : IDisposable
 	}
 
 	[Fact]
+	public void ThePropertiesComingAfterTheProfileIsLeftFindNoHandlerOfIt()
+	{
+		ProfileScene scene = Profile(p => p.Properties[31] = 1);
+		// The server is slow: the properties come after the user has gone on to the friends scene.
+		lock (h.Server.World.Lock)
+		{
+			scene.PropertyTab_Click();
+			scene.GoToFriendsScene();
+			Assert.True(h.RunToScene("FriendsScene"));
+			var handlers = Field<ServerManager.OnResponseReceived>(ServerManager.Instance, "OnGetPlayerProperty");
+			Assert.DoesNotContain(handlers == null ? new Delegate[0] : handlers.GetInvocationList(), d => d.Target == (object)scene);
+		}
+		h.Wait(1);
+	}
+
+	[Fact]
 	public void TheActiveGirlIsChosenAmongTheGirlsOwned()
 	{
 		ProfileScene scene = Profile(p => p.Girls[2] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 10 * 86400);
