@@ -209,9 +209,9 @@ public class UploadPicturePopup : Popup
         _selectedImage.LoadImage(source.EncodeToJPG(IMAGE_SIZE));
 		_selectedImage.Apply(false);
 
-		// Scale by the longer side: e.g. a 1450x1024 image gives ratio 0.5 and a 725x512 view. A
-		// portrait image is fitted by height to 512.
-		_ratio = width > height ? MAX_CROP_IMAGE_SIZE.x / width : MAX_CROP_IMAGE_SIZE.y / height;
+		// Scale so both sides fit: e.g. a 1450x1024 image gives ratio 0.5 and a 725x512 view, and a
+		// 1024x768 one is fitted by height to 682x512. A portrait image is fitted by height to 512.
+		_ratio = Mathf.Min(MAX_CROP_IMAGE_SIZE.x / width, MAX_CROP_IMAGE_SIZE.y / height);
 
 		Vector2 cropImageSize = new Vector2(Mathf.Floor(width * _ratio), Mathf.Floor(height * _ratio));
 

@@ -208,6 +208,22 @@ public class ProfileTests : IDisposable
 	}
 
 	[Fact]
+	public void ALandscapePhotoFitsTheCropViewAtMost725By512()
+	{
+		ProfileScene scene = Profile();
+		string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+		File.WriteAllBytes(file, new Texture2D(1024, 768).EncodeToPNG());
+		Environment.SetEnvironmentVariable("PICK_IMAGE_FILE", file);
+		scene.ChangeProfilePictureClick();
+		UploadPicturePopup popup = h.Find<UploadPicturePopup>();
+		popup.GetImageFromCamera();
+		Assert.True(h.Run(() => h.Texts().Contains("Crop")));
+		Vector2 view = Field<RectTransform>(popup, "_cropSourceImageRectTransform").sizeDelta;
+		Assert.True(view.x <= 725 && view.y <= 512 && view.x >= 682, view.ToString());
+		Assert.True(Field<RectTransform>(popup, "_cropHandleRectTransform").sizeDelta.y <= 512);
+	}
+
+	[Fact]
 	public void ThePropertiesComingAfterTheProfileIsLeftFindNoHandlerOfIt()
 	{
 		ProfileScene scene = Profile(p => p.Properties[31] = 1);
