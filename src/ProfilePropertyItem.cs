@@ -79,6 +79,7 @@ public class ProfilePropertyItem : MonoBehaviour
 	{
 		Quantity--;
 		PropertyNumberText.text = Quantity.ToString();
+		PropertyNumber.SetActive(Quantity > 1);
 		
 		if(Quantity==0)
 		{
