@@ -76,7 +76,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                 // both apply.
                 if (size.y + delta.y < minHeight)
                 {
-                    delta.y = minHeight - (size.y + delta.y);
+                    delta.y = minHeight - size.y;
                 }
                 pos.y += delta.y * 0.5f;
                 size.y += delta.y;
@@ -93,14 +93,14 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                     var temp = _limits.localPosition.y - _limits.sizeDelta.y * 0.5f;
                     if (temp2 < temp)
                     {
-                        delta.y = temp2 - temp;
+                        delta.y -= temp2 - temp;
                     }
                 }
                 // For this edge a negative delta means growing, so the sign convention is reversed
                 // from Top.
-                if (size.y + delta.y < minHeight)
+                if (size.y - delta.y < minHeight)
                 {
-                    delta.y = (size.y + delta.y) - minHeight;
+                    delta.y = size.y - minHeight;
                 }
                 pos.y += delta.y * 0.5f;
                 size.y -= delta.y;
@@ -118,9 +118,9 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                         delta.x -= (temp2 - temp);
                     }
                 }
-                if ((size.x + delta.x) < minWidth)
+                if ((size.x - delta.x) < minWidth)
                 {
-                    delta.x = (size.x + delta.x) - minWidth;
+                    delta.x = size.x - minWidth;
                 }
                 pos.x += delta.x * 0.5f;
                 size.x -= delta.x;
@@ -132,9 +132,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                 if (_limits != null)
                 {
                     var temp2 = pos.x + (size.x + delta.x) * 0.5f;
-                    // This uses world position while the other sides use localPosition, so it only
-                    // matches when the two coincide.
-                    var temp = _limits.position.x + _limits.sizeDelta.x * 0.5f;
+                    var temp = _limits.localPosition.x + _limits.sizeDelta.x * 0.5f;
                     if (temp2 > temp)
                     {
                         delta.x -= temp2 - temp;
@@ -142,7 +140,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                 }
                 if (size.x + delta.x < minWidth)
                 {
-                    delta.x = minWidth - size.x + delta.x;
+                    delta.x = minWidth - size.x;
                 }
                 pos.x += delta.x * 0.5f;
                 size.x += delta.x;
