@@ -209,7 +209,8 @@ public class FileBrowser : MonoBehaviour
 		if(_fileRoot == null)
 			return;
 
-		// Children without a FileItem are hidden and detached but not pooled.
+		// Children without a FileItem are hidden and detached but not pooled. An image item's
+		// texture, loaded for this listing alone, is destroyed.
 		for (int i = 0, max = _fileRoot.childCount; i < max; i++)
 		{
 			Transform t = _fileRoot.GetChild(i);
@@ -220,6 +221,10 @@ public class FileBrowser : MonoBehaviour
 
 			if (f != null)
 			{
+				if (f.fileType == FileItem.FileType.Image)
+				{
+					Destroy(f.texture);
+				}
 				_fileItemBuffer.Enqueue(f);
 			}
 		}
@@ -252,7 +257,7 @@ public class FileBrowser : MonoBehaviour
 	private IEnumerator BuildFileItems(DirectoryInfo directory)
 	{
 		if (_fileRoot == null || _fileItemPrefab == null)
-			yield return null;
+			yield break;
 
         int fileItemCount = 0;
 
@@ -301,6 +306,7 @@ public class FileBrowser : MonoBehaviour
 					itemRectTransform.SetAsLastSibling();
 					itemRectTransform.localScale = Vector3.one;
 				}
+				www.Dispose();
 			}
 		}
 
