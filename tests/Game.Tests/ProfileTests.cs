@@ -142,6 +142,11 @@ public class ProfileTests : IDisposable
 		popup.OK_Click();
 		Assert.True(h.Run(() => popup.ErrorText.text == "You need 100,000 coins to change your nickname."));
 		Assert.Equal(("AliceCards2", 50000L), h.Locked(() => (me.Nickname, me.InHandMoney)));
+		// The refusal stays on screen, without the loading popup, until the user closes it.
+		h.Wait(6);
+		Assert.True(popup.isShow);
+		Assert.Equal("You need 100,000 coins to change your nickname.", popup.ErrorText.text);
+		Assert.False(PopupManager.isShowPopups("LoadingTransactionPopup"));
 	}
 
 	[Fact]
@@ -200,6 +205,38 @@ public class ProfileTests : IDisposable
 		h.Launch();
 		Assert.True(h.RunToScene("MainMenuScene"));
 		Assert.True(h.Run(() => ServerManager.Instance.PlayerPhoto != null && ServerManager.Instance.PlayerPhoto.width == 100));
+	}
+
+	[Fact]
+	public void ALandscapePhotoFitsTheCropViewAtMost725By512()
+	{
+		ProfileScene scene = Profile();
+		string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+		File.WriteAllBytes(file, new Texture2D(1024, 768).EncodeToPNG());
+		Environment.SetEnvironmentVariable("PICK_IMAGE_FILE", file);
+		scene.ChangeProfilePictureClick();
+		UploadPicturePopup popup = h.Find<UploadPicturePopup>();
+		popup.GetImageFromCamera();
+		Assert.True(h.Run(() => h.Texts().Contains("Crop")));
+		Vector2 view = Field<RectTransform>(popup, "_cropSourceImageRectTransform").sizeDelta;
+		Assert.True(view.x <= 725 && view.y <= 512 && view.x >= 682, view.ToString());
+		Assert.True(Field<RectTransform>(popup, "_cropHandleRectTransform").sizeDelta.y <= 512);
+	}
+
+	[Fact]
+	public void ThePropertiesComingAfterTheProfileIsLeftFindNoHandlerOfIt()
+	{
+		ProfileScene scene = Profile(p => p.Properties[31] = 1);
+		// The server is slow: the properties come after the user has gone on to the friends scene.
+		lock (h.Server.World.Lock)
+		{
+			scene.PropertyTab_Click();
+			scene.GoToFriendsScene();
+			Assert.True(h.RunToScene("FriendsScene"));
+			var handlers = Field<ServerManager.OnResponseReceived>(ServerManager.Instance, "OnGetPlayerProperty");
+			Assert.DoesNotContain(handlers == null ? new Delegate[0] : handlers.GetInvocationList(), d => d.Target == (object)scene);
+		}
+		h.Wait(1);
 	}
 
 	[Fact]
@@ -329,6 +366,19 @@ public class ProfileTests : IDisposable
 		Assert.True(h.Run(() => h.Find<NotificationStorePopup>() != null && h.Texts().Contains("You can send at most 30% of your coins.")));
 		Assert.Equal(10000, h.Locked(() => me.InHandMoney));
 		Assert.Single(bob.Gifts);
+
+		// With 1,000 coins, 30% is under the smallest step: the popup offers that step alone, not the last one's maximum.
+		lock (h.Server.World.Lock) me.InHandMoney = 1000;
+		h.Find<NotificationStorePopup>().OnClick();
+		transfer.CloseButtonClick();
+		h.Find<PlayerProfilePopup>().Hide();
+		h.Find<FriendsScene>().GoToMainMenuScene();
+		Assert.True(h.RunToScene("MainMenuScene"));
+		Assert.True(h.Run(() => ServerManager.Instance.PlayerData.InHandMoney == 1000));
+		Search(bob).TransferCoins_Click();
+		Assert.Equal(("500", 0f), (transfer.MaxText.text, transfer.AmountSlider.maxValue));
+		transfer.PlusButton_Click();
+		Assert.Equal(500, transfer.GetAmount());
 	}
 
 	[Fact]
