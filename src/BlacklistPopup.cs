@@ -66,6 +66,7 @@ public class BlacklistPopup : Popup
     public void HandleLoadBlockList(string jsonData)
     {
         ServerManager.Instance.OnLoadBlockList -= HandleLoadBlockList;
+        LoadingCircle.SetActive(false);
 
         ClearGrid();
         SelectedBlockID.Clear();
@@ -135,6 +136,7 @@ public class BlacklistPopup : Popup
     public void HandleUnblockPlayer(string jsonData)
     {
         ServerManager.Instance.OnUnblockPlayer -= HandleUnblockPlayer;
+        LoadingCircle.SetActive(false);
 
         JObject jsonObject = JObject.Parse(jsonData);
         bool status = (bool)jsonObject["IsSucess"];

@@ -61,6 +61,7 @@ public class InboxPopup : Popup
     {
         // One-shot handler: unsubscribed first so a later Show does not receive this reply twice.
         ServerManager.Instance.OnReadMessage -= HandleReadMessage; 
+        LoadingCircle.SetActive(false);
 
         var json = JObject.Parse(jsonData);
 
@@ -151,13 +152,13 @@ public class InboxPopup : Popup
         SoundManager.instance.PlayButtonSound();
         LoadingCircle.SetActive(true);
         ServerManager.Instance.OnBlockPlayer += HandleBlockPlayer;
-        // LoadingCircle is turned on here but no handler in this class turns it off.
         ServerManager.Instance.BlockPlayer(SenderID);
     }
 
     public void HandleBlockPlayer(string jsonData)
     {
         ServerManager.Instance.OnBlockPlayer -= HandleBlockPlayer;
+        LoadingCircle.SetActive(false);
 
         var json = JObject.Parse(jsonData);
         if((bool)json["IsSucess"])
@@ -181,6 +182,7 @@ public class InboxPopup : Popup
     public void HandleUnblockPlayer(string jsonData)
     {
         ServerManager.Instance.OnUnblockPlayer -= HandleUnblockPlayer;
+        LoadingCircle.SetActive(false);
 
         var json = JObject.Parse(jsonData);
         if((bool)json["IsSucess"])

@@ -90,6 +90,7 @@ public class MessagePopup : Popup
 	public void HandleLoadAllMessages(string jsonData)
 	{
 		ServerManager.Instance.OnLoadAllMessages -= HandleLoadAllMessages;
+		LoadingCircle.SetActive(false);
 
 		ClearGrid();
 		SelectedMessageID.Clear();
@@ -166,6 +167,7 @@ public class MessagePopup : Popup
 	public void HandleDeleteMessage(string jsonData)
 	{
 		ServerManager.Instance.OnDeleteMessages -= HandleDeleteMessage;
+		LoadingCircle.SetActive (false);
 
 		JObject result = JObject.Parse(jsonData);
 		if ((bool)result["IsSucess"]) {

@@ -259,6 +259,7 @@ public class SocialTests : IDisposable
 		Assert.Equal(unread - 1, ServerManager.Instance.UnreadMessage);
 		Assert.False(item.NewIcon.activeSelf);
 		Assert.True(h.Run(() => h.Find<InboxPopup>()?.NicknameText.text == "Bob"));
+		Assert.False(h.Find<InboxPopup>().LoadingCircle.activeSelf);
 		Assert.Equal("Hello Alice", h.Find<InboxPopup>().Message.text);
 		Assert.True(h.Find<InboxPopup>().ReplyButton.gameObject.activeSelf);
 		Assert.Equal(0, me.UnreadMessages);
@@ -272,6 +273,7 @@ public class SocialTests : IDisposable
 		h.Find<MainMenuScene>().Message_Click();
 		MessagePopup popup = h.Find<MessagePopup>();
 		Assert.True(h.Run(() => popup.Grid.childCount == 2));
+		Assert.False(popup.LoadingCircle.activeSelf);
 		Assert.False(popup.DeleteButton.activeSelf);
 		MessageItem first = Rows<MessageItem>(popup.Grid).First(m => m.Message.text == "First one");
 		first.Checkbox.isOn = true;
@@ -279,6 +281,7 @@ public class SocialTests : IDisposable
 		popup.DeleteButton_Click();
 		Assert.True(Faded("Message deleted."));
 		Assert.True(h.Run(() => popup.Grid.childCount == 1));
+		Assert.False(popup.LoadingCircle.activeSelf);
 		Assert.Equal("Second one", me.Inbox.Single().Message);
 		Rows<MessageItem>(popup.Grid)[0].MessageItem_Click();
 		Assert.True(h.Run(() => h.Find<InboxPopup>()?.Message.text == "Second one"));
@@ -348,18 +351,26 @@ public class SocialTests : IDisposable
 		Assert.True(inbox.BlockButton.activeSelf);
 		inbox.BlockButton_Click();
 		Assert.True(Faded("Bob has been blocked."));
+		Assert.False(inbox.LoadingCircle.activeSelf);
 		Assert.True(inbox.UnblockButton.activeSelf);
 		Assert.Contains(bob.PlayerID, ServerManager.Instance.BlockedChatID);
 		Assert.False((bool)Post(bob, "ComposeMessageByNickname", new JObject { ["Nickname"] = "Alice", ["Message"] = "Buy more" })["IsSucess"]);
+		inbox.UnblockButton_Click();
+		Assert.True(Faded("Bob has been unblocked."));
+		Assert.False(inbox.LoadingCircle.activeSelf);
+		inbox.BlockButton_Click();
+		Assert.True(h.Run(() => inbox.UnblockButton.activeSelf && !inbox.LoadingCircle.activeSelf));
 		inbox.BackButton_Click();
 
 		h.Find<MessagePopup>().BlacklistButton_Click();
 		Assert.True(h.Run(() => h.Find<BlacklistItem>() != null));
+		Assert.False(h.Find<BlacklistPopup>().LoadingCircle.activeSelf);
 		BlacklistItem item = h.Find<BlacklistItem>();
 		Assert.Equal("Bob", item.Nickname.text);
 		item.Checkbox.isOn = true;
 		h.Find<BlacklistPopup>().UnblockButton_Click();
 		Assert.True(Faded("1 players unblocked."));
+		Assert.False(h.Find<BlacklistPopup>().LoadingCircle.activeSelf);
 		Assert.True(h.Find<BlacklistPopup>().NoBlacklistNotification.gameObject.activeSelf);
 		Assert.Empty(ServerManager.Instance.BlockedChatID);
 		Assert.Empty(me.Blocked);
