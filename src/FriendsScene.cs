@@ -324,6 +324,7 @@ public class FriendsScene : Scene
         if (ServerManager.Instance.PlayerData.LoginType.Equals("Guest"))
         {
             FriendList.SetActive(false);
+            FriendFBList.SetActive(false);
             FriendRequest.SetActive(false);
             SearchFriend.SetActive(false);
             InviteFriend.SetActive(false);
@@ -335,6 +336,7 @@ public class FriendsScene : Scene
             return;
         }
         FriendList.SetActive(false);
+        FriendFBList.SetActive(false);
         FriendRequest.SetActive(false);
         SearchFriend.SetActive(true);
         InviteFriend.SetActive(false);

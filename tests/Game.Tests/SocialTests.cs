@@ -122,6 +122,9 @@ public class SocialTests : IDisposable
 			scene.OpenFBFriendListTab();
 			Assert.True(scene.FriendFBList.activeSelf);
 			Assert.Equal("Friends: 2", scene.FBFriendCount.text);
+			scene.SearchFriend_Click();
+			Assert.True(scene.SearchFriend.activeSelf);
+			Assert.False(scene.FriendFBList.activeSelf);
 		}
 		finally
 		{
