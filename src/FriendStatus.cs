@@ -92,11 +92,12 @@ public class FriendStatus : MonoBehaviour
 
 	void OnDisable()
 	{
-		// A row that is disabled or destroyed while still loading gives back its count, since its
-		// reply will not be handled.
+		// A row that is disabled or destroyed while still loading gives back its count once; its
+		// reply, if it still comes, does not count again.
 		if(_nowProcess == true)
 		{
 			_friendsSecne.loadedFriendStatusCount--;
+			_nowProcess = false;
 		}
 	}
 
@@ -139,7 +140,8 @@ public class FriendStatus : MonoBehaviour
 				// Every row sees every reply, so the ID check picks out this row's data.
 				if(data.PlayerID == _playerID)
 				{
-					_friendsSecne.loadedFriendStatusCount--;
+					if(_nowProcess == true)
+						_friendsSecne.loadedFriendStatusCount--;
 					_nowProcess = false;
 					SetData(data);
 				}

@@ -105,6 +105,31 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
+	public void RowsHiddenOrReloadedWhileLoadingGiveTheirLoadingCountBackOnce()
+	{
+		P me = SignedIn("Alice"), carol = h.Other("Carol"), bob = h.Other("Bob");
+		lock (h.Server.World.Lock) { Harness.Befriend(me, carol); Harness.Befriend(me, bob); }
+		FriendsScene scene = OpenFriends();
+		Func<bool> loaded = () => Rows<FriendStatus>(scene.FriendListGrid).Count == 2 && Rows<FriendStatus>(scene.FriendListGrid).All(f => f.isDataLoaded) && !Field<bool>(ServerManager.Instance, "isSending");
+		// The filter hides both rows while their data loads, and shows them again.
+		Assert.True(h.Run(() => scene.loadedFriendStatusCount == 2));
+		scene.SearchField.text = "x";
+		Assert.Empty(Rows<FriendStatus>(scene.FriendListGrid));
+		scene.SearchField.text = "";
+		Assert.True(h.Run(loaded));
+		Assert.Equal(0, scene.loadedFriendStatusCount);
+		Assert.False(scene.LoadingCircle.activeSelf);
+		// The tab is opened again while the rows it had are loading.
+		scene.OpenFriendListTab();
+		Assert.True(h.Run(() => scene.loadedFriendStatusCount == 2));
+		scene.OpenFriendListTab();
+		Assert.True(h.Run(() => scene.loadedFriendStatusCount > 0));
+		Assert.True(h.Run(loaded));
+		Assert.Equal(0, scene.loadedFriendStatusCount);
+		Assert.False(scene.LoadingCircle.activeSelf);
+	}
+
+	[Fact]
 	public void TheFacebookTabCountsTheFacebookAccountsGameFriends()
 	{
 		SignedIn("Alice");
