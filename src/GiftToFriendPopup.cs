@@ -200,7 +200,7 @@ public class GiftToFriendPopup : Popup
             description.gameObject.SetActive(false);
             StartCoroutine(CreateFriendObjects(JArray.Parse(jsonObj["Data"].ToString()), totalFriend));
         }
-        else { description.gameObject.SetActive(true); }
+        else { description.gameObject.SetActive(true); LoadingCircle.SetActive(false); }
     }
 
     #region callback methods

@@ -297,6 +297,20 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void APlayerWithNoFriendsIsToldSoWhenGivingAGift()
+	{
+		using var h = new Harness();
+		SaveLogin(Member(h));
+		StoreScene store = OpenStore(h);
+		store.PropertiesInStore.Single(i => i.propertyID == 31).ShowPropertyPopup();
+		h.Find<PropertyPopup>().GiftPropertyToFriends();
+		GiftToFriendPopup popup = h.Find<GiftToFriendPopup>();
+		Assert.True(h.Run(() => popup.description.gameObject.activeSelf));
+		Assert.Contains("You have no friends to send gifts to.", h.Texts());
+		Assert.False(popup.LoadingCircle.activeSelf);
+	}
+
+	[Fact]
 	public void TheLimitedOfferCountsDownAndItsUnpaidPurchaseFails()
 	{
 		using var h = new Harness();
