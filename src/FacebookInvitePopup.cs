@@ -40,6 +40,7 @@ public class FacebookInvitePopup : Popup
 	{
 		ClearGrid ();
 		m_fbFriendItem.Clear ();
+		SelectedFriendID.Clear ();
 		// With no friends, only the no-friends notice is shown.
 		if (FacebookManager.instance.myFacebookFriend.mFriends.Count == 0) {
 			NoMessageNotification.gameObject.SetActive(true);
