@@ -82,12 +82,16 @@ public class FriendHUD : MonoBehaviour
             Texture2D tempSprite;
             if (string.IsNullOrEmpty(WebServer.error))
             {
-                if (WebServer.texture != null)
+                // Each read of WWW.texture makes a new texture, so it is read once and destroyed
+                // after use.
+                Texture2D download = WebServer.texture;
+                if (download != null)
                 {
                     Texture2D PlayerPhoto = new Texture2D(1, 1, TextureFormat.ARGB32, false);
                     // Re-encoding the download at quality 100 gives a separate texture that is not
                     // tied to the WWW object.
-                    PlayerPhoto.LoadImage(WebServer.texture.EncodeToJPG(100));
+                    PlayerPhoto.LoadImage(download.EncodeToJPG(100));
+                    Destroy(download);
                     tempSprite = PlayerPhoto;
                 }
                 else
@@ -105,11 +109,17 @@ public class FriendHUD : MonoBehaviour
 				else
 					tempSprite = Resources.Load<Texture2D>("Images/DefaultFemale");
 			}
+            WebServer.Dispose();
 
-            // Indices already present are overwritten, so a shorter list leaves old textures at
-            // the end unused.
+            // Indices already present are overwritten, and a texture made here for the old
+            // picture is destroyed (the default images are shared); a shorter list leaves old
+            // textures at the end unused.
             if (ProfilePictures.Count > i)
+            {
+                if (ProfilePictures[i] != Resources.Load<Texture2D>("Images/DefaultMale") && ProfilePictures[i] != Resources.Load<Texture2D>("Images/DefaultFemale"))
+                    Destroy(ProfilePictures[i]);
                 ProfilePictures[i] = tempSprite;
+            }
             else
                 ProfilePictures.Add(tempSprite);
 
