@@ -14,7 +14,7 @@ public class FriendHUD : MonoBehaviour
     public List<FriendObject> BigList, SmallList;
     public GameObject BigMenu, SmallMenu;
     public RectTransform ArrowButton, Title;
-    private List<PlayerListData> data;
+    private List<PlayerListData> data = new List<PlayerListData>();
     public List<Texture2D> ProfilePictures;
 
     void Start()
