@@ -101,11 +101,12 @@ public class GiftBoxPopup : Popup
 
         long coin = (long)json["InHandMoney"];
         (SceneManager.CurrentScene as MainMenuScene).PlayerProfile.InHandMoney.text = CapsaUtilities.ConvertDisplayNumber(coin);
-        // Zeroes the gift badge count locally instead of re-reading it; GiftIDs is left as is, so
-        // a second Receive All resends the same IDs.
+        // Zeroes the gift badge count locally instead of re-reading it; GiftIDs is emptied with
+        // the grid, so a second Receive All does not resend the same IDs.
         SpecialEvetButtonList.specialEventData.TotalGift = 0;
 
         ClearGrid();
+        GiftIDs.Clear();
     }
 
     public void ClearGrid()
