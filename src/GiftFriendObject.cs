@@ -19,7 +19,7 @@ public class GiftFriendObject : MonoBehaviour
     void Update()
     {
         // Skips visibility checks while the list scrolls and after the photo load has started, so
-        // each row fetches once.
+        // each row fetches once (again only after OnDisable stopped a load).
         if(_isVisible || _giftToFriendPopup == null || _giftToFriendPopup.nowScrolling)
             return;
 
@@ -46,9 +46,13 @@ public class GiftFriendObject : MonoBehaviour
     void OnDisable()
     {
         // A disabled row stops its coroutine, so the count is released here instead of at the
-        // coroutine end.
+        // coroutine end, once, and the photo is fetched again when the row shows again.
         if(_nowProcess)
+        {
 		    _giftToFriendPopup.loadedFriendObjectCount--;
+            _nowProcess = false;
+            _isVisible = false;
+        }
     }
 
     public void Activate(int playerID, string nickname, GenderType gender, GiftToFriendPopup giftToFriendPopup)
