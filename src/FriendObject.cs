@@ -45,10 +45,14 @@ public class FriendObject : MonoBehaviour
         // On a download error the picture is left as it was and SetNativeSize is not called.
         if (string.IsNullOrEmpty(WebServer.error))
         {
-            if (WebServer.texture != null)
+            // Each read of WWW.texture makes a new texture, so it is read once and destroyed
+            // after use.
+            Texture2D download = WebServer.texture;
+            if (download != null)
             {
                 Texture2D PlayerPhoto = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-                PlayerPhoto.LoadImage(WebServer.texture.EncodeToJPG(100));
+                PlayerPhoto.LoadImage(download.EncodeToJPG(100));
+                Destroy(download);
                 ProfilePicture.texture = PlayerPhoto;
             }
             else
@@ -61,6 +65,7 @@ public class FriendObject : MonoBehaviour
             ProfilePicture.SetNativeSize();
             ProfilePicture.material.mainTexture = ProfilePicture.mainTexture;
         }
+        WebServer.Dispose();
     }
 
     public void On_Click()

@@ -174,12 +174,15 @@ public class FriendRequestPopup : Popup
 
 		if(string.IsNullOrEmpty(WebServer.error))
 		{
-			if(WebServer.texture != null)
+			// Each read of WWW.texture makes a new texture, so it is read once and destroyed after use.
+			Texture2D download = WebServer.texture;
+			if(download != null)
 			{
 				Texture2D PlayerPhoto = new Texture2D (1,1,TextureFormat.ARGB32,false);
 				// The downloaded texture is re-encoded as JPG at quality 100 and loaded into a new
 				// texture, which resizes itself from the 1x1 placeholder.
-				PlayerPhoto.LoadImage (WebServer.texture.EncodeToJPG(100));
+				PlayerPhoto.LoadImage (download.EncodeToJPG(100));
+				Destroy (download);
 				Photo.texture = PlayerPhoto;
 			}
 			else
@@ -197,6 +200,7 @@ public class FriendRequestPopup : Popup
 			else
 				Photo.texture = Resources.Load<Texture2D> ("Images/DefaultFemale");
 		}
+		WebServer.Dispose ();
 	}
 
 	IEnumerator CountdownClose()

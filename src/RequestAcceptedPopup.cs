@@ -48,11 +48,14 @@ public class RequestAcceptedPopup : Popup {
 		
 		if(string.IsNullOrEmpty( WebServer.error))
 		{
-			if(WebServer.texture != null)
+			// Each read of WWW.texture makes a new texture, so it is read once and destroyed after use.
+			Texture2D download = WebServer.texture;
+			if(download != null)
 			{
 				
 				Texture2D PlayerPhoto = new Texture2D (1, 1, TextureFormat.ARGB32, false);
-				PlayerPhoto.LoadImage (WebServer.texture.EncodeToJPG (100));
+				PlayerPhoto.LoadImage (download.EncodeToJPG (100));
+				Destroy (download);
 				
 				Photo.texture = PlayerPhoto;
 			}
@@ -79,6 +82,7 @@ public class RequestAcceptedPopup : Popup {
 				Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale") as Texture2D;
 			}
 		}
+		WebServer.Dispose ();
 
 		StartCoroutine( StartAnimSequence() );
 	}
