@@ -636,7 +636,7 @@ public class FriendsScene : Scene
     }
 
     /// <summary>
-    /// The Facebook tab clears the friend grid and shows the spinner, but this method sends no
+    /// The Facebook tab clears the friend grid and hides the spinner, as this method sends no
     /// request. The count comes from the Facebook manager's cached game-friend list.
     /// </summary>
     public void OpenFBFriendListTab(bool playSFX)
@@ -674,7 +674,7 @@ public class FriendsScene : Scene
             ActiveFBFriendListTab.SetActive(true);
             InactiveFBFriendListTab.SetActive(false);
             SearchField.text = string.Empty;
-            LoadingCircle.SetActive(true);
+            LoadingCircle.SetActive(false);
             FBFriendCount.text = string.Format(StringDataManager.GetString("NOTIFICATION", "FRIENDS_AMOUNT"),
                 FacebookManager.instance.myFacebookFriend.mGameFriends.Count);
         }

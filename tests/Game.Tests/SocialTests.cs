@@ -147,6 +147,7 @@ public class SocialTests : IDisposable
 			scene.OpenFBFriendListTab();
 			Assert.True(scene.FriendFBList.activeSelf);
 			Assert.Equal("Friends: 2", scene.FBFriendCount.text);
+			Assert.False(scene.LoadingCircle.activeSelf);
 			scene.SearchFriend_Click();
 			Assert.True(scene.SearchFriend.activeSelf);
 			Assert.False(scene.FriendFBList.activeSelf);
