@@ -111,15 +111,10 @@ public class FriendHUD : MonoBehaviour
 			}
             WebServer.Dispose();
 
-            // Indices already present are overwritten, and a texture made here for the old
-            // picture is destroyed (the default images are shared); a shorter list leaves old
-            // textures at the end unused.
+            // Indices already present are overwritten, so a shorter list leaves old textures at
+            // the end unused.
             if (ProfilePictures.Count > i)
-            {
-                if (ProfilePictures[i] != Resources.Load<Texture2D>("Images/DefaultMale") && ProfilePictures[i] != Resources.Load<Texture2D>("Images/DefaultFemale"))
-                    Destroy(ProfilePictures[i]);
                 ProfilePictures[i] = tempSprite;
-            }
             else
                 ProfilePictures.Add(tempSprite);
 
