@@ -14,7 +14,7 @@ public class FriendHUD : MonoBehaviour
     public List<FriendObject> BigList, SmallList;
     public GameObject BigMenu, SmallMenu;
     public RectTransform ArrowButton, Title;
-    private List<PlayerListData> data;
+    private List<PlayerListData> data = new List<PlayerListData>();
     public List<Texture2D> ProfilePictures;
 
     void Start()
@@ -82,12 +82,16 @@ public class FriendHUD : MonoBehaviour
             Texture2D tempSprite;
             if (string.IsNullOrEmpty(WebServer.error))
             {
-                if (WebServer.texture != null)
+                // Each read of WWW.texture makes a new texture, so it is read once and destroyed
+                // after use.
+                Texture2D download = WebServer.texture;
+                if (download != null)
                 {
                     Texture2D PlayerPhoto = new Texture2D(1, 1, TextureFormat.ARGB32, false);
                     // Re-encoding the download at quality 100 gives a separate texture that is not
                     // tied to the WWW object.
-                    PlayerPhoto.LoadImage(WebServer.texture.EncodeToJPG(100));
+                    PlayerPhoto.LoadImage(download.EncodeToJPG(100));
+                    Destroy(download);
                     tempSprite = PlayerPhoto;
                 }
                 else
@@ -105,6 +109,7 @@ public class FriendHUD : MonoBehaviour
 				else
 					tempSprite = Resources.Load<Texture2D>("Images/DefaultFemale");
 			}
+            WebServer.Dispose();
 
             // Indices already present are overwritten, so a shorter list leaves old textures at
             // the end unused.

@@ -324,6 +324,7 @@ public class FriendsScene : Scene
         if (ServerManager.Instance.PlayerData.LoginType.Equals("Guest"))
         {
             FriendList.SetActive(false);
+            FriendFBList.SetActive(false);
             FriendRequest.SetActive(false);
             SearchFriend.SetActive(false);
             InviteFriend.SetActive(false);
@@ -335,6 +336,7 @@ public class FriendsScene : Scene
             return;
         }
         FriendList.SetActive(false);
+        FriendFBList.SetActive(false);
         FriendRequest.SetActive(false);
         SearchFriend.SetActive(true);
         InviteFriend.SetActive(false);
@@ -634,7 +636,7 @@ public class FriendsScene : Scene
     }
 
     /// <summary>
-    /// The Facebook tab clears the friend grid and shows the spinner, but this method sends no
+    /// The Facebook tab clears the friend grid and hides the spinner, as this method sends no
     /// request. The count comes from the Facebook manager's cached game-friend list.
     /// </summary>
     public void OpenFBFriendListTab(bool playSFX)
@@ -672,7 +674,7 @@ public class FriendsScene : Scene
             ActiveFBFriendListTab.SetActive(true);
             InactiveFBFriendListTab.SetActive(false);
             SearchField.text = string.Empty;
-            LoadingCircle.SetActive(true);
+            LoadingCircle.SetActive(false);
             FBFriendCount.text = string.Format(StringDataManager.GetString("NOTIFICATION", "FRIENDS_AMOUNT"),
                 FacebookManager.instance.myFacebookFriend.mGameFriends.Count);
         }

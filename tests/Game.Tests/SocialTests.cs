@@ -105,6 +105,31 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
+	public void RowsHiddenOrReloadedWhileLoadingGiveTheirLoadingCountBackOnce()
+	{
+		P me = SignedIn("Alice"), carol = h.Other("Carol"), bob = h.Other("Bob");
+		lock (h.Server.World.Lock) { Harness.Befriend(me, carol); Harness.Befriend(me, bob); }
+		FriendsScene scene = OpenFriends();
+		Func<bool> loaded = () => Rows<FriendStatus>(scene.FriendListGrid).Count == 2 && Rows<FriendStatus>(scene.FriendListGrid).All(f => f.isDataLoaded) && !Field<bool>(ServerManager.Instance, "isSending");
+		// The filter hides both rows while their data loads, and shows them again.
+		Assert.True(h.Run(() => scene.loadedFriendStatusCount == 2));
+		scene.SearchField.text = "x";
+		Assert.Empty(Rows<FriendStatus>(scene.FriendListGrid));
+		scene.SearchField.text = "";
+		Assert.True(h.Run(loaded));
+		Assert.Equal(0, scene.loadedFriendStatusCount);
+		Assert.False(scene.LoadingCircle.activeSelf);
+		// The tab is opened again while the rows it had are loading.
+		scene.OpenFriendListTab();
+		Assert.True(h.Run(() => scene.loadedFriendStatusCount == 2));
+		scene.OpenFriendListTab();
+		Assert.True(h.Run(() => scene.loadedFriendStatusCount > 0));
+		Assert.True(h.Run(loaded));
+		Assert.Equal(0, scene.loadedFriendStatusCount);
+		Assert.False(scene.LoadingCircle.activeSelf);
+	}
+
+	[Fact]
 	public void TheFacebookTabCountsTheFacebookAccountsGameFriends()
 	{
 		SignedIn("Alice");
@@ -122,6 +147,10 @@ public class SocialTests : IDisposable
 			scene.OpenFBFriendListTab();
 			Assert.True(scene.FriendFBList.activeSelf);
 			Assert.Equal("Friends: 2", scene.FBFriendCount.text);
+			Assert.False(scene.LoadingCircle.activeSelf);
+			scene.SearchFriend_Click();
+			Assert.True(scene.SearchFriend.activeSelf);
+			Assert.False(scene.FriendFBList.activeSelf);
 		}
 		finally
 		{
@@ -259,6 +288,7 @@ public class SocialTests : IDisposable
 		Assert.Equal(unread - 1, ServerManager.Instance.UnreadMessage);
 		Assert.False(item.NewIcon.activeSelf);
 		Assert.True(h.Run(() => h.Find<InboxPopup>()?.NicknameText.text == "Bob"));
+		Assert.False(h.Find<InboxPopup>().LoadingCircle.activeSelf);
 		Assert.Equal("Hello Alice", h.Find<InboxPopup>().Message.text);
 		Assert.True(h.Find<InboxPopup>().ReplyButton.gameObject.activeSelf);
 		Assert.Equal(0, me.UnreadMessages);
@@ -272,6 +302,7 @@ public class SocialTests : IDisposable
 		h.Find<MainMenuScene>().Message_Click();
 		MessagePopup popup = h.Find<MessagePopup>();
 		Assert.True(h.Run(() => popup.Grid.childCount == 2));
+		Assert.False(popup.LoadingCircle.activeSelf);
 		Assert.False(popup.DeleteButton.activeSelf);
 		MessageItem first = Rows<MessageItem>(popup.Grid).First(m => m.Message.text == "First one");
 		first.Checkbox.isOn = true;
@@ -279,6 +310,7 @@ public class SocialTests : IDisposable
 		popup.DeleteButton_Click();
 		Assert.True(Faded("Message deleted."));
 		Assert.True(h.Run(() => popup.Grid.childCount == 1));
+		Assert.False(popup.LoadingCircle.activeSelf);
 		Assert.Equal("Second one", me.Inbox.Single().Message);
 		Rows<MessageItem>(popup.Grid)[0].MessageItem_Click();
 		Assert.True(h.Run(() => h.Find<InboxPopup>()?.Message.text == "Second one"));
@@ -348,18 +380,26 @@ public class SocialTests : IDisposable
 		Assert.True(inbox.BlockButton.activeSelf);
 		inbox.BlockButton_Click();
 		Assert.True(Faded("Bob has been blocked."));
+		Assert.False(inbox.LoadingCircle.activeSelf);
 		Assert.True(inbox.UnblockButton.activeSelf);
 		Assert.Contains(bob.PlayerID, ServerManager.Instance.BlockedChatID);
 		Assert.False((bool)Post(bob, "ComposeMessageByNickname", new JObject { ["Nickname"] = "Alice", ["Message"] = "Buy more" })["IsSucess"]);
+		inbox.UnblockButton_Click();
+		Assert.True(Faded("Bob has been unblocked."));
+		Assert.False(inbox.LoadingCircle.activeSelf);
+		inbox.BlockButton_Click();
+		Assert.True(h.Run(() => inbox.UnblockButton.activeSelf && !inbox.LoadingCircle.activeSelf));
 		inbox.BackButton_Click();
 
 		h.Find<MessagePopup>().BlacklistButton_Click();
 		Assert.True(h.Run(() => h.Find<BlacklistItem>() != null));
+		Assert.False(h.Find<BlacklistPopup>().LoadingCircle.activeSelf);
 		BlacklistItem item = h.Find<BlacklistItem>();
 		Assert.Equal("Bob", item.Nickname.text);
 		item.Checkbox.isOn = true;
 		h.Find<BlacklistPopup>().UnblockButton_Click();
 		Assert.True(Faded("1 players unblocked."));
+		Assert.False(h.Find<BlacklistPopup>().LoadingCircle.activeSelf);
 		Assert.True(h.Find<BlacklistPopup>().NoBlacklistNotification.gameObject.activeSelf);
 		Assert.Empty(ServerManager.Instance.BlockedChatID);
 		Assert.Empty(me.Blocked);
