@@ -1457,14 +1457,15 @@ public class GameManager : MonoBehaviour
             {
                 Players[playerIndex].HandCardObject.Sort(new ValueCardOrder());
 
-                // At least two cards are needed before reading the top two. If the top slot is a
-                // joker, curNo can reach -1 when the hand has exactly two cards.
+                // At least two cards are needed before reading the top two. A joker in the top slot
+                // is skipped only when a card lies below the two; with exactly two cards the joker
+                // stays in the pair, which is then no pair of 2s.
                 if (Players[playerIndex].HandCardObject.Count >= 2)
                 {
                     int curNo = Players[playerIndex].HandCardObject.Count - 2;
                     List<CardObject> currentSingle = new List<CardObject>();
 
-                    if (Players[playerIndex].HandCardObject[Players[playerIndex].HandCardObject.Count - 1].CardCode.Substring(0, 1).Equals("J"))
+                    if (Players[playerIndex].HandCardObject[Players[playerIndex].HandCardObject.Count - 1].CardCode.Substring(0, 1).Equals("J") && curNo > 0)
                     {
                         curNo--;
                     }

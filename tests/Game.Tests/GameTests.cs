@@ -557,6 +557,25 @@ public class GameTests
 	}
 
 	[Fact]
+	public void AfterASpecialHandAFiveCardPlayIsAnsweredByAPairOfTwosOrElseTheJoker()
+	{
+		GameManager gm = Table();
+		gm.roundSpec = true;
+		gm.FirstTurn = false;
+		gm.CurrentCardPlay = 5;
+		gm.LastTurn = 1;
+		gm.Players[1].PlayedCard = Cards("D5", "C5", "H5", "S5", "D3");
+		Func<IEnumerable<string>> offered = () => Harness.Field<List<CardObject>>(gm, "m_recommendedCards").Select(c => c.CardCode);
+		gm.Players[0].HandCardObject = Cards("J99", "H2", "D2");
+		gm.NewTurn(0, 15f);
+		Assert.Equal(new[] { "H2", "D2" }, offered());
+		// Two cards left, the joker on top: no pair of 2s, so the joker is offered.
+		gm.Players[0].HandCardObject = Cards("J99", "D2");
+		gm.NewTurn(0, 15f);
+		Assert.Equal(new[] { "J99" }, offered());
+	}
+
+	[Fact]
 	public void AfterAPassTheTurnSkipsThePassedUntilTheLastToPlayLeadsAgain()
 	{
 		bool[] dealt = { true, true, true, false }, passed = new bool[4];
