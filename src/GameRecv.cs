@@ -285,10 +285,11 @@ public class GameRecv
             CapsaUtilities.CallDelayedMethod(delayTime, () =>
             {
                 // exitLocalIndex is captured by the lambda and read after the delay, when the seat
-                // has already been deactivated.
+                // has already been deactivated, so the kick data takes the leaver's id from
+                // exitPlayerID rather than from the emptied seat.
                 GameManager.Instance.Players[exitLocalIndex].MissionAchievedObject.SetActive(false);
 
-                GameManager.Instance.userKickData(GameManager.Instance.Players[exitLocalIndex].PlayerID, false);
+                GameManager.Instance.userKickData(exitPlayerID, false);
                 PopupManager.HidePopups("NewResultPopup");
                 GameManager.Instance.GameStartNotification.SetActive(true);
                 GameManager.Instance.stopCards.SetActive(true);

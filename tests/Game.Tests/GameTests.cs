@@ -372,6 +372,32 @@ public class GameTests
 	}
 
 	[Fact]
+	public void WhenTheOtherPlayerLeavesTheTableWaitsAgainAndForgetsHisKickMark()
+	{
+		using var h = ToMainMenu(0, o => o.ShowNews = 0);
+		GameServer.Player host;
+		Room room;
+		lock (h.Server.World.Lock)
+		{
+			host = h.Server.World.CreateGuest();
+			room = h.Server.World.AddRoom(new Room { BaseBet = 1000, Hidden = true });
+			h.Server.World.Sit(host, room);
+			TableCommands.Invite(h.Server, host, ServerManager.Instance.PlayerID);
+		}
+		Assert.True(h.Run(() => h.Find<ReceiveInvitationPopup>() != null));
+		h.Find<ReceiveInvitationPopup>().Accept_Click();
+		Assert.True(h.RunToScene("RoomScene"));
+		Assert.True(h.Run(() => GameManager.Instance.Players.Any(p => p.PlayerID == host.PlayerID)));
+		GameManager.Instance.userKickData(host.PlayerID, true);
+		lock (h.Server.World.Lock)
+			LobbyCommands.Leave(h.Server, room, room.SeatOf(host.PlayerID));
+		Assert.True(h.Run(() => GameManager.Instance.Players.All(p => p.PlayerID != host.PlayerID)));
+		h.Wait(2);
+		Assert.Contains(StringDataManager.GetString("NOTIFICATION", "INVITE_FRIENDS_OR_PLAYERS"), h.Texts());
+		Assert.False(GameManager.Instance.isKickUser(host.PlayerID));
+	}
+
+	[Fact]
 	public void ChatGoesToTheTableButNotBlankTextOrABlockedPlayers()
 	{
 		using var h = ToMainMenu();
