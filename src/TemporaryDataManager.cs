@@ -85,7 +85,7 @@ public class TemporaryDataManager
 	{
 		// Removing an existing item first keeps the list duplicate-free and avoids evicting
 		// another item.
-		if(Instance.m_data.RecentDecoration.Contains(newRecentItem))
+		if(RecentDecorationItem.Contains(newRecentItem))
 		{
 			Instance.m_data.RecentDecoration.Remove(newRecentItem);
 		}
@@ -116,7 +116,7 @@ public class TemporaryDataManager
 	/// </summary>
 	public static void UpdateRecentEmoticonItem(Emoticon newEmoticonItem)
 	{
-		if(Instance.m_data.RecentEmoticon.Contains(newEmoticonItem))
+		if(RecentEmoticonItem.Contains(newEmoticonItem))
 		{
 			Instance.m_data.RecentEmoticon.Remove(newEmoticonItem);
 		}

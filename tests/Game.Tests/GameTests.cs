@@ -452,6 +452,22 @@ public class GameTests
 	}
 
 	[Fact]
+	public void AnEmoticonIsSentAndKeptAsRecentWhenTheStoredRecentsLackTheEmoticons()
+	{
+		using var h = ToMainMenu();
+		PlayerPrefs.SetString("RecentItem", "{\"RecentDecoration\":[1,2,3,4,5,6]}");
+		h.Launch();
+		Assert.True(h.RunToScene("MainMenuScene"));
+		Assert.True(h.Run(() => ServerManager.Instance.MServer.IsConnected && ServerManager.Instance.PlayerData != null));
+		ToTable(h);
+		GameManager.Instance.Chat_Click();
+		EmoticonItem item = h.Find<EmoticonItem>();
+		item.Emoticon_Click();
+		Assert.True(h.Run(() => !PopupManager.isShowPopups("ChatPopup")));
+		Assert.Contains("\"RecentEmoticon\":[" + (int)item.ID + "]", PlayerPrefs.GetString("RecentItem"));
+	}
+
+	[Fact]
 	public void ADecorationIsBoughtForOnePlayerButNotForAllWithTooFewCoins()
 	{
 		using var h = ToMainMenu(10000);
