@@ -114,6 +114,9 @@ public class NewResultPopup : Popup
 		DragonMain.SetActive (false);
 		DragonTextImg.SetActive (false);
 
+		for (int a = 0; a < drCard.Count; a++) {
+			Destroy (drCard [a].gameObject);
+		}
 		drCard.Clear();
 
 		xButton.transform.localPosition = new Vector3 (338f, 195f, 0f);

@@ -211,6 +211,41 @@ public class GameTests
 		Assert.True(h.Run(() => { lock (h.Server.World.Lock) return me.RoomKey == -1; }));
 	}
 
+	/// <summary>GAME_RESULT as the server sends it after a dealt dragon: the local player first, with those cards.</summary>
+	static SFSObject DragonResult(Harness h, Room room, params string[] cards)
+	{
+		SFSObject o = new SFSObject();
+		for (int k = 0; k < 4; k++)
+		{
+			SFSObject rank = new SFSObject();
+			rank.PutInt("5", k == 0 ? ServerManager.Instance.PlayerID : -1);
+			rank.PutInt("115", h.Locked(() => room.SeatOf(ServerManager.Instance.PlayerID)));
+			rank.PutLong("194", 5000);
+			rank.PutLong("3", 105000);
+			rank.PutUtfString("7", "Me");
+			o.PutSFSObject((195 + k).ToString(), rank);
+		}
+		o.PutInt("202", 5);
+		o.PutUtfStringArray("187", cards);
+		return o;
+	}
+
+	[Fact]
+	public void ADragonResultShowsOnlyItsOwnCardsAfterAnEarlierOne()
+	{
+		using var h = ToMainMenu();
+		Room room = ToTable(h);
+		string[] first = CardRules.Deck.Where((c, i) => i % 4 == (i / 4) % 4).ToArray(), second = CardRules.Deck.Where(c => c[0] == 'H').ToArray();
+		h.Server.Game.Push(ServerManager.Instance.PlayerID, "200", DragonResult(h, room, first));
+		Assert.True(h.Run(() => h.Find<NewResultPopup>() != null && h.Find<NewResultPopup>().isDragon()));
+		Transform shown = h.Find<NewResultPopup>().DragonCardPn.transform;
+		Func<IEnumerable<string>> cards = () => Enumerable.Range(0, shown.childCount).Select(i => shown.GetChild(i).GetComponent<CardObject>().CardCode);
+		h.Server.Game.Push(ServerManager.Instance.PlayerID, "200", DragonResult(h, room, second));
+		Assert.True(h.Run(() => cards().Contains(second[0])));
+		h.Wait(0.5f);
+		Assert.Equal(second, cards());
+	}
+
 	[Fact]
 	public void APlayerAloneAtTheTableLeavesAtOnce()
 	{
