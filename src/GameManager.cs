@@ -1073,9 +1073,9 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    if (roundSpec &&
+                    if (roundSpec && m_recommendedCards.Count == 2 &&
                         (m_recommendedCards[0].CardCode.Substring(1).ToString()).Equals("2") &&
-                        (m_recommendedCards[0].CardCode.Substring(1).ToString()).Equals("2"))
+                        (m_recommendedCards[1].CardCode.Substring(1).ToString()).Equals("2"))
                     {
                         GameTips.Instance.gameTipsShow(true);
                         GameTips.Instance.setTipsMessage(

@@ -102,7 +102,7 @@ public class LoseBigRight : MonoBehaviour
             else
             {
                 wd.aniPlay = 0;
-                if (i < 2)
+                if (i > 1)
                 {
                     wd.aniTime = secCicleTime;
                 }

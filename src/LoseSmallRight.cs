@@ -101,7 +101,7 @@ public class LoseSmallRight : MonoBehaviour
             else
             {
                 wd.aniPlay = 0;
-                if (i < 2)
+                if (i > 1)
                 {
                     wd.aniTime = secCicleTime;
                 }

@@ -113,6 +113,7 @@ public class NewResultPopup : Popup
 
 		DragonMain.SetActive (false);
 		DragonTextImg.SetActive (false);
+		GrandTextImg.SetActive (false);
 
 		for (int a = 0; a < drCard.Count; a++) {
 			Destroy (drCard [a].gameObject);
@@ -198,7 +199,7 @@ public class NewResultPopup : Popup
 				sendData.aniTime = cycleTime;
 			} else {
 				sendData.aniPlay = 0;
-				if (a < 2) {
+				if (a > 1) {
 					sendData.aniTime = cycleTime;
 				} else if (a == 1) {
 					sendData.aniTime = twoCicleTime;

@@ -141,7 +141,7 @@ public class WinBigLeft : MonoBehaviour
 			} else {
 				otcD.aniPlay = 0;
 				
-				if(i<2){
+				if(i>1){
 					otcD.aniTime = secCicleTime;
 				}else if(i == 1){
 					otcD.aniTime = twoCicleTime;
