@@ -118,7 +118,7 @@ public class ScrollRectEnsureVisibleJackpot : MonoBehaviour
 	{
 		if(!isDrag)
 		{
-			if(_mScrollRect.verticalNormalizedPosition > 0)
+			if(_mScrollRect.verticalNormalizedPosition >= 0)
 			{
 				tempPos = _mScrollRect.verticalNormalizedPosition;
 				// Distance moved since the last 0.1 s sample; below 0.0005 counts as stopped.
