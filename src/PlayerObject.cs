@@ -45,6 +45,8 @@ public class PlayerObject : MonoBehaviour
 
 	bool m_emoticonPlaying = false;
 	bool m_cardWarningFlag = false;
+	// The downloaded photo shown last; the next one destroys it (the defaults are assets and stay).
+	Texture2D m_photo;
 
 
 
@@ -166,14 +168,19 @@ public class PlayerObject : MonoBehaviour
         yield return WebServer;
 
 		if (string.IsNullOrEmpty (WebServer.error)) {
+			// Each read of texture makes a new texture, so it is read once and destroyed once copied.
+			Texture2D downloaded = WebServer.texture;
 		
-			if(WebServer.texture != null){
+			if(downloaded != null){
 				
 				Texture2D PlayerPhoto = new Texture2D (1, 1, TextureFormat.ARGB32, false);
 
 				// The texture is copied into a new one by re-encoding to JPG at quality 100 before
 				// display.
-				PlayerPhoto.LoadImage (WebServer.texture.EncodeToJPG (100));
+				PlayerPhoto.LoadImage (downloaded.EncodeToJPG (100));
+				Destroy (downloaded);
+				Destroy (m_photo);
+				m_photo = PlayerPhoto;
 
                 Photo.texture = PlayerPhoto;
 
@@ -194,6 +201,7 @@ public class PlayerObject : MonoBehaviour
 				Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale");
 
 		}
+		WebServer.Dispose ();
 	}
 
 	public void SetDecoration(int decoID)

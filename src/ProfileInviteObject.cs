@@ -16,6 +16,9 @@ public class ProfileInviteObject : MonoBehaviour
 
 	public int PlayerID, Gender;
 
+	// The downloaded photo shown; destroyed with the row (the defaults are assets and stay).
+	Texture2D m_photo;
+
 	public void Initialize(int playerID, int gender, string nickname, int level)
 	{
         PlayerID = playerID;
@@ -72,12 +75,16 @@ public class ProfileInviteObject : MonoBehaviour
 		yield return WebServer;
 		
 		if (string.IsNullOrEmpty (WebServer.error)) {
+			// Each read of texture makes a new texture, so it is read once and destroyed once copied.
+			Texture2D downloaded = WebServer.texture;
 			
-			if(WebServer.texture != null){
+			if(downloaded != null){
 				
 				Texture2D PlayerPhoto = new Texture2D (1, 1, TextureFormat.ARGB32, false);
 				
-				PlayerPhoto.LoadImage (WebServer.texture.EncodeToJPG (100));
+				PlayerPhoto.LoadImage (downloaded.EncodeToJPG (100));
+				Destroy (downloaded);
+				m_photo = PlayerPhoto;
 				
 				Photo.texture = PlayerPhoto;
 				
@@ -97,6 +104,12 @@ public class ProfileInviteObject : MonoBehaviour
 			else
 				Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale");
 		}
+		WebServer.Dispose ();
+	}
+
+	void OnDestroy()
+	{
+		Destroy (m_photo);
 	}
 
 	public void Invite_Click()
