@@ -526,6 +526,17 @@ public class GameTests
 			Assert.Equal(9000, Me(h).InHandMoney);
 			Assert.Equal((int)DecorationID.Tissue, room.Seats[room.SeatOf(GameManager.Instance.Players[1].PlayerID)].Decoration);
 		}
+
+		// Another player's purchase changes his coins, not the local player's.
+		using var other = new Other(h, "Giver");
+		other.Join(room.Key);
+		PlayerObject seated = Seated(h, other);
+		SFSObject buy = new SFSObject();
+		buy.PutInt("177", (int)DecorationID.Tissue);
+		buy.PutIntArray("11", new[] { ServerManager.Instance.PlayerID });
+		other.Send("178", buy);
+		Assert.True(h.Run(() => other.Last("179") != null && seated.CoinLabel.text == CapsaUtilities.ConvertDisplayNumber(h.Locked(() => other.Account.InHandMoney))));
+		Assert.Equal(9000, ServerManager.Instance.PlayerData.InHandMoney);
 	}
 
 	[Fact]
