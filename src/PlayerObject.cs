@@ -45,8 +45,6 @@ public class PlayerObject : MonoBehaviour
 
 	bool m_emoticonPlaying = false;
 	bool m_cardWarningFlag = false;
-	// The downloaded photo shown last; the next one destroys it (the defaults are assets and stay).
-	Texture2D m_photo;
 
 
 
@@ -179,8 +177,6 @@ public class PlayerObject : MonoBehaviour
 				// display.
 				PlayerPhoto.LoadImage (downloaded.EncodeToJPG (100));
 				Destroy (downloaded);
-				Destroy (m_photo);
-				m_photo = PlayerPhoto;
 
                 Photo.texture = PlayerPhoto;
 
