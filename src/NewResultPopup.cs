@@ -113,7 +113,11 @@ public class NewResultPopup : Popup
 
 		DragonMain.SetActive (false);
 		DragonTextImg.SetActive (false);
+		GrandTextImg.SetActive (false);
 
+		for (int a = 0; a < drCard.Count; a++) {
+			Destroy (drCard [a].gameObject);
+		}
 		drCard.Clear();
 
 		xButton.transform.localPosition = new Vector3 (338f, 195f, 0f);
@@ -195,7 +199,7 @@ public class NewResultPopup : Popup
 				sendData.aniTime = cycleTime;
 			} else {
 				sendData.aniPlay = 0;
-				if (a < 2) {
+				if (a > 1) {
 					sendData.aniTime = cycleTime;
 				} else if (a == 1) {
 					sendData.aniTime = twoCicleTime;

@@ -211,6 +211,41 @@ public class GameTests
 		Assert.True(h.Run(() => { lock (h.Server.World.Lock) return me.RoomKey == -1; }));
 	}
 
+	/// <summary>GAME_RESULT as the server sends it after a dealt dragon: the local player first, with those cards.</summary>
+	static SFSObject DragonResult(Harness h, Room room, params string[] cards)
+	{
+		SFSObject o = new SFSObject();
+		for (int k = 0; k < 4; k++)
+		{
+			SFSObject rank = new SFSObject();
+			rank.PutInt("5", k == 0 ? ServerManager.Instance.PlayerID : -1);
+			rank.PutInt("115", h.Locked(() => room.SeatOf(ServerManager.Instance.PlayerID)));
+			rank.PutLong("194", 5000);
+			rank.PutLong("3", 105000);
+			rank.PutUtfString("7", "Me");
+			o.PutSFSObject((195 + k).ToString(), rank);
+		}
+		o.PutInt("202", 5);
+		o.PutUtfStringArray("187", cards);
+		return o;
+	}
+
+	[Fact]
+	public void ADragonResultShowsOnlyItsOwnCardsAfterAnEarlierOne()
+	{
+		using var h = ToMainMenu();
+		Room room = ToTable(h);
+		string[] first = CardRules.Deck.Where((c, i) => i % 4 == (i / 4) % 4).ToArray(), second = CardRules.Deck.Where(c => c[0] == 'H').ToArray();
+		h.Server.Game.Push(ServerManager.Instance.PlayerID, "200", DragonResult(h, room, first));
+		Assert.True(h.Run(() => h.Find<NewResultPopup>() != null && h.Find<NewResultPopup>().isDragon()));
+		Transform shown = h.Find<NewResultPopup>().DragonCardPn.transform;
+		Func<IEnumerable<string>> cards = () => Enumerable.Range(0, shown.childCount).Select(i => shown.GetChild(i).GetComponent<CardObject>().CardCode);
+		h.Server.Game.Push(ServerManager.Instance.PlayerID, "200", DragonResult(h, room, second));
+		Assert.True(h.Run(() => cards().Contains(second[0])));
+		h.Wait(0.5f);
+		Assert.Equal(second, cards());
+	}
+
 	[Fact]
 	public void APlayerAloneAtTheTableLeavesAtOnce()
 	{
@@ -372,6 +407,32 @@ public class GameTests
 	}
 
 	[Fact]
+	public void WhenTheOtherPlayerLeavesTheTableWaitsAgainAndForgetsHisKickMark()
+	{
+		using var h = ToMainMenu(0, o => o.ShowNews = 0);
+		GameServer.Player host;
+		Room room;
+		lock (h.Server.World.Lock)
+		{
+			host = h.Server.World.CreateGuest();
+			room = h.Server.World.AddRoom(new Room { BaseBet = 1000, Hidden = true });
+			h.Server.World.Sit(host, room);
+			TableCommands.Invite(h.Server, host, ServerManager.Instance.PlayerID);
+		}
+		Assert.True(h.Run(() => h.Find<ReceiveInvitationPopup>() != null));
+		h.Find<ReceiveInvitationPopup>().Accept_Click();
+		Assert.True(h.RunToScene("RoomScene"));
+		Assert.True(h.Run(() => GameManager.Instance.Players.Any(p => p.PlayerID == host.PlayerID)));
+		GameManager.Instance.userKickData(host.PlayerID, true);
+		lock (h.Server.World.Lock)
+			LobbyCommands.Leave(h.Server, room, room.SeatOf(host.PlayerID));
+		Assert.True(h.Run(() => GameManager.Instance.Players.All(p => p.PlayerID != host.PlayerID)));
+		h.Wait(2);
+		Assert.Contains(StringDataManager.GetString("NOTIFICATION", "INVITE_FRIENDS_OR_PLAYERS"), h.Texts());
+		Assert.False(GameManager.Instance.isKickUser(host.PlayerID));
+	}
+
+	[Fact]
 	public void ChatGoesToTheTableButNotBlankTextOrABlockedPlayers()
 	{
 		using var h = ToMainMenu();
@@ -426,6 +487,22 @@ public class GameTests
 	}
 
 	[Fact]
+	public void AnEmoticonIsSentAndKeptAsRecentWhenTheStoredRecentsLackTheEmoticons()
+	{
+		using var h = ToMainMenu();
+		PlayerPrefs.SetString("RecentItem", "{\"RecentDecoration\":[1,2,3,4,5,6]}");
+		h.Launch();
+		Assert.True(h.RunToScene("MainMenuScene"));
+		Assert.True(h.Run(() => ServerManager.Instance.MServer.IsConnected && ServerManager.Instance.PlayerData != null));
+		ToTable(h);
+		GameManager.Instance.Chat_Click();
+		EmoticonItem item = h.Find<EmoticonItem>();
+		item.Emoticon_Click();
+		Assert.True(h.Run(() => !PopupManager.isShowPopups("ChatPopup")));
+		Assert.Contains("\"RecentEmoticon\":[" + (int)item.ID + "]", PlayerPrefs.GetString("RecentItem"));
+	}
+
+	[Fact]
 	public void ADecorationIsBoughtForOnePlayerButNotForAllWithTooFewCoins()
 	{
 		using var h = ToMainMenu(10000);
@@ -449,6 +526,17 @@ public class GameTests
 			Assert.Equal(9000, Me(h).InHandMoney);
 			Assert.Equal((int)DecorationID.Tissue, room.Seats[room.SeatOf(GameManager.Instance.Players[1].PlayerID)].Decoration);
 		}
+
+		// Another player's purchase changes his coins, not the local player's.
+		using var other = new Other(h, "Giver");
+		other.Join(room.Key);
+		PlayerObject seated = Seated(h, other);
+		SFSObject buy = new SFSObject();
+		buy.PutInt("177", (int)DecorationID.Tissue);
+		buy.PutIntArray("11", new[] { ServerManager.Instance.PlayerID });
+		other.Send("178", buy);
+		Assert.True(h.Run(() => other.Last("179") != null && seated.CoinLabel.text == CapsaUtilities.ConvertDisplayNumber(h.Locked(() => other.Account.InHandMoney))));
+		Assert.Equal(9000, ServerManager.Instance.PlayerData.InHandMoney);
 	}
 
 	[Fact]
@@ -575,6 +663,25 @@ public class GameTests
 		Assert.True(gm.IsPickedCardsPlayable());
 		gm.CurrentTurn = 2;
 		Assert.False(gm.IsPickedCardsPlayable());
+	}
+
+	[Fact]
+	public void AfterASpecialHandAFiveCardPlayIsAnsweredByAPairOfTwosOrElseTheJoker()
+	{
+		GameManager gm = Table();
+		gm.roundSpec = true;
+		gm.FirstTurn = false;
+		gm.CurrentCardPlay = 5;
+		gm.LastTurn = 1;
+		gm.Players[1].PlayedCard = Cards("D5", "C5", "H5", "S5", "D3");
+		Func<IEnumerable<string>> offered = () => Harness.Field<List<CardObject>>(gm, "m_recommendedCards").Select(c => c.CardCode);
+		gm.Players[0].HandCardObject = Cards("J99", "H2", "D2");
+		gm.NewTurn(0, 15f);
+		Assert.Equal(new[] { "H2", "D2" }, offered());
+		// Two cards left, the joker on top: no pair of 2s, so the joker is offered.
+		gm.Players[0].HandCardObject = Cards("J99", "D2");
+		gm.NewTurn(0, 15f);
+		Assert.Equal(new[] { "J99" }, offered());
 	}
 
 	[Fact]
