@@ -103,6 +103,23 @@ public class GameTests
 		return MyRoom(h);
 	}
 
+	/// <summary>A host alone at a hidden table invites the player, who accepts and sits down at it.</summary>
+	static Room ToHiddenTable(Harness h, out GameServer.Player host)
+	{
+		Room room;
+		lock (h.Server.World.Lock)
+		{
+			host = h.Server.World.CreateGuest();
+			room = h.Server.World.AddRoom(new Room { BaseBet = 1000, Hidden = true });
+			h.Server.World.Sit(host, room);
+			TableCommands.Invite(h.Server, host, ServerManager.Instance.PlayerID);
+		}
+		Assert.True(h.Run(() => h.Find<ReceiveInvitationPopup>() != null));
+		h.Find<ReceiveInvitationPopup>().Accept_Click();
+		Assert.True(h.RunToScene("RoomScene"));
+		return room;
+	}
+
 	static Room MyRoom(Harness h)
 	{
 		lock (h.Server.World.Lock)
@@ -387,17 +404,7 @@ public class GameTests
 	public void ATurnLetRunOutIsAPassOnAFreeLeadToo()
 	{
 		using var h = ToMainMenu(0, o => o.ShowNews = 0);
-		Room room;
-		lock (h.Server.World.Lock)
-		{
-			GameServer.Player host = h.Server.World.CreateGuest();
-			room = h.Server.World.AddRoom(new Room { BaseBet = 1000, Hidden = true });
-			h.Server.World.Sit(host, room);
-			TableCommands.Invite(h.Server, host, ServerManager.Instance.PlayerID);
-		}
-		Assert.True(h.Run(() => h.Find<ReceiveInvitationPopup>() != null));
-		h.Find<ReceiveInvitationPopup>().Accept_Click();
-		Assert.True(h.RunToScene("RoomScene"));
+		Room room = ToHiddenTable(h, out _);
 		Assert.True(Dealt(h));
 		// Neither of the two plays: each free lead runs out as a pass, and the next trick starts with no card played.
 		Assert.True(h.Run(() => GameManager.Instance.ServerRound >= 1, 120));
@@ -410,18 +417,7 @@ public class GameTests
 	public void WhenTheOtherPlayerLeavesTheTableWaitsAgainAndForgetsHisKickMark()
 	{
 		using var h = ToMainMenu(0, o => o.ShowNews = 0);
-		GameServer.Player host;
-		Room room;
-		lock (h.Server.World.Lock)
-		{
-			host = h.Server.World.CreateGuest();
-			room = h.Server.World.AddRoom(new Room { BaseBet = 1000, Hidden = true });
-			h.Server.World.Sit(host, room);
-			TableCommands.Invite(h.Server, host, ServerManager.Instance.PlayerID);
-		}
-		Assert.True(h.Run(() => h.Find<ReceiveInvitationPopup>() != null));
-		h.Find<ReceiveInvitationPopup>().Accept_Click();
-		Assert.True(h.RunToScene("RoomScene"));
+		Room room = ToHiddenTable(h, out GameServer.Player host);
 		Assert.True(h.Run(() => GameManager.Instance.Players.Any(p => p.PlayerID == host.PlayerID)));
 		GameManager.Instance.userKickData(host.PlayerID, true);
 		lock (h.Server.World.Lock)

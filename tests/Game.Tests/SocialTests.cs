@@ -384,8 +384,14 @@ public class SocialTests : IDisposable
 		Assert.True(inbox.UnblockButton.activeSelf);
 		Assert.Contains(bob.PlayerID, ServerManager.Instance.BlockedChatID);
 		Assert.False((bool)Post(bob, "ComposeMessageByNickname", new JObject { ["Nickname"] = "Alice", ["Message"] = "Buy more" })["IsSucess"]);
+		h.Wait(3);
 		inbox.UnblockButton_Click();
 		Assert.True(Faded("Bob has been unblocked."));
+		// Shown while the block's message still fades, it gets its own full time.
+		h.Wait(1);
+		Assert.Equal(1f, h.Find<FadeMessagePopup>().canvasGroup.alpha);
+		h.Wait(2);
+		Assert.Contains("Bob has been unblocked.", h.Texts());
 		Assert.False(inbox.LoadingCircle.activeSelf);
 		inbox.BlockButton_Click();
 		Assert.True(h.Run(() => inbox.UnblockButton.activeSelf && !inbox.LoadingCircle.activeSelf));
@@ -403,27 +409,6 @@ public class SocialTests : IDisposable
 		Assert.True(h.Find<BlacklistPopup>().NoBlacklistNotification.gameObject.activeSelf);
 		Assert.Empty(ServerManager.Instance.BlockedChatID);
 		Assert.Empty(me.Blocked);
-	}
-
-	[Fact]
-	public void AMessageShownWhileAnEarlierOneFadesGetsItsFullTime()
-	{
-		P me = SignedIn("Alice"), bob = h.Other("Bob");
-		lock (h.Server.World.Lock) h.Server.World.SendMessage(bob.PlayerID, me, "Buy my coins");
-		h.Find<MainMenuScene>().Message_Click();
-		Assert.True(h.Run(() => h.Find<MessageItem>() != null));
-		h.Find<MessageItem>().MessageItem_Click();
-		InboxPopup inbox = h.Find<InboxPopup>();
-		Assert.True(h.Run(() => inbox.NicknameText.text == "Bob"));
-		inbox.BlockButton_Click();
-		Assert.True(Faded("Bob has been blocked."));
-		h.Wait(3);
-		inbox.UnblockButton_Click();
-		Assert.True(Faded("Bob has been unblocked."));
-		h.Wait(1);
-		Assert.Equal(1f, h.Find<FadeMessagePopup>().canvasGroup.alpha);
-		h.Wait(2);
-		Assert.Contains("Bob has been unblocked.", h.Texts());
 	}
 
 	[Fact]
