@@ -185,7 +185,7 @@ public class ProfileTests : IDisposable
 		P bob = h.Other("Bobby");
 		ProfileScene scene = Profile();
 		string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
-		File.WriteAllBytes(file, new Texture2D(300, 200).EncodeToPNG());
+		File.WriteAllBytes(file, new Texture2D(1024, 768).EncodeToPNG());
 		Environment.SetEnvironmentVariable("PICK_IMAGE_FILE", file);
 		scene.ChangeProfilePictureClick();
 		UploadPicturePopup popup = h.Find<UploadPicturePopup>();
@@ -195,6 +195,10 @@ public class ProfileTests : IDisposable
 		popup.OnCancel();
 		popup.GetImageFromCamera();
 		Assert.True(h.Run(() => h.Texts().Contains("Crop")));
+		// A 4:3 landscape photo fits the crop view, at most 725 by 512.
+		Vector2 view = Field<RectTransform>(popup, "_cropSourceImageRectTransform").sizeDelta;
+		Assert.True(view.x <= 725 && view.y <= 512 && view.x >= 682, view.ToString());
+		Assert.True(Field<RectTransform>(popup, "_cropHandleRectTransform").sizeDelta.y <= 512);
 		popup.OnCrop();
 		popup.UsePicture_Click();
 		Assert.True(h.Run(() => scene.Photo.texture.width == 100 && h.Locked(() => me.Picture) != null));
@@ -205,22 +209,6 @@ public class ProfileTests : IDisposable
 		h.Launch();
 		Assert.True(h.RunToScene("MainMenuScene"));
 		Assert.True(h.Run(() => ServerManager.Instance.PlayerPhoto != null && ServerManager.Instance.PlayerPhoto.width == 100));
-	}
-
-	[Fact]
-	public void ALandscapePhotoFitsTheCropViewAtMost725By512()
-	{
-		ProfileScene scene = Profile();
-		string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
-		File.WriteAllBytes(file, new Texture2D(1024, 768).EncodeToPNG());
-		Environment.SetEnvironmentVariable("PICK_IMAGE_FILE", file);
-		scene.ChangeProfilePictureClick();
-		UploadPicturePopup popup = h.Find<UploadPicturePopup>();
-		popup.GetImageFromCamera();
-		Assert.True(h.Run(() => h.Texts().Contains("Crop")));
-		Vector2 view = Field<RectTransform>(popup, "_cropSourceImageRectTransform").sizeDelta;
-		Assert.True(view.x <= 725 && view.y <= 512 && view.x >= 682, view.ToString());
-		Assert.True(Field<RectTransform>(popup, "_cropHandleRectTransform").sizeDelta.y <= 512);
 	}
 
 	[Fact]

@@ -174,16 +174,7 @@ public class SettingsTests
 		Assert.True(image.LoadImage(File.ReadAllBytes(png)));
 		Assert.Equal((1, 1), (image.width, image.height));
 		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json")));
-	}
-
-	[Fact]
-	public void MovingTheScreenshotsToTheTestFolderMovesNoOtherData()
-	{
-		using var h = AtMainMenu();
-		Screenshot shot = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Screenshot"))).GetComponent<Screenshot>();
-		h.Wait(0.1f);
-		shot.screenshotFolder = Directory.CreateTempSubdirectory("pictures").FullName;
-		Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Screenshot"));
+		// Moving the screenshots to the Test folder moves the Screenshot folder's files and no other data.
 		Application.CaptureScreenshot(Path.Combine(Application.persistentDataPath, "Screenshot", "shot.png"));
 		shot.MoveScreenshotToDocs();
 		Assert.EndsWith("shot.png", Assert.Single(Directory.GetFiles(Path.Combine(shot.screenshotFolder, "Test"))));
