@@ -15,17 +15,17 @@ public class TemporaryData
 /// </summary>
 public class TemporaryDataManager
 {
-	static TemporaryDataManager _____instance = new TemporaryDataManager();
+	static TemporaryDataManager m_instance = new TemporaryDataManager();
 	private TemporaryData m_data;
 
 	static TemporaryDataManager Instance
 	{
 		get
 		{
-			if (_____instance == null)
-				_____instance = new TemporaryDataManager();
+			if (m_instance == null)
+				m_instance = new TemporaryDataManager();
 			
-			return _____instance;
+			return m_instance;
 		}
 	}
 	
