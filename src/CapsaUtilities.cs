@@ -233,31 +233,31 @@ public class CapsaUtilities
 	}
 	public static string getMissionName(int serverConstant)
 	{
-		if (serverConstant == 1)
+		if (serverConstant == ServerConstant.MISSION_DOUBLE_JACKS)
 			return StringDataManager.GetString("SCENES","GAME_2JACKS");
 		
-		if (serverConstant == 2)
+		if (serverConstant == ServerConstant.MISSION_DOUBLE_QUEENS)
 			return StringDataManager.GetString("SCENES","GAME_2QUEENS");
 		
-		if (serverConstant == 3)
+		if (serverConstant == ServerConstant.MISSION_DOUBLE_KINGS)
 			return StringDataManager.GetString("SCENES","GAME_2KINGS");
 		
-		if (serverConstant == 4)
+		if (serverConstant == ServerConstant.MISSION_DOUBLE_ACES)
 			return StringDataManager.GetString("SCENES","GAME_2ACES");
 		
-		if (serverConstant == 5)
+		if (serverConstant == ServerConstant.MISSION_BIG_2)
 			return StringDataManager.GetString("SCENES","GAME_BIG2");
 		
-		if (serverConstant == 6)
+		if (serverConstant == ServerConstant.MISSION_STRAIGHT)
 			return StringDataManager.GetString("SCENES","GAME_BTN_STRAIGHT");
 		
-		if (serverConstant == 7)
+		if (serverConstant == ServerConstant.MISSION_FLUSH)
 			return StringDataManager.GetString("SCENES","GAME_BTN_FLUSH");
 		
-		if (serverConstant == 8)
+		if (serverConstant == ServerConstant.MISSION_FULL_HOUSE)
 			return StringDataManager.GetString("SCENES","GAME_BTN_FULLHOUSE");
 		
-		if (serverConstant == 9)
+		if (serverConstant == ServerConstant.MISSION_FOUR_OF_KIND)
 			return StringDataManager.GetString("SCENES","GAME_BTN_FOURKIND");
 		
 		return string.Empty;
