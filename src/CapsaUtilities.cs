@@ -231,33 +231,33 @@ public class CapsaUtilities
 		PLAYER_BUFF_LUCKIER = 16,
 		PLAYER_BUFF_ADVENTURER = 17,
 	}
-	public static string getMissionName(int serverConstant)
+	public static string getMissionName(int missionID)
 	{
-		if (serverConstant == ServerConstant.MISSION_DOUBLE_JACKS)
+		if (missionID == ServerConstant.MISSION_DOUBLE_JACKS)
 			return StringDataManager.GetString("SCENES","GAME_2JACKS");
 		
-		if (serverConstant == ServerConstant.MISSION_DOUBLE_QUEENS)
+		if (missionID == ServerConstant.MISSION_DOUBLE_QUEENS)
 			return StringDataManager.GetString("SCENES","GAME_2QUEENS");
 		
-		if (serverConstant == ServerConstant.MISSION_DOUBLE_KINGS)
+		if (missionID == ServerConstant.MISSION_DOUBLE_KINGS)
 			return StringDataManager.GetString("SCENES","GAME_2KINGS");
 		
-		if (serverConstant == ServerConstant.MISSION_DOUBLE_ACES)
+		if (missionID == ServerConstant.MISSION_DOUBLE_ACES)
 			return StringDataManager.GetString("SCENES","GAME_2ACES");
 		
-		if (serverConstant == ServerConstant.MISSION_BIG_2)
+		if (missionID == ServerConstant.MISSION_BIG_2)
 			return StringDataManager.GetString("SCENES","GAME_BIG2");
 		
-		if (serverConstant == ServerConstant.MISSION_STRAIGHT)
+		if (missionID == ServerConstant.MISSION_STRAIGHT)
 			return StringDataManager.GetString("SCENES","GAME_BTN_STRAIGHT");
 		
-		if (serverConstant == ServerConstant.MISSION_FLUSH)
+		if (missionID == ServerConstant.MISSION_FLUSH)
 			return StringDataManager.GetString("SCENES","GAME_BTN_FLUSH");
 		
-		if (serverConstant == ServerConstant.MISSION_FULL_HOUSE)
+		if (missionID == ServerConstant.MISSION_FULL_HOUSE)
 			return StringDataManager.GetString("SCENES","GAME_BTN_FULLHOUSE");
 		
-		if (serverConstant == ServerConstant.MISSION_FOUR_OF_KIND)
+		if (missionID == ServerConstant.MISSION_FOUR_OF_KIND)
 			return StringDataManager.GetString("SCENES","GAME_BTN_FOURKIND");
 		
 		return string.Empty;
