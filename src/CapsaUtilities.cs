@@ -699,7 +699,7 @@ public class CapsaUtilities
 	{
 		if (playerHand.Count >= 5)
 		{			
-			List<List<CardObject>> straightFlushList = null;
+			List<List<CardObject>> flushList = null;
 			playerHand.Sort(new SuitCardOrder());
 		
 			List<int> suitDiamond = new List<int>();
@@ -734,11 +734,11 @@ public class CapsaUtilities
 				{
 					flushHand.Add(playerHand[suitDiamond[i]]);
 				}
-				if (straightFlushList == null)
+				if (flushList == null)
 				{
-					straightFlushList = new List<List<CardObject>>();
+					flushList = new List<List<CardObject>>();
 				}
-				straightFlushList.Add(flushHand);
+				flushList.Add(flushHand);
 			}
 			
 			if (suitClove.Count >= 5)
@@ -748,11 +748,11 @@ public class CapsaUtilities
 				{
 					flushHand.Add(playerHand[suitClove[i]]);
 				}
-				if (straightFlushList == null)
+				if (flushList == null)
 				{
-					straightFlushList = new List<List<CardObject>>();
+					flushList = new List<List<CardObject>>();
 				}
-				straightFlushList.Add(flushHand);
+				flushList.Add(flushHand);
 			}
 			
 			if (suitHeart.Count >= 5)
@@ -762,11 +762,11 @@ public class CapsaUtilities
 				{
 					flushHand.Add(playerHand[suitHeart[i]]);
 				}
-				if (straightFlushList == null)
+				if (flushList == null)
 				{
-					straightFlushList = new List<List<CardObject>>();
+					flushList = new List<List<CardObject>>();
 				}
-				straightFlushList.Add(flushHand);
+				flushList.Add(flushHand);
 			}
 			
 			if (suitSpade.Count >= 5)
@@ -776,14 +776,14 @@ public class CapsaUtilities
 				{
 					flushHand.Add(playerHand[suitSpade[i]]);
 				}
-				if (straightFlushList == null)
+				if (flushList == null)
 				{
-					straightFlushList = new List<List<CardObject>>();
+					flushList = new List<List<CardObject>>();
 				}
-				straightFlushList.Add(flushHand);
+				flushList.Add(flushHand);
 			}
 			
-			return straightFlushList;
+			return flushList;
 		}
 		
 		return null;
