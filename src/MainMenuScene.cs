@@ -154,7 +154,7 @@ public class MainMenuScene : Scene
         if (ServerManager.Instance.PlayerData.InHandMoney >= CapsaUtilities.MINIMUM_BET)
         {
             PopupManager.ShowLoadingPopup(StringDataManager.GetString("OTHER", "ENTERING"));
-            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest("31", new Sfs2X.Entities.Data.SFSObject()));
+            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest(ServerConstant.QUICK_PLAY, new Sfs2X.Entities.Data.SFSObject()));
         }
         else
         {
