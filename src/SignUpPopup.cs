@@ -61,8 +61,7 @@ public class SignUpPopup : Popup
 
     void SetupString()
     {
-        string todo = StringDataManager.GetString("POPUPS", "SIGNUP_TITLE");
-        _title.text = _signUp.text = todo;
+        _title.text = _signUp.text = StringDataManager.GetString("POPUPS", "SIGNUP_TITLE");
         _description.text = StringDataManager.GetString("POPUPS", "SIGNUP_DESCRIPTION");
     }
 
