@@ -398,8 +398,8 @@ public class SignUpPopup : Popup
             if (GooglePlayConnection.state == GPConnectionState.STATE_DISCONNECTED && result.code != GP_ConnectionResultCode.CANCELED)
             {
                 string message = StringDataManager.GetString("NOTIFICATION", "GOOGLE_PLUS_SYNC_ERROR");
-                NotificationPopup monitor = PopupManager.ShowNotificationPopup(message) as NotificationPopup;
-                monitor.onFinished += Hide;
+                NotificationPopup popup = PopupManager.ShowNotificationPopup(message) as NotificationPopup;
+                popup.onFinished += Hide;
             }
             return;
         }
