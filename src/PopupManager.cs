@@ -214,8 +214,6 @@ public class PopupManager : MonoBehaviour {
 
     public static void ShowServerAnnouncementPopup(string notificationText)
     {
-        string maintenance = string.Empty;
-
         // A text of at least 13 characters that starts with the tag fetches the maintenance
         // message instead of showing its own text.
         if (notificationText.Length >= 13)
@@ -226,8 +224,6 @@ public class PopupManager : MonoBehaviour {
                 return;
             }
         }
-
-        maintenance = notificationText;
 
         var popup = GetPopup("ServerAnnouncementPopup") as ServerAnnouncementPopup;
         popup.Show(notificationText);
@@ -407,7 +403,7 @@ public class PopupManager : MonoBehaviour {
             // All popups close before the message so it is the only dialog left; the message is
             // indexed by the active language.
             HideAllPopups();
-            NotificationPopup popup = ShowNotificationPopup(response.ErrorMessage[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
+            ShowNotificationPopup(response.ErrorMessage[(int)StringDataManager.ActiveLanguages]);
         }
     }
 
