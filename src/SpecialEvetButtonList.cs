@@ -182,7 +182,7 @@ public class SpecialEvetButtonList : MonoBehaviour
         // admin, with its remaining time.
         if (specialEventData.BuffJumpTimeLeft > 0)
         {
-            GameObject scorllChild = Instantiate(gameItemObj) as GameObject;
+            GameObject scorllChild = Instantiate(gameItemObj);
             RectTransform scorllChildRect = scorllChild.GetComponent<RectTransform>();
 
             scorllChildRect.SetParent(gameItemParent);
@@ -196,7 +196,7 @@ public class SpecialEvetButtonList : MonoBehaviour
         if (specialEventData.BuffJokerTimeLeft > 0)
         {
   
-            GameObject scorllChild = Instantiate(gameItemObj) as GameObject;
+            GameObject scorllChild = Instantiate(gameItemObj);
             RectTransform scorllChildRect = scorllChild.GetComponent<RectTransform>();
 
             scorllChildRect.SetParent(gameItemParent);
@@ -209,7 +209,7 @@ public class SpecialEvetButtonList : MonoBehaviour
         }
         if (specialEventData.BuffSuperAdminTimeLeft > 0)
         {
-            GameObject scorllChild = Instantiate(gameItemObj) as GameObject;
+            GameObject scorllChild = Instantiate(gameItemObj);
             RectTransform scorllChildRect = scorllChild.GetComponent<RectTransform>();
 
             scorllChildRect.SetParent(gameItemParent);

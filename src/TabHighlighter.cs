@@ -8,8 +8,8 @@ public class TabHighlighter : MonoBehaviour
     // Use this for initialization
     void Start ()
     {
-        thisTransform = GetComponent<RectTransform>() as RectTransform;
-        highlighterTransform = highlighter.GetComponent<RectTransform>() as RectTransform;
+        thisTransform = GetComponent<RectTransform>();
+        highlighterTransform = highlighter.GetComponent<RectTransform>();
     }
 	
 	public void SetHighlighter()
