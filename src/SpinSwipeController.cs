@@ -42,11 +42,8 @@ public class SpinSwipeController : MonoBehaviour, IEndDragHandler, IEventSystemH
     {
         elpasedTime += Time.deltaTime;
 
-        float top;
-
         // Pulses alpha between 0 and 1. With speed 5 one cycle takes 2π/5 ≈ 1.26 s.
-        top = 0.5f + 0.5f * Mathf.Sin (elpasedTime * swipeImageFadeSpeed);        
-		SetImageAlpha(top);
+		SetImageAlpha(0.5f + 0.5f * Mathf.Sin (elpasedTime * swipeImageFadeSpeed));
     }
 
     public void OnBeginDrag(PointerEventData eventData)

@@ -120,7 +120,7 @@ public class iOSManager : MonoBehaviour {
 		ServerManager.Instance.LoginToServerWithGoogle (GoogleAccountManager.instance.googleAccountInfo.id, name, userName, GoogleAccountManager.instance.accessToken, gender, GoogleAccountManager.instance.googleAccountInfo.image.url);
 	}
 	public void googleLoginError(string error){
-		NotificationPopup np = PopupManager.ShowNotificationPopup (error) as NotificationPopup;
+		PopupManager.ShowNotificationPopup (error);
 	}
 
 	public void galleryPickerOpen()
