@@ -150,15 +150,15 @@ public class SpinPopup : Popup {
         ServerManager.Instance.OnGetUseDailySpinResultFailed -= OnGetUseDailySpinResult;
         ServerManager.Instance.OnGetUseDailySpinResult -= OnGetUseDailySpinResult;
 
-        // Slot 2 of the event button list is the spin entry; it stays visible only while spins
-        // remain. SetEventButtonList must have been called before Hide, or this throws.
+        // The spin entry of the event button list stays visible only while spins remain.
+        // SetEventButtonList must have been called before Hide, or this throws.
         if (availableCount > 0)
         {
-            eventButtonList.buttons[2].SetActive(true);
+            eventButtonList.buttons[(int)SpecialEventButtonIndex.DailySpin].SetActive(true);
         }
         else
         {
-            eventButtonList.buttons[2].SetActive(false);
+            eventButtonList.buttons[(int)SpecialEventButtonIndex.DailySpin].SetActive(false);
         }
 
         // This handler removes itself after one reply, so each Hide asks for event numbers once.
