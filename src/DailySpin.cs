@@ -4,10 +4,10 @@ public class DailySpin : MonoBehaviour {
 
 	public GameObject thePointer; //attach in Inspector
 	private Vector2 lastPointerPos;
-	private RectTransform currPointerPos;
+	private RectTransform pointerRect;
 	void Start () {
-		currPointerPos = thePointer.GetComponent<RectTransform>();
-		lastPointerPos = currPointerPos.anchoredPosition;
+		pointerRect = thePointer.GetComponent<RectTransform>();
+		lastPointerPos = pointerRect.anchoredPosition;
 	}
 
 	void Update () {
@@ -24,7 +24,7 @@ public class DailySpin : MonoBehaviour {
 	/// </summary>
 	public void TurningByDrag()
 	{
-	    Vector2 currentPos = currPointerPos.anchoredPosition;
+	    Vector2 currentPos = pointerRect.anchoredPosition;
 	    // Moving right or up gives positive torque; a diagonal move of (+5, -5) cancels to zero.
 	    float delta = (currentPos.x - lastPointerPos.x) + (currentPos.y - lastPointerPos.y);
 		rigidbody2D.AddTorque(delta);
