@@ -68,11 +68,11 @@ public class WebViewPopup : Popup {
 		 xGab = centerX - halfImageW;
 		 yGab = centerY - halfImageH;
 
-		 int ChatRect_endX = centerX + halfImageW;
-		 int ChatRect_endY = centerY + halfImageH;
+		 int newsRect_endX = centerX + halfImageW;
+		 int newsRect_endY = centerY + halfImageH;
 
-		widthGab = Screen.width - ChatRect_endX;
-		heightGab = Screen.height - ChatRect_endY;
+		widthGab = Screen.width - newsRect_endX;
+		heightGab = Screen.height - newsRect_endY;
 
 		uiWidth = Screen.width - (xGab + widthGab);
 		uiHeight = Screen.height - (yGab + heightGab);
@@ -80,7 +80,7 @@ public class WebViewPopup : Popup {
 
 		backimg= Resources.Load("Images/news_black_bg") as Texture2D;
 
-		xBtnPosX = ChatRect_endX;
+		xBtnPosX = newsRect_endX;
 		xBtnPosY = yGab;
 
 		xBtnStyle.normal.background	= Resources.Load("Images/news_black_close") as Texture2D;
