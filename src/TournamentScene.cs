@@ -101,8 +101,8 @@ public class TournamentScene : Scene
     private void Start()
     {
         SetupString();
-        // ActiveGirl is cast to int, and any value above zero picks the VIP background.
-        if ((int)ServerManager.Instance.PlayerData.ActiveGirl > 0)
+        // Any ActiveGirl above zero picks the VIP background.
+        if (ServerManager.Instance.PlayerData.ActiveGirl > 0)
         {
             TournBG.sprite = Resources.Load<Sprite>("Images/base_background_VIP");
         }
