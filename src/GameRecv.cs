@@ -16,19 +16,19 @@ public class GameRecv
         int seatIndex = dataObject.GetInt("115");
         int localIndex = GameManager.Instance.getSeatIndex(seatIndex);
 
-        bool isOwner = dataObject.GetBool("117");
+        bool isWaiting = dataObject.GetBool("117");
         long money = playerDataObject.GetLong("3");
-        bool isFemale = playerDataObject.GetBool("120");
-        bool isWaitingPlayer = playerDataObject.GetBool("159");
+        bool missionObtained = playerDataObject.GetBool("120");
+        bool alreadyPassed = playerDataObject.GetBool("159");
         string playerName = playerDataObject.GetUtfString("7");
-        int playerLevel = playerDataObject.GetInt("8");
-        int playerExp = playerDataObject.GetInt("10");
+        int playerGender = playerDataObject.GetInt("8");
+        int playerLevel = playerDataObject.GetInt("10");
         int currentItemDecoration = playerDataObject.GetInt("177");
-        bool playerPowerStatus = playerDataObject.GetBool("128");
+        bool isVip = playerDataObject.GetBool("128");
 
         // Seats that join later are placed through getSeatIndex, so they appear relative to the
         // local player.
-        GameManager.Instance.Players[localIndex].Activate(userID, seatIndex, isOwner, money, isFemale, isWaitingPlayer, playerName, playerLevel, playerExp, currentItemDecoration, playerPowerStatus, false);
+        GameManager.Instance.Players[localIndex].Activate(userID, seatIndex, isWaiting, money, missionObtained, alreadyPassed, playerName, playerGender, playerLevel, currentItemDecoration, isVip, false);
         SoundManager.instance.Play(SoundManager.Channel.SFX, "Hint Button (1)");
     }
 
@@ -69,33 +69,33 @@ public class GameRecv
         // local deadlines.
         ServerManager.Instance.LastServerTime = dataObject.GetLong("25");
         ServerManager.Instance.LastLocalTime = Time.time;
-        bool[] localIndexIsOwner = new bool[4];
-        int[] serverIndex = new int[4];
+        bool[] isWaiting = new bool[4];
+        int[] userID = new int[4];
         int[] cardRemaining = new int[4];
         long[] money = new long[4];
-        bool[] isFemale = new bool[4];
-        bool[] isWaitingPlayer = new bool[4];
-        bool[] isPlayerPassing = new bool[4];
-        bool[] playerPowerStatus = new bool[4];
+        bool[] missionObtained = new bool[4];
+        bool[] alreadyPassed = new bool[4];
+        bool[] isAdmin = new bool[4];
+        bool[] isVip = new bool[4];
         string[] playerName = new string[4];
+        int[] playerGender = new int[4];
         int[] playerLevel = new int[4];
-        int[] playerExp = new int[4];
         int[] currentItemDecoration = new int[4];
-        int[] playerCharacter = new int[4];
+        int[] playerExp = new int[4];
 
         long roomMinimumValue = dataObject.GetLong("51");
         bool missionStatus = dataObject.GetBool("52");
-        bool isPlaying = dataObject.GetBool("53");
+        bool winnerOnly = dataObject.GetBool("53");
         bool isHiddenRoom = dataObject.GetBool("55");
         bool isGameRunning = dataObject.GetBool("123");
         int missionID = dataObject.GetInt("119");
         int roomPlayerNumber = dataObject.GetInt("62");
-        bool isQuickRoom = dataObject.GetBool("61");
-        bool isTeamBattle = dataObject.GetBool("64");
-        bool isCallingFriendMode = dataObject.GetBool("63");
+        bool extraRule = dataObject.GetBool("61");
+        bool speedRoom = dataObject.GetBool("64");
+        bool vipRoom = dataObject.GetBool("63");
 
         ServerManager.Instance.tournamentRoom = dataObject.GetBool("72");
-        GameManager.Instance.SetRoomInformation(roomMinimumValue, missionStatus, isPlaying, isHiddenRoom, isQuickRoom, roomPlayerNumber, isTeamBattle, isCallingFriendMode);
+        GameManager.Instance.SetRoomInformation(roomMinimumValue, missionStatus, winnerOnly, isHiddenRoom, extraRule, roomPlayerNumber, speedRoom, vipRoom);
 
         bool specialStatus = false;         //Enter & Got specialStatus
         // Seat objects are keyed by server seat number "0" to "n-1". A user id of -1 marks an
@@ -104,31 +104,31 @@ public class GameRecv
         {
             ISFSObject playerDataObject = dataObject.GetSFSObject(i.ToString());
 
-            serverIndex[i] = playerDataObject.GetInt("5");
-            localIndexIsOwner[i] = playerDataObject.GetBool("117");
+            userID[i] = playerDataObject.GetInt("5");
+            isWaiting[i] = playerDataObject.GetBool("117");
             cardRemaining[i] = playerDataObject.GetInt("121");
             money[i] = playerDataObject.GetLong("3");
-            isPlayerPassing[i] = playerDataObject.GetBool("133");
-            isWaitingPlayer[i] = playerDataObject.GetBool("159");
+            isAdmin[i] = playerDataObject.GetBool("133");
+            alreadyPassed[i] = playerDataObject.GetBool("159");
             playerName[i] = playerDataObject.GetUtfString("7");
-            playerLevel[i] = playerDataObject.GetInt("8");
-            playerExp[i] = playerDataObject.GetInt("10");
+            playerGender[i] = playerDataObject.GetInt("8");
+            playerLevel[i] = playerDataObject.GetInt("10");
             currentItemDecoration[i] = playerDataObject.GetInt("177");
-            playerCharacter[i] = playerDataObject.GetInt("9");
-            isFemale[i] = playerDataObject.GetBool("120");
-            playerPowerStatus[i] = playerDataObject.GetBool("128");
+            playerExp[i] = playerDataObject.GetInt("9");
+            missionObtained[i] = playerDataObject.GetBool("120");
+            isVip[i] = playerDataObject.GetBool("128");
         }
 
         // The local player is found by id first. ServerSeat is set and the local player is always
         // placed in local slot 0 before the other seats are placed.
         for (int i = 0; i < roomPlayerNumber; i++)
         {
-            if (serverIndex[i] == ServerManager.Instance.PlayerID)
+            if (userID[i] == ServerManager.Instance.PlayerID)
             {
                 GameManager.Instance.ServerSeat = i;
 
                 //Enter & Got specialStatus
-                GameManager.Instance.Players[0].Activate(serverIndex[i], i, localIndexIsOwner[i], money[i], isFemale[i], isWaitingPlayer[i], playerName[i], playerLevel[i], playerExp[i], currentItemDecoration[i], playerPowerStatus[i], isPlayerPassing[i]);
+                GameManager.Instance.Players[0].Activate(userID[i], i, isWaiting[i], money[i], missionObtained[i], alreadyPassed[i], playerName[i], playerGender[i], playerLevel[i], currentItemDecoration[i], isVip[i], isAdmin[i]);
 
                 // A local player who is waiting cannot start the start countdown, so the table is
                 // treated as already running.
@@ -145,11 +145,11 @@ public class GameRecv
         {
             // Empty seats and the local player are skipped. cnt counts the other players who are
             // seated.
-            if (serverIndex[i] != -1 && serverIndex[i] != ServerManager.Instance.PlayerID)
+            if (userID[i] != -1 && userID[i] != ServerManager.Instance.PlayerID)
             {
                 int localIndex = GameManager.Instance.getSeatIndex(i);
 
-                GameManager.Instance.Players[localIndex].Activate(serverIndex[i], i, localIndexIsOwner[i], money[i], isFemale[i], isWaitingPlayer[i], playerName[i], playerLevel[i], playerExp[i], currentItemDecoration[i], playerPowerStatus[i], isPlayerPassing[i]);
+                GameManager.Instance.Players[localIndex].Activate(userID[i], i, isWaiting[i], money[i], missionObtained[i], alreadyPassed[i], playerName[i], playerGender[i], playerLevel[i], currentItemDecoration[i], isVip[i], isAdmin[i]);
                 cnt++;
             }
         }
@@ -172,7 +172,7 @@ public class GameRecv
 
             for (int i = 0; i < roomPlayerNumber; i++)
             {
-                if (serverIndex[i] != -1 && serverIndex[i] != ServerManager.Instance.PlayerID)
+                if (userID[i] != -1 && userID[i] != ServerManager.Instance.PlayerID)
                 {
                     int localIndex = GameManager.Instance.getSeatIndex(i);
 
