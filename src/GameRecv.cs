@@ -479,11 +479,11 @@ public class GameRecv
         PopupManager.HidePopups("LoadingPopup", "NewResultPopup");
         int cardStatus = dataObject.GetInt("192");
         int turnByUserID = dataObject.GetInt("190");
-        int specialStatusUserID = dataObject.GetInt("191");
-        int andLife = dataObject.GetInt("62");
-        bool isDoubleDeal = dataObject.GetBool("61");
-        bool isSuperDeal = dataObject.GetBool("64");
-        bool isActiveDrawPile = dataObject.GetBool("63");
+        int turnByServerSeat = dataObject.GetInt("191");
+        int maxPlayers = dataObject.GetInt("62");
+        bool extraRule = dataObject.GetBool("61");
+        bool speedRoom = dataObject.GetBool("64");
+        bool vipRoom = dataObject.GetBool("63");
 
         int localIndex = -1;
         // A negative user id means no play or pass is attached to this message, so localIndex
@@ -509,7 +509,7 @@ public class GameRecv
         if (localIndex != -1)
         {
             //  make mission obtained
-            ISFSObject specialStatus = dataObject.GetSFSObject("116").GetSFSObject(specialStatusUserID.ToString());
+            ISFSObject specialStatus = dataObject.GetSFSObject("116").GetSFSObject(turnByServerSeat.ToString());
             // The mission is shown as obtained only when flag "188" is false and flag "189" is
             // true.
             if (!specialStatus.GetBool("188") && specialStatus.GetBool("189"))
@@ -599,12 +599,12 @@ public class GameRecv
 
         int serverRound = dataObject.GetInt("101");
         int passCount = dataObject.GetInt("100");
-        int serverIndex = dataObject.GetInt("5");
-        long ServerServerTime = dataObject.GetLong("25");
+        int turnUserID = dataObject.GetInt("5");
+        long serverTime = dataObject.GetLong("25");
         // Server time is turned into local time using the last known pair of clocks. For example,
         // if LastServerTime is 100000 ms, the new server time is 103500 ms and LastLocalTime is
         // 20.0 s, the result is 3.5 + 20.0 = 23.5 s of local time.
-        float ServerTimeToLocalTime = (ServerServerTime - ServerManager.Instance.LastServerTime) / 1000f + ServerManager.Instance.LastLocalTime;
+        float ServerTimeToLocalTime = (serverTime - ServerManager.Instance.LastServerTime) / 1000f + ServerManager.Instance.LastLocalTime;
         // The deadline adds the turn length in seconds from key "1". For example, 23.5 + 15 gives
         // a local deadline of 38.5 s.
         float localDeadline = ServerTimeToLocalTime + dataObject.GetInt("1");
@@ -615,19 +615,19 @@ public class GameRecv
         // The clock pair is rebased only after the timer is worked out from the old pair. Moving
         // these two lines above the calculation would make the elapsed time always zero.
         ServerManager.Instance.LastLocalTime = Time.time;
-        ServerManager.Instance.LastServerTime = ServerServerTime;
+        ServerManager.Instance.LastServerTime = serverTime;
 
         int startIndex = dataObject.GetInt("164");
         int newStartindex = dataObject.GetInt("169");
-        int cardCode = dataObject.GetInt("171");
+        int cardsByLastPlay = dataObject.GetInt("171");
         string[] myRemainCards = dataObject.GetUtfStringArray("170");
 
-        int localRound = -1;
+        int turnLocalIndex = -1;
         for (int i = 0; i < 4; i++)
         {
-            if (GameManager.Instance.Players[i].PlayerID == serverIndex)
+            if (GameManager.Instance.Players[i].PlayerID == turnUserID)
             {
-                localRound = i;
+                turnLocalIndex = i;
                 break;
             }
         }
@@ -718,7 +718,7 @@ public class GameRecv
         // The local hand is rebuilt from the server list only on the local player's turn while
         // playing. Group information is saved before the card objects are destroyed and restored
         // afterwards, so the player's card grouping survives.
-        if (localRound == 0 && GameManager.Instance.IsPlaying && !GameManager.Instance.Players[0].IsWaiting)
+        if (turnLocalIndex == 0 && GameManager.Instance.IsPlaying && !GameManager.Instance.Players[0].IsWaiting)
         {
             GameManager.Instance.SaveGroupInformation();
             GameManager.Instance.DestroyCardObject(0);
@@ -733,12 +733,12 @@ public class GameRecv
 
         // A card code of zero or less means nothing is on the table, so the next play is a free
         // lead.
-        if (cardCode <= 0)
+        if (cardsByLastPlay <= 0)
         {
             GameManager.Instance.FirstTurn = true;
         }
 
-        GameManager.Instance.CurrentCardPlay = cardCode;
+        GameManager.Instance.CurrentCardPlay = cardsByLastPlay;
 
         // If the server has moved to a new round, the round change waits one second so the
         // previous play can finish. One second is taken off the timer so the deadline stays the
@@ -748,19 +748,19 @@ public class GameRecv
             //  message를 빨리 받을 경우에 대한 예외처리
             CapsaUtilities.CallDelayedMethod(1f, () =>
             {
-                GameManager.Instance.NewRound(localRound, timer - 1f);
+                GameManager.Instance.NewRound(turnLocalIndex, timer - 1f);
             });
         }
         else
         {
-            GameManager.Instance.NewTurn(localRound, timer);
+            GameManager.Instance.NewTurn(turnLocalIndex, timer);
         }
 
         // This is assigned only after the comparison above and the pass check, which both need the
         // previous round.
         GameManager.Instance.ServerRound = serverRound;
 
-        if (localRound == 0)
+        if (turnLocalIndex == 0)
         {
             GameManager.Instance.setAleadyAct();
         }
@@ -768,31 +768,31 @@ public class GameRecv
 
     public static void playCard(SFSObject dataObject)
     {
-        int serverIndex = dataObject.GetInt("5");
+        int playerID = dataObject.GetInt("5");
         string[] cardsCode = dataObject.GetUtfStringArray("2");
 
-        int localRound = -1;
+        int localIndex = -1;
 
         for (int i = 0; i < 4; i++)
         {
-            if (GameManager.Instance.Players[i].PlayerID == serverIndex)
+            if (GameManager.Instance.Players[i].PlayerID == playerID)
             {
-                localRound = i;
+                localIndex = i;
                 break;
             }
         }
 
         List<CardObject> listCardObjects = new List<CardObject>();
 
-        if (localRound != 0)
+        if (localIndex != 0)
         {
             for (int j = 0; j < cardsCode.Length; j++)
             {
-                GameManager.Instance.AssignCardsValue(localRound, j, cardsCode[j]);
-                listCardObjects.Add(GameManager.Instance.Players[localRound].HandCardObject[j]);
+                GameManager.Instance.AssignCardsValue(localIndex, j, cardsCode[j]);
+                listCardObjects.Add(GameManager.Instance.Players[localIndex].HandCardObject[j]);
             }
 
-            GameManager.Instance.PlayCards(localRound, listCardObjects);
+            GameManager.Instance.PlayCards(localIndex, listCardObjects);
         }
         else
         {
@@ -812,27 +812,27 @@ public class GameRecv
 
     public static void passTurn(SFSObject dataObject)
     {
-        int serverIndex = dataObject.GetInt("5");
+        int playerID = dataObject.GetInt("5");
 
-        int localRound = -1;
+        int localIndex = -1;
         for (int i = 0; i < 4; i++)
         {
-            if (GameManager.Instance.Players[i].PlayerID == serverIndex)
+            if (GameManager.Instance.Players[i].PlayerID == playerID)
             {
-                localRound = i;
+                localIndex = i;
                 break;
             }
         }
 
-        if (localRound != 0)
+        if (localIndex != 0)
         {
-            GameManager.Instance.Pass(localRound);
+            GameManager.Instance.Pass(localIndex);
         }
         else
         {
             if (!GameManager.Instance.Players[0].PassObject.activeInHierarchy)
             {
-                GameManager.Instance.Pass(localRound);
+                GameManager.Instance.Pass(localIndex);
             }
         }
     }
@@ -843,7 +843,7 @@ public class GameRecv
     {
         string rank = string.Empty;
 
-        int[] ServerIndex = new int[4];
+        int[] userID = new int[4];
         long[] winningMoney = new long[4];
         long[] moneyAccount = new long[4];
         int[] currentLevel = new int[4];
@@ -863,7 +863,7 @@ public class GameRecv
 
             ISFSObject playerFinalState = dataObject.GetSFSObject(rank);
 
-            ServerIndex[i] = playerFinalState.GetInt("5");
+            userID[i] = playerFinalState.GetInt("5");
             winningMoney[i] = playerFinalState.GetLong("194");
             moneyAccount[i] = playerFinalState.GetLong("3");
             currentLevel[i] = playerFinalState.GetInt("10");
@@ -901,7 +901,7 @@ public class GameRecv
     {
         string rank = string.Empty;
 
-        int[] ServerIndex = new int[4];
+        int[] userID = new int[4];
         long[] winningMoney = new long[4];
         long[] moneyAccount = new long[4];
         int[] currentLevel = new int[4];
@@ -946,7 +946,7 @@ public class GameRecv
 
             ISFSObject playerFinalState = dataObject.GetSFSObject(rank);
 
-            ServerIndex[i] = playerFinalState.GetInt("5");
+            userID[i] = playerFinalState.GetInt("5");
             winningMoney[i] = playerFinalState.GetLong("194");
             moneyAccount[i] = playerFinalState.GetLong("3");
             currentLevel[i] = playerFinalState.GetInt("10");
@@ -960,7 +960,7 @@ public class GameRecv
             PlayerObject playerObject = GameManager.Instance.Players[playerIndex];
             // Empty seats, waiting players and finishers with id -1 are left out of both the
             // winner and loser lists.
-            if (playerObject.PlayerID == -1 || playerObject.IsWaiting || ServerIndex[i] == -1)
+            if (playerObject.PlayerID == -1 || playerObject.IsWaiting || userID[i] == -1)
             {
                 continue;
             }
@@ -1129,17 +1129,17 @@ public class GameRecv
         int serverRound = dataObject.GetInt("101");
         int passCount = dataObject.GetInt("100");
         int startIndex = dataObject.GetInt("164");
-        long ServerServerTime = dataObject.GetLong("25");
+        long serverTime = dataObject.GetLong("25");
         // This uses the same server-to-local conversion as newTurn. The last pair of clocks is
         // used first and then replaced below.
-        float ServerTimeToLocalTime = (ServerServerTime - ServerManager.Instance.LastServerTime) / 1000f + ServerManager.Instance.LastLocalTime;
+        float ServerTimeToLocalTime = (serverTime - ServerManager.Instance.LastServerTime) / 1000f + ServerManager.Instance.LastLocalTime;
         float localDeadline = ServerTimeToLocalTime + dataObject.GetInt("1");
         float timer = Mathf.Min(15f, localDeadline - Time.time);
 
         // The clocks are rebased after the timer is computed, so the next message measures from
         // this one.
         ServerManager.Instance.LastLocalTime = Time.time;
-        ServerManager.Instance.LastServerTime = ServerServerTime;
+        ServerManager.Instance.LastServerTime = serverTime;
 
         int cardsByLastPlay = dataObject.GetInt("171");
         string[] myRemainCards = dataObject.GetUtfStringArray("170");
@@ -1226,11 +1226,11 @@ public class GameRecv
             GameManager.Instance.FirstTurn = true;
         }
 
-        int localRound = GameManager.Instance.getSeatIndex(startIndex);
+        int turnLocalIndex = GameManager.Instance.getSeatIndex(startIndex);
         GameManager.Instance.CurrentCardPlay = cardsByLastPlay;
         GameManager.Instance.IsPlaying = true;
         GameManager.Instance.ServerRound = serverRound;
-        GameManager.Instance.NewTurn(localRound, timer);
+        GameManager.Instance.NewTurn(turnLocalIndex, timer);
 
         // When auto mode is off, AutoPlay_Click is called with false.
         if (!GameManager.Instance.IsAutoMode)
@@ -1335,7 +1335,7 @@ public class GameRecv
         {
             ISFSObject playerDataObject = dataObject.GetSFSObject(i.ToString());
 
-            int serverIndex = playerDataObject.GetInt("5");
+            int playerID = playerDataObject.GetInt("5");
             long money = playerDataObject.GetLong("3");
 
             // Server entries are matched to seats by player id. Empty and waiting seats are never
@@ -1348,7 +1348,7 @@ public class GameRecv
                     continue;
                 }
 
-                if (playerObject.PlayerID != serverIndex)
+                if (playerObject.PlayerID != playerID)
                 {
                     continue;
                 }
