@@ -3163,7 +3163,7 @@ public class GameManager : MonoBehaviour
     {
         // Starts the flying items at the sender's seat. If the sender is not found, seat 0 is
         // used. The sender's coin label takes the new coin value, and so does the local balance when the sender is local.
-        int receiverIndex = 0;
+        int senderIndex = 0;
         for (int i = 0; i < 4; i++)
         {
             if (Players[i].PlayerID == senderID)
@@ -3171,7 +3171,7 @@ public class GameManager : MonoBehaviour
                 Players[i].CoinLabel.text = CapsaUtilities.ConvertDisplayNumber(coins);
                 if (i == 0)
                     ServerManager.Instance.PlayerData.InHandMoney = coins;
-                receiverIndex = i;
+                senderIndex = i;
                 break;
             }
         }
@@ -3179,7 +3179,7 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < DecorationAnimationObject.Length; i++)
         {
             DecorationAnimationObject[i].gameObject.SetActive(false);
-            DecorationAnimationObject[i].transform.position = Players[receiverIndex].Decoration.transform.position;
+            DecorationAnimationObject[i].transform.position = Players[senderIndex].Decoration.transform.position;
             DecorationAnimationObject[i].sprite = Resources.Load<Sprite>("Images/Decoration/deco" + decoID);
             DecorationAnimationObject[i].SetNativeSize();
             DecorationAnimationObject[i].transform.localScale = new Vector3(0.8f, 0.8f, 1f);

@@ -1267,14 +1267,14 @@ public class GameRecv
             decorationPopup.Hide();
         }
 
-        int currentItemDecoration = dataObject.GetInt("177");
-        int selectedItemDecoration = dataObject.GetInt("13");
-        int[] ownItemDecoration = dataObject.GetIntArray("11");
-        long currentMoney = dataObject.GetLong("3");
+        int decoID = dataObject.GetInt("177");
+        int senderID = dataObject.GetInt("13");
+        int[] receiverIDs = dataObject.GetIntArray("11");
+        long senderMoney = dataObject.GetLong("3");
 
-        // The selected item, the owned list, the money and the current item are all applied
-        // together from one server reply.
-        GameManager.Instance.GiveDecorationItem(selectedItemDecoration, ownItemDecoration, currentMoney, currentItemDecoration);
+        // The sender, the receivers, the sender's money and the item are all applied together
+        // from one server reply.
+        GameManager.Instance.GiveDecorationItem(senderID, receiverIDs, senderMoney, decoID);
     }
 
     public static void getRoomMessage(SFSObject dataObject)
@@ -1287,7 +1287,7 @@ public class GameRecv
         {
             int serverIndex = dataObject.GetInt("115");
             string nickname = dataObject.GetUtfString("7");
-            string dialogualCode = dataObject.GetUtfString("1");
+            string timeLabel = dataObject.GetUtfString("1");
             string txtMessage = dataObject.GetUtfString("14");
 
             // The loading icon is cleared only when the local player's own message comes back.
@@ -1296,7 +1296,7 @@ public class GameRecv
                 chatPopup.LoadingIcon.SetActive(false);
             }
 
-            chatPopup.NewMessage(dialogualCode, nickname, txtMessage);
+            chatPopup.NewMessage(timeLabel, nickname, txtMessage);
 
             int localIndex = GameManager.Instance.getSeatIndex(serverIndex);
 
