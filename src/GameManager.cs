@@ -2900,20 +2900,20 @@ public class GameManager : MonoBehaviour
             Players[playerIndex].HandCardObject.Remove(pickedCards[i]);
 
 
-            int isJoker = CapsaUtilities.GetCardSuit(pickedCards[i].CardCode);
+            int cardSuit = CapsaUtilities.GetCardSuit(pickedCards[i].CardCode);
 
             // Five-card plays and jokers are animated as combos, with a voice line. A joker counts
             // as combo value 300 in GetHandName.
-            if (pickedCards.Count == 5 || isJoker == 4)
+            if (pickedCards.Count == 5 || cardSuit == 4)
             {   //combo
                 int comboValue = 300;
-                if (isJoker != 4)
+                if (cardSuit != 4)
                 {
                     comboValue = CapsaUtilities.GetComboValue(pickedCards);
                 }
 
-                string textAtion = Players[playerIndex].Gender == 0 ? "Male_" : "Female_";
-                SoundManager.instance.Play(SoundManager.Channel.VOICE, textAtion + GetHandName(comboValue));
+                string voicePrefix = Players[playerIndex].Gender == 0 ? "Male_" : "Female_";
+                SoundManager.instance.Play(SoundManager.Channel.VOICE, voicePrefix + GetHandName(comboValue));
 
                 Players[playerIndex].PlayedCard[i].CachedRectTransform.SetParent(Players[playerIndex].Table.transform, true);
                 Players[playerIndex].PlayedCard[i].CachedRectTransform.localScale = new Vector3(1.5f, 1.5f, 1f);
@@ -2926,7 +2926,7 @@ public class GameManager : MonoBehaviour
                 Players[playerIndex].PlayedCard[i].CardMiddle.color = new Color32(255, 255, 255, 255);
 	
 								
-                if (isJoker == 4)
+                if (cardSuit == 4)
                 {
                     // Right after SetParent the joker card is the last child of the Table. It is
                     // tagged "J99" so that NewTurn keeps it visible, ClearTable skips it and
@@ -2949,7 +2949,7 @@ public class GameManager : MonoBehaviour
                 {
                     Players[playerIndex].PlayedCard[ctr].CachedRectTransform.DOScale(new Vector3(0.8f, 0.8f, 0), 0.1f);
                     Players[playerIndex].PlayedCard[ctr].CachedRectTransform.DOLocalMove(new Vector3((((pickedCards.Count - 1) * cardGap) / 2) * -1 + (ctr * cardGap), (ctr == 0 || ctr == (pickedCards.Count - 1)) ? -10 : (ctr == 2) ? 5 : 0, 0f), 0.1f);
-                    if (isJoker == 4)
+                    if (cardSuit == 4)
                     {
                         JokerEff[playerIndex].SetActive(true);
 						// Set again inside the tween callback so that a reset from JokerDeleteCard
@@ -3072,9 +3072,9 @@ public class GameManager : MonoBehaviour
     {
         m_alreadyAct = true;
         SoundManager.instance.Stop(SoundManager.Channel.SFX);
-        string textArationalPass = Players[playerIndex].Gender == 0 ? "Male" : "Female";
+        string voicePrefix = Players[playerIndex].Gender == 0 ? "Male" : "Female";
         // Picks one of five pass voice clips; Random.Range with ints excludes the upper bound.
-        SoundManager.instance.Play(SoundManager.Channel.VOICE, textArationalPass + "_Pass_" + Random.Range(1, 6).ToString());
+        SoundManager.instance.Play(SoundManager.Channel.VOICE, voicePrefix + "_Pass_" + Random.Range(1, 6).ToString());
 
         Players[playerIndex].PassObject.SetActive(true);
         Players[playerIndex].PassText.text = StringDataManager.GetString("OTHER", "PASS");
