@@ -195,7 +195,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public IEnumerator ShuffleCards()
     {
-        ShowMissionInformation(StringDataManager.GetString("SCENES", "GAME_BTN_FOURKIND"), 9, true);
+        ShowMissionInformation(StringDataManager.GetString("SCENES", "GAME_BTN_FOURKIND"), ServerConstant.MISSION_FOUR_OF_KIND, true);
 
         GameStartNotification.gameObject.SetActive(false);
         for (int i = 0; i < Players.Length; i++)
@@ -429,7 +429,7 @@ public class GameManager : MonoBehaviour
         if ( ServerManager.Instance.tournamentRoom ) {
             NormalSign.SetActive(false);
             TournamentSign.SetActive(true);
-            if ( ServerManager.Instance.playerBuffList.buffData.ContainsKey( 15 ) 
+            if ( ServerManager.Instance.playerBuffList.buffData.ContainsKey( (int)CapsaUtilities.PLAYER_BUFF_INDEX.PLAYER_BUFF_WINNER ) 
                 && ServerManager.Instance.PlayerData.TournamentRound < 1 ) {
                 ServerManager.Instance.PlayerData.TournamentRound = 1;
             }
@@ -477,39 +477,39 @@ public class GameManager : MonoBehaviour
         MissionText.text = missionText;
 
         string handName = string.Empty;
-        if (missId == 1)
+        if (missId == ServerConstant.MISSION_DOUBLE_JACKS)
         {
             handName = "2 Jacks";
         }
-        else if (missId == 2)
+        else if (missId == ServerConstant.MISSION_DOUBLE_QUEENS)
         {
             handName = "2 Queens";
         }
-        else if (missId == 3)
+        else if (missId == ServerConstant.MISSION_DOUBLE_KINGS)
         {
             handName = "2 Kings";
         }
-        else if (missId == 4)
+        else if (missId == ServerConstant.MISSION_DOUBLE_ACES)
         {
             handName = "2 Aces";
         }
-        else if (missId == 5)
+        else if (missId == ServerConstant.MISSION_BIG_2)
         {
             handName = "Big 2";
         }
-        else if (missId == 6)
+        else if (missId == ServerConstant.MISSION_STRAIGHT)
         {
             handName = "Straight";
         }
-        else if (missId == 7)
+        else if (missId == ServerConstant.MISSION_FLUSH)
         {
             handName = "Flush";
         }
-        else if (missId == 8)
+        else if (missId == ServerConstant.MISSION_FULL_HOUSE)
         {
             handName = "FullHouse";
         }
-        else if (missId == 9)
+        else if (missId == ServerConstant.MISSION_FOUR_OF_KIND)
         {
             handName = "4 of a Kind";
         }
