@@ -1074,8 +1074,8 @@ public class GameManager : MonoBehaviour
                 else
                 {
                     if (roundSpec && m_recommendedCards.Count == 2 &&
-                        (m_recommendedCards[0].CardCode.Substring(1).ToString()).Equals("2") &&
-                        (m_recommendedCards[1].CardCode.Substring(1).ToString()).Equals("2"))
+                        m_recommendedCards[0].CardCode.Substring(1).Equals("2") &&
+                        m_recommendedCards[1].CardCode.Substring(1).Equals("2"))
                     {
                         GameTips.Instance.gameTipsShow(true);
                         GameTips.Instance.setTipsMessage(
@@ -3277,40 +3277,31 @@ public class GameManager : MonoBehaviour
 
             switch (Instance.gmResultPopup[i].resultType) {
                 case 1:
-                    WinSmallLeft effect1 = Instance.gmResultPopup[i].resultPopup.GetComponent<WinSmallLeft>();
-                    effect1.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<WinSmallLeft>().startZoomOut(i);
                     break;
                 case 2:
-                    WinBigLeft effect2 = Instance.gmResultPopup[i].resultPopup.GetComponent<WinBigLeft>();
-                    effect2.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<WinBigLeft>().startZoomOut(i);
                     break;
                 case 3:
-                    WinSmallRight effect3 = Instance.gmResultPopup[i].resultPopup.GetComponent<WinSmallRight>();
-                    effect3.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<WinSmallRight>().startZoomOut(i);
                     break;
                 case 4:
-                    WinBigRight effect4 = Instance.gmResultPopup[i].resultPopup.GetComponent<WinBigRight>();
-                    effect4.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<WinBigRight>().startZoomOut(i);
                     break;
                 case 5:
-                    LoseSmallLeft effect5 = Instance.gmResultPopup[i].resultPopup.GetComponent<LoseSmallLeft>();
-                    effect5.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<LoseSmallLeft>().startZoomOut(i);
                     break;
                 case 6:
-                    LoseBigLeft effect6 = Instance.gmResultPopup[i].resultPopup.GetComponent<LoseBigLeft>();
-                    effect6.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<LoseBigLeft>().startZoomOut(i);
                     break;
                 case 7:
-                    LoseSmallRight effect7 = Instance.gmResultPopup[i].resultPopup.GetComponent<LoseSmallRight>();
-                    effect7.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<LoseSmallRight>().startZoomOut(i);
                     break;
                 case 8:
-                    LoseBigRight effect8 = Instance.gmResultPopup[i].resultPopup.GetComponent<LoseBigRight>();
-                    effect8.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<LoseBigRight>().startZoomOut(i);
                     break;
                 case 9:
-                    WinDragonEff effect9 = Instance.gmResultPopup[i].resultPopup.GetComponent<WinDragonEff>();
-                    effect9.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<WinDragonEff>().startZoomOut(i);
                     break;
             }
         }
