@@ -195,7 +195,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public IEnumerator ShuffleCards()
     {
-        ShowMissionInformation(StringDataManager.GetString("SCENES", "GAME_BTN_FOURKIND"), 9, true);
+        ShowMissionInformation(StringDataManager.GetString("SCENES", "GAME_BTN_FOURKIND"), ServerConstant.MISSION_FOUR_OF_KIND, true);
 
         GameStartNotification.gameObject.SetActive(false);
         for (int i = 0; i < Players.Length; i++)
@@ -429,7 +429,7 @@ public class GameManager : MonoBehaviour
         if ( ServerManager.Instance.tournamentRoom ) {
             NormalSign.SetActive(false);
             TournamentSign.SetActive(true);
-            if ( ServerManager.Instance.playerBuffList.buffData.ContainsKey( 15 ) 
+            if ( ServerManager.Instance.playerBuffList.buffData.ContainsKey( (int)CapsaUtilities.PLAYER_BUFF_INDEX.PLAYER_BUFF_WINNER ) 
                 && ServerManager.Instance.PlayerData.TournamentRound < 1 ) {
                 ServerManager.Instance.PlayerData.TournamentRound = 1;
             }
@@ -477,39 +477,39 @@ public class GameManager : MonoBehaviour
         MissionText.text = missionText;
 
         string handName = string.Empty;
-        if (missId == 1)
+        if (missId == ServerConstant.MISSION_DOUBLE_JACKS)
         {
             handName = "2 Jacks";
         }
-        else if (missId == 2)
+        else if (missId == ServerConstant.MISSION_DOUBLE_QUEENS)
         {
             handName = "2 Queens";
         }
-        else if (missId == 3)
+        else if (missId == ServerConstant.MISSION_DOUBLE_KINGS)
         {
             handName = "2 Kings";
         }
-        else if (missId == 4)
+        else if (missId == ServerConstant.MISSION_DOUBLE_ACES)
         {
             handName = "2 Aces";
         }
-        else if (missId == 5)
+        else if (missId == ServerConstant.MISSION_BIG_2)
         {
             handName = "Big 2";
         }
-        else if (missId == 6)
+        else if (missId == ServerConstant.MISSION_STRAIGHT)
         {
             handName = "Straight";
         }
-        else if (missId == 7)
+        else if (missId == ServerConstant.MISSION_FLUSH)
         {
             handName = "Flush";
         }
-        else if (missId == 8)
+        else if (missId == ServerConstant.MISSION_FULL_HOUSE)
         {
             handName = "FullHouse";
         }
-        else if (missId == 9)
+        else if (missId == ServerConstant.MISSION_FOUR_OF_KIND)
         {
             handName = "4 of a Kind";
         }
@@ -1074,8 +1074,8 @@ public class GameManager : MonoBehaviour
                 else
                 {
                     if (roundSpec && m_recommendedCards.Count == 2 &&
-                        (m_recommendedCards[0].CardCode.Substring(1).ToString()).Equals("2") &&
-                        (m_recommendedCards[1].CardCode.Substring(1).ToString()).Equals("2"))
+                        m_recommendedCards[0].CardCode.Substring(1).Equals("2") &&
+                        m_recommendedCards[1].CardCode.Substring(1).Equals("2"))
                     {
                         GameTips.Instance.gameTipsShow(true);
                         GameTips.Instance.setTipsMessage(
@@ -2900,20 +2900,20 @@ public class GameManager : MonoBehaviour
             Players[playerIndex].HandCardObject.Remove(pickedCards[i]);
 
 
-            int isJoker = CapsaUtilities.GetCardSuit(pickedCards[i].CardCode);
+            int cardSuit = CapsaUtilities.GetCardSuit(pickedCards[i].CardCode);
 
             // Five-card plays and jokers are animated as combos, with a voice line. A joker counts
             // as combo value 300 in GetHandName.
-            if (pickedCards.Count == 5 || isJoker == 4)
+            if (pickedCards.Count == 5 || cardSuit == 4)
             {   //combo
                 int comboValue = 300;
-                if (isJoker != 4)
+                if (cardSuit != 4)
                 {
                     comboValue = CapsaUtilities.GetComboValue(pickedCards);
                 }
 
-                string textAtion = Players[playerIndex].Gender == 0 ? "Male_" : "Female_";
-                SoundManager.instance.Play(SoundManager.Channel.VOICE, textAtion + GetHandName(comboValue));
+                string voicePrefix = Players[playerIndex].Gender == 0 ? "Male_" : "Female_";
+                SoundManager.instance.Play(SoundManager.Channel.VOICE, voicePrefix + GetHandName(comboValue));
 
                 Players[playerIndex].PlayedCard[i].CachedRectTransform.SetParent(Players[playerIndex].Table.transform, true);
                 Players[playerIndex].PlayedCard[i].CachedRectTransform.localScale = new Vector3(1.5f, 1.5f, 1f);
@@ -2926,7 +2926,7 @@ public class GameManager : MonoBehaviour
                 Players[playerIndex].PlayedCard[i].CardMiddle.color = new Color32(255, 255, 255, 255);
 	
 								
-                if (isJoker == 4)
+                if (cardSuit == 4)
                 {
                     // Right after SetParent the joker card is the last child of the Table. It is
                     // tagged "J99" so that NewTurn keeps it visible, ClearTable skips it and
@@ -2949,7 +2949,7 @@ public class GameManager : MonoBehaviour
                 {
                     Players[playerIndex].PlayedCard[ctr].CachedRectTransform.DOScale(new Vector3(0.8f, 0.8f, 0), 0.1f);
                     Players[playerIndex].PlayedCard[ctr].CachedRectTransform.DOLocalMove(new Vector3((((pickedCards.Count - 1) * cardGap) / 2) * -1 + (ctr * cardGap), (ctr == 0 || ctr == (pickedCards.Count - 1)) ? -10 : (ctr == 2) ? 5 : 0, 0f), 0.1f);
-                    if (isJoker == 4)
+                    if (cardSuit == 4)
                     {
                         JokerEff[playerIndex].SetActive(true);
 						// Set again inside the tween callback so that a reset from JokerDeleteCard
@@ -3072,9 +3072,9 @@ public class GameManager : MonoBehaviour
     {
         m_alreadyAct = true;
         SoundManager.instance.Stop(SoundManager.Channel.SFX);
-        string textArationalPass = Players[playerIndex].Gender == 0 ? "Male" : "Female";
+        string voicePrefix = Players[playerIndex].Gender == 0 ? "Male" : "Female";
         // Picks one of five pass voice clips; Random.Range with ints excludes the upper bound.
-        SoundManager.instance.Play(SoundManager.Channel.VOICE, textArationalPass + "_Pass_" + Random.Range(1, 6).ToString());
+        SoundManager.instance.Play(SoundManager.Channel.VOICE, voicePrefix + "_Pass_" + Random.Range(1, 6).ToString());
 
         Players[playerIndex].PassObject.SetActive(true);
         Players[playerIndex].PassText.text = StringDataManager.GetString("OTHER", "PASS");
@@ -3163,7 +3163,7 @@ public class GameManager : MonoBehaviour
     {
         // Starts the flying items at the sender's seat. If the sender is not found, seat 0 is
         // used. The sender's coin label takes the new coin value, and so does the local balance when the sender is local.
-        int receiverIndex = 0;
+        int senderIndex = 0;
         for (int i = 0; i < 4; i++)
         {
             if (Players[i].PlayerID == senderID)
@@ -3171,7 +3171,7 @@ public class GameManager : MonoBehaviour
                 Players[i].CoinLabel.text = CapsaUtilities.ConvertDisplayNumber(coins);
                 if (i == 0)
                     ServerManager.Instance.PlayerData.InHandMoney = coins;
-                receiverIndex = i;
+                senderIndex = i;
                 break;
             }
         }
@@ -3179,7 +3179,7 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < DecorationAnimationObject.Length; i++)
         {
             DecorationAnimationObject[i].gameObject.SetActive(false);
-            DecorationAnimationObject[i].transform.position = Players[receiverIndex].Decoration.transform.position;
+            DecorationAnimationObject[i].transform.position = Players[senderIndex].Decoration.transform.position;
             DecorationAnimationObject[i].sprite = Resources.Load<Sprite>("Images/Decoration/deco" + decoID);
             DecorationAnimationObject[i].SetNativeSize();
             DecorationAnimationObject[i].transform.localScale = new Vector3(0.8f, 0.8f, 1f);
@@ -3277,40 +3277,31 @@ public class GameManager : MonoBehaviour
 
             switch (Instance.gmResultPopup[i].resultType) {
                 case 1:
-                    WinSmallLeft effect1 = Instance.gmResultPopup[i].resultPopup.GetComponent<WinSmallLeft>();
-                    effect1.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<WinSmallLeft>().startZoomOut(i);
                     break;
                 case 2:
-                    WinBigLeft effect2 = Instance.gmResultPopup[i].resultPopup.GetComponent<WinBigLeft>();
-                    effect2.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<WinBigLeft>().startZoomOut(i);
                     break;
                 case 3:
-                    WinSmallRight effect3 = Instance.gmResultPopup[i].resultPopup.GetComponent<WinSmallRight>();
-                    effect3.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<WinSmallRight>().startZoomOut(i);
                     break;
                 case 4:
-                    WinBigRight effect4 = Instance.gmResultPopup[i].resultPopup.GetComponent<WinBigRight>();
-                    effect4.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<WinBigRight>().startZoomOut(i);
                     break;
                 case 5:
-                    LoseSmallLeft effect5 = Instance.gmResultPopup[i].resultPopup.GetComponent<LoseSmallLeft>();
-                    effect5.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<LoseSmallLeft>().startZoomOut(i);
                     break;
                 case 6:
-                    LoseBigLeft effect6 = Instance.gmResultPopup[i].resultPopup.GetComponent<LoseBigLeft>();
-                    effect6.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<LoseBigLeft>().startZoomOut(i);
                     break;
                 case 7:
-                    LoseSmallRight effect7 = Instance.gmResultPopup[i].resultPopup.GetComponent<LoseSmallRight>();
-                    effect7.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<LoseSmallRight>().startZoomOut(i);
                     break;
                 case 8:
-                    LoseBigRight effect8 = Instance.gmResultPopup[i].resultPopup.GetComponent<LoseBigRight>();
-                    effect8.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<LoseBigRight>().startZoomOut(i);
                     break;
                 case 9:
-                    WinDragonEff effect9 = Instance.gmResultPopup[i].resultPopup.GetComponent<WinDragonEff>();
-                    effect9.startZoomOut(i);
+                    Instance.gmResultPopup[i].resultPopup.GetComponent<WinDragonEff>().startZoomOut(i);
                     break;
             }
         }
