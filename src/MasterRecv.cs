@@ -19,7 +19,7 @@ public class MasterRecv
 	/// Held in a static field so the popup's button callback stays referenced after the handler
 	/// returns. Each E701 reply replaces it.
 	/// </summary>
-	static NotificationPopup.OnFinished finish_2;
+	static NotificationPopup.OnFinished enterRoomOnClose;
 
 	/// <summary>
 	/// Reply to a request to enter a room. A reply without the error key is a success.
@@ -40,11 +40,11 @@ public class MasterRecv
 				// The error text is an array with one entry per language, indexed by the active
 				// language. An index past its end throws.
 				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
-				finish_2 = delegate {
+				enterRoomOnClose = delegate {
 					SceneManager.LoadScene("RoomScene");
 					ServerManager.Instance.StartSFServer();
 				};
-				popup.SetButton(finish_2);
+				popup.SetButton(enterRoomOnClose);
 			}
 			else {
 				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
@@ -86,11 +86,11 @@ public class MasterRecv
 				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 				ServerManager.Instance.GameHost = gameHost;
 				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
-				finish_2 = delegate {
+				enterRoomOnClose = delegate {
 					SceneManager.LoadScene("RoomScene");
 					ServerManager.Instance.StartSFServer();
 				};
-				popup.SetButton(finish_2);
+				popup.SetButton(enterRoomOnClose);
 			}
 			else {
 				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
@@ -152,11 +152,11 @@ public class MasterRecv
 				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 				ServerManager.Instance.GameHost = gameHost;
 				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
-				finish_2 = delegate {
+				enterRoomOnClose = delegate {
 					SceneManager.LoadScene("RoomScene");
 					ServerManager.Instance.StartSFServer();
 				};
-				popup.SetButton(finish_2);
+				popup.SetButton(enterRoomOnClose);
 			}
 			else {
                 PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
@@ -593,14 +593,14 @@ public class MasterRecv
 				ServerManager.Instance.GameHost = gameHost;
 
 				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
-				finish_2 = delegate {
+				enterRoomOnClose = delegate {
 
 					SceneManager.LoadScene("RoomScene");
 					ServerManager.Instance.StartSFServer();
 
 					ServerManager.Instance.tournamentRoom = true;
 				};
-				popup.SetButton(finish_2);
+				popup.SetButton(enterRoomOnClose);
 			}
 			else {
 				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
