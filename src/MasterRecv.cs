@@ -164,14 +164,14 @@ public class MasterRecv
 		}
 		else
 		{
-			int[] whatDataType_28 = dataObject.GetIntArray(ServerConstant.TOTAL_ROOMS);
-			int[] categoryArray_67 = dataObject.GetIntArray(ServerConstant.TOTAL_VIP_ROOM);
+			int[] roomCounts = dataObject.GetIntArray(ServerConstant.TOTAL_ROOMS);
+			int[] vipRoomCounts = dataObject.GetIntArray(ServerConstant.TOTAL_VIP_ROOM);
 
 			FindRoomScene findRoomScene = SceneManager.CurrentScene as FindRoomScene;
 			if (findRoomScene == null) {
 				return;
 			}
-			findRoomScene.RoomCount(whatDataType_28, categoryArray_67);
+			findRoomScene.RoomCount(roomCounts, vipRoomCounts);
 
 			int[] TableListIDs = dataObject.GetIntArray(ServerConstant.LIST_ROOM_KEYS);
 			List<TableObject> tables = new List<TableObject>();
