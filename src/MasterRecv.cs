@@ -381,12 +381,12 @@ public class MasterRecv
 			{
 				ISFSObject playerObject = dataObject.GetSFSObject(playerKeys[i].ToString());
 				int playerID = playerObject.GetInt(ServerConstant.USER_ID);
-				int eqFrame = playerObject.GetInt(ServerConstant.GENDER);
-				int gender = playerObject.GetInt(ServerConstant.EXP);
-				int avatarID = playerObject.GetInt(ServerConstant.LEVEL);
+				int gender = playerObject.GetInt(ServerConstant.GENDER);
+				int exp = playerObject.GetInt(ServerConstant.EXP);
+				int level = playerObject.GetInt(ServerConstant.LEVEL);
 				string name = playerObject.GetUtfString(ServerConstant.NICKNAME);
 
-				invitePopup.AddNewProfileObject(playerID, eqFrame, name, avatarID);
+				invitePopup.AddNewProfileObject(playerID, gender, name, level);
 			}
 			invitePopup.LoadingIcon.SetActive(false);
 		}
