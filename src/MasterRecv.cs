@@ -441,16 +441,16 @@ public class MasterRecv
 			else if (SceneManager.CurrentScene.GetType() != typeof(RoomScene))
 			{
 				int id = dataObject.GetInt(ServerConstant.USER_ID);
-				int eqframe = dataObject.GetInt(ServerConstant.GENDER);
+				int gender = dataObject.GetInt(ServerConstant.GENDER);
 				int roomKey = dataObject.GetInt(ServerConstant.ROOM_KEY);
 				string nickName = dataObject.GetUtfString(ServerConstant.NICKNAME);
 
 				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
-				long TurnTime = dataObject.GetLong("51");
-				bool AllowJoinMidGame = dataObject.GetBool("52");
-				bool isAnonymous = dataObject.GetBool("53");
-				bool isGold = dataObject.GetBool("55");
-				bool isPowerupActive = dataObject.GetBool("17");
+				long baseBet = dataObject.GetLong("51");
+				bool hasMission = dataObject.GetBool("52");
+				bool winnerOnly = dataObject.GetBool("53");
+				bool hiddenRoom = dataObject.GetBool("55");
+				bool isFriend = dataObject.GetBool("17");
 				bool isTournament = dataObject.GetBool("71");
 				int TournamentRound = dataObject.GetInt("70");
 
@@ -473,7 +473,7 @@ public class MasterRecv
 
 					if (condition)
 					{
-						PopupManager.ShowReceiveInvitationPopup(id, eqframe, nickName, TurnTime, isAnonymous, AllowJoinMidGame, isGold, isPowerupActive);
+						PopupManager.ShowReceiveInvitationPopup(id, gender, nickName, baseBet, winnerOnly, hasMission, hiddenRoom, isFriend);
 					}
 				}
 				else {
