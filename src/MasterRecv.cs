@@ -461,17 +461,17 @@ public class MasterRecv
 
 				if (isTournament == false)
 				{
-					ReceiveInvitationPopup receiveInviteScene = (ReceiveInvitationPopup)PopupManager.GetPopup("ReceiveInvitationPopup", false);
-					var condition = true;
+					ReceiveInvitationPopup receiveInvitePopup = (ReceiveInvitationPopup)PopupManager.GetPopup("ReceiveInvitationPopup", false);
+					var showInvitation = true;
 					// Only one normal invitation shows at a time. A later invite while one is
 					// visible is ignored, but it has still overwritten the stored room key and
 					// host.
-					if (receiveInviteScene != null && receiveInviteScene.gameObject.activeSelf)
+					if (receiveInvitePopup != null && receiveInvitePopup.gameObject.activeSelf)
 					{
-						condition = false;
+						showInvitation = false;
 					}
 
-					if (condition)
+					if (showInvitation)
 					{
 						PopupManager.ShowReceiveInvitationPopup(id, gender, nickName, baseBet, winnerOnly, hasMission, hiddenRoom, isFriend);
 					}
