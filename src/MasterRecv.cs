@@ -407,9 +407,9 @@ public class MasterRecv
 				dataObject.GetUtfString(ServerConstant.ERROR_CODE),
 				tmpErrorMessage);
 
-			string inHandMoney = tmpErrorMessage[(int)StringDataManager.ActiveLanguages];
+			string errorMessage = tmpErrorMessage[(int)StringDataManager.ActiveLanguages];
 
-			PopupManager.ShowNotificationStorePopup(inHandMoney);
+			PopupManager.ShowNotificationStorePopup(errorMessage);
 		}
 		else
 		{
@@ -521,12 +521,12 @@ public class MasterRecv
 
 		for (int i = 0; i < dataObject.Size(); i++)
 		{
-			ISFSObject FriendList = dataObject.GetSFSObject(i.ToString());
+			ISFSObject friendObject = dataObject.GetSFSObject(i.ToString());
 			FriendStatusData friendStatus = new FriendStatusData();
-			friendStatus.PlayerID = FriendList.GetInt(ServerConstant.USER_ID);
-			friendStatus.nickname = FriendList.GetUtfString(ServerConstant.NICKNAME);
-			friendStatus.isOnline = FriendList.GetBool("16");
-			friendStatus.isInGame = FriendList.GetBool("20");
+			friendStatus.PlayerID = friendObject.GetInt(ServerConstant.USER_ID);
+			friendStatus.nickname = friendObject.GetUtfString(ServerConstant.NICKNAME);
+			friendStatus.isOnline = friendObject.GetBool("16");
+			friendStatus.isInGame = friendObject.GetBool("20");
 			if (friendStatus.isOnline)
 			{
 				FriendOnline.Add(friendStatus);
