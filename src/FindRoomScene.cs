@@ -184,8 +184,7 @@ public class FindRoomScene : Scene
         }
         endTable.SetUpString();
 
-        // Language index 0 is the English layout.
-        if((int)StringDataManager.ActiveLanguages == 0){ //English
+        if(StringDataManager.ActiveLanguages == Languages.EN){ //English
             AllRewardType.transform.localPosition = new Vector3(35f, -2f, 0f);
             RegularToggle.transform.localPosition = new Vector3(128f, -2f, 0f);
             WinnerOnlyToggle.transform.localPosition = new Vector3(244f, -2f, 0f);
