@@ -512,11 +512,11 @@ public class TableObject : MonoBehaviour
             PopupManager.ShowNotificationPopup(StringDataManager.GetString("POPUPS", "NOT_ENTER_VIPROOM"));
             return;
         }
-        // Entry needs a balance of at least 20 times the bet. With buff 11 the balance counts
+        // Entry needs a balance of at least 20 times the bet. With the jump-room buff the balance counts
         // double, so a bet of 1,000 needs 20,000 coins normally but only 10,000 with the buff. The
         // && terms bind tighter than ||, so each side of the || is one complete buff case.
-        if (ServerManager.Instance.playerBuffList.buffData.ContainsKey(11) && ServerManager.Instance.PlayerData.InHandMoney * 2 >= betGrade * 20
-            || !ServerManager.Instance.playerBuffList.buffData.ContainsKey(11) && ServerManager.Instance.PlayerData.InHandMoney >= betGrade * 20)
+        if (ServerManager.Instance.playerBuffList.buffData.ContainsKey((int)CapsaUtilities.PLAYER_BUFF_INDEX.PLAYER_BUFF_JUMPROOM) && ServerManager.Instance.PlayerData.InHandMoney * 2 >= betGrade * 20
+            || !ServerManager.Instance.playerBuffList.buffData.ContainsKey((int)CapsaUtilities.PLAYER_BUFF_INDEX.PLAYER_BUFF_JUMPROOM) && ServerManager.Instance.PlayerData.InHandMoney >= betGrade * 20)
         {
             PopupManager.ShowLoadingPopup(StringDataManager.GetString("OTHER", "ENTERING"));
             // Scene load and server start run after a 2-second delay behind the loading popup. The
