@@ -302,15 +302,15 @@ public class StoreScene : Scene
 		int count = CoinDataManager.Data.Count + 1;
 		while (i < count)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.CoinsInStorePrefab);
-			gameObject.name = this.CoinsInStorePrefab.name + i;
-			RectTransform component = gameObject.GetComponent<RectTransform>();
-			component.SetParent(this.coinsStoreScroller);
-			component.localScale = Vector3.one;
-			component.anchoredPosition = new Vector2((float)(i - 1) * 215f + 100f, 0f);
-			StoreCoinsObject component2 = gameObject.GetComponent<StoreCoinsObject>();
-			component2.Init(CoinDataManager.Data[i], this.coinsHighlighter);
-			this.CoinsInStore.Add(component2);
+			GameObject obj = (GameObject)UnityEngine.Object.Instantiate(this.CoinsInStorePrefab);
+			obj.name = this.CoinsInStorePrefab.name + i;
+			RectTransform rect = obj.GetComponent<RectTransform>();
+			rect.SetParent(this.coinsStoreScroller);
+			rect.localScale = Vector3.one;
+			rect.anchoredPosition = new Vector2((float)(i - 1) * 215f + 100f, 0f);
+			StoreCoinsObject itemObj = obj.GetComponent<StoreCoinsObject>();
+			itemObj.Init(CoinDataManager.Data[i], this.coinsHighlighter);
+			this.CoinsInStore.Add(itemObj);
 			i++;
 		}
 	}
@@ -581,23 +581,23 @@ public class StoreScene : Scene
 		for (int i = 0; i < GirlDataManager.Data.Count - 1; i++)
 		{
 			CapsaGirl girlId = (CapsaGirl)(i + 1);
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.CapsaGirlInStorePrefab);
-			gameObject.name = GirlDataManager.Data[girlId].Name[(int)StringDataManager.ActiveLanguages];
-			StoreCapsagirlObjects component2 = gameObject.GetComponent<StoreCapsagirlObjects>();
-			RectTransform component = gameObject.GetComponent<RectTransform>();
-			this.CapsagirlsInStore.Add(component2);
-			this.capsagirlStoreScrollRect.TargetList[i] = component;
-			component.SetParent(this.capsagirlStoreScroller);
-			component.localScale = new Vector3(1f, 1f, 1f);
-			component2.nameCapsagirl = GirlDataManager.Data[girlId].Name[(int)StringDataManager.ActiveLanguages];
-			component2.priceCapsagirl = GirlDataManager.Data[girlId].Price;
-			component2.coinsCapsagirl = GirlDataManager.Data[girlId].BonusCoin;
-			component2.expireDate = GirlDataManager.Data[girlId].Duration;
-			component2.spriteCapsagirl = Resources.Load("Images/CapsaGirls/" + girlId, typeof(Sprite)) as Sprite;
-			component2.listBonusAttachment = GirlDataManager.Data[girlId].Abilities;
-			component2.CapsaGirlsStoreID = (int)GirlDataManager.Data[girlId].GirlID;
-			component.anchoredPosition = new Vector2((float)(i * 800 + 640), 0f);
-			component2.Init();
+			GameObject obj = (GameObject)UnityEngine.Object.Instantiate(this.CapsaGirlInStorePrefab);
+			obj.name = GirlDataManager.Data[girlId].Name[(int)StringDataManager.ActiveLanguages];
+			StoreCapsagirlObjects itemObj = obj.GetComponent<StoreCapsagirlObjects>();
+			RectTransform rect = obj.GetComponent<RectTransform>();
+			this.CapsagirlsInStore.Add(itemObj);
+			this.capsagirlStoreScrollRect.TargetList[i] = rect;
+			rect.SetParent(this.capsagirlStoreScroller);
+			rect.localScale = new Vector3(1f, 1f, 1f);
+			itemObj.nameCapsagirl = GirlDataManager.Data[girlId].Name[(int)StringDataManager.ActiveLanguages];
+			itemObj.priceCapsagirl = GirlDataManager.Data[girlId].Price;
+			itemObj.coinsCapsagirl = GirlDataManager.Data[girlId].BonusCoin;
+			itemObj.expireDate = GirlDataManager.Data[girlId].Duration;
+			itemObj.spriteCapsagirl = Resources.Load("Images/CapsaGirls/" + girlId, typeof(Sprite)) as Sprite;
+			itemObj.listBonusAttachment = GirlDataManager.Data[girlId].Abilities;
+			itemObj.CapsaGirlsStoreID = (int)GirlDataManager.Data[girlId].GirlID;
+			rect.anchoredPosition = new Vector2((float)(i * 800 + 640), 0f);
+			itemObj.Init();
 		}
 	}
 	
@@ -701,42 +701,42 @@ public class StoreScene : Scene
 
 	public void GeneratePropertyShop()
 	{
-		// array holds the item count for each category and array2 the next slot to place in each.
+		// itemCounts holds the item count for each category and nextSlots the next slot to place in each.
 		// Indexes: 0 game items, 1 transport, 2 houses, 3 treasury, 4 hobby.
-		int[] array = new int[this.allPropertyStoreTypes.Count];
-		int[] array2 = new int[this.allPropertyStoreTypes.Count];
+		int[] itemCounts = new int[this.allPropertyStoreTypes.Count];
+		int[] nextSlots = new int[this.allPropertyStoreTypes.Count];
 		for (int i = 0; i < this.allPropertyStoreTypes.Count; i++)
 		{
-			array[i] = 0;
-			array2[i] = 0;
+			itemCounts[i] = 0;
+			nextSlots[i] = 0;
 		}
-		List<int> list = new List<int>(PropertyDataManager.Data.Keys);
-		for (int j = 0; j < list.Count; j++)
+		List<int> propertyIDs = new List<int>(PropertyDataManager.Data.Keys);
+		for (int j = 0; j < propertyIDs.Count; j++)
 		{
 			PropertyData propertyData;
 			// Only entries with Price > 0 are listed. The same filter is used in both passes, so
 			// the counts and the placed items agree.
-			if (PropertyDataManager.Data.TryGetValue(list[j], out propertyData) && propertyData.Price > 0)
+			if (PropertyDataManager.Data.TryGetValue(propertyIDs[j], out propertyData) && propertyData.Price > 0)
 			{
 				if (propertyData.PropertyType == PropertyCategory.GameItems)
 				{
-					array[0]++;
+					itemCounts[0]++;
 				}
 				else if (propertyData.PropertyType == PropertyCategory.Transport)
 				{
-					array[1]++;
+					itemCounts[1]++;
 				}
 				else if (propertyData.PropertyType == PropertyCategory.Houses)
 				{
-					array[2]++;
+					itemCounts[2]++;
 				}
 				else if (propertyData.PropertyType == PropertyCategory.Treasury)
 				{
-					array[3]++;
+					itemCounts[3]++;
 				}
 				else if (propertyData.PropertyType == PropertyCategory.Hobby)
 				{
-					array[4]++;
+					itemCounts[4]++;
 				}
 			}
 		}
@@ -745,79 +745,79 @@ public class StoreScene : Scene
 			// Items sit at k * 210 + 110. The edge is half of the part wider than the 850
 			// viewport, minus 10. For example, 6 items give a width of 4 * 210 + 430 = 1270 and an
 			// edge of (1270 - 850) / 2 - 10 = 200.
-			this.allPropertyStoreTypes[i].SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (float)((array[i] - 2) * 210 + 430));
+			this.allPropertyStoreTypes[i].SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (float)((itemCounts[i] - 2) * 210 + 430));
 			// propertiesEdge is appended to, so it must be filled in the same order as
 			// allPropertyStoreTypes.
 			this.propertiesEdge.Add((this.allPropertyStoreTypes[i].sizeDelta.x - 850f) / 2f - 10f);
 		}
 		// Widths are set before any item is placed, and the lists are then scrolled back to x = 0.
 		this.ResetPropertiesPosition();
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < propertyIDs.Count; i++)
 		{
 			PropertyData propertyData;
-			if (PropertyDataManager.Data.TryGetValue(list[i], out propertyData) && propertyData.Price > 0)
+			if (PropertyDataManager.Data.TryGetValue(propertyIDs[i], out propertyData) && propertyData.Price > 0)
 			{
 				if (propertyData.PropertyType == PropertyCategory.GameItems)
 				{
-					GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.GameItemsStorePrefab);
-					GameItemsStoreObject gameItemStore = gameObject.GetComponent<GameItemsStoreObject>();
-					RectTransform component = gameObject.GetComponent<RectTransform>();
+					GameObject obj = (GameObject)UnityEngine.Object.Instantiate(this.GameItemsStorePrefab);
+					GameItemsStoreObject gameItemStore = obj.GetComponent<GameItemsStoreObject>();
+					RectTransform rect = obj.GetComponent<RectTransform>();
 					this.GameItemInStore.Add(gameItemStore);
-					component.SetParent(this.allPropertyStoreTypes[0]);
-					component.anchoredPosition = new Vector2((float)(array2[0] * 210 + 110), 0f);
-					array2[0]++;
-					component.localScale = new Vector3(1f, 1f, 1f);
+					rect.SetParent(this.allPropertyStoreTypes[0]);
+					rect.anchoredPosition = new Vector2((float)(nextSlots[0] * 210 + 110), 0f);
+					nextSlots[0]++;
+					rect.localScale = new Vector3(1f, 1f, 1f);
 					gameItemStore.gameItemID = propertyData.PropertyID;
 					gameItemStore.Init();
 				}
 				else
 				{
-					GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.PropertyInStorePrefab);
-					PropertyInStoreObject component2 = gameObject.GetComponent<PropertyInStoreObject>();
-					RectTransform component = gameObject.GetComponent<RectTransform>();
-					this.PropertiesInStore.Add(component2);
+					GameObject obj = (GameObject)UnityEngine.Object.Instantiate(this.PropertyInStorePrefab);
+					PropertyInStoreObject itemObj = obj.GetComponent<PropertyInStoreObject>();
+					RectTransform rect = obj.GetComponent<RectTransform>();
+					this.PropertiesInStore.Add(itemObj);
 					if (propertyData.PropertyType == PropertyCategory.Transport)
 					{
-						component.SetParent(this.allPropertyStoreTypes[1]);
-						component.anchoredPosition = new Vector2((float)(array2[1] * 210 + 110), 0f);
-						array2[1]++;
+						rect.SetParent(this.allPropertyStoreTypes[1]);
+						rect.anchoredPosition = new Vector2((float)(nextSlots[1] * 210 + 110), 0f);
+						nextSlots[1]++;
 					}
 					else if (propertyData.PropertyType == PropertyCategory.Houses)
 					{
-						component.SetParent(this.allPropertyStoreTypes[2]);
-						component.anchoredPosition = new Vector2((float)(array2[2] * 210 + 110), 0f);
-						array2[2]++;
+						rect.SetParent(this.allPropertyStoreTypes[2]);
+						rect.anchoredPosition = new Vector2((float)(nextSlots[2] * 210 + 110), 0f);
+						nextSlots[2]++;
 					}
 					else if (propertyData.PropertyType == PropertyCategory.Treasury)
 					{
-						component.SetParent(this.allPropertyStoreTypes[3]);
-						component.anchoredPosition = new Vector2((float)(array2[3] * 210 + 110), 0f);
-						array2[3]++;
+						rect.SetParent(this.allPropertyStoreTypes[3]);
+						rect.anchoredPosition = new Vector2((float)(nextSlots[3] * 210 + 110), 0f);
+						nextSlots[3]++;
 					}
 					else if (propertyData.PropertyType == PropertyCategory.Hobby)
 					{
-						component.SetParent(this.allPropertyStoreTypes[4]);
-						component.anchoredPosition = new Vector2((float)(array2[4] * 210 + 110), 0f);
-						array2[4]++;
+						rect.SetParent(this.allPropertyStoreTypes[4]);
+						rect.anchoredPosition = new Vector2((float)(nextSlots[4] * 210 + 110), 0f);
+						nextSlots[4]++;
 					}
-					component.localScale = new Vector3(1f, 1f, 1f);
+					rect.localScale = new Vector3(1f, 1f, 1f);
 					// Only one of the two prices is non-zero: priceRp for cash items and
 					// priceCoins for the rest.
 					if (propertyData.PriceType == PriceTagType.Cash)
 					{
-						component2.priceRp = propertyData.Price;
-						component2.priceCoins = 0;
+						itemObj.priceRp = propertyData.Price;
+						itemObj.priceCoins = 0;
 					}
 					else
 					{
-						component2.priceCoins = propertyData.Price;
-						component2.priceRp = 0;
+						itemObj.priceCoins = propertyData.Price;
+						itemObj.priceRp = 0;
 					}
-					component2.bonusCoins = propertyData.BonusCoin;
-					component2.thisImage = Resources.Load("Images/Property Icons/prop" + propertyData.ImageCode, typeof(Sprite)) as Sprite;
-					component2.propertyID = propertyData.PropertyID;
-					component2.propertyType = propertyData.PropertyType;
-					component2.Init();
+					itemObj.bonusCoins = propertyData.BonusCoin;
+					itemObj.thisImage = Resources.Load("Images/Property Icons/prop" + propertyData.ImageCode, typeof(Sprite)) as Sprite;
+					itemObj.propertyID = propertyData.PropertyID;
+					itemObj.propertyType = propertyData.PropertyType;
+					itemObj.Init();
 				}
 			}
 		}
