@@ -272,7 +272,7 @@ public class StoreScene : Scene
 	{
 		// Scrolls the companion list so the card for capsagirlIDToShow is in view; each card is
 		// 800 wide. For example, ID 0 gives x = 2000 and ID 2 gives x = 400.
-		this.capsagirlStoreScroller.anchoredPosition = new Vector2((float)(2000 - StoreScene.capsagirlIDToShow * 800), this.capsagirlStoreScroller.anchoredPosition.y);
+		this.capsagirlStoreScroller.anchoredPosition = new Vector2(2000 - StoreScene.capsagirlIDToShow * 800, this.capsagirlStoreScroller.anchoredPosition.y);
 	}
 
 	#endregion
@@ -295,19 +295,19 @@ public class StoreScene : Scene
 		// Cards sit at (i - 1) * 215 + 100, so the first and last cards each have a 100 margin.
 		// For example, 4 coin entries give positions 100, 315, 530 and 745 and a width of 3 * 215
 		// + 200 = 845.
-		this.coinsStoreScroller.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (float)(CoinDataManager.Data.Count - 1) * 215f + 200f);
+		this.coinsStoreScroller.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (CoinDataManager.Data.Count - 1) * 215f + 200f);
 		// CoinDataManager.Data is read with keys 1 to Count, so its keys must start at 1 and have
 		// no gaps.
 		int i = 1;
 		int count = CoinDataManager.Data.Count + 1;
 		while (i < count)
 		{
-			GameObject obj = (GameObject)UnityEngine.Object.Instantiate(this.CoinsInStorePrefab);
+			GameObject obj = UnityEngine.Object.Instantiate(this.CoinsInStorePrefab);
 			obj.name = this.CoinsInStorePrefab.name + i;
 			RectTransform rect = obj.GetComponent<RectTransform>();
 			rect.SetParent(this.coinsStoreScroller);
 			rect.localScale = Vector3.one;
-			rect.anchoredPosition = new Vector2((float)(i - 1) * 215f + 100f, 0f);
+			rect.anchoredPosition = new Vector2((i - 1) * 215f + 100f, 0f);
 			StoreCoinsObject itemObj = obj.GetComponent<StoreCoinsObject>();
 			itemObj.Init(CoinDataManager.Data[i], this.coinsHighlighter);
 			this.CoinsInStore.Add(itemObj);
@@ -572,7 +572,7 @@ public class StoreScene : Scene
 	{
 		// Cards sit at i * 800 + 640, which leaves 640 on each side. For example, Count = 4 gives
 		// 3 cards at 640, 1440 and 2240 and a width of 2 * 800 + 1280 = 2880.
-		this.capsagirlStoreScroller.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (float)((GirlDataManager.Data.Count - 2) * 800 + 1280));
+		this.capsagirlStoreScroller.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (GirlDataManager.Data.Count - 2) * 800 + 1280);
 		float num = 0f;
 		this.capsagirlStoreScroller.anchoredPosition = new Vector2(num, this.capsagirlStoreScroller.anchoredPosition.y);
 		// Entry 0 of GirlDataManager.Data is never listed. Girls start at (CapsaGirl)1, so Count -
@@ -581,7 +581,7 @@ public class StoreScene : Scene
 		for (int i = 0; i < GirlDataManager.Data.Count - 1; i++)
 		{
 			CapsaGirl girlId = (CapsaGirl)(i + 1);
-			GameObject obj = (GameObject)UnityEngine.Object.Instantiate(this.CapsaGirlInStorePrefab);
+			GameObject obj = UnityEngine.Object.Instantiate(this.CapsaGirlInStorePrefab);
 			obj.name = GirlDataManager.Data[girlId].Name[(int)StringDataManager.ActiveLanguages];
 			StoreCapsagirlObjects itemObj = obj.GetComponent<StoreCapsagirlObjects>();
 			RectTransform rect = obj.GetComponent<RectTransform>();
@@ -596,7 +596,7 @@ public class StoreScene : Scene
 			itemObj.spriteCapsagirl = Resources.Load("Images/CapsaGirls/" + girlId, typeof(Sprite)) as Sprite;
 			itemObj.listBonusAttachment = GirlDataManager.Data[girlId].Abilities;
 			itemObj.CapsaGirlsStoreID = (int)GirlDataManager.Data[girlId].GirlID;
-			rect.anchoredPosition = new Vector2((float)(i * 800 + 640), 0f);
+			rect.anchoredPosition = new Vector2(i * 800 + 640, 0f);
 			itemObj.Init();
 		}
 	}
@@ -660,9 +660,9 @@ public class StoreScene : Scene
 		{
 			// A card stays active only while it is within one screen width of the scroll rect's
 			// centre on either side. Cards farther away are turned off.
-			if (this.CapsagirlsInStore[i].transform.position.x - this.capsagirlStoreScrollRect.transform.position.x < (float)Screen.currentResolution.width)
+			if (this.CapsagirlsInStore[i].transform.position.x - this.capsagirlStoreScrollRect.transform.position.x < Screen.currentResolution.width)
 			{
-				if (this.CapsagirlsInStore[i].transform.position.x - this.capsagirlStoreScrollRect.transform.position.x > -1 * (float)Screen.currentResolution.width)
+				if (this.CapsagirlsInStore[i].transform.position.x - this.capsagirlStoreScrollRect.transform.position.x > -1 * Screen.currentResolution.width)
 				{
 					this.CapsagirlsInStore[i].gameObject.SetActive(true);
 					continue;
@@ -745,7 +745,7 @@ public class StoreScene : Scene
 			// Items sit at k * 210 + 110. The edge is half of the part wider than the 850
 			// viewport, minus 10. For example, 6 items give a width of 4 * 210 + 430 = 1270 and an
 			// edge of (1270 - 850) / 2 - 10 = 200.
-			this.allPropertyStoreTypes[i].SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (float)((itemCounts[i] - 2) * 210 + 430));
+			this.allPropertyStoreTypes[i].SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (itemCounts[i] - 2) * 210 + 430);
 			// propertiesEdge is appended to, so it must be filled in the same order as
 			// allPropertyStoreTypes.
 			this.propertiesEdge.Add((this.allPropertyStoreTypes[i].sizeDelta.x - 850f) / 2f - 10f);
@@ -759,12 +759,12 @@ public class StoreScene : Scene
 			{
 				if (propertyData.PropertyType == PropertyCategory.GameItems)
 				{
-					GameObject obj = (GameObject)UnityEngine.Object.Instantiate(this.GameItemsStorePrefab);
+					GameObject obj = UnityEngine.Object.Instantiate(this.GameItemsStorePrefab);
 					GameItemsStoreObject gameItemStore = obj.GetComponent<GameItemsStoreObject>();
 					RectTransform rect = obj.GetComponent<RectTransform>();
 					this.GameItemInStore.Add(gameItemStore);
 					rect.SetParent(this.allPropertyStoreTypes[0]);
-					rect.anchoredPosition = new Vector2((float)(nextSlots[0] * 210 + 110), 0f);
+					rect.anchoredPosition = new Vector2(nextSlots[0] * 210 + 110, 0f);
 					nextSlots[0]++;
 					rect.localScale = new Vector3(1f, 1f, 1f);
 					gameItemStore.gameItemID = propertyData.PropertyID;
@@ -772,32 +772,32 @@ public class StoreScene : Scene
 				}
 				else
 				{
-					GameObject obj = (GameObject)UnityEngine.Object.Instantiate(this.PropertyInStorePrefab);
+					GameObject obj = UnityEngine.Object.Instantiate(this.PropertyInStorePrefab);
 					PropertyInStoreObject itemObj = obj.GetComponent<PropertyInStoreObject>();
 					RectTransform rect = obj.GetComponent<RectTransform>();
 					this.PropertiesInStore.Add(itemObj);
 					if (propertyData.PropertyType == PropertyCategory.Transport)
 					{
 						rect.SetParent(this.allPropertyStoreTypes[1]);
-						rect.anchoredPosition = new Vector2((float)(nextSlots[1] * 210 + 110), 0f);
+						rect.anchoredPosition = new Vector2(nextSlots[1] * 210 + 110, 0f);
 						nextSlots[1]++;
 					}
 					else if (propertyData.PropertyType == PropertyCategory.Houses)
 					{
 						rect.SetParent(this.allPropertyStoreTypes[2]);
-						rect.anchoredPosition = new Vector2((float)(nextSlots[2] * 210 + 110), 0f);
+						rect.anchoredPosition = new Vector2(nextSlots[2] * 210 + 110, 0f);
 						nextSlots[2]++;
 					}
 					else if (propertyData.PropertyType == PropertyCategory.Treasury)
 					{
 						rect.SetParent(this.allPropertyStoreTypes[3]);
-						rect.anchoredPosition = new Vector2((float)(nextSlots[3] * 210 + 110), 0f);
+						rect.anchoredPosition = new Vector2(nextSlots[3] * 210 + 110, 0f);
 						nextSlots[3]++;
 					}
 					else if (propertyData.PropertyType == PropertyCategory.Hobby)
 					{
 						rect.SetParent(this.allPropertyStoreTypes[4]);
-						rect.anchoredPosition = new Vector2((float)(nextSlots[4] * 210 + 110), 0f);
+						rect.anchoredPosition = new Vector2(nextSlots[4] * 210 + 110, 0f);
 						nextSlots[4]++;
 					}
 					rect.localScale = new Vector3(1f, 1f, 1f);
@@ -901,9 +901,9 @@ public class StoreScene : Scene
 		{
 			// This is the same one-screen-width window as for the companions, measured from world
 			// x = 0 instead of from the scroll rect.
-			if (this.GameItemInStore[i].transform.position.x < (float)Screen.currentResolution.width)
+			if (this.GameItemInStore[i].transform.position.x < Screen.currentResolution.width)
 			{
-				if (this.GameItemInStore[i].transform.position.x > -1 * (float)Screen.currentResolution.width)
+				if (this.GameItemInStore[i].transform.position.x > -1 * Screen.currentResolution.width)
 				{
 					this.GameItemInStore[i].gameObject.SetActive(true);
 					continue;
@@ -913,9 +913,9 @@ public class StoreScene : Scene
 		}
 		for (int i = 0; i < this.PropertiesInStore.Count; i++)
 		{
-			if (this.PropertiesInStore[i].transform.position.x < (float)Screen.currentResolution.width)
+			if (this.PropertiesInStore[i].transform.position.x < Screen.currentResolution.width)
 			{
-				if (this.PropertiesInStore[i].transform.position.x > -1 * (float)Screen.currentResolution.width)
+				if (this.PropertiesInStore[i].transform.position.x > -1 * Screen.currentResolution.width)
 				{
 					this.PropertiesInStore[i].gameObject.SetActive(true);
 					continue;
