@@ -573,8 +573,7 @@ public class StoreScene : Scene
 		// Cards sit at i * 800 + 640, which leaves 640 on each side. For example, Count = 4 gives
 		// 3 cards at 640, 1440 and 2240 and a width of 2 * 800 + 1280 = 2880.
 		this.capsagirlStoreScroller.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (GirlDataManager.Data.Count - 2) * 800 + 1280);
-		float num = 0f;
-		this.capsagirlStoreScroller.anchoredPosition = new Vector2(num, this.capsagirlStoreScroller.anchoredPosition.y);
+		this.capsagirlStoreScroller.anchoredPosition = new Vector2(0f, this.capsagirlStoreScroller.anchoredPosition.y);
 		// Entry 0 of GirlDataManager.Data is never listed. Girls start at (CapsaGirl)1, so Count -
 		// 1 cards are built and TargetList is sized to match.
 		this.capsagirlStoreScrollRect.TargetList = new RectTransform[GirlDataManager.Data.Count - 1];
