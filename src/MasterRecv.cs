@@ -19,7 +19,7 @@ public class MasterRecv
 	/// Held in a static field so the popup's button callback stays referenced after the handler
 	/// returns. Each E701 reply replaces it.
 	/// </summary>
-	static NotificationPopup.OnFinished finish_2;
+	static NotificationPopup.OnFinished enterRoomOnClose;
 
 	/// <summary>
 	/// Reply to a request to enter a room. A reply without the error key is a success.
@@ -40,11 +40,11 @@ public class MasterRecv
 				// The error text is an array with one entry per language, indexed by the active
 				// language. An index past its end throws.
 				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
-				finish_2 = delegate {
+				enterRoomOnClose = delegate {
 					SceneManager.LoadScene("RoomScene");
 					ServerManager.Instance.StartSFServer();
 				};
-				popup.SetButton(finish_2);
+				popup.SetButton(enterRoomOnClose);
 			}
 			else {
 				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
@@ -86,11 +86,11 @@ public class MasterRecv
 				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 				ServerManager.Instance.GameHost = gameHost;
 				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
-				finish_2 = delegate {
+				enterRoomOnClose = delegate {
 					SceneManager.LoadScene("RoomScene");
 					ServerManager.Instance.StartSFServer();
 				};
-				popup.SetButton(finish_2);
+				popup.SetButton(enterRoomOnClose);
 			}
 			else {
 				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
@@ -152,11 +152,11 @@ public class MasterRecv
 				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
 				ServerManager.Instance.GameHost = gameHost;
 				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
-				finish_2 = delegate {
+				enterRoomOnClose = delegate {
 					SceneManager.LoadScene("RoomScene");
 					ServerManager.Instance.StartSFServer();
 				};
-				popup.SetButton(finish_2);
+				popup.SetButton(enterRoomOnClose);
 			}
 			else {
                 PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
@@ -164,14 +164,14 @@ public class MasterRecv
 		}
 		else
 		{
-			int[] whatDataType_28 = dataObject.GetIntArray(ServerConstant.TOTAL_ROOMS);
-			int[] categoryArray_67 = dataObject.GetIntArray(ServerConstant.TOTAL_VIP_ROOM);
+			int[] roomCounts = dataObject.GetIntArray(ServerConstant.TOTAL_ROOMS);
+			int[] vipRoomCounts = dataObject.GetIntArray(ServerConstant.TOTAL_VIP_ROOM);
 
 			FindRoomScene findRoomScene = SceneManager.CurrentScene as FindRoomScene;
 			if (findRoomScene == null) {
 				return;
 			}
-			findRoomScene.RoomCount(whatDataType_28, categoryArray_67);
+			findRoomScene.RoomCount(roomCounts, vipRoomCounts);
 
 			int[] TableListIDs = dataObject.GetIntArray(ServerConstant.LIST_ROOM_KEYS);
 			List<TableObject> tables = new List<TableObject>();
@@ -381,12 +381,12 @@ public class MasterRecv
 			{
 				ISFSObject playerObject = dataObject.GetSFSObject(playerKeys[i].ToString());
 				int playerID = playerObject.GetInt(ServerConstant.USER_ID);
-				int eqFrame = playerObject.GetInt(ServerConstant.GENDER);
-				int gender = playerObject.GetInt(ServerConstant.EXP);
-				int avatarID = playerObject.GetInt(ServerConstant.LEVEL);
+				int gender = playerObject.GetInt(ServerConstant.GENDER);
+				int exp = playerObject.GetInt(ServerConstant.EXP);
+				int level = playerObject.GetInt(ServerConstant.LEVEL);
 				string name = playerObject.GetUtfString(ServerConstant.NICKNAME);
 
-				invitePopup.AddNewProfileObject(playerID, eqFrame, name, avatarID);
+				invitePopup.AddNewProfileObject(playerID, gender, name, level);
 			}
 			invitePopup.LoadingIcon.SetActive(false);
 		}
@@ -407,9 +407,9 @@ public class MasterRecv
 				dataObject.GetUtfString(ServerConstant.ERROR_CODE),
 				tmpErrorMessage);
 
-			string inHandMoney = tmpErrorMessage[(int)StringDataManager.ActiveLanguages];
+			string errorMessage = tmpErrorMessage[(int)StringDataManager.ActiveLanguages];
 
-			PopupManager.ShowNotificationStorePopup(inHandMoney);
+			PopupManager.ShowNotificationStorePopup(errorMessage);
 		}
 		else
 		{
@@ -441,16 +441,16 @@ public class MasterRecv
 			else if (SceneManager.CurrentScene.GetType() != typeof(RoomScene))
 			{
 				int id = dataObject.GetInt(ServerConstant.USER_ID);
-				int eqframe = dataObject.GetInt(ServerConstant.GENDER);
+				int gender = dataObject.GetInt(ServerConstant.GENDER);
 				int roomKey = dataObject.GetInt(ServerConstant.ROOM_KEY);
 				string nickName = dataObject.GetUtfString(ServerConstant.NICKNAME);
 
 				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
-				long TurnTime = dataObject.GetLong("51");
-				bool AllowJoinMidGame = dataObject.GetBool("52");
-				bool isAnonymous = dataObject.GetBool("53");
-				bool isGold = dataObject.GetBool("55");
-				bool isPowerupActive = dataObject.GetBool("17");
+				long baseBet = dataObject.GetLong("51");
+				bool hasMission = dataObject.GetBool("52");
+				bool winnerOnly = dataObject.GetBool("53");
+				bool hiddenRoom = dataObject.GetBool("55");
+				bool isFriend = dataObject.GetBool("17");
 				bool isTournament = dataObject.GetBool("71");
 				int TournamentRound = dataObject.GetInt("70");
 
@@ -461,19 +461,19 @@ public class MasterRecv
 
 				if (isTournament == false)
 				{
-					ReceiveInvitationPopup receiveInviteScene = (ReceiveInvitationPopup)PopupManager.GetPopup("ReceiveInvitationPopup", false);
-					var condition = true;
+					ReceiveInvitationPopup receiveInvitePopup = (ReceiveInvitationPopup)PopupManager.GetPopup("ReceiveInvitationPopup", false);
+					var showInvitation = true;
 					// Only one normal invitation shows at a time. A later invite while one is
 					// visible is ignored, but it has still overwritten the stored room key and
 					// host.
-					if (receiveInviteScene != null && receiveInviteScene.gameObject.activeSelf)
+					if (receiveInvitePopup != null && receiveInvitePopup.gameObject.activeSelf)
 					{
-						condition = false;
+						showInvitation = false;
 					}
 
-					if (condition)
+					if (showInvitation)
 					{
-						PopupManager.ShowReceiveInvitationPopup(id, eqframe, nickName, TurnTime, isAnonymous, AllowJoinMidGame, isGold, isPowerupActive);
+						PopupManager.ShowReceiveInvitationPopup(id, gender, nickName, baseBet, winnerOnly, hasMission, hiddenRoom, isFriend);
 					}
 				}
 				else {
@@ -521,12 +521,12 @@ public class MasterRecv
 
 		for (int i = 0; i < dataObject.Size(); i++)
 		{
-			ISFSObject FriendList = dataObject.GetSFSObject(i.ToString());
+			ISFSObject friendObject = dataObject.GetSFSObject(i.ToString());
 			FriendStatusData friendStatus = new FriendStatusData();
-			friendStatus.PlayerID = FriendList.GetInt(ServerConstant.USER_ID);
-			friendStatus.nickname = FriendList.GetUtfString(ServerConstant.NICKNAME);
-			friendStatus.isOnline = FriendList.GetBool("16");
-			friendStatus.isInGame = FriendList.GetBool("20");
+			friendStatus.PlayerID = friendObject.GetInt(ServerConstant.USER_ID);
+			friendStatus.nickname = friendObject.GetUtfString(ServerConstant.NICKNAME);
+			friendStatus.isOnline = friendObject.GetBool("16");
+			friendStatus.isInGame = friendObject.GetBool("20");
 			if (friendStatus.isOnline)
 			{
 				FriendOnline.Add(friendStatus);
@@ -593,14 +593,14 @@ public class MasterRecv
 				ServerManager.Instance.GameHost = gameHost;
 
 				NotificationPopup popup = PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]) as NotificationPopup;
-				finish_2 = delegate {
+				enterRoomOnClose = delegate {
 
 					SceneManager.LoadScene("RoomScene");
 					ServerManager.Instance.StartSFServer();
 
 					ServerManager.Instance.tournamentRoom = true;
 				};
-				popup.SetButton(finish_2);
+				popup.SetButton(enterRoomOnClose);
 			}
 			else {
 				PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[(int)StringDataManager.ActiveLanguages]);
