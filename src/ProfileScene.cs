@@ -318,7 +318,7 @@ public class ProfileScene : Scene {
         ActiveGirlName.text = StringDataManager.GetString("OTHER", "NONE");
         // An ActiveGirl value of 0 means no girl. Any nonzero id must be a key in
         // GirlDataManager.Data, or the name lookup below throws.
-        if (data.ActiveGirl != 0)
+        if (data.ActiveGirl != CapsaGirl.None)
         {
             vipTagImg.SetActive(true);
             vipGirlPan.SetActive(true);
@@ -369,7 +369,7 @@ public class ProfileScene : Scene {
             Texture2D tex = ServerManager.Instance.PlayerPhoto;
             Photo.texture = tex;
         }
-        else if (data.Gender == 0)
+        else if (data.Gender == GenderType.Male)
         {
             Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
         }
@@ -436,7 +436,7 @@ public class ProfileScene : Scene {
             Texture2D tex = ServerManager.Instance.PlayerPhoto;
             Photo.texture = tex;
         }
-        else if (data.Gender == 0)
+        else if (data.Gender == GenderType.Male)
         {
             Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
         }
