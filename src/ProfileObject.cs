@@ -30,9 +30,7 @@ public class ProfileObject : MonoBehaviour {
 
 			if(ServerManager.Instance.PlayerPhoto != null)
 			{
-				Texture2D profilePhoto = ServerManager.Instance.PlayerPhoto;
-				
-				Photo.texture = profilePhoto;
+				Photo.texture = ServerManager.Instance.PlayerPhoto;
 			}
 			else
 			{
@@ -90,11 +88,9 @@ public class ProfileObject : MonoBehaviour {
 				
 				if(ServerManager.Instance.PlayerPhoto != null)
 				{
-					Texture2D profilePhoto = ServerManager.Instance.PlayerPhoto;
-					
 					if( Photo != null )
 					{
-						Photo.texture = profilePhoto;
+						Photo.texture = ServerManager.Instance.PlayerPhoto;
 					}
 				}
 				else

@@ -164,8 +164,7 @@ public class ProfileScene : Scene {
 
             if (ServerManager.Instance.PlayerPhoto != null)
             {
-                Texture2D tex = ServerManager.Instance.PlayerPhoto;
-                Photo.texture = tex;
+                Photo.texture = ServerManager.Instance.PlayerPhoto;
             }
 
             TotalFriend.text = string.Format("{0:N0}", data.TotalFriend);
@@ -357,8 +356,7 @@ public class ProfileScene : Scene {
     {
         if (ServerManager.Instance.PlayerPhoto != null)
         {
-            Texture2D tex = ServerManager.Instance.PlayerPhoto;
-            Photo.texture = tex;
+            Photo.texture = ServerManager.Instance.PlayerPhoto;
         }
     }
 
@@ -366,8 +364,7 @@ public class ProfileScene : Scene {
     {
         if (ServerManager.Instance.PlayerPhoto != null)
         {
-            Texture2D tex = ServerManager.Instance.PlayerPhoto;
-            Photo.texture = tex;
+            Photo.texture = ServerManager.Instance.PlayerPhoto;
         }
         else if (data.Gender == GenderType.Male)
         {
@@ -433,8 +430,7 @@ public class ProfileScene : Scene {
 
         if (ServerManager.Instance.PlayerPhoto != null)
         {
-            Texture2D tex = ServerManager.Instance.PlayerPhoto;
-            Photo.texture = tex;
+            Photo.texture = ServerManager.Instance.PlayerPhoto;
         }
         else if (data.Gender == GenderType.Male)
         {
@@ -834,8 +830,7 @@ public class ProfileScene : Scene {
                 // The scale is reset after SetParent because reparenting can carry over a scale
                 // that does not match the panel's.
                 propertyGrid.transform.localScale = new Vector3(1, 1, 1);
-                ProfilePropertyContainer pg = propertyGrid.GetComponent<ProfilePropertyContainer>();
-                PropertyGrid.Add(pg);
+                PropertyGrid.Add(propertyGrid.GetComponent<ProfilePropertyContainer>());
             }
             CurrentPropertyGrid = PropertyGrid[0];
 

@@ -51,8 +51,7 @@ public class PropertyPopup : Popup {
 		// about 78% opaque (alpha 200 of 255) elsewhere.
 		DimBG = GetComponent<Image>();
 
-		System.Type t = SceneManager.CurrentScene.GetType();
-		if(t==typeof(RoomScene))
+		if(SceneManager.CurrentScene.GetType()==typeof(RoomScene))
 		{
 			DimBG.color = new Color32(0,0,0,0);
 		}

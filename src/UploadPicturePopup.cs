@@ -169,8 +169,6 @@ public class UploadPicturePopup : Popup
 		SoundManager.instance.PlayButtonSound();
 		ServerManager.Instance.UploadProfilePicture(_image.texture as Texture2D);
 
-		Texture2D t = _image.texture as Texture2D;
-
 		Hide();
 	}
 
