@@ -209,15 +209,11 @@ public class PropertyPopup : Popup {
             // purchase, and in both the only receiver is the current player.
             if (PropertyDataManager.Data[propertyID].PriceType == PriceTagType.Cash)
             {
-                int propertyID_tmp = propertyID;
-                List<int> receiverIDs_tmp = new List<int>() { ServerManager.Instance.PlayerID };
-                ServerManager.Instance.BuyPropertyUseDiamond(propertyID_tmp, receiverIDs_tmp);
+                ServerManager.Instance.BuyPropertyUseDiamond(propertyID, new List<int>() { ServerManager.Instance.PlayerID });
             }
             else
             {
-                int propertyID_tmp = propertyID;
-                List<int> receiverIDs_tmp = new List<int>() { ServerManager.Instance.PlayerID };
-                ServerManager.Instance.BuyProperty(propertyID_tmp, receiverIDs_tmp);
+                ServerManager.Instance.BuyProperty(propertyID, new List<int>() { ServerManager.Instance.PlayerID });
             }
 		}
 		
