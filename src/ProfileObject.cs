@@ -36,11 +36,11 @@ public class ProfileObject : MonoBehaviour {
 			{
 				if(playerData.Gender == GenderType.Male)
 				{
-					Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale") as Texture2D;
+					Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
 				}
 				else
 				{
-					Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale") as Texture2D;
+					Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale");
 				}
 			}
 			
@@ -97,11 +97,11 @@ public class ProfileObject : MonoBehaviour {
 				{
 					if(playerData.Gender == GenderType.Male)
 					{
-						Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale") as Texture2D;
+						Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
 					}
 					else
 					{
-						Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale") as Texture2D;
+						Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale");
 					}
 				}
 				
