@@ -46,8 +46,8 @@ public class AchievementDataManager : MonoBehaviour
 		
 		for(int i = 0 ; i < achievementDataList.Count ; i++)
 		{
-			AchievementData cardData = achievementDataList[i];
-			m_data.Add( cardData.AchievementID, cardData);
+			AchievementData achievement = achievementDataList[i];
+			m_data.Add( achievement.AchievementID, achievement);
 		}
 	}
 	
