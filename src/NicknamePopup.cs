@@ -78,7 +78,7 @@ public class NicknamePopup : Popup
 
         // Subscribed on every Show and removed in Hide. A second Show without a Hide in between
         // subscribes twice.
-        ServerManager.Instance.OnProfileNickEdit += HandleOnGetUserData;
+        ServerManager.Instance.OnProfileNickEdit += HandleOnProfileNickEdit;
         ServerManager.Instance.OnServerError += HandleOnServerError;
     }
     
@@ -125,7 +125,7 @@ public class NicknamePopup : Popup
         }
     }
 
-    void HandleOnGetUserData(string JsonData)
+    void HandleOnProfileNickEdit(string JsonData)
     {
         PopupManager.HidePopups(new string[] { "LoadingTransactionPopup" });
 
@@ -149,7 +149,7 @@ public class NicknamePopup : Popup
     
     public override void Hide()
     {
-        ServerManager.Instance.OnProfileNickEdit -= HandleOnGetUserData;
+        ServerManager.Instance.OnProfileNickEdit -= HandleOnProfileNickEdit;
         ServerManager.Instance.OnServerError -= HandleOnServerError;
         base.Hide ();
     }
