@@ -143,9 +143,9 @@ public class TransferCoinsPopup : Popup {
         if (targetID > 0)
         {
             SFSObject obj = new SFSObject();
-            obj.PutInt("5",targetID);
-            obj.PutLong("3" , GetAmount());
-            ServerManager.Instance.MServer.Send(new ExtensionRequest("47", obj));
+            obj.PutInt(ServerConstant.USER_ID,targetID);
+            obj.PutLong(ServerConstant.COINS , GetAmount());
+            ServerManager.Instance.MServer.Send(new ExtensionRequest(ServerConstant.SEND_COIN_TO_USER, obj));
         }
     }
 
