@@ -226,15 +226,15 @@ public class UploadPicturePopup : Popup
 		// maximum, with a floor of 200 units on each axis.
 		Vector2 deltaVector = MAX_CROP_IMAGE_SIZE - cropImageSize;
 
-		Vector2 newPos = _cropPhotoPanelMaxSize - deltaVector;
-		newPos.x = Mathf.Max(newPos.x, MAX_CROP_IMAGE_BACKGROUND_SIZE);
-		newPos.y = Mathf.Max(newPos.y, MAX_CROP_IMAGE_BACKGROUND_SIZE);
-		_cropPhotoRootRectTransform.sizeDelta = newPos;
+		Vector2 newPanelSize = _cropPhotoPanelMaxSize - deltaVector;
+		newPanelSize.x = Mathf.Max(newPanelSize.x, MAX_CROP_IMAGE_BACKGROUND_SIZE);
+		newPanelSize.y = Mathf.Max(newPanelSize.y, MAX_CROP_IMAGE_BACKGROUND_SIZE);
+		_cropPhotoRootRectTransform.sizeDelta = newPanelSize;
 
-		Vector2 newBgPos = _cropImageBackgroundMaxSize - deltaVector;
-		newBgPos.x = Mathf.Max(newBgPos.x, MAX_CROP_IMAGE_BACKGROUND_SIZE);
-		newBgPos.y = Mathf.Max(newBgPos.y, MAX_CROP_IMAGE_BACKGROUND_SIZE);
-		_cropBackgroundRectTransform.sizeDelta = newBgPos;
+		Vector2 newBgSize = _cropImageBackgroundMaxSize - deltaVector;
+		newBgSize.x = Mathf.Max(newBgSize.x, MAX_CROP_IMAGE_BACKGROUND_SIZE);
+		newBgSize.y = Mathf.Max(newBgSize.y, MAX_CROP_IMAGE_BACKGROUND_SIZE);
+		_cropBackgroundRectTransform.sizeDelta = newBgSize;
 
 		_cropPhotoRootRectTransform.gameObject.SetActive(true);
 
