@@ -65,11 +65,11 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                 {
                     // Projected top edge after the drag, compared with the top edge of _limits;
                     // any overshoot is taken off delta.y.
-                    var temp2 = _target.localPosition.y + (size.y + delta.y) * 0.5f;
-                    var temp = _limits.localPosition.y + _limits.sizeDelta.y * 0.5f;
-                    if (temp2 > temp)
+                    var newEdge = _target.localPosition.y + (size.y + delta.y) * 0.5f;
+                    var limitEdge = _limits.localPosition.y + _limits.sizeDelta.y * 0.5f;
+                    if (newEdge > limitEdge)
                     {
-                        delta.y -= temp2 - temp;
+                        delta.y -= newEdge - limitEdge;
                     }
                 }
                 // Clamping to minHeight happens after the limit clamp, so the minimum wins when
@@ -89,11 +89,11 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                 {
 					// Dragging down gives a negative delta.y, which grows the height (size.y -=
 					// delta.y below).
-					var temp2 = pos.y + delta.y * 0.5f - (size.y - delta.y) * 0.5f;
-                    var temp = _limits.localPosition.y - _limits.sizeDelta.y * 0.5f;
-                    if (temp2 < temp)
+					var newEdge = pos.y + delta.y * 0.5f - (size.y - delta.y) * 0.5f;
+                    var limitEdge = _limits.localPosition.y - _limits.sizeDelta.y * 0.5f;
+                    if (newEdge < limitEdge)
                     {
-                        delta.y -= temp2 - temp;
+                        delta.y -= newEdge - limitEdge;
                     }
                 }
                 // For this edge a negative delta means growing, so the sign convention is reversed
@@ -111,11 +111,11 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
             case Pivot.Left:
                 if (_limits != null)
                 {
-                    var temp2 = pos.x + delta.x * 0.5f - (size.x - delta.x) * 0.5f;
-                    var temp = _limits.localPosition.x - _limits.sizeDelta.x * 0.5f;
-                    if (temp2 < temp)
+                    var newEdge = pos.x + delta.x * 0.5f - (size.x - delta.x) * 0.5f;
+                    var limitEdge = _limits.localPosition.x - _limits.sizeDelta.x * 0.5f;
+                    if (newEdge < limitEdge)
                     {
-                        delta.x -= (temp2 - temp);
+                        delta.x -= (newEdge - limitEdge);
                     }
                 }
                 if ((size.x - delta.x) < minWidth)
@@ -131,11 +131,11 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
             case Pivot.Right:
                 if (_limits != null)
                 {
-                    var temp2 = pos.x + (size.x + delta.x) * 0.5f;
-                    var temp = _limits.localPosition.x + _limits.sizeDelta.x * 0.5f;
-                    if (temp2 > temp)
+                    var newEdge = pos.x + (size.x + delta.x) * 0.5f;
+                    var limitEdge = _limits.localPosition.x + _limits.sizeDelta.x * 0.5f;
+                    if (newEdge > limitEdge)
                     {
-                        delta.x -= temp2 - temp;
+                        delta.x -= newEdge - limitEdge;
                     }
                 }
                 if (size.x + delta.x < minWidth)
