@@ -151,25 +151,25 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
             case Pivot.TopLeft:
                 // Right and bottom edges stay fixed while the top-left corner moves: e.g. pos
                 // (0,0), size (100,100) gives a fixed point of (50,-50).
-                Vector2 posFixedLeftRightSide = pos;
-                posFixedLeftRightSide.x += size.x * 0.5f;
-                posFixedLeftRightSide.y -= size.y * 0.5f;
+                Vector2 fixedBottomRight = pos;
+                fixedBottomRight.x += size.x * 0.5f;
+                fixedBottomRight.y -= size.y * 0.5f;
                 // Moving left (negative delta.x) widens, moving up (positive delta.y) heightens.
                 size.x = size.x - delta.x;
                 size.y = size.y + delta.y;
                 size = CheckMinSize(size);
                 if (_limits != null)
                 {
-                    Vector2 leftRightPosition = _limits.localPosition;
-                    leftRightPosition.x -= _limits.sizeDelta.x * 0.5f;
-                    leftRightPosition.y += _limits.sizeDelta.y * 0.5f;
-                    if (posFixedLeftRightSide.x - size.x + delta.x < leftRightPosition.x)
+                    Vector2 limitCorner = _limits.localPosition;
+                    limitCorner.x -= _limits.sizeDelta.x * 0.5f;
+                    limitCorner.y += _limits.sizeDelta.y * 0.5f;
+                    if (fixedBottomRight.x - size.x + delta.x < limitCorner.x)
                     {
-                        size.x = posFixedLeftRightSide.x - leftRightPosition.x;
+                        size.x = fixedBottomRight.x - limitCorner.x;
                     }
-                    if (posFixedLeftRightSide.y + size.y + delta.y > leftRightPosition.y)
+                    if (fixedBottomRight.y + size.y + delta.y > limitCorner.y)
                     {
-                        size.y = leftRightPosition.y - posFixedLeftRightSide.y;
+                        size.y = limitCorner.y - fixedBottomRight.y;
                     }
 
                     // For a square frame, the side from the axis that moved most is copied to the
@@ -182,7 +182,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
 
                         if (deltaXAbs < deltaYAbs)
                         {
-                            if (posFixedLeftRightSide.x - size.y < leftRightPosition.x)
+                            if (fixedBottomRight.x - size.y < limitCorner.x)
                             {
                                 size.y = size.x;
                             }
@@ -193,7 +193,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                         }
                         else if (deltaXAbs > deltaYAbs)
                         {
-                            if (posFixedLeftRightSide.y + size.x > leftRightPosition.y)
+                            if (fixedBottomRight.y + size.x > limitCorner.y)
                             {
                                 size.x = size.y;
                             }
@@ -209,7 +209,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                     size = CheckUnlimitSquare(size, delta);
                 }
                 // The centre is rebuilt from the fixed corner using the final size.
-                Vector2 newPos = posFixedLeftRightSide;
+                Vector2 newPos = fixedBottomRight;
                 newPos.x -= size.x * 0.5f;
                 newPos.y += size.y * 0.5f;
                 _target.localPosition = newPos;
@@ -217,22 +217,22 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                 break;
 
             case Pivot.TopRight:
-                Vector2 posFixedSize = pos;
+                Vector2 fixedBottomLeft = pos;
                 // The bottom-left corner stays fixed, so size grows directly with a positive
                 // delta.
-                posFixedSize -= size * 0.5f;
+                fixedBottomLeft -= size * 0.5f;
                 size = CheckMinSize(size + delta);
                 if (_limits != null)
                 {
-                    Vector2 limitPos = _limits.localPosition;
-                    limitPos += _limits.sizeDelta * 0.5f;
-                    if (posFixedSize.x + size.x + delta.x > limitPos.x)
+                    Vector2 limitCorner = _limits.localPosition;
+                    limitCorner += _limits.sizeDelta * 0.5f;
+                    if (fixedBottomLeft.x + size.x + delta.x > limitCorner.x)
                     {
-                        size.x = limitPos.x - posFixedSize.x;
+                        size.x = limitCorner.x - fixedBottomLeft.x;
                     }
-                    if (posFixedSize.y + size.y + delta.y > limitPos.y)
+                    if (fixedBottomLeft.y + size.y + delta.y > limitCorner.y)
                     {
-                        size.y = limitPos.y - posFixedSize.y;
+                        size.y = limitCorner.y - fixedBottomLeft.y;
                     }
                     if (_isSquare)
                     {
@@ -241,7 +241,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
 
                         if (deltaXAbs < deltaYAbs)
                         {
-                            if (posFixedSize.x + size.y > limitPos.x)
+                            if (fixedBottomLeft.x + size.y > limitCorner.x)
                             {
                                 size.y = size.x;
                             }
@@ -252,7 +252,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                         }
                         else if (deltaXAbs > deltaYAbs)
                         {
-                            if (posFixedSize.y + size.x > limitPos.y)
+                            if (fixedBottomLeft.y + size.x > limitCorner.y)
                             {
                                 size.x = size.y;
                             }
@@ -267,27 +267,27 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                 {
                     size = CheckUnlimitSquare(size, delta);
                 }
-                _target.localPosition = (posFixedSize + size * 0.5f);
+                _target.localPosition = (fixedBottomLeft + size * 0.5f);
                 _target.sizeDelta = size;
                 break;
 
             case Pivot.BottomLeft:
-                Vector2 posFixedRightSide = pos;
+                Vector2 fixedTopRight = pos;
                 // The top-right corner stays fixed, so subtracting delta grows the size when
                 // dragging down-left.
-                posFixedRightSide += size * 0.5f;
+                fixedTopRight += size * 0.5f;
                 size = CheckMinSize(size - delta);
                 if (_limits != null)
                 {
-                    Vector2 leftRightPosition = _limits.localPosition;
-                    leftRightPosition -= _limits.sizeDelta * 0.5f;
-                    if (posFixedRightSide.x - size.x + delta.x < leftRightPosition.x)
+                    Vector2 limitCorner = _limits.localPosition;
+                    limitCorner -= _limits.sizeDelta * 0.5f;
+                    if (fixedTopRight.x - size.x + delta.x < limitCorner.x)
                     {
-                        size.x = posFixedRightSide.x - leftRightPosition.x;
+                        size.x = fixedTopRight.x - limitCorner.x;
                     }
-                    if (posFixedRightSide.y - size.y + delta.y < leftRightPosition.y)
+                    if (fixedTopRight.y - size.y + delta.y < limitCorner.y)
                     {
-                        size.y = posFixedRightSide.y - leftRightPosition.y;
+                        size.y = fixedTopRight.y - limitCorner.y;
                     }
                     if (_isSquare)
                     {
@@ -296,7 +296,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
 
                         if (deltaXAbs < deltaYAbs)
                         {
-                            if (posFixedRightSide.x - size.y < leftRightPosition.x)
+                            if (fixedTopRight.x - size.y < limitCorner.x)
                             {
                                 size.y = size.x;
                             }
@@ -307,7 +307,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                         }
                         else if (deltaXAbs > deltaYAbs)
                         {
-                            if (posFixedRightSide.y - size.x < leftRightPosition.y)
+                            if (fixedTopRight.y - size.x < limitCorner.y)
                             {
                                 size.x = size.y;
                             }
@@ -322,31 +322,31 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                 {
                     size = CheckUnlimitSquare(size, delta);
                 }
-                _target.localPosition = posFixedRightSide - size * 0.5f;
+                _target.localPosition = fixedTopRight - size * 0.5f;
                 _target.sizeDelta = size;
                 break;
 
             case Pivot.BottomRight:
                 // The top-left corner stays fixed; moving right widens and moving down (negative
                 // delta.y) heightens.
-                Vector2 posFixedLeftSide = pos;
-                posFixedLeftSide.x -= size.x * 0.5f;
-                posFixedLeftSide.y += size.y * 0.5f;
+                Vector2 fixedTopLeft = pos;
+                fixedTopLeft.x -= size.x * 0.5f;
+                fixedTopLeft.y += size.y * 0.5f;
                 size.x = size.x + delta.x;
                 size.y = size.y - delta.y;
                 size = CheckMinSize(size);
                 if (_limits != null)
                 {
-                    Vector2 leftRightPosition = _limits.localPosition;
-                    leftRightPosition.x += _limits.sizeDelta.x * 0.5f;
-                    leftRightPosition.y -= _limits.sizeDelta.y * 0.5f;
-                    if (posFixedLeftSide.x + size.x + delta.x > leftRightPosition.x)
+                    Vector2 limitCorner = _limits.localPosition;
+                    limitCorner.x += _limits.sizeDelta.x * 0.5f;
+                    limitCorner.y -= _limits.sizeDelta.y * 0.5f;
+                    if (fixedTopLeft.x + size.x + delta.x > limitCorner.x)
                     {
-                        size.x = leftRightPosition.x - posFixedLeftSide.x;
+                        size.x = limitCorner.x - fixedTopLeft.x;
                     }
-                    if (posFixedLeftSide.y - size.y + delta.y < leftRightPosition.y)
+                    if (fixedTopLeft.y - size.y + delta.y < limitCorner.y)
                     {
-                        size.y = posFixedLeftSide.y - leftRightPosition.y;
+                        size.y = fixedTopLeft.y - limitCorner.y;
                     }
                     if (_isSquare)
                     {
@@ -355,7 +355,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
 
                         if (deltaXAbs < deltaYAbs)
                         {
-                            if (posFixedLeftSide.x + size.y > leftRightPosition.x)
+                            if (fixedTopLeft.x + size.y > limitCorner.x)
                             {
                                 size.y = size.x;
                             }
@@ -366,7 +366,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                         }
                         else if (deltaXAbs > deltaYAbs)
                         {
-                            if (posFixedLeftSide.y - size.x < leftRightPosition.y)
+                            if (fixedTopLeft.y - size.x < limitCorner.y)
                             {
                                 size.x = size.y;
                             }
@@ -381,7 +381,7 @@ public class UIResizeHandle : MonoBehaviour, IEndDragHandler, IDragHandler
                 {
                     size = CheckUnlimitSquare(size, delta);
                 }
-                Vector2 newPosition = posFixedLeftSide;
+                Vector2 newPosition = fixedTopLeft;
                 newPosition.x += size.x * 0.5f;
                 newPosition.y -= size.y * 0.5f;
                 _target.localPosition = newPosition;
