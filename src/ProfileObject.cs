@@ -30,19 +30,17 @@ public class ProfileObject : MonoBehaviour {
 
 			if(ServerManager.Instance.PlayerPhoto != null)
 			{
-				Texture2D profilePhoto = ServerManager.Instance.PlayerPhoto;
-				
-				Photo.texture = profilePhoto;
+				Photo.texture = ServerManager.Instance.PlayerPhoto;
 			}
 			else
 			{
 				if(playerData.Gender == GenderType.Male)
 				{
-					Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale") as Texture2D;
+					Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
 				}
 				else
 				{
-					Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale") as Texture2D;
+					Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale");
 				}
 			}
 			
@@ -90,22 +88,20 @@ public class ProfileObject : MonoBehaviour {
 				
 				if(ServerManager.Instance.PlayerPhoto != null)
 				{
-					Texture2D profilePhoto = ServerManager.Instance.PlayerPhoto;
-					
 					if( Photo != null )
 					{
-						Photo.texture = profilePhoto;
+						Photo.texture = ServerManager.Instance.PlayerPhoto;
 					}
 				}
 				else
 				{
 					if(playerData.Gender == GenderType.Male)
 					{
-						Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale") as Texture2D;
+						Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
 					}
 					else
 					{
-						Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale") as Texture2D;
+						Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale");
 					}
 				}
 				

@@ -164,8 +164,7 @@ public class ProfileScene : Scene {
 
             if (ServerManager.Instance.PlayerPhoto != null)
             {
-                Texture2D tex = ServerManager.Instance.PlayerPhoto;
-                Photo.texture = tex;
+                Photo.texture = ServerManager.Instance.PlayerPhoto;
             }
 
             TotalFriend.text = string.Format("{0:N0}", data.TotalFriend);
@@ -318,7 +317,7 @@ public class ProfileScene : Scene {
         ActiveGirlName.text = StringDataManager.GetString("OTHER", "NONE");
         // An ActiveGirl value of 0 means no girl. Any nonzero id must be a key in
         // GirlDataManager.Data, or the name lookup below throws.
-        if (data.ActiveGirl != 0)
+        if (data.ActiveGirl != CapsaGirl.None)
         {
             vipTagImg.SetActive(true);
             vipGirlPan.SetActive(true);
@@ -357,8 +356,7 @@ public class ProfileScene : Scene {
     {
         if (ServerManager.Instance.PlayerPhoto != null)
         {
-            Texture2D tex = ServerManager.Instance.PlayerPhoto;
-            Photo.texture = tex;
+            Photo.texture = ServerManager.Instance.PlayerPhoto;
         }
     }
 
@@ -366,10 +364,9 @@ public class ProfileScene : Scene {
     {
         if (ServerManager.Instance.PlayerPhoto != null)
         {
-            Texture2D tex = ServerManager.Instance.PlayerPhoto;
-            Photo.texture = tex;
+            Photo.texture = ServerManager.Instance.PlayerPhoto;
         }
-        else if (data.Gender == 0)
+        else if (data.Gender == GenderType.Male)
         {
             Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
         }
@@ -433,10 +430,9 @@ public class ProfileScene : Scene {
 
         if (ServerManager.Instance.PlayerPhoto != null)
         {
-            Texture2D tex = ServerManager.Instance.PlayerPhoto;
-            Photo.texture = tex;
+            Photo.texture = ServerManager.Instance.PlayerPhoto;
         }
-        else if (data.Gender == 0)
+        else if (data.Gender == GenderType.Male)
         {
             Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
         }
@@ -834,8 +830,7 @@ public class ProfileScene : Scene {
                 // The scale is reset after SetParent because reparenting can carry over a scale
                 // that does not match the panel's.
                 propertyGrid.transform.localScale = new Vector3(1, 1, 1);
-                ProfilePropertyContainer pg = propertyGrid.GetComponent<ProfilePropertyContainer>();
-                PropertyGrid.Add(pg);
+                PropertyGrid.Add(propertyGrid.GetComponent<ProfilePropertyContainer>());
             }
             CurrentPropertyGrid = PropertyGrid[0];
 
