@@ -41,7 +41,7 @@ public class FriendStatus : MonoBehaviour
 	bool _isDataLoaded;
 	bool _isRequest;
 
-	FriendsScene _friendsSecne;
+	FriendsScene _friendsScene;
 
 	bool _isFriendRequest;
 	//화면에 보이는지 체크
@@ -62,7 +62,7 @@ public class FriendStatus : MonoBehaviour
 	void Update()
 	{
 		//화면에 보이지 않으면 로딩 하지 않는다.
-		if(_isVisible == true || _friendsSecne == null)
+		if(_isVisible == true || _friendsScene == null)
 			return;
 		
 		RectTransform rect = GetComponent<RectTransform>();
@@ -76,14 +76,14 @@ public class FriendStatus : MonoBehaviour
 		objectRect.min = new Vector2(screenPos.x, screenPos.y - size.y * 0.5f); 
 		objectRect.max = new Vector2(screenPos.x + size.x, screenPos.y + size.y * 0.5f);
 
-		if((_isFriendRequest == false && _friendsSecne.IsVisibleFriendListObject(objectRect) == true) ||
-		   (_isFriendRequest == true && _friendsSecne.IsVisibleFriendRequestListObject(objectRect) == true))
+		if((_isFriendRequest == false && _friendsScene.IsVisibleFriendListObject(objectRect) == true) ||
+		   (_isFriendRequest == true && _friendsScene.IsVisibleFriendRequestListObject(objectRect) == true))
 		{
 			_isVisible = true;
 			_nowProcess = true;
 			// The scene counts rows that are still loading; this count has to go back down when
 			// the reply arrives or the row goes away.
-			_friendsSecne.loadedFriendStatusCount++;
+			_friendsScene.loadedFriendStatusCount++;
 
 			StartCoroutine (DownloadProfileImage());
 			ServerManager.Instance.GetPlayerData (_playerID);
@@ -96,7 +96,7 @@ public class FriendStatus : MonoBehaviour
 		// reply, if it still comes, does not count again.
 		if(_nowProcess == true)
 		{
-			_friendsSecne.loadedFriendStatusCount--;
+			_friendsScene.loadedFriendStatusCount--;
 			_nowProcess = false;
 		}
 	}
@@ -105,7 +105,7 @@ public class FriendStatus : MonoBehaviour
 	{
 		if(_nowProcess == true)
 		{
-			_friendsSecne.loadedFriendStatusCount--;
+			_friendsScene.loadedFriendStatusCount--;
 		}
 	}
 
@@ -141,7 +141,7 @@ public class FriendStatus : MonoBehaviour
 				if(data.PlayerID == _playerID)
 				{
 					if(_nowProcess == true)
-						_friendsSecne.loadedFriendStatusCount--;
+						_friendsScene.loadedFriendStatusCount--;
 					_nowProcess = false;
 					SetData(data);
 				}
@@ -157,7 +157,7 @@ public class FriendStatus : MonoBehaviour
 	public void SetData(FriendStatusData data, FriendsScene friendsScene)
 	{
 		_isFriendRequest = false;
-		_friendsSecne = friendsScene;
+		_friendsScene = friendsScene;
 		_isVisible = false;
 
 		_playerID = data.PlayerID;
@@ -184,7 +184,7 @@ public class FriendStatus : MonoBehaviour
 	public void SetupForRequest(int playerID, string requestDate, FriendsScene friendsScene)
 	{
 		_isFriendRequest = true;
-		_friendsSecne = friendsScene;
+		_friendsScene = friendsScene;
 		_isVisible = false;
 		
 		_playerID = playerID;
