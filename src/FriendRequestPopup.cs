@@ -44,7 +44,7 @@ public class FriendRequestPopup : Popup
 	
 	int _playerID;
 	//15초 카운트 다운을 요청
-	bool _reqiureCountdown;
+	bool _requireCountdown;
 	
 	public Text TitleText;
 	public Text DescriptionText;
@@ -93,14 +93,14 @@ public class FriendRequestPopup : Popup
         // after it closes.
         ServerManager.Instance.OnGetPlayerData += HandleOnGetPlayerData;
 		_playerID = playerID;
-		_reqiureCountdown = countdown;
+		_requireCountdown = countdown;
 
 		if(_playerID > 0)
 		  ServerManager.Instance.GetPlayerData (_playerID);
 		else
 		{
 			base.Show();
-			if(_reqiureCountdown)
+			if(_requireCountdown)
 				StartCoroutine(CountdownClose());
 			else
 				CountdownText.text = string.Empty;
@@ -155,7 +155,7 @@ public class FriendRequestPopup : Popup
 			PlayerLevelImage.sprite = Resources.Load<Sprite>(string.Format("Images/lv{0}", CapsaUtilities.GetLevelTextureID(lv)));
 			
 			base.Show();
-			if(_reqiureCountdown)
+			if(_requireCountdown)
 				StartCoroutine(CountdownClose());
 			else
 				CountdownText.text = string.Empty;
