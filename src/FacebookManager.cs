@@ -263,9 +263,9 @@ public class FacebookManager : MonoBehaviour {
 		StartCoroutine (OnLoadPicture (URL, loadPictureCallback));
 	}
 
-	public void LoadPicture(string URL, LoadPictureCallback loacPictureCallback)
+	public void LoadPicture(string URL, LoadPictureCallback loadPictureCallback)
 	{
-		StartCoroutine(OnLoadPicture(URL, loacPictureCallback));
+		StartCoroutine(OnLoadPicture(URL, loadPictureCallback));
 	}
 
 	IEnumerator OnLoadPicture(string URL, LoadPictureCallback loadPictureCallback)
