@@ -236,9 +236,7 @@ public class FriendsScene : Scene
     {
         if (_storedFriendListGridPosition != _friendListGridRectTransform.position)
         {
-            // This is the same value as STOP_CHECK_TIME_SEC. Keep the two in step if either
-            // changes.
-            _remainFriendListGridStopCheckTimeSec = 0.1f;
+            _remainFriendListGridStopCheckTimeSec = STOP_CHECK_TIME_SEC;
         }
         else if (_remainFriendListGridStopCheckTimeSec > 0f)
         {
@@ -249,7 +247,7 @@ public class FriendsScene : Scene
         _storedFriendListGridPosition = _friendListGridRectTransform.position;
         if (_storedFriendRequestListPosition != _friendRequestListGridRectTransform.position)
         {
-            _remainFriendRequestListGridStopCheckTimeSec = 0.1f;
+            _remainFriendRequestListGridStopCheckTimeSec = STOP_CHECK_TIME_SEC;
         }
         else if (_remainFriendRequestListGridStopCheckTimeSec > 0f)
         {
@@ -884,8 +882,8 @@ public class FriendsScene : Scene
             friendStatusList.Add(friendStatus);
             // The check runs after each row is created and before the counter is incremented, so
             // the first batch has 5 rows and each later batch has 4. The counter restarts at 0
-            // after every pause, and 4 matches MAX_GENERATE_FRIEND_STATUS_PER_FRAME.
-            if (createdThisFrame >= 4)
+            // after every pause.
+            if (createdThisFrame >= MAX_GENERATE_FRIEND_STATUS_PER_FRAME)
             {
                 createdThisFrame = 0;
                 yield return new WaitForEndOfFrame();
@@ -928,7 +926,7 @@ public class FriendsScene : Scene
             friendStatusList.Add(friendStatus);
             // createdThisFrame is never incremented in this loop, so this branch is never taken.
             // Every row is therefore created in the same frame.
-            if (createdThisFrame >= 4)
+            if (createdThisFrame >= MAX_GENERATE_FRIEND_STATUS_PER_FRAME)
             {
                 createdThisFrame = 0;
                 yield return new WaitForEndOfFrame();
