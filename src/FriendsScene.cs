@@ -901,11 +901,11 @@ public class FriendsScene : Scene
         LoadingCircle.SetActive(true);
         FriendRequestScroll.gameObject.SetActive(true);
         EmptyFriendRequest.gameObject.SetActive(false);
-        RectTransform friendListScrollRectTransform = FriendRequestScroll.GetComponent<RectTransform>();
+        RectTransform friendRequestScrollRectTransform = FriendRequestScroll.GetComponent<RectTransform>();
         RectTransform friendRequestListGridRectTransform = FriendRequestListGrid.GetComponent<RectTransform>();
         // The comparison here runs the opposite way to the friend-list coroutine. The scroll snaps
         // left when the viewport is at least as wide as the grid.
-        if (friendListScrollRectTransform.sizeDelta.x >= friendRequestListGridRectTransform.sizeDelta.x)
+        if (friendRequestScrollRectTransform.sizeDelta.x >= friendRequestListGridRectTransform.sizeDelta.x)
         {
             FriendRequestScroll.horizontalNormalizedPosition = 0f;
         }
@@ -917,12 +917,12 @@ public class FriendsScene : Scene
         int total = friendRequestResponses.Length;
         while (j < total)
         {
-            FriendRequestResponse friendStatusData = friendRequestResponses[j];
+            FriendRequestResponse friendRequestResponse = friendRequestResponses[j];
             GameObject GO = Instantiate(prefabFriendObject) as GameObject;
             GO.transform.SetParent(FriendRequestListGrid.transform);
             GO.transform.localScale = Vector3.one;
             FriendStatus friendStatus = GO.GetComponent<FriendStatus>();
-            friendStatus.SetupForRequest(friendStatusData.PlayerID, friendStatusData.UpdateTime, this);
+            friendStatus.SetupForRequest(friendRequestResponse.PlayerID, friendRequestResponse.UpdateTime, this);
             friendStatusList.Add(friendStatus);
             // createdThisFrame is never incremented in this loop, so this branch is never taken.
             // Every row is therefore created in the same frame.
