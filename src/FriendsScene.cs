@@ -129,13 +129,13 @@ public class FriendsScene : Scene
 
     private Rect _visibleRect = default(Rect);
 
-    private string searchFrText = string.Empty;
+    private string searchFriendText = string.Empty;
 
-    private string searchPlText = string.Empty;
+    private string searchPlayerText = string.Empty;
 
-    private bool sFrInput;
+    private bool searchFriendInputEnd;
 
-    private bool sPlInput;
+    private bool searchPlayerInputEnd;
 
     private static string EMPTY_FRIENDS_LIST_MESSAGE;
 
@@ -351,17 +351,18 @@ public class FriendsScene : Scene
 
     /// <summary>
     /// An InputField can clear its text without the user typing, for example when editing ends. A
-    /// change to empty text that is not flagged by sFrInput is ignored while the previous query was
-    /// longer than one character. OnSearchEndValue then puts the stored query back.
+    /// change to empty text that is not flagged by searchFriendInputEnd is ignored while the
+    /// previous query was longer than one character. OnSearchEndValue then puts the stored query
+    /// back.
     /// </summary>
     public void OnSearchChangeValue(string value)
     {
-        if (SearchField.text.Length == 0 && searchFrText.Length > 1 && !sFrInput)
+        if (SearchField.text.Length == 0 && searchFriendText.Length > 1 && !searchFriendInputEnd)
         {
             return;
         }
-        sFrInput = false;
-        searchFrText = SearchField.text;
+        searchFriendInputEnd = false;
+        searchFriendText = SearchField.text;
         int matchCount = 0;
         // Filters by a case-insensitive substring match on nickname. Hidden rows stay in the grid,
         // so clearing the query shows them all again.
@@ -371,7 +372,7 @@ public class FriendsScene : Scene
             FriendStatus friendStatus = child.GetComponent<FriendStatus>();
             if (friendStatus != null)
             {
-                if (friendStatus.nickname.ToLower().Contains(searchFrText.ToLower()))
+                if (friendStatus.nickname.ToLower().Contains(searchFriendText.ToLower()))
                 {
                     matchCount++;
                     friendStatus.gameObject.SetActive(true);
@@ -404,8 +405,8 @@ public class FriendsScene : Scene
     /// </summary>
     public void OnSearchEndValue(string value)
     {
-        sFrInput = true;
-        SearchField.text = searchFrText;
+        searchFriendInputEnd = true;
+        SearchField.text = searchFriendText;
     }
 
     /// <summary>
@@ -761,12 +762,12 @@ public class FriendsScene : Scene
     /// </summary>
     public void ProccessSearchFriendChange(string value)
     {
-        if (SearchPlayerField.text.Length == 0 && searchPlText.Length > 1 && !sPlInput)
+        if (SearchPlayerField.text.Length == 0 && searchPlayerText.Length > 1 && !searchPlayerInputEnd)
         {
             return;
         }
-        sPlInput = false;
-        searchPlText = SearchPlayerField.text;
+        searchPlayerInputEnd = false;
+        searchPlayerText = SearchPlayerField.text;
     }
 
     /// <summary>
@@ -775,8 +776,8 @@ public class FriendsScene : Scene
     /// </summary>
     public void ProcessSearchFriend(string nickname)
     {
-        sPlInput = true;
-        SearchPlayerField.text = searchPlText;
+        searchPlayerInputEnd = true;
+        SearchPlayerField.text = searchPlayerText;
         if (string.IsNullOrEmpty(SearchPlayerField.text))
         {
             LoadingCircle.SetActive(false);
