@@ -95,9 +95,9 @@ public class ComposeMessagePopup : Popup
 			return;
 		}
 
-		ServerManager _smartfox = ServerManager.Instance;
+		ServerManager serverManager = ServerManager.Instance;
 
-		if (string.Compare(mReceiver, _smartfox.PlayerData.Nickname, true) == 0)
+		if (string.Compare(mReceiver, serverManager.PlayerData.Nickname, true) == 0)
 		{
 			// can't message to myself
 			PopupManager.ShowNotificationPopup (StringDataManager.GetString ("NOTIFICATION", "CANT_SEND_TO_MYSELF"));
@@ -105,8 +105,8 @@ public class ComposeMessagePopup : Popup
 		}
 
 		_loadingCircle.SetActive (true);
-		_smartfox.OnComposeMessageByNickname += HandleComposeMessage;
-		_smartfox.ComposeMessageByNickname (mReceiver, mContent);
+		serverManager.OnComposeMessageByNickname += HandleComposeMessage;
+		serverManager.ComposeMessageByNickname (mReceiver, mContent);
 	}
 
 	// jsonData is Message object.
