@@ -70,16 +70,16 @@ public class FriendHUD : MonoBehaviour
     IEnumerator DownloadPictures()
     {
         int i = 0;
-        foreach (PlayerListData temp in data)
+        foreach (PlayerListData player in data)
         {
             // Add blank sprite
             if (ProfilePictures.Count <= i)
                 ProfilePictures.Add(new Texture2D(1, 1, TextureFormat.ARGB32, false));
 
-            string photoURL = ServerManager.Instance.ImageURL + temp.PlayerID.ToString() + ".jpg";
+            string photoURL = ServerManager.Instance.ImageURL + player.PlayerID.ToString() + ".jpg";
             WWW WebServer = new WWW(photoURL);
             yield return WebServer;
-            Texture2D tempSprite;
+            Texture2D picture;
             if (string.IsNullOrEmpty(WebServer.error))
             {
                 // Each read of WWW.texture makes a new texture, so it is read once and destroyed
@@ -92,31 +92,31 @@ public class FriendHUD : MonoBehaviour
                     // tied to the WWW object.
                     PlayerPhoto.LoadImage(download.EncodeToJPG(100));
                     Destroy(download);
-                    tempSprite = PlayerPhoto;
+                    picture = PlayerPhoto;
                 }
                 else
                 {
-                    if (temp.Gender == GenderType.Male)
-                        tempSprite = Resources.Load<Texture2D>("Images/DefaultMale");
+                    if (player.Gender == GenderType.Male)
+                        picture = Resources.Load<Texture2D>("Images/DefaultMale");
                     else
-                        tempSprite = Resources.Load<Texture2D>("Images/DefaultFemale");
+                        picture = Resources.Load<Texture2D>("Images/DefaultFemale");
                 }
             }
             else
             {
-				if(temp.Gender == GenderType.Male)
-					tempSprite = Resources.Load<Texture2D>("Images/DefaultMale");
+				if(player.Gender == GenderType.Male)
+					picture = Resources.Load<Texture2D>("Images/DefaultMale");
 				else
-					tempSprite = Resources.Load<Texture2D>("Images/DefaultFemale");
+					picture = Resources.Load<Texture2D>("Images/DefaultFemale");
 			}
             WebServer.Dispose();
 
             // Indices already present are overwritten, so a shorter list leaves old textures at
             // the end unused.
             if (ProfilePictures.Count > i)
-                ProfilePictures[i] = tempSprite;
+                ProfilePictures[i] = picture;
             else
-                ProfilePictures.Add(tempSprite);
+                ProfilePictures.Add(picture);
 
             if (i < BigList.Count)
             {
@@ -135,11 +135,11 @@ public class FriendHUD : MonoBehaviour
     void SetSmallList()
     {
         int i = 0;
-        foreach (PlayerListData temp in data)
+        foreach (PlayerListData player in data)
         {
             if (i < SmallList.Count)
             {
-                SmallList[i].Setup(temp.PlayerID,temp.isOnline,temp.Gender);
+                SmallList[i].Setup(player.PlayerID,player.isOnline,player.Gender);
             }
             i++;
         }
@@ -148,11 +148,11 @@ public class FriendHUD : MonoBehaviour
     void SetBigList()
     {
         int i = 0;
-        foreach (PlayerListData temp in data)
+        foreach (PlayerListData player in data)
         {
             if (i < BigList.Count)
             {
-                BigList[i].Setup(temp.PlayerID,temp.isOnline,temp.Gender);
+                BigList[i].Setup(player.PlayerID,player.isOnline,player.Gender);
             }
             i++;
         }
