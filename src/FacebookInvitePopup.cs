@@ -57,10 +57,10 @@ public class FacebookInvitePopup : Popup
                 Dictionary<string, object> picture = (Dictionary<string, object>)friend["picture"];
                 Dictionary<string, object> picdata = (Dictionary<string, object>)picture["data"];
                 string url = (string)picdata["url"];                
-                GameObject gameObject = (GameObject)Instantiate(Resources.Load("Prefabs/FBFriendItem"));
-                gameObject.transform.SetParent(Grid);
-			    gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-			    FBFriendItem fbFriendItem = gameObject.GetComponent<FBFriendItem>();
+                GameObject friendItemObject = (GameObject)Instantiate(Resources.Load("Prefabs/FBFriendItem"));
+                friendItemObject.transform.SetParent(Grid);
+			    friendItemObject.transform.localScale = new Vector3(1f, 1f, 1f);
+			    FBFriendItem fbFriendItem = friendItemObject.GetComponent<FBFriendItem>();
 			    fbFriendItem.Initialize(fid, fname, url);
 			    m_fbFriendItem.Add (fbFriendItem);
 			}
@@ -121,10 +121,10 @@ public class FacebookInvitePopup : Popup
 		if (result != null) {
 			Debug.Log(result.Text);		
 			var rtn = Json.Deserialize(result.Text) as Dictionary<string, object>;
-			object obj2 = 0;
-			if (rtn.TryGetValue("cancelled", out obj2)) {
+			object value = 0;
+			if (rtn.TryGetValue("cancelled", out value)) {
 			}
-			else if (rtn.TryGetValue("request", out obj2)) {
+			else if (rtn.TryGetValue("request", out value)) {
 			}
 		}
 	}
