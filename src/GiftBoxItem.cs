@@ -174,10 +174,10 @@ public class GiftBoxItem : MonoBehaviour{
 	public void HandleAcceptGift(string jsonData){
 		LoadingCircle.SetActive (false);
 		ServerManager.Instance.OnAcceptGift -= HandleAcceptGift;
-		JObject temp_results = JObject.Parse (jsonData);
+		JObject result = JObject.Parse (jsonData);
 		// The reply holds the new coin total, which is written to both the profile label and the
 		// player data.
-		long inHandMoney = (long)temp_results["InHandMoney"];
+		long inHandMoney = (long)result["InHandMoney"];
 		(SceneManager.CurrentScene as MainMenuScene).PlayerProfile.InHandMoney.text = CapsaUtilities.ConvertDisplayNumber(inHandMoney);
 		ServerManager.Instance.PlayerData.InHandMoney = inHandMoney;
 		// Hides the row and lowers the event gift count by one.
