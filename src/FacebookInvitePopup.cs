@@ -135,7 +135,7 @@ public class FacebookInvitePopup : Popup
 	void feedOk(FBResult result) {
 		Debug.Log(result.Error);
 		Debug.Log(result.Text);		
-		NotificationPopup	popup = (object)PopupManager.ShowNotificationPopup ("Feed Write Success!") as NotificationPopup;
+		NotificationPopup	popup = PopupManager.ShowNotificationPopup ("Feed Write Success!") as NotificationPopup;
 	}
 	
 

@@ -875,7 +875,7 @@ public class FriendsScene : Scene
         while (j < total)
         {
             FriendStatusData friendStatusData = friendStatusDatas[j];
-            GameObject GO = Instantiate(prefabFriendObject) as GameObject;
+            GameObject GO = Instantiate(prefabFriendObject);
             GO.transform.SetParent(FriendListGrid.transform);
             GO.transform.localScale = Vector3.one;
             FriendStatus friendStatus = GO.GetComponent<FriendStatus>();
@@ -919,7 +919,7 @@ public class FriendsScene : Scene
         while (j < total)
         {
             FriendRequestResponse friendRequestResponse = friendRequestResponses[j];
-            GameObject GO = Instantiate(prefabFriendObject) as GameObject;
+            GameObject GO = Instantiate(prefabFriendObject);
             GO.transform.SetParent(FriendRequestListGrid.transform);
             GO.transform.localScale = Vector3.one;
             FriendStatus friendStatus = GO.GetComponent<FriendStatus>();

@@ -335,7 +335,7 @@ public class GiftToFriendPopup : Popup
     {
         for (int i = 0, j = 0 ;i < totalFriend ;i++)
         {
-            GameObject GO = Instantiate(FriendsPrefab) as GameObject;
+            GameObject GO = Instantiate(FriendsPrefab);
             RectTransform rectTransform = GO.GetComponent<RectTransform>();
             rectTransform.SetParent(friendsScroller);
             rectTransform.localScale = new Vector3(0.9f, 0.9f, 0.9f);

@@ -63,11 +63,11 @@ public class RequestAcceptedPopup : Popup {
 			{
 				if(playerGender == GenderType.Male)
 				{
-					Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale") as Texture2D;
+					Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
 				}
 				else
 				{
-					Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale") as Texture2D;
+					Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale");
 				}
 			}
 		}
@@ -75,11 +75,11 @@ public class RequestAcceptedPopup : Popup {
 		{
 			if(playerGender == GenderType.Male)
 			{
-				Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale") as Texture2D;
+				Photo.texture = Resources.Load<Texture2D>("Images/DefaultMale");
 			}
 			else
 			{
-				Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale") as Texture2D;
+				Photo.texture = Resources.Load<Texture2D>("Images/DefaultFemale");
 			}
 		}
 		WebServer.Dispose ();

@@ -77,7 +77,7 @@ public class SendGiftPopup : Popup
             for (int i = 0; i < data.Count; i++)
             {
                 int PropertyID = (int)data[i]["PropertyID"];
-                GameObject go = Instantiate(propertyTogglePrefab) as GameObject;
+                GameObject go = Instantiate(propertyTogglePrefab);
                 PropertyToggle tog = go.GetComponent<PropertyToggle>();
 				// The first toggle starts on, so GiftButton_Click finds an active toggle.
 				if(i == 0)
