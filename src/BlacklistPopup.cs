@@ -139,8 +139,7 @@ public class BlacklistPopup : Popup
         LoadingCircle.SetActive(false);
 
         JObject jsonObject = JObject.Parse(jsonData);
-        bool status = (bool)jsonObject["IsSucess"];
-        if (status)
+        if ((bool)jsonObject["IsSucess"])
         {
             // The count is read before SelectedBlockID is cleared below.
             PopupManager.ShowFadeMessagePopup(string.Format(StringDataManager.GetString("NOTIFICATION", "PLAYERS_UNBLOCKED"), SelectedBlockID.Count), new Color32(124, 239, 255, 255));

@@ -952,9 +952,8 @@ public class FriendsScene : Scene
         string format = StringDataManager.GetString("NOTIFICATION", "FBFEED_INVITE_MESSAGE");
         // This template uses {0} for the bonus text and {1} for the referral code.
         string message = string.Format(format, "20K", CapsaUtilities.playerReferralCode);
-        FacebookDelegate callback = feedOk;
         FB.Feed(string.Empty, "https://play.google.com/store/apps/details?id=com.example.cardclub", StringDataManager.GetString("OTHER", "FB_TIMELINE_TITLE"), "Download on the Play Store", message,
-            string.Empty, string.Empty, "Go to Card Club", DOWNLOAD_PAGE + "/", string.Empty, null, callback);
+            string.Empty, string.Empty, "Go to Card Club", DOWNLOAD_PAGE + "/", string.Empty, null, feedOk);
     }
 
     private void feedOk(FBResult result)
