@@ -129,13 +129,13 @@ public class FriendsScene : Scene
 
     private Rect _visibleRect = default(Rect);
 
-    private string searchFrText = string.Empty;
+    private string searchFriendText = string.Empty;
 
-    private string searchPlText = string.Empty;
+    private string searchPlayerText = string.Empty;
 
-    private bool sFrInput;
+    private bool searchFriendInputEnd;
 
-    private bool sPlInput;
+    private bool searchPlayerInputEnd;
 
     private static string EMPTY_FRIENDS_LIST_MESSAGE;
 
@@ -236,9 +236,7 @@ public class FriendsScene : Scene
     {
         if (_storedFriendListGridPosition != _friendListGridRectTransform.position)
         {
-            // This is the same value as STOP_CHECK_TIME_SEC. Keep the two in step if either
-            // changes.
-            _remainFriendListGridStopCheckTimeSec = 0.1f;
+            _remainFriendListGridStopCheckTimeSec = STOP_CHECK_TIME_SEC;
         }
         else if (_remainFriendListGridStopCheckTimeSec > 0f)
         {
@@ -249,7 +247,7 @@ public class FriendsScene : Scene
         _storedFriendListGridPosition = _friendListGridRectTransform.position;
         if (_storedFriendRequestListPosition != _friendRequestListGridRectTransform.position)
         {
-            _remainFriendRequestListGridStopCheckTimeSec = 0.1f;
+            _remainFriendRequestListGridStopCheckTimeSec = STOP_CHECK_TIME_SEC;
         }
         else if (_remainFriendRequestListGridStopCheckTimeSec > 0f)
         {
@@ -353,17 +351,18 @@ public class FriendsScene : Scene
 
     /// <summary>
     /// An InputField can clear its text without the user typing, for example when editing ends. A
-    /// change to empty text that is not flagged by sFrInput is ignored while the previous query was
-    /// longer than one character. OnSearchEndValue then puts the stored query back.
+    /// change to empty text that is not flagged by searchFriendInputEnd is ignored while the
+    /// previous query was longer than one character. OnSearchEndValue then puts the stored query
+    /// back.
     /// </summary>
     public void OnSearchChangeValue(string value)
     {
-        if (SearchField.text.Length == 0 && searchFrText.Length > 1 && !sFrInput)
+        if (SearchField.text.Length == 0 && searchFriendText.Length > 1 && !searchFriendInputEnd)
         {
             return;
         }
-        sFrInput = false;
-        searchFrText = SearchField.text;
+        searchFriendInputEnd = false;
+        searchFriendText = SearchField.text;
         int matchCount = 0;
         // Filters by a case-insensitive substring match on nickname. Hidden rows stay in the grid,
         // so clearing the query shows them all again.
@@ -373,7 +372,7 @@ public class FriendsScene : Scene
             FriendStatus friendStatus = child.GetComponent<FriendStatus>();
             if (friendStatus != null)
             {
-                if (friendStatus.nickname.ToLower().Contains(searchFrText.ToLower()))
+                if (friendStatus.nickname.ToLower().Contains(searchFriendText.ToLower()))
                 {
                     matchCount++;
                     friendStatus.gameObject.SetActive(true);
@@ -406,8 +405,8 @@ public class FriendsScene : Scene
     /// </summary>
     public void OnSearchEndValue(string value)
     {
-        sFrInput = true;
-        SearchField.text = searchFrText;
+        searchFriendInputEnd = true;
+        SearchField.text = searchFriendText;
     }
 
     /// <summary>
@@ -763,12 +762,12 @@ public class FriendsScene : Scene
     /// </summary>
     public void ProccessSearchFriendChange(string value)
     {
-        if (SearchPlayerField.text.Length == 0 && searchPlText.Length > 1 && !sPlInput)
+        if (SearchPlayerField.text.Length == 0 && searchPlayerText.Length > 1 && !searchPlayerInputEnd)
         {
             return;
         }
-        sPlInput = false;
-        searchPlText = SearchPlayerField.text;
+        searchPlayerInputEnd = false;
+        searchPlayerText = SearchPlayerField.text;
     }
 
     /// <summary>
@@ -777,8 +776,8 @@ public class FriendsScene : Scene
     /// </summary>
     public void ProcessSearchFriend(string nickname)
     {
-        sPlInput = true;
-        SearchPlayerField.text = searchPlText;
+        searchPlayerInputEnd = true;
+        SearchPlayerField.text = searchPlayerText;
         if (string.IsNullOrEmpty(SearchPlayerField.text))
         {
             LoadingCircle.SetActive(false);
@@ -876,7 +875,7 @@ public class FriendsScene : Scene
         while (j < total)
         {
             FriendStatusData friendStatusData = friendStatusDatas[j];
-            GameObject GO = Instantiate(prefabFriendObject) as GameObject;
+            GameObject GO = Instantiate(prefabFriendObject);
             GO.transform.SetParent(FriendListGrid.transform);
             GO.transform.localScale = Vector3.one;
             FriendStatus friendStatus = GO.GetComponent<FriendStatus>();
@@ -884,8 +883,8 @@ public class FriendsScene : Scene
             friendStatusList.Add(friendStatus);
             // The check runs after each row is created and before the counter is incremented, so
             // the first batch has 5 rows and each later batch has 4. The counter restarts at 0
-            // after every pause, and 4 matches MAX_GENERATE_FRIEND_STATUS_PER_FRAME.
-            if (createdThisFrame >= 4)
+            // after every pause.
+            if (createdThisFrame >= MAX_GENERATE_FRIEND_STATUS_PER_FRAME)
             {
                 createdThisFrame = 0;
                 yield return new WaitForEndOfFrame();
@@ -903,11 +902,11 @@ public class FriendsScene : Scene
         LoadingCircle.SetActive(true);
         FriendRequestScroll.gameObject.SetActive(true);
         EmptyFriendRequest.gameObject.SetActive(false);
-        RectTransform friendListScrollRectTransform = FriendRequestScroll.GetComponent<RectTransform>();
+        RectTransform friendRequestScrollRectTransform = FriendRequestScroll.GetComponent<RectTransform>();
         RectTransform friendRequestListGridRectTransform = FriendRequestListGrid.GetComponent<RectTransform>();
         // The comparison here runs the opposite way to the friend-list coroutine. The scroll snaps
         // left when the viewport is at least as wide as the grid.
-        if (friendListScrollRectTransform.sizeDelta.x >= friendRequestListGridRectTransform.sizeDelta.x)
+        if (friendRequestScrollRectTransform.sizeDelta.x >= friendRequestListGridRectTransform.sizeDelta.x)
         {
             FriendRequestScroll.horizontalNormalizedPosition = 0f;
         }
@@ -919,16 +918,16 @@ public class FriendsScene : Scene
         int total = friendRequestResponses.Length;
         while (j < total)
         {
-            FriendRequestResponse friendStatusData = friendRequestResponses[j];
-            GameObject GO = Instantiate(prefabFriendObject) as GameObject;
+            FriendRequestResponse friendRequestResponse = friendRequestResponses[j];
+            GameObject GO = Instantiate(prefabFriendObject);
             GO.transform.SetParent(FriendRequestListGrid.transform);
             GO.transform.localScale = Vector3.one;
             FriendStatus friendStatus = GO.GetComponent<FriendStatus>();
-            friendStatus.SetupForRequest(friendStatusData.PlayerID, friendStatusData.UpdateTime, this);
+            friendStatus.SetupForRequest(friendRequestResponse.PlayerID, friendRequestResponse.UpdateTime, this);
             friendStatusList.Add(friendStatus);
             // createdThisFrame is never incremented in this loop, so this branch is never taken.
             // Every row is therefore created in the same frame.
-            if (createdThisFrame >= 4)
+            if (createdThisFrame >= MAX_GENERATE_FRIEND_STATUS_PER_FRAME)
             {
                 createdThisFrame = 0;
                 yield return new WaitForEndOfFrame();
@@ -953,9 +952,8 @@ public class FriendsScene : Scene
         string format = StringDataManager.GetString("NOTIFICATION", "FBFEED_INVITE_MESSAGE");
         // This template uses {0} for the bonus text and {1} for the referral code.
         string message = string.Format(format, "20K", CapsaUtilities.playerReferralCode);
-        FacebookDelegate callback = feedOk;
         FB.Feed(string.Empty, "https://play.google.com/store/apps/details?id=com.example.cardclub", StringDataManager.GetString("OTHER", "FB_TIMELINE_TITLE"), "Download on the Play Store", message,
-            string.Empty, string.Empty, "Go to Card Club", DOWNLOAD_PAGE + "/", string.Empty, null, callback);
+            string.Empty, string.Empty, "Go to Card Club", DOWNLOAD_PAGE + "/", string.Empty, null, feedOk);
     }
 
     private void feedOk(FBResult result)
