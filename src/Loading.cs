@@ -93,8 +93,8 @@ public class Loading : MonoBehaviour
 
         ISFSObject sendObj = new SFSObject();
         // The requested round is one past the stored round. A stored round of 0 sends 1.
-        sendObj.PutInt("70", ServerManager.Instance.PlayerData.TournamentRound + 1);
+        sendObj.PutInt(ServerConstant.TOURNAMENT_ROUND, ServerManager.Instance.PlayerData.TournamentRound + 1);
 
-        ServerManager.Instance.MServer.Send(new ExtensionRequest("48", sendObj));
+        ServerManager.Instance.MServer.Send(new ExtensionRequest(ServerConstant.PLAY_TOURNAMENT, sendObj));
     }
 }

@@ -95,7 +95,7 @@ public class TournamentInPopup : Popup
 		PopupManager.ShowLoadingPopup(StringDataManager.GetString("OTHER", "ENTERING"));
 
 		ISFSObject param = new SFSObject();
-		param.PutInt ("70", int.Parse (roundNum));
-		ServerManager.Instance.MServer.Send(new ExtensionRequest ("48", param));
+		param.PutInt (ServerConstant.TOURNAMENT_ROUND, int.Parse (roundNum));
+		ServerManager.Instance.MServer.Send(new ExtensionRequest (ServerConstant.PLAY_TOURNAMENT, param));
 	}
 }
