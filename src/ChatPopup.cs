@@ -149,8 +149,8 @@ public class ChatPopup : Popup
 
 				ServerManager _smartfox = ServerManager.Instance;
 				ISFSObject _obj = new SFSObject ();
-				_obj.PutUtfString ("14", AChatText.text);
-				_smartfox.SendGameRequest(new ExtensionRequest("180", _obj, _smartfox.GameSmartFox.LastJoinedRoom));
+				_obj.PutUtfString (ServerConstant.MESSAGE, AChatText.text);
+				_smartfox.SendGameRequest(new ExtensionRequest(ServerConstant.SEND_ROOM_MESSAGE, _obj, _smartfox.GameSmartFox.LastJoinedRoom));
 
 				Message.text = string.Empty;
 				AChatText.text = string.Empty;

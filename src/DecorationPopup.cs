@@ -188,9 +188,9 @@ public class DecorationPopup : Popup {
 			// The grid stays empty with a loading icon until the server replies.
 			LoadingIcon.SetActive (true);
 			var sfsObject = new SFSObject ();
-			sfsObject.PutInt ("177", (int)SelectedItemID);
-			sfsObject.PutIntArray("11", new int[]{GameManager.Instance.Players[SeatIndex].PlayerID});
-			ServerManager.Instance.SendGameRequest (new ExtensionRequest ("178",  sfsObject, ServerManager.Instance.GameSmartFox.LastJoinedRoom));
+			sfsObject.PutInt (ServerConstant.DECO_ID, (int)SelectedItemID);
+			sfsObject.PutIntArray(ServerConstant.USER_LIST, new int[]{GameManager.Instance.Players[SeatIndex].PlayerID});
+			ServerManager.Instance.SendGameRequest (new ExtensionRequest (ServerConstant.BUY_DECO,  sfsObject, ServerManager.Instance.GameSmartFox.LastJoinedRoom));
 		} else {
 			PopupManager.ShowNotificationPopup (StringDataManager.GetString ("NOTIFICATION", "NO_COIN_TO_BUY"));
 		}
@@ -225,9 +225,9 @@ public class DecorationPopup : Popup {
 			ClearGrid ();
 			LoadingIcon.SetActive (true);
 			var sfsObject = new SFSObject ();
-			sfsObject.PutInt ("177", (int)SelectedItemID);
-			sfsObject.PutIntArray("11", seats.ToArray());
-			ServerManager.Instance.SendGameRequest (new ExtensionRequest ("178",  sfsObject, ServerManager.Instance.GameSmartFox.LastJoinedRoom));
+			sfsObject.PutInt (ServerConstant.DECO_ID, (int)SelectedItemID);
+			sfsObject.PutIntArray(ServerConstant.USER_LIST, seats.ToArray());
+			ServerManager.Instance.SendGameRequest (new ExtensionRequest (ServerConstant.BUY_DECO,  sfsObject, ServerManager.Instance.GameSmartFox.LastJoinedRoom));
 		} else {
 			PopupManager.ShowNotificationPopup (StringDataManager.GetString ("NOTIFICATION", "NO_COIN_TO_BUY"));
 		}

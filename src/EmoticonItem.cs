@@ -28,8 +28,8 @@ public class EmoticonItem : MonoBehaviour
     TemporaryDataManager.SaveToPlayerPref();
     SFSObject obj = new SFSObject();
     // The key and the command string must match what the server extension reads.
-    obj.PutInt("15", (int)ID);
-    ServerManager.Instance.SendGameRequest(new ExtensionRequest("182", obj, ServerManager.Instance.GameSmartFox.LastJoinedRoom));
+    obj.PutInt(ServerConstant.EXPRESION_ID, (int)ID);
+    ServerManager.Instance.SendGameRequest(new ExtensionRequest(ServerConstant.SEND_ROOM_EXPRESION, obj, ServerManager.Instance.GameSmartFox.LastJoinedRoom));
     PopupManager.HidePopups("ChatPopup");
   }
 }

@@ -2775,9 +2775,9 @@ public class GameManager : MonoBehaviour
                 var pickCardsFromPlayer = new SFSObject();
                 // The server expects the card codes as a UTF string array under key "2" in request
                 // "158". A pass is request "159" with an empty object.
-                pickCardsFromPlayer.PutUtfStringArray("2", pickCode);
+                pickCardsFromPlayer.PutUtfStringArray(ServerConstant.CARDS, pickCode);
 
-                ServerManager.Instance.SendGameRequest(new ExtensionRequest("158", pickCardsFromPlayer, ServerManager.Instance.GameSmartFox.LastJoinedRoom));
+                ServerManager.Instance.SendGameRequest(new ExtensionRequest(ServerConstant.PLAY_CARD, pickCardsFromPlayer, ServerManager.Instance.GameSmartFox.LastJoinedRoom));
                 // Passes a copy because PlayCards keeps the list as PlayedCard, while
                 // ClearPick_Click later empties PickedCards.
                 PlayCards(0, new List<CardObject>(PickedCards));
@@ -2804,9 +2804,9 @@ public class GameManager : MonoBehaviour
         }
 
         var pickCardsFromPlayer = new SFSObject();
-        pickCardsFromPlayer.PutUtfStringArray("2", pickCode);
+        pickCardsFromPlayer.PutUtfStringArray(ServerConstant.CARDS, pickCode);
 
-        ServerManager.Instance.SendGameRequest(new ExtensionRequest("158", pickCardsFromPlayer, ServerManager.Instance.GameSmartFox.LastJoinedRoom));
+        ServerManager.Instance.SendGameRequest(new ExtensionRequest(ServerConstant.PLAY_CARD, pickCardsFromPlayer, ServerManager.Instance.GameSmartFox.LastJoinedRoom));
         PlayCards(CurrentTurn, new List<CardObject>(pickedCards));
 
 
@@ -3053,7 +3053,7 @@ public class GameManager : MonoBehaviour
             AutoPassNotificationText.gameObject.SetActive(false);
             StopCoroutine("AutoPass");
 
-            ServerManager.Instance.SendGameRequest(new ExtensionRequest("159", new SFSObject(), ServerManager.Instance.GameSmartFox.LastJoinedRoom));
+            ServerManager.Instance.SendGameRequest(new ExtensionRequest(ServerConstant.PASS_TURN, new SFSObject(), ServerManager.Instance.GameSmartFox.LastJoinedRoom));
             Pass(0);
         }
     }
@@ -3064,7 +3064,7 @@ public class GameManager : MonoBehaviour
         AutoPassNotificationText.gameObject.SetActive(false);
         StopCoroutine("AutoPass");
 
-        ServerManager.Instance.SendGameRequest(new ExtensionRequest("159", new SFSObject(), ServerManager.Instance.GameSmartFox.LastJoinedRoom));
+        ServerManager.Instance.SendGameRequest(new ExtensionRequest(ServerConstant.PASS_TURN, new SFSObject(), ServerManager.Instance.GameSmartFox.LastJoinedRoom));
         Pass(CurrentTurn);
     }
 

@@ -10,21 +10,21 @@ public class GameRecv
 
     public static void enterUserRoom(SFSObject dataObject)
     {
-        ISFSObject playerDataObject = dataObject.GetSFSObject("4");
+        ISFSObject playerDataObject = dataObject.GetSFSObject(ServerConstant.USER_DATA);
 
-        int userID = playerDataObject.GetInt("5");
-        int seatIndex = dataObject.GetInt("115");
+        int userID = playerDataObject.GetInt(ServerConstant.USER_ID);
+        int seatIndex = dataObject.GetInt(ServerConstant.SEAT_INDEX);
         int localIndex = GameManager.Instance.getSeatIndex(seatIndex);
 
-        bool isWaiting = dataObject.GetBool("117");
-        long money = playerDataObject.GetLong("3");
-        bool missionObtained = playerDataObject.GetBool("120");
-        bool alreadyPassed = playerDataObject.GetBool("159");
-        string playerName = playerDataObject.GetUtfString("7");
-        int playerGender = playerDataObject.GetInt("8");
-        int playerLevel = playerDataObject.GetInt("10");
-        int currentItemDecoration = playerDataObject.GetInt("177");
-        bool isVip = playerDataObject.GetBool("128");
+        bool isWaiting = dataObject.GetBool(ServerConstant.IS_WAIT_NEXT_GAME);
+        long money = playerDataObject.GetLong(ServerConstant.COINS);
+        bool missionObtained = playerDataObject.GetBool(ServerConstant.MISSION_OBTAIN);
+        bool alreadyPassed = playerDataObject.GetBool(ServerConstant.PASS_TURN);
+        string playerName = playerDataObject.GetUtfString(ServerConstant.NICKNAME);
+        int playerGender = playerDataObject.GetInt(ServerConstant.GENDER);
+        int playerLevel = playerDataObject.GetInt(ServerConstant.LEVEL);
+        int currentItemDecoration = playerDataObject.GetInt(ServerConstant.DECO_ID);
+        bool isVip = playerDataObject.GetBool(ServerConstant.IS_VIP);
 
         // Seats that join later are placed through getSeatIndex, so they appear relative to the
         // local player.
@@ -67,7 +67,7 @@ public class GameRecv
     {
         // This sets the first pair of clocks that later turn messages use to turn server time into
         // local deadlines.
-        ServerManager.Instance.LastServerTime = dataObject.GetLong("25");
+        ServerManager.Instance.LastServerTime = dataObject.GetLong(ServerConstant.SERVER_TIME);
         ServerManager.Instance.LastLocalTime = Time.time;
         bool[] isWaiting = new bool[4];
         int[] userID = new int[4];
@@ -83,18 +83,18 @@ public class GameRecv
         int[] currentItemDecoration = new int[4];
         int[] playerExp = new int[4];
 
-        long roomMinimumValue = dataObject.GetLong("51");
-        bool missionStatus = dataObject.GetBool("52");
-        bool winnerOnly = dataObject.GetBool("53");
-        bool isHiddenRoom = dataObject.GetBool("55");
-        bool isGameRunning = dataObject.GetBool("123");
-        int missionID = dataObject.GetInt("119");
-        int roomPlayerNumber = dataObject.GetInt("62");
-        bool extraRule = dataObject.GetBool("61");
-        bool speedRoom = dataObject.GetBool("64");
-        bool vipRoom = dataObject.GetBool("63");
+        long roomMinimumValue = dataObject.GetLong(ServerConstant.BASE_BET);
+        bool missionStatus = dataObject.GetBool(ServerConstant.HAS_MISSION);
+        bool winnerOnly = dataObject.GetBool(ServerConstant.WINNER_ONLY);
+        bool isHiddenRoom = dataObject.GetBool(ServerConstant.IS_HIDDEN_ROOM);
+        bool isGameRunning = dataObject.GetBool(ServerConstant.IS_RECONNECT);
+        int missionID = dataObject.GetInt(ServerConstant.MISSION_ID);
+        int roomPlayerNumber = dataObject.GetInt(ServerConstant.MAXIMUM_ROOM_PLAYER);
+        bool extraRule = dataObject.GetBool(ServerConstant.IS_EXTRA_RULE);
+        bool speedRoom = dataObject.GetBool(ServerConstant.FAST_ROOM);
+        bool vipRoom = dataObject.GetBool(ServerConstant.VIP_ROOM);
 
-        ServerManager.Instance.tournamentRoom = dataObject.GetBool("72");
+        ServerManager.Instance.tournamentRoom = dataObject.GetBool(ServerConstant.IS_TOURNAMENT);
         GameManager.Instance.SetRoomInformation(roomMinimumValue, missionStatus, winnerOnly, isHiddenRoom, extraRule, roomPlayerNumber, speedRoom, vipRoom);
 
         bool specialStatus = false;         //Enter & Got specialStatus
@@ -104,19 +104,19 @@ public class GameRecv
         {
             ISFSObject playerDataObject = dataObject.GetSFSObject(i.ToString());
 
-            userID[i] = playerDataObject.GetInt("5");
-            isWaiting[i] = playerDataObject.GetBool("117");
-            cardRemaining[i] = playerDataObject.GetInt("121");
-            money[i] = playerDataObject.GetLong("3");
-            isAdmin[i] = playerDataObject.GetBool("133");
-            alreadyPassed[i] = playerDataObject.GetBool("159");
-            playerName[i] = playerDataObject.GetUtfString("7");
-            playerGender[i] = playerDataObject.GetInt("8");
-            playerLevel[i] = playerDataObject.GetInt("10");
-            currentItemDecoration[i] = playerDataObject.GetInt("177");
-            playerExp[i] = playerDataObject.GetInt("9");
-            missionObtained[i] = playerDataObject.GetBool("120");
-            isVip[i] = playerDataObject.GetBool("128");
+            userID[i] = playerDataObject.GetInt(ServerConstant.USER_ID);
+            isWaiting[i] = playerDataObject.GetBool(ServerConstant.IS_WAIT_NEXT_GAME);
+            cardRemaining[i] = playerDataObject.GetInt(ServerConstant.TOTAL_CARDS_LEFT);
+            money[i] = playerDataObject.GetLong(ServerConstant.COINS);
+            isAdmin[i] = playerDataObject.GetBool(ServerConstant.SUPER_ADMIN);
+            alreadyPassed[i] = playerDataObject.GetBool(ServerConstant.PASS_TURN);
+            playerName[i] = playerDataObject.GetUtfString(ServerConstant.NICKNAME);
+            playerGender[i] = playerDataObject.GetInt(ServerConstant.GENDER);
+            playerLevel[i] = playerDataObject.GetInt(ServerConstant.LEVEL);
+            currentItemDecoration[i] = playerDataObject.GetInt(ServerConstant.DECO_ID);
+            playerExp[i] = playerDataObject.GetInt(ServerConstant.EXP);
+            missionObtained[i] = playerDataObject.GetBool(ServerConstant.MISSION_OBTAIN);
+            isVip[i] = playerDataObject.GetBool(ServerConstant.IS_VIP);
         }
 
         // The local player is found by id first. ServerSeat is set and the local player is always
@@ -163,7 +163,7 @@ public class GameRecv
                 GameManager.Instance.NumberOfPlayer = cnt + 1;
                 // A room that is already running asks the server for the current game state with
                 // request "163".
-                ServerManager.Instance.SendGameRequest(new Sfs2X.Requests.ExtensionRequest("163", new SFSObject(), ServerManager.Instance.GameSmartFox.LastJoinedRoom));
+                ServerManager.Instance.SendGameRequest(new Sfs2X.Requests.ExtensionRequest(ServerConstant.CURRENT_GAME_INFO, new SFSObject(), ServerManager.Instance.GameSmartFox.LastJoinedRoom));
             }
             else
             {
@@ -231,8 +231,8 @@ public class GameRecv
 
     public static void userLeaveRoom(SFSObject dataObject)
     {
-        int exitPlayerID = dataObject.GetInt("5");
-        int serverIndex = dataObject.GetInt("115");
+        int exitPlayerID = dataObject.GetInt(ServerConstant.USER_ID);
+        int serverIndex = dataObject.GetInt(ServerConstant.SEAT_INDEX);
         int exitLocalIndex = -1;
         int cnt = 0;
 
@@ -339,7 +339,7 @@ public class GameRecv
     #region cards-related function
     public static void countDownStartGame(SFSObject dataObject)
     {
-        int stopWatchCount = dataObject.GetInt("1");
+        int stopWatchCount = dataObject.GetInt(ServerConstant.TIME);
 
         NewResultPopup newResultPopup = PopupManager.GetPopup("NewResultPopup", false) as NewResultPopup;
         // A count of 0 resets the tick counter, so the next tick is treated as the first of a new
@@ -412,7 +412,7 @@ public class GameRecv
 
     public static void shuffleCard(SFSObject dataObject)
     {
-        string[] playerCards = dataObject.GetUtfStringArray("2");
+        string[] playerCards = dataObject.GetUtfStringArray(ServerConstant.CARDS);
         List<PlayingCards> cards = new List<PlayingCards>();
 
         // The server array is read from the end, so the shuffle gets the cards in reverse order.
@@ -429,7 +429,7 @@ public class GameRecv
     #region inGame-Mission & SpecialStatus-related function
     public static void mission(SFSObject dataObject)
     {
-        int missionID = dataObject.GetInt("119");
+        int missionID = dataObject.GetInt(ServerConstant.MISSION_ID);
 
         if (missionID > 0)
         {
@@ -439,8 +439,8 @@ public class GameRecv
 
     public static void gainMission(SFSObject dataObject)
     {
-        int serverIndex = dataObject.GetInt("115");
-        int userID = dataObject.GetInt("5");
+        int serverIndex = dataObject.GetInt(ServerConstant.SEAT_INDEX);
+        int userID = dataObject.GetInt(ServerConstant.USER_ID);
         int localIndex = GameManager.Instance.getSeatIndex(serverIndex);
 
         GameManager.Instance.MissionObtained(localIndex);
@@ -448,11 +448,11 @@ public class GameRecv
 
     public static void getSpecialHand(SFSObject dataObject)
     {
-        int serverIndex = dataObject.GetInt("115");
-        int userID = dataObject.GetInt("5");
+        int serverIndex = dataObject.GetInt(ServerConstant.SEAT_INDEX);
+        int userID = dataObject.GetInt(ServerConstant.USER_ID);
 
-        int baseSpecialHand = dataObject.GetInt("185");
-        int specialHand = dataObject.GetInt("184");
+        int baseSpecialHand = dataObject.GetInt(ServerConstant.PREVIOUS_SPECIAL_HAND);
+        int specialHand = dataObject.GetInt(ServerConstant.CURRENT_SPECIAL_HAND);
 
         // 5 and 10 are dragon values and are stored instead of being shown as a per-seat special
         // hand.
@@ -477,13 +477,13 @@ public class GameRecv
     {
         GameTips.Instance.gameTipsShow(false);
         PopupManager.HidePopups("LoadingPopup", "NewResultPopup");
-        int cardStatus = dataObject.GetInt("192");
-        int turnByUserID = dataObject.GetInt("190");
-        int turnByServerSeat = dataObject.GetInt("191");
-        int maxPlayers = dataObject.GetInt("62");
-        bool extraRule = dataObject.GetBool("61");
-        bool speedRoom = dataObject.GetBool("64");
-        bool vipRoom = dataObject.GetBool("63");
+        int cardStatus = dataObject.GetInt(ServerConstant.PLAYING_STATUS);
+        int turnByUserID = dataObject.GetInt(ServerConstant.PLAYING_USER_ID);
+        int turnByServerSeat = dataObject.GetInt(ServerConstant.PLAYING_SEAT);
+        int maxPlayers = dataObject.GetInt(ServerConstant.MAXIMUM_ROOM_PLAYER);
+        bool extraRule = dataObject.GetBool(ServerConstant.IS_EXTRA_RULE);
+        bool speedRoom = dataObject.GetBool(ServerConstant.FAST_ROOM);
+        bool vipRoom = dataObject.GetBool(ServerConstant.VIP_ROOM);
 
         int localIndex = -1;
         // A negative user id means no play or pass is attached to this message, so localIndex
@@ -509,19 +509,19 @@ public class GameRecv
         if (localIndex != -1)
         {
             //  make mission obtained
-            ISFSObject specialStatus = dataObject.GetSFSObject("116").GetSFSObject(turnByServerSeat.ToString());
+            ISFSObject specialStatus = dataObject.GetSFSObject(ServerConstant.SEATS_INFO).GetSFSObject(turnByServerSeat.ToString());
             // The mission is shown as obtained only when flag "188" is false and flag "189" is
             // true.
-            if (!specialStatus.GetBool("188") && specialStatus.GetBool("189"))
+            if (!specialStatus.GetBool(ServerConstant.PREV_MISSION) && specialStatus.GetBool(ServerConstant.CURRENT_MISSION))
             {
                 GameManager.Instance.MissionObtained(localIndex);
             }
 
             // Got special hand
-            if (specialStatus.GetInt("185") != specialStatus.GetInt("184"))
+            if (specialStatus.GetInt(ServerConstant.PREVIOUS_SPECIAL_HAND) != specialStatus.GetInt(ServerConstant.CURRENT_SPECIAL_HAND))
             {
-                int baseSpecialHand = specialStatus.GetInt("185");
-                int specialHand = specialStatus.GetInt("184");
+                int baseSpecialHand = specialStatus.GetInt(ServerConstant.PREVIOUS_SPECIAL_HAND);
+                int specialHand = specialStatus.GetInt(ServerConstant.CURRENT_SPECIAL_HAND);
 
                 // Values 5 and 10 are dragon modifiers and are kept for the result screen. Any
                 // other value gives a multiplier by integer division, for example 6 / 2 = 3.
@@ -540,7 +540,7 @@ public class GameRecv
             // JokerDeleteCard runs before the new cards are played for this seat.
             GameManager.Instance.JokerDeleteCard(localIndex);
 
-            string[] cards = dataObject.GetUtfStringArray("193");
+            string[] cards = dataObject.GetUtfStringArray(ServerConstant.PLAYING_CARDS);
             if (cardStatus == 1)
             {
                 List<CardObject> listCardObjects = new List<CardObject>();
@@ -589,7 +589,7 @@ public class GameRecv
             }
         }
 
-        bool autoPassStatus = dataObject.GetBool("203");
+        bool autoPassStatus = dataObject.GetBool(ServerConstant.IS_LAST_TURN);
         if (autoPassStatus)
         {
             // An auto-pass message only records the pass above. Timers, hands and round state are
@@ -597,17 +597,17 @@ public class GameRecv
             return;
         }
 
-        int serverRound = dataObject.GetInt("101");
-        int passCount = dataObject.GetInt("100");
-        int turnUserID = dataObject.GetInt("5");
-        long serverTime = dataObject.GetLong("25");
+        int serverRound = dataObject.GetInt(ServerConstant.ROUND);
+        int passCount = dataObject.GetInt(ServerConstant.TURN);
+        int turnUserID = dataObject.GetInt(ServerConstant.USER_ID);
+        long serverTime = dataObject.GetLong(ServerConstant.SERVER_TIME);
         // Server time is turned into local time using the last known pair of clocks. For example,
         // if LastServerTime is 100000 ms, the new server time is 103500 ms and LastLocalTime is
         // 20.0 s, the result is 3.5 + 20.0 = 23.5 s of local time.
         float ServerTimeToLocalTime = (serverTime - ServerManager.Instance.LastServerTime) / 1000f + ServerManager.Instance.LastLocalTime;
         // The deadline adds the turn length in seconds from key "1". For example, 23.5 + 15 gives
         // a local deadline of 38.5 s.
-        float localDeadline = ServerTimeToLocalTime + dataObject.GetInt("1");
+        float localDeadline = ServerTimeToLocalTime + dataObject.GetInt(ServerConstant.TIME);
         // The time left is measured against now and capped at 15 s. For example, a deadline of
         // 38.5 at Time.time 24.0 leaves 14.5 s. A late message can leave a negative value here.
         float timer = Mathf.Min(15f, localDeadline - Time.time);
@@ -617,10 +617,10 @@ public class GameRecv
         ServerManager.Instance.LastLocalTime = Time.time;
         ServerManager.Instance.LastServerTime = serverTime;
 
-        int startIndex = dataObject.GetInt("164");
-        int newStartindex = dataObject.GetInt("169");
-        int cardsByLastPlay = dataObject.GetInt("171");
-        string[] myRemainCards = dataObject.GetUtfStringArray("170");
+        int startIndex = dataObject.GetInt(ServerConstant.CURRENT_SEAT);
+        int newStartindex = dataObject.GetInt(ServerConstant.MY_SEAT);
+        int cardsByLastPlay = dataObject.GetInt(ServerConstant.TOTAL_PLAY_CARDS);
+        string[] myRemainCards = dataObject.GetUtfStringArray(ServerConstant.MY_CARDS);
 
         int turnLocalIndex = -1;
         for (int i = 0; i < 4; i++)
@@ -632,7 +632,7 @@ public class GameRecv
             }
         }
 
-        ISFSObject playerDataObject = dataObject.GetSFSObject("116");
+        ISFSObject playerDataObject = dataObject.GetSFSObject(ServerConstant.SEATS_INFO);
 
         //  패스가 아닌 플레이어도 Pass 여부를 보여줌
         for (int i = 0; i < 4; i++)
@@ -647,7 +647,7 @@ public class GameRecv
 
             if (!GameManager.Instance.Players[viewIndex].IsWaiting)
             {
-                bool playerPassingStatus = pD.GetBool("159");
+                bool playerPassingStatus = pD.GetBool(ServerConstant.PASS_TURN);
                 // Pass markers are updated only when the message belongs to the round already
                 // shown. This check must run before ServerRound is overwritten below.
                 if (serverRound == GameManager.Instance.ServerRound)
@@ -673,19 +673,19 @@ public class GameRecv
             int turnIndex = i % 4;
             if (turnIndex == 0)
             {
-                lastPlayKey = "165";
+                lastPlayKey = ServerConstant.SEAT_1_LAST_PlAYING_CARD;
             }
             else if (turnIndex == 1)
             {
-                lastPlayKey = "166";
+                lastPlayKey = ServerConstant.SEAT_2_LAST_PlAYING_CARD;
             }
             else if (turnIndex == 2)
             {
-                lastPlayKey = "167";
+                lastPlayKey = ServerConstant.SEAT_3_LAST_PlAYING_CARD;
             }
             else
             {
-                lastPlayKey = "168";
+                lastPlayKey = ServerConstant.SEAT_4_LAST_PlAYING_CARD;
             }
 
             lastPlayedCard = dataObject.GetUtfStringArray(lastPlayKey);
@@ -768,8 +768,8 @@ public class GameRecv
 
     public static void playCard(SFSObject dataObject)
     {
-        int playerID = dataObject.GetInt("5");
-        string[] cardsCode = dataObject.GetUtfStringArray("2");
+        int playerID = dataObject.GetInt(ServerConstant.USER_ID);
+        string[] cardsCode = dataObject.GetUtfStringArray(ServerConstant.CARDS);
 
         int localIndex = -1;
 
@@ -812,7 +812,7 @@ public class GameRecv
 
     public static void passTurn(SFSObject dataObject)
     {
-        int playerID = dataObject.GetInt("5");
+        int playerID = dataObject.GetInt(ServerConstant.USER_ID);
 
         int localIndex = -1;
         for (int i = 0; i < 4; i++)
@@ -859,20 +859,20 @@ public class GameRecv
         for (int i = 0; i < 4; i++)
         {
             // Keys "195" to "198" hold the players in finishing order, so i + 1 is the rank.
-            rank = (i == 0) ? "195" : ((i == 1) ? "196" : ((i == 2) ? "197" : "198"));
+            rank = (i == 0) ? ServerConstant.RANK_1 : ((i == 1) ? ServerConstant.RANK_2 : ((i == 2) ? ServerConstant.RANK_3 : ServerConstant.RANK_4));
 
             ISFSObject playerFinalState = dataObject.GetSFSObject(rank);
 
-            userID[i] = playerFinalState.GetInt("5");
-            winningMoney[i] = playerFinalState.GetLong("194");
-            moneyAccount[i] = playerFinalState.GetLong("3");
-            currentLevel[i] = playerFinalState.GetInt("10");
-            earnExp[i] = playerFinalState.GetInt("9");
-            isLvUp[i] = playerFinalState.GetBool("175");
-            islose[i] = playerFinalState.GetBool("120");
-            cardsLeft[i] = playerFinalState.GetInt("121");
+            userID[i] = playerFinalState.GetInt(ServerConstant.USER_ID);
+            winningMoney[i] = playerFinalState.GetLong(ServerConstant.GAIN_COIN);
+            moneyAccount[i] = playerFinalState.GetLong(ServerConstant.COINS);
+            currentLevel[i] = playerFinalState.GetInt(ServerConstant.LEVEL);
+            earnExp[i] = playerFinalState.GetInt(ServerConstant.EXP);
+            isLvUp[i] = playerFinalState.GetBool(ServerConstant.IS_LEVEL_UP);
+            islose[i] = playerFinalState.GetBool(ServerConstant.MISSION_OBTAIN);
+            cardsLeft[i] = playerFinalState.GetInt(ServerConstant.TOTAL_CARDS_LEFT);
 
-            int playerIndex = GameManager.Instance.getSeatIndex(playerFinalState.GetInt("115"));
+            int playerIndex = GameManager.Instance.getSeatIndex(playerFinalState.GetInt(ServerConstant.SEAT_INDEX));
 
             if(playerIndex == 0)
             {
@@ -915,9 +915,9 @@ public class GameRecv
         NewResultPopup newResultPopup = PopupManager.ShowPopup("NewResultPopup") as NewResultPopup;
 
         // The dragon modifier is overwritten only when the result carries key "202".
-        if(dataObject.ContainsKey("202"))
+        if(dataObject.ContainsKey(ServerConstant.DRAGON_MODIFIER))
         {
-            GameManager.Instance.DragonModifier = dataObject.GetInt("202");
+            GameManager.Instance.DragonModifier = dataObject.GetInt(ServerConstant.DRAGON_MODIFIER);
         }
 
         int cntPlayer = 0;
@@ -942,20 +942,20 @@ public class GameRecv
         int loseCnt = 0;
         for (int i = 0; i < 4; i++)
         {
-            rank = (i == 0) ? "195" : ((i == 1) ? "196" : ((i == 2) ? "197" : "198"));
+            rank = (i == 0) ? ServerConstant.RANK_1 : ((i == 1) ? ServerConstant.RANK_2 : ((i == 2) ? ServerConstant.RANK_3 : ServerConstant.RANK_4));
 
             ISFSObject playerFinalState = dataObject.GetSFSObject(rank);
 
-            userID[i] = playerFinalState.GetInt("5");
-            winningMoney[i] = playerFinalState.GetLong("194");
-            moneyAccount[i] = playerFinalState.GetLong("3");
-            currentLevel[i] = playerFinalState.GetInt("10");
-            earnExp[i] = playerFinalState.GetInt("9");
-            isLvUp[i] = playerFinalState.GetBool("175");
-            islose[i] = playerFinalState.GetBool("120");
-            cardsLeft[i] = playerFinalState.GetInt("121");
+            userID[i] = playerFinalState.GetInt(ServerConstant.USER_ID);
+            winningMoney[i] = playerFinalState.GetLong(ServerConstant.GAIN_COIN);
+            moneyAccount[i] = playerFinalState.GetLong(ServerConstant.COINS);
+            currentLevel[i] = playerFinalState.GetInt(ServerConstant.LEVEL);
+            earnExp[i] = playerFinalState.GetInt(ServerConstant.EXP);
+            isLvUp[i] = playerFinalState.GetBool(ServerConstant.IS_LEVEL_UP);
+            islose[i] = playerFinalState.GetBool(ServerConstant.MISSION_OBTAIN);
+            cardsLeft[i] = playerFinalState.GetInt(ServerConstant.TOTAL_CARDS_LEFT);
 
-            int playerIndex = GameManager.Instance.getSeatIndex(playerFinalState.GetInt("115"));
+            int playerIndex = GameManager.Instance.getSeatIndex(playerFinalState.GetInt(ServerConstant.SEAT_INDEX));
 
             PlayerObject playerObject = GameManager.Instance.Players[playerIndex];
             // Empty seats, waiting players and finishers with id -1 are left out of both the
@@ -969,7 +969,7 @@ public class GameRecv
             // Everyone else goes in the loser slots.
             if (winningMoney[i] > 0)
             {
-                newResultPopup.WNickname[winCnt].text = playerFinalState.GetUtfString("7");
+                newResultPopup.WNickname[winCnt].text = playerFinalState.GetUtfString(ServerConstant.NICKNAME);
                 newResultPopup.WLevelText[winCnt].text = "Lv." + currentLevel[i];
                 newResultPopup.WResult[winCnt].gameObject.SetActive(true);
 
@@ -1015,7 +1015,7 @@ public class GameRecv
             }
             else
             {
-                newResultPopup.LNickname[loseCnt].text = playerFinalState.GetUtfString("7");
+                newResultPopup.LNickname[loseCnt].text = playerFinalState.GetUtfString(ServerConstant.NICKNAME);
 
                 newResultPopup.CardRemainingText[loseCnt].text = cardsLeft[i].ToString();
                 newResultPopup.setPenalChip(loseCnt, cardsLeft[i]);
@@ -1075,7 +1075,7 @@ public class GameRecv
             || GameManager.Instance.DragonModifier == 10)
         {
             SoundManager.instance.Play(SoundManager.Channel.SFX, "DSS_Effect_Win");
-            string[] dragonArray = dataObject.GetUtfStringArray("187");
+            string[] dragonArray = dataObject.GetUtfStringArray(ServerConstant.DRAGON_CARDS);
 
             newResultPopup.WinValueMain.transform.localPosition = new Vector3(10, 171, 0);
             newResultPopup.LoseValueMain.transform.localPosition = new Vector3(10, -151, 0);
@@ -1110,9 +1110,9 @@ public class GameRecv
     {
         // Key "998" marks a failed join. The message is the first entry of "999", and the player
         // goes back to the main menu 3 s later.
-        if (dataObject.ContainsKey("998"))
+        if (dataObject.ContainsKey(ServerConstant.ERROR_CODE))
         {
-            PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray("999")[0]);
+            PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[0]);
 
             CapsaUtilities.CallDelayedMethod(3.0f, () =>
             {
@@ -1126,14 +1126,14 @@ public class GameRecv
         GameManager.Instance.GameStartNotification.SetActive(false);
         GameManager.Instance.tournaPannel.SetActive(false);
         PopupManager.HidePopups("LoadingPopup", "NewResultPopup");
-        int serverRound = dataObject.GetInt("101");
-        int passCount = dataObject.GetInt("100");
-        int startIndex = dataObject.GetInt("164");
-        long serverTime = dataObject.GetLong("25");
+        int serverRound = dataObject.GetInt(ServerConstant.ROUND);
+        int passCount = dataObject.GetInt(ServerConstant.TURN);
+        int startIndex = dataObject.GetInt(ServerConstant.CURRENT_SEAT);
+        long serverTime = dataObject.GetLong(ServerConstant.SERVER_TIME);
         // This uses the same server-to-local conversion as newTurn. The last pair of clocks is
         // used first and then replaced below.
         float ServerTimeToLocalTime = (serverTime - ServerManager.Instance.LastServerTime) / 1000f + ServerManager.Instance.LastLocalTime;
-        float localDeadline = ServerTimeToLocalTime + dataObject.GetInt("1");
+        float localDeadline = ServerTimeToLocalTime + dataObject.GetInt(ServerConstant.TIME);
         float timer = Mathf.Min(15f, localDeadline - Time.time);
 
         // The clocks are rebased after the timer is computed, so the next message measures from
@@ -1141,8 +1141,8 @@ public class GameRecv
         ServerManager.Instance.LastLocalTime = Time.time;
         ServerManager.Instance.LastServerTime = serverTime;
 
-        int cardsByLastPlay = dataObject.GetInt("171");
-        string[] myRemainCards = dataObject.GetUtfStringArray("170");
+        int cardsByLastPlay = dataObject.GetInt(ServerConstant.TOTAL_PLAY_CARDS);
+        string[] myRemainCards = dataObject.GetUtfStringArray(ServerConstant.MY_CARDS);
 
         // After a reconnect, the local hand is rebuilt from the server list and sorted before the
         // lowest single card is worked out.
@@ -1164,19 +1164,19 @@ public class GameRecv
         {
             if (i % 4 == 0)
             {
-                lastPlayKey = "165";
+                lastPlayKey = ServerConstant.SEAT_1_LAST_PlAYING_CARD;
             }
             else if (i % 4 == 1)
             {
-                lastPlayKey = "166";
+                lastPlayKey = ServerConstant.SEAT_2_LAST_PlAYING_CARD;
             }
             else if (i % 4 == 2)
             {
-                lastPlayKey = "167";
+                lastPlayKey = ServerConstant.SEAT_3_LAST_PlAYING_CARD;
             }
             else
             {
-                lastPlayKey = "168";
+                lastPlayKey = ServerConstant.SEAT_4_LAST_PlAYING_CARD;
             }
 
             lastPlayedCard = dataObject.GetUtfStringArray(lastPlayKey);
@@ -1251,10 +1251,10 @@ public class GameRecv
             decorationPopup.Hide();
         }
 
-        string errorMessage = dataObject.GetUtfString("998");
+        string errorMessage = dataObject.GetUtfString(ServerConstant.ERROR_CODE);
 
         // The message shown is the first entry of "999", whatever the result.
-        PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray("999")[0]);
+        PopupManager.ShowNotificationPopup(dataObject.GetUtfStringArray(ServerConstant.ERROR_MESSAGE)[0]);
     }
 
     public static void getDeco(SFSObject dataObject)
@@ -1267,10 +1267,10 @@ public class GameRecv
             decorationPopup.Hide();
         }
 
-        int decoID = dataObject.GetInt("177");
-        int senderID = dataObject.GetInt("13");
-        int[] receiverIDs = dataObject.GetIntArray("11");
-        long senderMoney = dataObject.GetLong("3");
+        int decoID = dataObject.GetInt(ServerConstant.DECO_ID);
+        int senderID = dataObject.GetInt(ServerConstant.SENDER_ID);
+        int[] receiverIDs = dataObject.GetIntArray(ServerConstant.USER_LIST);
+        long senderMoney = dataObject.GetLong(ServerConstant.COINS);
 
         // The sender, the receivers, the sender's money and the item are all applied together
         // from one server reply.
@@ -1281,14 +1281,14 @@ public class GameRecv
     {
         ChatPopup chatPopup = PopupManager.GetPopup("ChatPopup") as ChatPopup;
 
-        int playerID = dataObject.GetInt("13");
+        int playerID = dataObject.GetInt(ServerConstant.SENDER_ID);
         // Messages from blocked ids are dropped completely, including those from the chat log.
         if (!ServerManager.Instance.BlockedChatID.Contains(playerID))
         {
-            int serverIndex = dataObject.GetInt("115");
-            string nickname = dataObject.GetUtfString("7");
-            string timeLabel = dataObject.GetUtfString("1");
-            string txtMessage = dataObject.GetUtfString("14");
+            int serverIndex = dataObject.GetInt(ServerConstant.SEAT_INDEX);
+            string nickname = dataObject.GetUtfString(ServerConstant.NICKNAME);
+            string timeLabel = dataObject.GetUtfString(ServerConstant.TIME);
+            string txtMessage = dataObject.GetUtfString(ServerConstant.MESSAGE);
 
             // The loading icon is cleared only when the local player's own message comes back.
             if (playerID == ServerManager.Instance.PlayerID)
@@ -1311,11 +1311,11 @@ public class GameRecv
 
     public static void getRoomExpresion(SFSObject dataObject)
     {
-        int playerID = dataObject.GetInt("13");
+        int playerID = dataObject.GetInt(ServerConstant.SENDER_ID);
         if (!ServerManager.Instance.BlockedChatID.Contains(playerID))
         {
-            int serverIndex = dataObject.GetInt("115");
-            Emoticon emoticonNumber = (Emoticon)dataObject.GetInt("15");
+            int serverIndex = dataObject.GetInt(ServerConstant.SEAT_INDEX);
+            Emoticon emoticonNumber = (Emoticon)dataObject.GetInt(ServerConstant.EXPRESION_ID);
 
             int localIndex = GameManager.Instance.getSeatIndex(serverIndex);
             GameManager.Instance.Players[localIndex].PlayEmoticon(emoticonNumber);
@@ -1335,8 +1335,8 @@ public class GameRecv
         {
             ISFSObject playerDataObject = dataObject.GetSFSObject(i.ToString());
 
-            int playerID = playerDataObject.GetInt("5");
-            long money = playerDataObject.GetLong("3");
+            int playerID = playerDataObject.GetInt(ServerConstant.USER_ID);
+            long money = playerDataObject.GetLong(ServerConstant.COINS);
 
             // Server entries are matched to seats by player id. Empty and waiting seats are never
             // updated.

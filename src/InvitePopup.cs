@@ -65,28 +65,28 @@ public class InvitePopup : Popup
         if(GameManager.Instance.VipRoom)
         {
             var request = new Sfs2X.Entities.Data.SFSObject();
-            request.PutLong("51", GameManager.Instance.BaseBet);
-            request.PutBool("59", false);   // false Lobby, true Friend
-            request.PutBool("63", true);    //find VIP room
+            request.PutLong(ServerConstant.BASE_BET, GameManager.Instance.BaseBet);
+            request.PutBool(ServerConstant.FRIEND_ROOM_ONLY, false);   // false Lobby, true Friend
+            request.PutBool(ServerConstant.VIP_ROOM, true);    //find VIP room
             // Request 172 asks for invitable players; the reply fills the grid via
             // AddNewProfileObject.
-            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest("172", request));
+            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest(ServerConstant.INVITE_GET_USERS, request));
         }
         else if (ServerManager.Instance.tournamentRoom)
         {
             var request = new Sfs2X.Entities.Data.SFSObject();
-            request.PutLong("51", GameManager.Instance.BaseBet);
-            request.PutBool("59", false);    // false Lobby, true Friend
-            request.PutBool("71", true);    //find Tournamen room
-            request.PutInt("70", ServerManager.Instance.PlayerData.TournamentRound);//round of Tournamen
-            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest("172", request));
+            request.PutLong(ServerConstant.BASE_BET, GameManager.Instance.BaseBet);
+            request.PutBool(ServerConstant.FRIEND_ROOM_ONLY, false);    // false Lobby, true Friend
+            request.PutBool(ServerConstant.TOURNAMENT_ROOM, true);    //find Tournamen room
+            request.PutInt(ServerConstant.TOURNAMENT_ROUND, ServerManager.Instance.PlayerData.TournamentRound);//round of Tournamen
+            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest(ServerConstant.INVITE_GET_USERS, request));
         }
         else
         {
             var request = new Sfs2X.Entities.Data.SFSObject();
-            request.PutLong("51", GameManager.Instance.BaseBet);
-            request.PutBool("59", false);    // false Lobby, true Friend
-            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest("172", request));
+            request.PutLong(ServerConstant.BASE_BET, GameManager.Instance.BaseBet);
+            request.PutBool(ServerConstant.FRIEND_ROOM_ONLY, false);    // false Lobby, true Friend
+            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest(ServerConstant.INVITE_GET_USERS, request));
         }
     }
 
@@ -113,26 +113,26 @@ public class InvitePopup : Popup
         if (GameManager.Instance.VipRoom)
         {
             var request = new Sfs2X.Entities.Data.SFSObject();
-            request.PutLong("51", GameManager.Instance.BaseBet);
-            request.PutBool("59", true);    // false Lobby, true Friend
-            request.PutBool("63", true);    //find VIP room
-            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest("172", request));
+            request.PutLong(ServerConstant.BASE_BET, GameManager.Instance.BaseBet);
+            request.PutBool(ServerConstant.FRIEND_ROOM_ONLY, true);    // false Lobby, true Friend
+            request.PutBool(ServerConstant.VIP_ROOM, true);    //find VIP room
+            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest(ServerConstant.INVITE_GET_USERS, request));
         }
         else if(ServerManager.Instance.tournamentRoom)
         {
             var request = new Sfs2X.Entities.Data.SFSObject();
-            request.PutLong("51", GameManager.Instance.BaseBet);
-            request.PutBool("59", true);    // false Lobby, true Friend
-            request.PutBool("71", true);    //find Tournamen room
-            request.PutInt("70", ServerManager.Instance.PlayerData.TournamentRound);//round of Tournamen
-            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest("172", request));
+            request.PutLong(ServerConstant.BASE_BET, GameManager.Instance.BaseBet);
+            request.PutBool(ServerConstant.FRIEND_ROOM_ONLY, true);    // false Lobby, true Friend
+            request.PutBool(ServerConstant.TOURNAMENT_ROOM, true);    //find Tournamen room
+            request.PutInt(ServerConstant.TOURNAMENT_ROUND, ServerManager.Instance.PlayerData.TournamentRound);//round of Tournamen
+            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest(ServerConstant.INVITE_GET_USERS, request));
         }
         else
         {
             var request = new Sfs2X.Entities.Data.SFSObject();
-            request.PutLong("51", GameManager.Instance.BaseBet);
-            request.PutBool("59", true);    // false Lobby, true Friend
-            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest("172", request));
+            request.PutLong(ServerConstant.BASE_BET, GameManager.Instance.BaseBet);
+            request.PutBool(ServerConstant.FRIEND_ROOM_ONLY, true);    // false Lobby, true Friend
+            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest(ServerConstant.INVITE_GET_USERS, request));
         }
     }
 

@@ -120,17 +120,17 @@ public class ProfileInviteObject : MonoBehaviour
 		// match it exactly.
 		SFSObject dataObject = new SFSObject();
 		
-		dataObject.PutInt("5", PlayerID);
-		dataObject.PutInt ("50", ServerManager.Instance.CurrentRoomKey);
-		dataObject.PutUtfString ("6", ServerManager.Instance.GameHost);
+		dataObject.PutInt(ServerConstant.USER_ID, PlayerID);
+		dataObject.PutInt (ServerConstant.ROOM_KEY, ServerManager.Instance.CurrentRoomKey);
+		dataObject.PutUtfString (ServerConstant.GAME_SERVER_HOST, ServerManager.Instance.GameHost);
 
-		dataObject.PutLong ("51", GameManager.Instance.BaseBet);
-		dataObject.PutBool ("53", GameManager.Instance.WinnerOnly);
-		dataObject.PutBool ("52", GameManager.Instance.HasMission);
-		dataObject.PutBool ("55", GameManager.Instance.IsHiddenRoom);
+		dataObject.PutLong (ServerConstant.BASE_BET, GameManager.Instance.BaseBet);
+		dataObject.PutBool (ServerConstant.WINNER_ONLY, GameManager.Instance.WinnerOnly);
+		dataObject.PutBool (ServerConstant.HAS_MISSION, GameManager.Instance.HasMission);
+		dataObject.PutBool (ServerConstant.IS_HIDDEN_ROOM, GameManager.Instance.IsHiddenRoom);
 
 		
-		ServerManager.Instance.MServer.Send( new ExtensionRequest("174", dataObject) );
+		ServerManager.Instance.MServer.Send( new ExtensionRequest(ServerConstant.INVITE_TO_GAME, dataObject) );
 
 		InvitePopup inviteP = PopupManager.GetPopup ("InvitePopup", false) as InvitePopup;
 		inviteP.ShowNotification (string.Format(StringDataManager.GetString("NOTIFICATION","SENT_INVITE_MESSAGE"), Nickname.text));
