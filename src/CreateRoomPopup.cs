@@ -40,15 +40,15 @@ public class CreateRoomPopup : Popup
 		PopupManager.ShowLoadingPopup(StringDataManager.GetString("OTHER", "ENTERING"));
 
 		ISFSObject data = new SFSObject();
-		data.PutLong("51", Stakes[(int)BetSlider.value]);
-		data.PutBool("52", MissionToggle.isOn);
-		data.PutBool("53", WinnerOnlyToggle.isOn);
-		data.PutBool("55", HiddenToggle.isOn);
-		data.PutBool("61", true);
-		data.PutInt("62", Player3Toggle.isOn ? 3 : 4);
-		data.PutBool("63", false);
-		data.PutBool("64", FastToggle.isOn);
-		ServerManager.Instance.MServer.Send(new ExtensionRequest("30", data));
+		data.PutLong(ServerConstant.BASE_BET, Stakes[(int)BetSlider.value]);
+		data.PutBool(ServerConstant.HAS_MISSION, MissionToggle.isOn);
+		data.PutBool(ServerConstant.WINNER_ONLY, WinnerOnlyToggle.isOn);
+		data.PutBool(ServerConstant.IS_HIDDEN_ROOM, HiddenToggle.isOn);
+		data.PutBool(ServerConstant.IS_EXTRA_RULE, true);
+		data.PutInt(ServerConstant.MAXIMUM_ROOM_PLAYER, Player3Toggle.isOn ? 3 : 4);
+		data.PutBool(ServerConstant.VIP_ROOM, false);
+		data.PutBool(ServerConstant.FAST_ROOM, FastToggle.isOn);
+		ServerManager.Instance.MServer.Send(new ExtensionRequest(ServerConstant.CREATE_ROOM, data));
 	}
 
 	public void OnClose()

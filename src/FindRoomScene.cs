@@ -317,7 +317,7 @@ public class FindRoomScene : Scene
     void OnDestroy()
     {
         ISFSObject SFSR = new SFSObject();
-        ServerManager.Instance.MServer.Send(new ExtensionRequest("49", SFSR));   
+        ServerManager.Instance.MServer.Send(new ExtensionRequest(ServerConstant.EXIT_FIND_ROOM, SFSR));   
     }
 
     /// <summary>
@@ -1355,15 +1355,15 @@ public class FindRoomScene : Scene
         ISFSObject data = new SFSObject();
         // The keys are numeric strings that the server extension reads. They must match the server
         // side exactly.
-        data.PutLong("51", betRoomsValue);
-        data.PutBool("52", missionRoomsValue == 1);
-        data.PutBool("53", roomtypeRoomsValue == 1);
-        data.PutBool("55", false);
-        data.PutBool("61", true);
-        data.PutInt("62", 4);
-        data.PutBool("63", endTable.isVipRoom());
-        data.PutBool("64", true);
-        ServerManager.Instance.MServer.Send(new ExtensionRequest("30", data));
+        data.PutLong(ServerConstant.BASE_BET, betRoomsValue);
+        data.PutBool(ServerConstant.HAS_MISSION, missionRoomsValue == 1);
+        data.PutBool(ServerConstant.WINNER_ONLY, roomtypeRoomsValue == 1);
+        data.PutBool(ServerConstant.IS_HIDDEN_ROOM, false);
+        data.PutBool(ServerConstant.IS_EXTRA_RULE, true);
+        data.PutInt(ServerConstant.MAXIMUM_ROOM_PLAYER, 4);
+        data.PutBool(ServerConstant.VIP_ROOM, endTable.isVipRoom());
+        data.PutBool(ServerConstant.FAST_ROOM, true);
+        ServerManager.Instance.MServer.Send(new ExtensionRequest(ServerConstant.CREATE_ROOM, data));
     }
 
     /// <summary>
@@ -1458,16 +1458,16 @@ public class FindRoomScene : Scene
         ISFSObject obj = new SFSObject();
         // The range is sent as the lowest and highest stake of the selected tier. For example,
         // intermediate index 2 sends 10000 to 50000. The filter ints use -1 for "all".
-        obj.PutLong("26", minBetValue);
-        obj.PutLong("27", maxBetValue);
-        obj.PutInt("60", missionRoomsValue);
-        obj.PutInt("58", roomtypeRoomsValue);
-        obj.PutInt("65", speedtypeRoomsValue);
-        obj.PutInt("66", maxtypeRoomsValue);
-        obj.PutBool("63", m_findVipRoom);
+        obj.PutLong(ServerConstant.MINIMUM_RANGE, minBetValue);
+        obj.PutLong(ServerConstant.MAXIMUM_RANGE, maxBetValue);
+        obj.PutInt(ServerConstant.MISSION_TYPE, missionRoomsValue);
+        obj.PutInt(ServerConstant.REWARD_TYPE, roomtypeRoomsValue);
+        obj.PutInt(ServerConstant.SEARCH_SPPED_TYPE, speedtypeRoomsValue);
+        obj.PutInt(ServerConstant.SEARCH_CAPACITY_TYPE, maxtypeRoomsValue);
+        obj.PutBool(ServerConstant.VIP_ROOM, m_findVipRoom);
         obj.PutBool(ServerConstant.IS_FRIEND, m_isONFriendsRoom);
 
-        ServerManager.Instance.MServer.Send(new ExtensionRequest("37", obj));
+        ServerManager.Instance.MServer.Send(new ExtensionRequest(ServerConstant.FIND_ROOM_WITH_RANGE, obj));
 
         bBackupIdx = (int)BeginerSliderBet.value;
         iBackupIdx = (int)IntermediaSliderBet.value;

@@ -230,56 +230,56 @@ public class MasterRecv
 	/// </summary>
 	public static void RoomInfoChanged(SFSObject dataObject)
 	{
-		int roomKey = dataObject.GetInt("50");
+		int roomKey = dataObject.GetInt(ServerConstant.ROOM_KEY);
 
 		FindRoomScene findRoomScene = SceneManager.CurrentScene as FindRoomScene;
 		if (findRoomScene == null) {
 			return;
 		}
-		if(dataObject.GetBool("12"))
+		if(dataObject.GetBool(ServerConstant.IS_ROOM_DELETED))
 		{
 			findRoomScene.DeleteRoom(roomKey);
 		}
 		else {
-			ISFSObject rooms = dataObject.GetSFSObject("154");
+			ISFSObject rooms = dataObject.GetSFSObject(ServerConstant.ROOM_INFORMATION);
 			// The argument order must match FindRoomWithRange's AssignTableValue call, with the
 			// same keys in the same positions.
 			findRoomScene.UpdateRoom(
 				roomKey,
-				rooms.GetUtfString("6"),
-				rooms.GetLong("51"),
-				rooms.GetBool("52"),
-				rooms.GetBool("53"),
-				rooms.GetBool("57"),
-				rooms.GetUtfString("107"),
-				rooms.GetUtfString("108"),
-				rooms.GetUtfString("109"),
-				rooms.GetUtfString("110"),
-				rooms.GetInt("103"),
-				rooms.GetInt("104"),
-				rooms.GetInt("105"),
-				rooms.GetInt("106"),
-				rooms.GetInt("111"),
-				rooms.GetInt("112"),
-				rooms.GetInt("113"),
-				rooms.GetInt("114"),
-				rooms.GetInt("124"),
-				rooms.GetInt("125"),
-				rooms.GetInt("126"),
-				rooms.GetInt("127"),
-				rooms.GetBool("55"),
-				rooms.GetBool("61"),
-				rooms.GetBool("63"),
-				rooms.GetBool("64"),
-				rooms.GetInt("62"),
-				rooms.GetBool("129"),
-				rooms.GetBool("130"),
-				rooms.GetBool("131"),
-				rooms.GetBool("132"),
-				rooms.GetBool("134"),
-				rooms.GetBool("135"),
-				rooms.GetBool("136"),
-				rooms.GetBool("137")
+				rooms.GetUtfString(ServerConstant.GAME_SERVER_HOST),
+				rooms.GetLong(ServerConstant.BASE_BET),
+				rooms.GetBool(ServerConstant.HAS_MISSION),
+				rooms.GetBool(ServerConstant.WINNER_ONLY),
+				rooms.GetBool(ServerConstant.IS_ROOM_PLAYING),
+				rooms.GetUtfString(ServerConstant.NICKNAME_SEAT_1),
+				rooms.GetUtfString(ServerConstant.NICKNAME_SEAT_2),
+				rooms.GetUtfString(ServerConstant.NICKNAME_SEAT_3),
+				rooms.GetUtfString(ServerConstant.NICKNAME_SEAT_4),
+				rooms.GetInt(ServerConstant.USER_SEAT_1),
+				rooms.GetInt(ServerConstant.USER_SEAT_2),
+				rooms.GetInt(ServerConstant.USER_SEAT_3),
+				rooms.GetInt(ServerConstant.USER_SEAT_4),
+				rooms.GetInt(ServerConstant.GENDER_SEAT_1),
+				rooms.GetInt(ServerConstant.GENDER_SEAT_2),
+				rooms.GetInt(ServerConstant.GENDER_SEAT_3),
+				rooms.GetInt(ServerConstant.GENDER_SEAT_4),
+				rooms.GetInt(ServerConstant.LEVEL_SEAT_1),
+				rooms.GetInt(ServerConstant.LEVEL_SEAT_2),
+				rooms.GetInt(ServerConstant.LEVEL_SEAT_3),
+				rooms.GetInt(ServerConstant.LEVEL_SEAT_4),
+				rooms.GetBool(ServerConstant.IS_HIDDEN_ROOM),
+				rooms.GetBool(ServerConstant.IS_EXTRA_RULE),
+				rooms.GetBool(ServerConstant.VIP_ROOM),
+				rooms.GetBool(ServerConstant.FAST_ROOM),
+				rooms.GetInt(ServerConstant.MAXIMUM_ROOM_PLAYER),
+				rooms.GetBool(ServerConstant.VIP_1),
+				rooms.GetBool(ServerConstant.VIP_2),
+				rooms.GetBool(ServerConstant.VIP_3),
+				rooms.GetBool(ServerConstant.VIP_4),
+				rooms.GetBool(ServerConstant.SA_1),
+				rooms.GetBool(ServerConstant.SA_2),
+				rooms.GetBool(ServerConstant.SA_3),
+				rooms.GetBool(ServerConstant.SA_4)
 			);
 		}
 	}
@@ -446,13 +446,13 @@ public class MasterRecv
 				string nickName = dataObject.GetUtfString(ServerConstant.NICKNAME);
 
 				string gameHost = dataObject.GetUtfString(ServerConstant.GAME_SERVER_HOST);
-				long baseBet = dataObject.GetLong("51");
-				bool hasMission = dataObject.GetBool("52");
-				bool winnerOnly = dataObject.GetBool("53");
-				bool hiddenRoom = dataObject.GetBool("55");
-				bool isFriend = dataObject.GetBool("17");
-				bool isTournament = dataObject.GetBool("71");
-				int TournamentRound = dataObject.GetInt("70");
+				long baseBet = dataObject.GetLong(ServerConstant.BASE_BET);
+				bool hasMission = dataObject.GetBool(ServerConstant.HAS_MISSION);
+				bool winnerOnly = dataObject.GetBool(ServerConstant.WINNER_ONLY);
+				bool hiddenRoom = dataObject.GetBool(ServerConstant.IS_HIDDEN_ROOM);
+				bool isFriend = dataObject.GetBool(ServerConstant.IS_FRIEND);
+				bool isTournament = dataObject.GetBool(ServerConstant.TOURNAMENT_ROOM);
+				int TournamentRound = dataObject.GetInt(ServerConstant.TOURNAMENT_ROUND);
 
 				// The room key and host are stored before any popup is shown, so accepting can
 				// connect to that room.
@@ -500,8 +500,8 @@ public class MasterRecv
 		{
 			ISFSObject Player = dataObject.GetSFSObject(i.ToString());
 			int id = Player.GetInt(ServerConstant.USER_ID);
-			bool online = Player.GetBool("16");
-			GenderType gender = (GenderType)Player.GetInt("8");
+			bool online = Player.GetBool(ServerConstant.IS_ONLINE);
+			GenderType gender = (GenderType)Player.GetInt(ServerConstant.GENDER);
 
 			PlayerListData podata = new PlayerListData(id, online, gender);
 			displayList.Add(podata);
@@ -525,8 +525,8 @@ public class MasterRecv
 			FriendStatusData friendStatus = new FriendStatusData();
 			friendStatus.PlayerID = friendObject.GetInt(ServerConstant.USER_ID);
 			friendStatus.nickname = friendObject.GetUtfString(ServerConstant.NICKNAME);
-			friendStatus.isOnline = friendObject.GetBool("16");
-			friendStatus.isInGame = friendObject.GetBool("20");
+			friendStatus.isOnline = friendObject.GetBool(ServerConstant.IS_ONLINE);
+			friendStatus.isInGame = friendObject.GetBool(ServerConstant.IS_PLAYING_GAME);
 			if (friendStatus.isOnline)
 			{
 				FriendOnline.Add(friendStatus);
@@ -559,8 +559,8 @@ public class MasterRecv
 	{
 		FriendStatusData friendStatus = new FriendStatusData();
 		friendStatus.PlayerID = dataObject.GetInt(ServerConstant.USER_ID);
-		friendStatus.isOnline = dataObject.GetBool("16");
-		friendStatus.isInGame = dataObject.GetBool("20");
+		friendStatus.isOnline = dataObject.GetBool(ServerConstant.IS_ONLINE);
+		friendStatus.isInGame = dataObject.GetBool(ServerConstant.IS_PLAYING_GAME);
 
 		ServerManager.Instance.getSearchFriendResult(JsonConvert.SerializeObject(friendStatus));
 	}
@@ -570,7 +570,7 @@ public class MasterRecv
 		if (PopupManager.isShowPopups("WebViewPopup") == true) {
 			return;
 		}
-		PopupManager.ShowRequestAcceptedPopup(dataObject.GetInt("5"), dataObject.GetUtfString("7"), (GenderType)dataObject.GetInt("8"));
+		PopupManager.ShowRequestAcceptedPopup(dataObject.GetInt(ServerConstant.USER_ID), dataObject.GetUtfString(ServerConstant.NICKNAME), (GenderType)dataObject.GetInt(ServerConstant.GENDER));
 	}
 	#endregion
 
