@@ -23,7 +23,7 @@ public class FriendHUD : MonoBehaviour
         // Unsubscribed only through RemoveDelegates, when a reply arrives after this object is
         // destroyed.
         ServerManager.Instance.OnGetPlayerList += HandleOnGetPlayerList;
-        ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest("38", new Sfs2X.Entities.Data.SFSObject()));
+        ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest(ServerConstant.DISPLAY_SOME_USERS, new Sfs2X.Entities.Data.SFSObject()));
         StartCoroutine(RefreshList());
     }
 
@@ -35,7 +35,7 @@ public class FriendHUD : MonoBehaviour
             // Cleared before each request so profile popups opened after the refresh use fresh
             // data.
             PlayerProfilePopup.g_proFileJson.Clear();
-            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest("38", new Sfs2X.Entities.Data.SFSObject()));
+            ServerManager.Instance.MServer.Send(new Sfs2X.Requests.ExtensionRequest(ServerConstant.DISPLAY_SOME_USERS, new Sfs2X.Entities.Data.SFSObject()));
         }
     }
 

@@ -238,10 +238,10 @@ public class FriendRequestPopup : Popup
 	{
 		SoundManager.instance.PlayButtonSound();
 		ISFSObject param = new SFSObject();
-		param.PutInt("5", _playerID);
-		param.PutBool ("19", true);
+		param.PutInt(ServerConstant.USER_ID, _playerID);
+		param.PutBool (ServerConstant.IS_APPROVED, true);
 		
-		ServerManager.Instance.MServer.Send (new ExtensionRequest("41", param));
+		ServerManager.Instance.MServer.Send (new ExtensionRequest(ServerConstant.RESULT_FRIEND_REQUEST, param));
 	
 		// The local pending request count drops as soon as the reply is sent, without waiting for
 		// a server answer.
@@ -260,10 +260,10 @@ public class FriendRequestPopup : Popup
 	{
 		SoundManager.instance.PlayButtonSound();
 		ISFSObject param = new SFSObject();
-		param.PutInt("5", _playerID);
-		param.PutBool ("19", false);
+		param.PutInt(ServerConstant.USER_ID, _playerID);
+		param.PutBool (ServerConstant.IS_APPROVED, false);
 		
-		ServerManager.Instance.MServer.Send (new ExtensionRequest("41", param));
+		ServerManager.Instance.MServer.Send (new ExtensionRequest(ServerConstant.RESULT_FRIEND_REQUEST, param));
 
         // Rejecting updates the count and the tab the same way accepting does.
         ServerManager.Instance.FriendRequest--;

@@ -416,7 +416,7 @@ public class FriendsScene : Scene
     public void AcceptAll_Click()
     {
         SoundManager.instance.PlayButtonSound();
-        ExtensionRequest request = new ExtensionRequest("45", new SFSObject());
+        ExtensionRequest request = new ExtensionRequest(ServerConstant.ACCEPT_ALL_FRIEND_REQUEST, new SFSObject());
         ServerManager.Instance.MServer.Send(request);
         ServerManager.Instance.FriendRequest = 0;
         SceneManager.CurrentScene.UpdateMessageAndFriendCount();
@@ -630,7 +630,7 @@ public class FriendsScene : Scene
             LoadingCircle.SetActive(true);
             FriendCount.text = string.Format(StringDataManager.GetString("NOTIFICATION", "FRIENDS_AMOUNT"), 0);
             ServerManager.Instance.OnGetFriendList += HandleOnGetFriendList;
-            instance.MServer.Send(new ExtensionRequest("42", new SFSObject()));
+            instance.MServer.Send(new ExtensionRequest(ServerConstant.LIST_MY_FRIENDS, new SFSObject()));
         }
     }
 
@@ -791,8 +791,8 @@ public class FriendsScene : Scene
             SFSObject sFSObject = new SFSObject();
             // Sends the nickname under key "7" in extension request "44". The reply arrives
             // through HandleSearchPlayer.
-            sFSObject.PutUtfString("7", SearchPlayerField.text);
-            ServerManager.Instance.MServer.Send(new ExtensionRequest("44", sFSObject));
+            sFSObject.PutUtfString(ServerConstant.NICKNAME, SearchPlayerField.text);
+            ServerManager.Instance.MServer.Send(new ExtensionRequest(ServerConstant.SEARCH_USER, sFSObject));
         }
     }
 
