@@ -95,7 +95,7 @@ public class TournamentResultPopup : Popup
 			loseResult.SetActive (true);
 			loseMainText.text = string.Format (StringDataManager.GetString ("TOURNAMENT", "RESULT_LOSE_MAIN"), ServerManager.Instance.PlayerData.TournamentRound + 1);
 			// A loss resets to round 1 (index 0), or to round 2 (index 1) when buff 15 is present.
-			if (ServerManager.Instance.playerBuffList.buffData.ContainsKey (15)) {
+			if (ServerManager.Instance.playerBuffList.buffData.ContainsKey ((int)CapsaUtilities.PLAYER_BUFF_INDEX.PLAYER_BUFF_WINNER)) {
 				ServerManager.Instance.PlayerData.TournamentRound = 1;
 			} else {
 				ServerManager.Instance.PlayerData.TournamentRound = 0;

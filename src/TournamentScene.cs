@@ -49,7 +49,7 @@ public class TournamentScene : Scene
         win34stText.text = StringDataManager.GetString("TOURNAMENT", "ROUND3_4ST_COINS");
         // Holding buff 15 lifts a player below round 2 up to round 1, so the pass skips round 1
         // and lands on round 2; a player already at round 2 is left there.
-        if (ServerManager.Instance.playerBuffList.buffData.ContainsKey(15) && ServerManager.Instance.PlayerData.TournamentRound < 2)
+        if (ServerManager.Instance.playerBuffList.buffData.ContainsKey((int)CapsaUtilities.PLAYER_BUFF_INDEX.PLAYER_BUFF_WINNER) && ServerManager.Instance.PlayerData.TournamentRound < 2)
         {
             // This writes into the shared player data, not just the display, so later reads of
             // TournamentRound see the raised value.
@@ -143,7 +143,7 @@ public class TournamentScene : Scene
         bool useVip = false;
         // With buff 15 the coin check is skipped entirely and the popup is told to use the VIP
         // pass instead of coins.
-        if (!ServerManager.Instance.playerBuffList.buffData.ContainsKey(15))
+        if (!ServerManager.Instance.playerBuffList.buffData.ContainsKey((int)CapsaUtilities.PLAYER_BUFF_INDEX.PLAYER_BUFF_WINNER))
         {
             if (ServerManager.Instance.PlayerData.InHandMoney < round1Fee)
             {
@@ -182,7 +182,7 @@ public class TournamentScene : Scene
             return;
         }
         bool useVip = false;
-        if (!ServerManager.Instance.playerBuffList.buffData.ContainsKey(15))
+        if (!ServerManager.Instance.playerBuffList.buffData.ContainsKey((int)CapsaUtilities.PLAYER_BUFF_INDEX.PLAYER_BUFF_WINNER))
         {
             if (ServerManager.Instance.PlayerData.InHandMoney < round2Fee)
             {
