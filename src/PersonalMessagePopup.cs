@@ -58,7 +58,7 @@ public class PersonalMessagePopup : Popup
             PMText = PMField.text;
         }
 
-        ServerManager.Instance.OnProfilePerEdit += HandleOnGetUserData;
+        ServerManager.Instance.OnProfilePerEdit += HandleOnProfilePerEdit;
         ServerManager.Instance.OnServerError += HandleOnServerError;
     }
     
@@ -76,7 +76,7 @@ public class PersonalMessagePopup : Popup
         }
     }
 
-    void HandleOnGetUserData(string JsonData)
+    void HandleOnProfilePerEdit(string JsonData)
     {
         PopupManager.HidePopups(new string[] { "LoadingTransactionPopup" });
 
@@ -91,7 +91,7 @@ public class PersonalMessagePopup : Popup
     
     public override void Hide()
     {
-        ServerManager.Instance.OnProfilePerEdit -= HandleOnGetUserData;
+        ServerManager.Instance.OnProfilePerEdit -= HandleOnProfilePerEdit;
         ServerManager.Instance.OnServerError -= HandleOnServerError;
         base.Hide ();
     }
